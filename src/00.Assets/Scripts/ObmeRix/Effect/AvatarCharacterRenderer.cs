@@ -1,0 +1,6 @@
+namespace ObmeRix
+{
+    public class AvatarCharacterRenderer : CharacterRenderer
+    {
+    }
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+namespace ObmeRix
+{
+    public class PlayerImmunity : XBehaviour
+    {
+	}
+}

@@ -1,0 +1,8 @@
+namespace ObmeRix
+{
+    public class CharacterFX : XBehaviour
+    {
+        public CharacterFXTypes EffectType;
+        public string TypeString;
+    }
+}

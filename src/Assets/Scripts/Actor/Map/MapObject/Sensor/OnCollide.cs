@@ -1,0 +1,8 @@
+using System;
+using UnityEngine.Events;
+
+namespace ObmeRix
+{
+    [Serializable]
+    public class OnCollisionCallback : UnityEvent { }
+}

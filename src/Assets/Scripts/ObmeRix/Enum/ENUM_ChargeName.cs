@@ -1,0 +1,12 @@
+namespace ObmeRix
+{
+    public enum ChargeNames : byte
+    {
+        None                = 0,
+        ChainsawCharge,
+        ChainsawGrinder,
+        AxeCharge,
+        GunCharge,
+        BladeCharge,
+    }
+}

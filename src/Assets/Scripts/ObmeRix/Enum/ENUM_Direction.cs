@@ -1,0 +1,11 @@
+namespace ObmeRix
+{
+    public enum Directions
+    {
+        Up,
+        Down,
+        Left,
+        Right,
+        None,
+    }
+}

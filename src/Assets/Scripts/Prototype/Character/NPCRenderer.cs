@@ -1,0 +1,7 @@
+namespace ObmeRix
+{
+    public class NPCRenderer : XSpriteRenderer
+    {
+        public NPC Owner;
+    }
+}

@@ -1,0 +1,8 @@
+using UnityEngine.Events;
+
+namespace ObmeRix
+{
+    [System.Serializable]
+    public class MapObjectAnimationEvent : UnityEvent
+    { }
+}

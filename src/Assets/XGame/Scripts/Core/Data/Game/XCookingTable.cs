@@ -1,0 +1,14 @@
+namespace ObmeRix.Data.Game
+{
+    public struct XCooking
+    {
+        public int CookingTID;
+        public int[] CookingBuffs;
+    }
+
+    public struct XCookingBuff
+    {
+        public int TID;
+        public int Level;
+    }
+}

@@ -1,0 +1,84 @@
+using ObmeRix.Data;
+
+namespace ObmeRix.Passive {
+
+    public class OnPlayerCharacterAttackAnimationEvent : PassiveTriggerReceiver {
+
+        #region 변수
+
+        private int order;
+
+        #endregion
+
+        public override void Register() {
+            base.Register();
+            GlobalEvent<int>.Register(GlobalEventType.PLAYER_CHARACTER_ATTACK_ANIMATION_EVENT, OnGlobalEvent);
+        }
+
+        public override void Unregister() {
+            base.Unregister();
+            GlobalEvent<int>.Unregister(GlobalEventType.PLAYER_CHARACTER_ATTACK_ANIMATION_EVENT, OnGlobalEvent);
+        }
+
+        private void OnGlobalEvent(int order) {
+            this.order = order;
+
+            if (TryExecute()) {
+                Execute();
+            } else {
+                if (passiveData.UseReverseExecute) {
+                    ReverseExecute();
+                }
+            }
+        }
+
+        public override bool TryExecute() {
+            if (false == base.TryExecute()) {
+                return false;
+            }
+
+            if (false == checker.ContainsTriggerWithLog(PassiveTriggerAttackMethods.Attack)) {
+                return false;
+            }
+
+            if (false == checker.CheckPassiveWeapon(passiveData.Weapon)) {
+                return false;
+            }
+
+            if (false == checker.CheckConditionOwnerStack(owner)) {
+                return false;
+            }
+
+            if (false == checker.CheckConditionOwnerBuff(owner)) {
+                return false;
+            }
+
+            if (checker.CheckIgnoreOwnerBuff(owner)) {
+                return false;
+            }
+
+            if (false == checker.CheckConditional()) {
+                return false;
+            }
+
+            if (false == entity.CheckCharge()) {
+                return false;
+            }
+
+            return true;
+        }
+
+        public override void Execute() {
+            if (null != entity) {
+                entity.Execute();
+            }
+            base.Execute();
+        }
+
+        public override void ReverseExecute() {
+            if (null != entity) {
+                entity.ReverseExecute();
+            }
+        }
+    }
+}

@@ -1,0 +1,10 @@
+using UnityEngine;
+using ObmeRix;
+
+namespace ObmeRix
+{
+    public class StageWall : StageCollision
+    {
+
+    }
+} // ObmeRix

@@ -1,0 +1,9 @@
+namespace ObmeRix.Data.Game
+{
+    [System.Serializable]
+    public class XGear
+    {
+        public int TID;
+        public int Level;
+    }
+}

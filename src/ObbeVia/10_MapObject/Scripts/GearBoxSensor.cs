@@ -1,0 +1,9 @@
+using UnityEngine;
+
+namespace ObmeRix
+{
+    public class GearBoxSensor : MapObjectSensor
+    {
+        public Transform GearInformationOffset;
+    }
+}

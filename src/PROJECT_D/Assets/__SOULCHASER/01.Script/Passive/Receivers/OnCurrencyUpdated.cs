@@ -1,0 +1,99 @@
+using UnityEngine;
+
+
+namespace ObmeRix.Passive
+{
+    public class OnCurrencyUpdated : PassiveTriggerReceiver
+    {
+        public override void Register()
+        {
+            base.Register();
+
+            GlobalEvent<CurrencyNames>.Register(GlobalEventType.CURRENCY_UPDATED, OnGlobalEvent);
+        }
+
+        public override void Unregister()
+        {
+            base.Unregister();
+
+            GlobalEvent<CurrencyNames>.Unregister(GlobalEventType.CURRENCY_UPDATED, OnGlobalEvent);
+        }
+
+        private void OnGlobalEvent(CurrencyNames currencyName)
+        {
+            if (passiveData.TriggerCurrency != currencyName)
+            {
+                return;
+            }
+
+            if (TryExecute())
+            {
+                Execute();
+            }
+            else
+            {
+                if (passiveData.UseReverseExecute)
+                {
+                    ReverseExecute();
+                }
+            }
+        }
+
+        public override bool TryExecute()
+        {
+            if (!base.TryExecute())
+            {
+                return false;
+            }
+
+            if (!checker.CheckPassiveWeapon(passiveData.Weapon))
+            {
+                return false;
+            }
+
+            if (!checker.CheckConditionOwnerStack(owner))
+            {
+                return false;
+            }
+
+            if (!checker.CheckConditionOwnerBuff(owner))
+            {
+                return false;
+            }
+
+            if (checker.CheckIgnoreOwnerBuff(owner)) //@TAG_IGNORE_OWNER_BUFF
+            {
+                return false;
+            }
+
+            if (!checker.CheckConditional(null))
+            {
+                return false;
+            }
+
+            if (!entity.CheckCharge())
+            {
+                return false;
+            }
+
+            return true;
+        }
+
+        public override void Execute()
+        {
+            if (entity != null)
+            {
+                entity.Execute();
+            }
+            base.Execute();
+        }
+
+        public override void ReverseExecute()
+        {
+            if (entity != null)
+            {
+                entity.ReverseExecute();
+            }
+        }
+    }
+}

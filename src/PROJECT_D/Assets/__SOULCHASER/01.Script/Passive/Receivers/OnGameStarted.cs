@@ -1,0 +1,94 @@
+using UnityEngine;
+
+
+namespace ObmeRix.Passive
+{
+    public class OnGameStarted : PassiveTriggerReceiver
+    {
+        public override void Register()
+        {
+            base.Register();
+
+            GlobalEvent.Register(GlobalEventType.GAME_STARTED, OnGlobalEvent);
+        }
+
+        public override void Unregister()
+        {
+            base.Unregister();
+
+            GlobalEvent.Unregister(GlobalEventType.GAME_STARTED, OnGlobalEvent);
+        }
+
+        private void OnGlobalEvent()
+        {
+            if (TryExecute())
+            {
+                Execute();
+            }
+            else
+            {
+                if (passiveData.UseReverseExecute)
+                {
+                    ReverseExecute();
+                }
+            }
+        }
+
+        public override bool TryExecute()
+        {
+            if (!base.TryExecute())
+            {
+                return false;
+            }
+
+            if (!checker.CheckPassiveWeapon(passiveData.Weapon))
+            {
+                return false;
+            }
+
+            if (!checker.CheckConditionOwnerStack(owner))
+            {
+                return false;
+            }
+
+            if (!checker.CheckConditionOwnerBuff(owner))
+            {
+                return false;
+            }
+
+            if (checker.CheckIgnoreOwnerBuff(owner)) //@TAG_IGNORE_OWNER_BUFF
+            {
+                return false;
+            }
+
+            if (!checker.CheckConditional(null))
+            {
+                return false;
+            }
+
+            if (!entity.CheckCharge())
+            {
+                return false;
+            }
+
+            return true;
+        }
+
+        public override void Execute()
+        {
+            if (entity != null)
+            {
+                entity.Execute();
+            }
+            base.Execute();
+        }
+
+        public override void ReverseExecute()
+        {
+            if (entity != null)
+            {
+                entity.ReverseExecute();
+            }
+        }
+    }
+}

@@ -1,0 +1,9 @@
+using ObmeRix.Setting;
+using UnityEngine;
+
+namespace ObmeRix
+{
+    public class BattleTrigger : MapObject
+    {
+    }
+}

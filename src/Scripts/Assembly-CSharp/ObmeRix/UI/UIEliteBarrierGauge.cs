@@ -1,0 +1,6 @@
+namespace ObmeRix.UI
+{
+    public class UIEliteBarrierGauge : UIBarrierGauge
+    {
+    }
+}

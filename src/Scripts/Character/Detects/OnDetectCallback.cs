@@ -1,0 +1,10 @@
+using System;
+using UnityEngine.Events;
+
+namespace ObmeRix
+{
+    [Serializable]
+    public class OnDetectCallback : UnityEvent
+    {
+    }
+}

@@ -1,0 +1,13 @@
+namespace ObmeRix
+{
+    public interface IWave
+    {
+        void StartWave();
+
+        void EndWave();
+
+        void StopWave();
+
+        void ClearWave();
+    }
+}

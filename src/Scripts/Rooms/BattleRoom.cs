@@ -1,0 +1,12 @@
+namespace ObmeRix {
+    using UnityEngine;
+
+    public class BattleRoom : XRoom {
+
+        public override void StartBattle() {
+            base.StartBattle();
+
+            StartWave();
+        }
+    }
+}

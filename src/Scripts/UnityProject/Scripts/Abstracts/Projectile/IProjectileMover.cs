@@ -1,0 +1,9 @@
+namespace ObmeRix
+{
+    public interface IProjectileMover
+    {
+        void Setup();
+
+        void Move();
+    }
+}

@@ -1,0 +1,17 @@
+namespace ObmeRix
+{
+    public interface IBattleSequence
+    {
+        void Initialize();
+
+        void Activate();
+
+        void Deactivate();
+
+        void Apply();
+
+        void Release();
+
+        void Execute();
+    }
+}

@@ -1,0 +1,9 @@
+namespace ObmeRix
+{
+    public interface ISequence
+    {
+        void CallStartSequenceCallback();
+
+        void CallEndSequenceCallback();
+    }
+}

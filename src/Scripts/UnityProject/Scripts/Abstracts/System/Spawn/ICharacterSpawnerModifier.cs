@@ -1,0 +1,7 @@
+namespace ObmeRix
+{
+    public interface ICharacterSpawnerModifier
+    {
+        void ConvertMonsters();
+    }
+}

@@ -1,0 +1,7 @@
+namespace ObmeRix
+{
+    public enum MapObjectNames
+    {
+        None = 0,
+    }
+}

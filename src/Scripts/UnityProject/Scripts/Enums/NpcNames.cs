@@ -1,0 +1,35 @@
+namespace ObmeRix
+{
+    public enum NpcNames
+    {
+        None,
+        Kill,
+        Darcy,
+        Jenny,
+        Zett,
+        Mcgree,
+        Ratmotan,
+        Electra,
+        Panus,
+        Uranos,
+        Drone,
+        Doctor,
+        Soliders,
+        Armstrong,
+        Hank,
+        Haley,
+        Honk,
+        Sophia,
+        Rio,
+        Jack,
+        UncleMax,
+        Angela,
+        Django,
+        EO,
+        BluePrint,
+        Researcher,
+        IndiJones,
+        Leda,
+        Randolph,
+    }
+}

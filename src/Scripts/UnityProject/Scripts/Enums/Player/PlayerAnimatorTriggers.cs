@@ -1,0 +1,38 @@
+namespace ObmeRix
+{
+    public enum PlayerAnimatorTriggers
+    {
+        None = 0,
+        WakeUp = 1,
+        Spawn = 2,
+        Idle = 3,
+        Turn = 4,
+        Flash = 5,
+        Blink = 6,
+        Jump = 7,
+        AirJump = 8,
+        Dash = 9,
+        Reload = 10,
+        Attack = 11,
+        AirAttack = 12,
+        Charge = 13,
+        ChargeAttack = 14,
+        ResetCharge = 15,
+        Skill = 16,
+        SubWeapon = 17,
+        DiveAttack = 18,
+        Parrying = 19,
+        ReceiveWeapon = 20,
+        Equip = 21,
+        Defence = 22,
+        Damage = 23,
+        Die = 24,
+        Disable = 25,
+        Hack = 26,
+        Groggy = 27,
+        Search = 28,
+        Revive = 29,
+        OverdriveStart = 30,
+        Barrier = 31,
+    }
+}

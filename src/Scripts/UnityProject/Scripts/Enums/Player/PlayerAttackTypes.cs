@@ -1,0 +1,11 @@
+namespace ObmeRix
+{
+    public enum PlayerAttackTypes
+    {
+        Attack,
+        Skill,
+        Dash,
+        SubWeapon,
+        Core,
+    }
+}

@@ -1,0 +1,46 @@
+namespace ObmeRix
+{
+    public enum PlayingAnimationStates
+    {
+        None = 999,
+
+        WakeUp = 0,
+        Spawn = 1,
+        BattleReady = 2,
+        Turn = 3,
+        Crouch = 4,
+        Damage = 5,
+        Die = 6,
+        Suicide,
+        Explosion,
+        Knockback,
+
+        AirAttack = 10,
+        Attack = 11,
+        SubWeapon = 12,
+        Charge = 13,
+        ChargeAttack = 14,
+        Skill = 15,
+        ChargeSkill = 16,
+        SkillCharge = 17,
+        Receive = 18,
+        DiveAttack = 19,
+        Reload = 20,
+        Barrier = 21,
+        Core = 22,
+        DashStart = 23,
+        Dash = 24,
+        DashEnd = 25,
+        Flash = 26,
+        Blink = 27,
+        ForceJumpStart = 28,
+        ForceJump = 29,
+        ForceJumpEnd = 30,
+        Equip = 31,
+        Defence = 32,
+        ActiveCore = 33,
+        DownJump = 34,
+        Revive = 35,
+        Transform = 36,
+    }
+}

@@ -1,0 +1,10 @@
+namespace ObmeRix
+{
+    public enum HitmarkAreaTypes
+    {
+        None = 0,
+
+        Box = 1,
+        Circle = 2,
+    }
+}

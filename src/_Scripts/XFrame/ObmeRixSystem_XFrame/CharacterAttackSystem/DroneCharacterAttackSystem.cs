@@ -1,0 +1,6 @@
+namespace ObmeRix
+{
+    public class DroneCharacterAttackSystem : AttackSystem
+    {
+    }
+}
