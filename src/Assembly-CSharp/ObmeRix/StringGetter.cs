@@ -2,7 +2,6 @@ using Newtonsoft.Json;
 using System.Text;
 using ObmeRix.Data;
 using ObmeRix.Data.Game;
-using ObmeRix.UserInterface;
 using UnityEngine;
 
 namespace ObmeRix

@@ -1,4 +1,3 @@
-using ObmeRix.UserInterface;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;

@@ -1,4 +1,3 @@
-using ObmeRix.UserInterface;
 using UnityEngine;
 
 namespace ObmeRix.UI

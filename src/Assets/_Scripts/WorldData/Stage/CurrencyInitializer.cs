@@ -1,6 +1,5 @@
 using UnityEngine;
 using ObmeRix.Data;
-using ObmeRix.UserInterface;
 
 namespace ObmeRix
 {

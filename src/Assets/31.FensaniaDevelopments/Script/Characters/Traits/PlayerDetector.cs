@@ -1,5 +1,4 @@
 using ObmeRix.Data;
-using ObmeRix.UserInterface;
 using UnityEngine;
 
 namespace ObmeRix

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using ObmeRix.UserInterface;
 using UnityEngine;
 
 namespace ObmeRix

@@ -7,7 +7,6 @@ using ObmeRix.Data;
 using UnityEngine.Events;
 using ObmeRix.Data.Game;
 using UnityEngine.Playables;
-using ObmeRix.GameSystem;
 using ObmeRix.UI;
 
 namespace ObmeRix

@@ -422,6 +422,7 @@ namespace ObmeRix
         #endregion
     }
 
+#if IDCARD_CHAPTERNAMES // ChapterNames is built from ENUM_ChapterName.cs, the fuller copy that the code uses (Chapter5..8, Ending)
     public enum ChapterNames
     {
         Chapter0 = 0,
@@ -430,6 +431,7 @@ namespace ObmeRix
         Chapter3 = 3,
         Chapter4 = 4,
     }
+#endif
 
     public enum WeaponNames
     {

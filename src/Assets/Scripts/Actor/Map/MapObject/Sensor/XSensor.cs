@@ -2,7 +2,6 @@ using DG.Tweening;
 using Doozy.Engine.UI;
 using Rewired;
 using ObmeRix.Data;
-using ObmeRix.GameSystem;
 using ObmeRix.UI;
 using UnityEngine;
 using UnityEngine.Events;

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using ObmeRix.Data;
 using ObmeRix.Data.Game;
-using ObmeRix.UserInterface;
 using UnityEngine;
 
 namespace ObmeRix.UI
