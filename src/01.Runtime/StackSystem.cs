@@ -354,7 +354,7 @@ namespace ObmeRix
             }
 
             // 특성 조건 검사
-            if (resulte.CharacterTrait != CharacterTraitNames.None)
+            if (resulte.CharacterTrait != TraitNames.None)
             {
                 if (!GameApp.data.trait.ContainsKey(resulte.CharacterTrait))
                 {

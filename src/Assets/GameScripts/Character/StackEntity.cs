@@ -379,7 +379,7 @@ namespace ObmeRix
 
         private void SpawnStackAttackEntity()
         {
-            if (_dataStack.AttackHitmark == AttackHitmarkNames.None)
+            if (_dataStack.AttackHitmark == HitmarkNames.None)
             {
                 return;
             }

@@ -1249,7 +1249,7 @@ namespace ObmeRix
                     buffState.ApplyAnimation(Owner.characterAnimator);
                 }
 
-                if (buffState.NoWeaponType != BuffNoWeapon.None)
+                if (buffState.NoWeaponType != NoWeaponTypes.HaveWeapon)
                 {
                     buffState.ApplyNoWeaponType(Owner.characterRenderer);
                 }
@@ -1279,7 +1279,7 @@ namespace ObmeRix
         {
             if (Owner.trailController != null)
             {
-                if (buffState.TrailName != TrailNames.None)
+                if (buffState.TrailName != CharacterTrailNames.None)
                 {
                     Owner.trailController.ActivateTrail(buffState.TrailName);
                 }
@@ -1395,7 +1395,7 @@ namespace ObmeRix
         {
             if (Owner.trailController != null)
             {
-                if (buffState.TrailName != TrailNames.None)
+                if (buffState.TrailName != CharacterTrailNames.None)
                 {
                     Owner.trailController.DeactivateTrail(buffState.TrailName);
                 }

@@ -9,7 +9,7 @@ namespace ObmeRix
 
         public override void AutoSetting()
         {
-            if (SelectedGlobalEventType != GlobalEventType.None)
+            if (SelectedGlobalEventType != GlobalEventType.NONE)
             {
                 SelectedGlobalEventString = SelectedGlobalEventType.ToString();
             }

@@ -15,7 +15,7 @@ namespace ObmeRix.UI
 
 		public override void AutoSetting()
 		{
-			Setup(CoreNames.CoreGrenadeBasic, GradeNames.Epic, 5);
+			Setup(CoreNames.ShockGrenade, GradeNames.Epic, 5);
 		}
 
 		public override void AutoGetComponents()

@@ -24,13 +24,13 @@ namespace ObmeRix.UI
         protected override void RegisterGlobalEvent()
         {
             base.RegisterGlobalEvent();
-            GlobalEvent.Register(global::GlobalEventType.STAGE_RISK_LEVEL_UP, OnStageDangerLevelChanged);
+            GlobalEvent.Register(GlobalEventType.STAGE_RISK_LEVEL_UP, OnStageDangerLevelChanged);
         }
 
         protected override void UnregisterGlobalEvent()
         {
             base.UnregisterGlobalEvent();
-            GlobalEvent.Unregister(global::GlobalEventType.STAGE_RISK_LEVEL_UP, OnStageDangerLevelChanged);
+            GlobalEvent.Unregister(GlobalEventType.STAGE_RISK_LEVEL_UP, OnStageDangerLevelChanged);
         }
 
         private void OnStageDangerLevelChanged()

@@ -40,13 +40,13 @@ namespace ObmeRix.UI
         protected override void RegisterGlobalEvent()
         {
             base.RegisterGlobalEvent();
-            GlobalEvent.Register(global::GlobalEventType.STAGE_STARTED, OnStageStarted);
+            GlobalEvent.Register(GlobalEventType.STAGE_STARTED, OnStageStarted);
         }
 
         protected override void UnregisterGlobalEvent()
         {
             base.UnregisterGlobalEvent();
-            GlobalEvent.Unregister(global::GlobalEventType.STAGE_STARTED, OnStageStarted);
+            GlobalEvent.Unregister(GlobalEventType.STAGE_STARTED, OnStageStarted);
         }
 
         private void OnStageStarted()
@@ -61,9 +61,9 @@ namespace ObmeRix.UI
             StageTypes stageType = stageAsset.Data.StageType;
             switch (stageType)
             {
-                case StageTypes.Normal:
-                case StageTypes.Boss:
-                case StageTypes.Goal:
+                case StageTypes.IngameStage:
+                case StageTypes.IngameStageBoss:
+                case StageTypes.IngameShop:
                     for (int i = 0; i < ingameCurrenyNames.Length; i++)
                     {
                         SetCurrencyActive(ingameCurrenyNames[i], true);

@@ -73,7 +73,7 @@ namespace ObmeRix {
 
         private static float GetPassiveConditionValue(PassiveData passiveData, int grade, int level) {
             float retValue = 0f;
-            if (passiveData.Condition != HitmarkCondition.None) {
+            if (passiveData.Condition != PassiveConditionTypes.None) {
                 if (level > 1) {
                     retValue = (float)(passiveData.ConditionValue + passiveData.ConditionAddValue * (float)(level - 1));
                 } else {

@@ -1002,7 +1002,7 @@ namespace ObmeRix
 				return;
 
 			// 버프가 가진 채색 정보가 없다면 스킵
-			if (_buffData.RendererColor == MaterialColorType.None)
+			if (_buffData.RendererColor == ColorNames.None)
 				return;
 
 			// 버프 소유자 렌더러 채색
@@ -1014,7 +1014,7 @@ namespace ObmeRix
 				return;
 
 			// 버프가 가진 채색 정보가 없다면 스킵
-			if (_buffData.RendererColor == MaterialColorType.None)
+			if (_buffData.RendererColor == ColorNames.None)
 				return;
 
 			// 버프 소유자 렌더러 채색 초기화

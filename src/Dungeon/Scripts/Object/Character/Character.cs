@@ -566,7 +566,7 @@ namespace ObmeRix
 
         protected virtual bool TryDamageAnimation(XDamage damageInfo)
         {
-            if (DamageBuffNames.None == damageInfo.DamageBuffName)
+            if (BuffNames.None == damageInfo.DamageBuffName)
             {
                 return false;
             }

@@ -1244,7 +1244,7 @@ namespace ObmeRix
                 return _projectileData.GetPrefabNameWithCoreType(DataHitmark.DamageCore);
             }
 
-            if (DataHitmark.LinkedGear != GearTypes.None)
+            if (DataHitmark.LinkedGear != GearNames.None)
             {
                 return _projectileData.PrefabName;
             }

@@ -114,9 +114,9 @@ namespace ObmeRix.UI
         {
             switch (inputDevice)
             {
-                case InputDevices.Keyboard: InitializeItems(KeyboardCommands, inputDevice); break;
-                case InputDevices.JoystickXbox:
-                case InputDevices.JoystickPS4: InitializeItems(JoystickCommands, inputDevice); break;
+                case InputDevices.KeyBoard: InitializeItems(KeyboardCommands, inputDevice); break;
+                case InputDevices.XBoxPad:
+                case InputDevices.DualShock: InitializeItems(JoystickCommands, inputDevice); break;
                 default: break;
             }
 
@@ -154,7 +154,7 @@ namespace ObmeRix.UI
 
             if (KeybindsOption != null)
             {
-                if (inputDevice == InputDevices.Keyboard)
+                if (inputDevice == InputDevices.KeyBoard)
                 {
                     KeybindsOption.SetActive(true);
                     MaxIndex = Items.Length - unusableCounter - 1;

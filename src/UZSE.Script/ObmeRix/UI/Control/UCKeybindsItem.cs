@@ -132,7 +132,7 @@ namespace ObmeRix.UI
 
         private void RefreshLocked()
         {
-            if (InputDevice != InputDevices.Keyboard)
+            if (InputDevice != InputDevices.KeyBoard)
             {
                 if (IsLockedWithJoystick)
                 {

@@ -15,7 +15,7 @@ namespace ObmeRix
 			{
 				return false;
 			}
-			if (hitmarkData.DamageCore != DamageCoreNames.None)
+			if (hitmarkData.DamageCore != CoreTypes.None)
 			{
 				return true;
 			}

@@ -3,6 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using Lean.Pool;
 using UnityEngine;
+using ForceVelocityNames = ObmeRix.FVNames;
 
 namespace ObmeRix
 {
@@ -239,7 +240,7 @@ namespace ObmeRix
                 return DataHitmark.DamageCore;
             }
 
-            if (DataHitmark.LinkedGear > CoreTypes.None)
+            if (DataHitmark.LinkedGear > GearNames.None)
             {
                 return CoreTypes.None;
             }
@@ -1351,7 +1352,7 @@ namespace ObmeRix
                 return;
             }
 
-            if (DataHitmark.AttackableAreaType == AttackableAreaTypes.None)
+            if (DataHitmark.AttackableAreaType == HitmarkAreaTypes.None)
             {
                 return;
             }

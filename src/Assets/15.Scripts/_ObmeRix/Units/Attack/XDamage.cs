@@ -1349,7 +1349,7 @@ namespace ObmeRix
 				_defaultDamageValue = CalculateGearDamage();
 				StringAppend("기본 피해량: {0}", _defaultDamageValue.ToHitmarkString());
 			}
-			else if (DataHitmark.LinkedTrait != CharacterTraitNames.None)
+			else if (DataHitmark.LinkedTrait != TraitNames.None)
 			{
 				_defaultDamageValue = CalculateTraitDamage();
 				StringAppend("기본 피해량: {0}", _defaultDamageValue.ToHitmarkString());

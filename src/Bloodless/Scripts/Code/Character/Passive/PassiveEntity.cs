@@ -902,7 +902,7 @@ namespace ObmeRix {
                     receivers.Add(receiver);
                     break;
                 case PassiveTriggerConditions.GetCurrency:
-                    if (passiveData.TriggerCurrency != CurrencyTypes.None) {
+                    if (passiveData.TriggerCurrency != CurrencyNames.None) {
                         receiver = new OnCurrencyUpdated();
                         OnCreateReceiver(receiver);
 
@@ -1459,7 +1459,7 @@ namespace ObmeRix {
         }
 
         protected void ApplyOwnerFV() {
-            if (passiveData.AppliedOwnerFV != ForceVelocityNames.None) {
+            if (passiveData.AppliedOwnerFV != FVNames.None) {
                 ForceVelocityMover forceVelocity = new ForceVelocityMover();
                 forceVelocity.SetOwner(Owner);
                 forceVelocity.SetCaster(Owner);
@@ -1469,7 +1469,7 @@ namespace ObmeRix {
         }
 
         protected void ApplyTargetFV(Character targetCharacter) {
-            if (passiveData.AppliedTargetFV != ForceVelocityNames.None) {
+            if (passiveData.AppliedTargetFV != FVNames.None) {
                 ForceVelocityMover forceVelocity = new ForceVelocityMover();
                 forceVelocity.SetOwner(targetCharacter);
                 forceVelocity.SetCaster(Owner);

@@ -58,7 +58,7 @@ namespace ObmeRix {
                 BuffNameString = Name.ToString();
             }
 
-            if (TrailName != CharacterTrailNames.TrailNone) {
+            if (TrailName != CharacterTrailNames.None) {
                 TrailNameString = TrailName.ToString();
             }
         }

@@ -72,7 +72,7 @@ namespace ObmeRix.UI
 
             isContainsEnhance = false;
 
-            if (Type == PlayerAttackTypes.Normal)
+            if (Type == PlayerAttackTypes.Attack)
             {
                 SetNormalDetails();
                 SetChargeDetails();
@@ -309,7 +309,7 @@ namespace ObmeRix.UI
             {
                 string weaponString = null;
 
-                if (Type == PlayerAttackTypes.Normal ||
+                if (Type == PlayerAttackTypes.Attack ||
                    Type == PlayerAttackTypes.Skill)
                 {
                     weaponString = GameApp.data.weapon.CurrentWeaponName.ToLowerString();

@@ -1,0 +1,62 @@
+namespace ObmeRix
+{
+    public enum BuffNames
+    {
+        None = 0,
+
+        // # PLAYER
+        PlayerBarrier,                      // 플레이어 방어막
+        PlayerCharge,                       // 차지 중
+        PlayerSkill,                        // 궁극기 사용 중
+        Invulnerability,                    // 무적
+        InvulnerabilityOnPlayerDamage,      // 피격 후 무적
+        Resurrection,                       // 부활
+        ResurrectionInvulnerability,        // 부활 후 무적
+        Revive,                             // 되살아남
+        ReviveInvulnerability,              // 되살아난 후 무적
+        MainWeaponDeprivation,              // 주무기 박탈
+        EasyMode,                           // 쉬운 모드
+
+        // # STATE EFFECT
+        ElectricShock,                      // 감전
+        IgnitionBurn,                       // 점화 화상
+        Frozen,                             // 빙결
+        Frozen100,                          // 빙결 (100%)
+        DeadlyPoison,                       // 맹독
+        StateEffectImmunity,                // 상태이상 면역
+        MonsterRigidity,                    // 몬스터 경직
+        MonsterRigidityByGun,               // 몬스터 경직 (총)
+        MonsterCleanse,                     // 몬스터 정화
+
+        // # RISK TRAIT
+        DeathDefiance,                      // 사신의 선고 (죽음의 두려움 모름)
+        UndyingRage,                        // 죽음 거부 (불굴의 분노)
+
+        // # ELITE
+        EliteAttackSpeed,                   // 정예 공격 속도
+        EliteMoveSpeed,                     // 정예 이동 속도
+        EliteDamageReduction,               // 정예 피해 감소
+        EliteBarrier,                       // 정예 방어막
+        ResistanceElectric,                 // 전기 저항
+        ResistanceIgnition,                 // 점화 저항
+        ResistanceFrozen,                   // 냉각 저항
+
+        // # BARRIER
+        TopBlade5Barrier,                   // 탑블레이드 5단계 방어막
+        FrozenWeapon_Enhanced_B3,           // 냉각 무기 강화 B3 방어막
+        FrostBarrier,                       // 서리의 결계
+        EnergyBarrier,                      // 에너지 방어막
+        ActivateDoomBarrier,                // 둠 방어막
+
+        // # COOKING
+        Cooking_Heal,                       // 요리 회복
+
+        // # STAGE DIFFICULTY
+        StageDifficultyAmountOfGemDropped,  // 보석 드랍량
+        StageDifficultyAmountOfCoinDropped, // 코인 드랍량
+        StageDifficultyAmountOfChipDropped, // 칩 드랍량
+        StageDifficultyEliteAttackDamage,   // 정예 몹 공격력
+        StageDifficultyBossAttackDamage,    // 보스 몹 공격력
+        StageDifficultyMaxHealth,           // 최대 체력
+    }
+}
