@@ -709,7 +709,7 @@ namespace ObmeRix
             if (Owner == null) { return; }
             if (Owner.stackSystem == null) { return; }
             if (false == data.UseStack) { return; }
-            if (BuffNames.None == data.StackName) { return; }
+            if (StackNames.None == data.StackName) { return; }
 
             if (false == Owner.stackSystem.ContainsKey(data.StackName))
             {

@@ -27,7 +27,7 @@ namespace ObmeRix
 			{
 				return true;
 			}
-			if (hitmarkData.LinkedTrait != RiskTraitNames.None)
+			if (hitmarkData.LinkedTrait != TraitNames.None)
 			{
 				return true;
 			}
