@@ -87,6 +87,9 @@ namespace UnityEngine
         public GUIStyleState normal { get; set; } = new GUIStyleState();
 
         public static GUIStyle none { get { return new GUIStyle(); } }
+
+        // A style named by a string is the skin's style of that name, as in Unity.
+        public static implicit operator GUIStyle(string str) { return GUI.skin.GetStyle(str); }
     }
 
     public sealed class GUISkin : ScriptableObject
@@ -174,7 +177,7 @@ namespace UnityEngine
         public static void EndVertical() { }
 
         public static Vector2 BeginScrollView(Vector2 scrollPosition, params GUILayoutOption[] options) { return scrollPosition; }
-        public static Vector2 BeginScrollView(Vector2 scrollPosition, bool alwaysShowHorizontal, bool alwaysShowVertical, params GUILayoutOption[] options) { return scrollPosition; }
+        public static Vector2 BeginScrollView(Vector2 scrollPosition, bool showHorizontalScrollbar, bool showVerticalScrollbar, params GUILayoutOption[] options) { return scrollPosition; }
         public static Vector2 BeginScrollView(Vector2 scrollPosition, GUIStyle style, params GUILayoutOption[] options) { return scrollPosition; }
         public static void EndScrollView() { }
 
