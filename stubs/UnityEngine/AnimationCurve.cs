@@ -29,7 +29,7 @@ namespace UnityEngine
     [JsonObject(MemberSerialization.OptIn)]
     public class AnimationCurve
     {
-        [JsonProperty("keys")] List<Keyframe> m_Keys = new List<Keyframe>();
+        [JsonProperty("keys")] [SerializeField] List<Keyframe> m_Keys = new List<Keyframe>();
 
         public AnimationCurve() { }
         public AnimationCurve(params Keyframe[] keys) { this.keys = keys; }

@@ -409,39 +409,33 @@ namespace UnityEngine
 
         // ---- messages ----
 
-        static readonly Dictionary<string, MethodInfo> s_Methods = new Dictionary<string, MethodInfo>();
+        static readonly Dictionary<(Type, string, Type), MethodInfo> s_Methods = new Dictionary<(Type, string, Type), MethodInfo>();
 
         // The method Unity would call for a message: the most derived instance method of that name,
-        // public or not, taking no parameters or (when argTypes are given) parameters of those types.
-        internal static MethodInfo FindMethod(Type type, string name, params Type[] argTypes)
+        // public or not, taking no parameters or (when an argument type is given) one parameter that
+        // accepts it; a parameterless one is taken when no such method exists.
+        internal static MethodInfo FindMethod(Type type, string name, Type argType = null)
         {
-            string key = type.AssemblyQualifiedName + "::" + name + "::" + argTypes.Length;
             MethodInfo found;
-            if (s_Methods.TryGetValue(key, out found)) return found;
+            if (s_Methods.TryGetValue((type, name, argType), out found)) return found;
+            MethodInfo withoutArgs = null;
             for (Type t = type; t != null && t != typeof(MonoBehaviour) && t != typeof(ScriptableObject) && t != typeof(object); t = t.BaseType)
             {
                 foreach (MethodInfo m in t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
                     if (m.Name != name || m.IsGenericMethodDefinition) continue;
                     ParameterInfo[] ps = m.GetParameters();
-                    if (ps.Length == argTypes.Length)
+                    if (argType != null && ps.Length == 1 && ps[0].ParameterType.IsAssignableFrom(argType))
                     {
-                        bool match = true;
-                        for (int i = 0; i < ps.Length; i++)
-                        {
-                            if (!ps[i].ParameterType.IsAssignableFrom(argTypes[i])) match = false;
-                        }
-                        if (match)
-                        {
-                            found = m;
-                            break;
-                        }
+                        found = m;
+                        break;
                     }
-                    if (ps.Length == 0 && found == null) found = m;
+                    if (ps.Length == 0 && withoutArgs == null) withoutArgs = m;
                 }
-                if (found != null) break;
+                if (found != null || (withoutArgs != null && argType == null)) break;
             }
-            s_Methods[key] = found;
+            if (found == null) found = withoutArgs;
+            s_Methods[(type, name, argType)] = found;
             return found;
         }
 
@@ -452,15 +446,13 @@ namespace UnityEngine
 
         // Calls the message on the target if its type has it; a returned IEnumerator on a MonoBehaviour
         // runs as a coroutine (as Unity does for "IEnumerator Start()"). Exceptions are logged.
-        internal static void SendMessage(object target, string message, params object[] args)
+        internal static void SendMessage(object target, string message, object arg = null)
         {
-            Type[] argTypes = new Type[args.Length];
-            for (int i = 0; i < args.Length; i++) argTypes[i] = args[i] != null ? args[i].GetType() : typeof(object);
-            MethodInfo method = FindMethod(target.GetType(), message, argTypes);
+            MethodInfo method = FindMethod(target.GetType(), message, arg != null ? arg.GetType() : null);
             if (method == null) return;
             try
             {
-                object result = method.Invoke(target, method.GetParameters().Length == 0 ? null : args);
+                object result = method.Invoke(target, method.GetParameters().Length == 0 ? null : new object[] { arg });
                 if (result is IEnumerator routine && target is MonoBehaviour mb && mb.isActiveAndEnabled)
                 {
                     mb.StartCoroutine(routine);

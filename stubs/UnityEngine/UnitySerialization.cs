@@ -71,6 +71,34 @@ namespace UnityEngine
 
         // ---- copying (Instantiate) ----
 
+        static readonly Dictionary<Type, bool> s_PlainStructs = new Dictionary<Type, bool>();
+
+        // A struct that holds no references (Vector3, Color, Rect, LayerMask...): copied as a value.
+        static bool IsPlainStruct(Type type)
+        {
+            bool plain;
+            if (s_PlainStructs.TryGetValue(type, out plain)) return plain;
+            plain = true;
+            foreach (FieldInfo f in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
+            {
+                Type ft = f.FieldType;
+                if (!(ft.IsPrimitive || ft.IsEnum || (ft.IsValueType && ft != type && IsPlainStruct(ft)))) plain = false;
+            }
+            s_PlainStructs[type] = plain;
+            return plain;
+        }
+
+        // A new object as Unity's deserializer makes it: through the parameterless constructor when
+        // there is one, else without running any constructor.
+        public static object CreateInstance(Type type)
+        {
+            if (type.IsValueType || type.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null)
+            {
+                return Activator.CreateInstance(type, true);
+            }
+            return System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(type);
+        }
+
         public static void CopyFields(object source, object target, IDictionary<Object, Object> map)
         {
             CopyFields(source, target, map, 0);
@@ -114,8 +142,9 @@ namespace UnityEngine
                 }
                 return copy;
             }
+            if (type.IsValueType && IsPlainStruct(type)) return value;
             if (depth >= MaxDepth) return type.IsValueType ? Activator.CreateInstance(type) : null;
-            object result = Activator.CreateInstance(type, true);
+            object result = CreateInstance(type);
             if (value != null) CopyFields(value, result, map, depth + 1);
             else FillEmpty(result, depth + 1);
             return result;
@@ -137,7 +166,7 @@ namespace UnityEngine
                 else if (t.IsArray) f.SetValue(target, Array.CreateInstance(t.GetElementType(), 0));
                 else if (!t.IsValueType)
                 {
-                    object value = Activator.CreateInstance(t, true);
+                    object value = CreateInstance(t);
                     FillEmpty(value, depth + 1);
                     f.SetValue(target, value);
                 }
