@@ -1115,7 +1115,7 @@ namespace ObmeRix
 			return name;
 		}
 
-		public static string GetSpeakerName(string speakerName)
+		public static string GetSpeakerName(this string speakerName)
 		{
 			stringBuilder.Clear();
 			stringBuilder.Append("Speaker_Name_");

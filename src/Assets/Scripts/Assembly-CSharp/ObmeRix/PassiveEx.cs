@@ -5,7 +5,7 @@ using ObmeRix.Data;
 
 namespace ObmeRix {
     public static class PassiveEx {
-        public static float[] GetPassiveValuesForString(PassiveNames passiveName, int grade, int level) {
+        public static float[] GetPassiveValuesForString(this PassiveNames passiveName, int grade, int level) {
             if (passiveName == PassiveNames.None) {
                 return null;
             }

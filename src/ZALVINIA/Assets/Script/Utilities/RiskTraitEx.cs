@@ -5,7 +5,7 @@ namespace ObmeRix
 {
 	public static class RiskTraitEx
 	{
-		public static float[] GetValuesForString(RiskTraitNames riskTraitName, int level)
+		public static float[] GetValuesForString(this RiskTraitNames riskTraitName, int level)
 		{
 			if (riskTraitName == RiskTraitNames.None)
 			{

@@ -5,7 +5,7 @@ namespace ObmeRix
 {
     public static class WeaponEx
     {
-        public static List<EnhanceNames> GetUpgradableMyEnhances(WeaponNames weaponName)
+        public static List<EnhanceNames> GetUpgradableMyEnhances(this WeaponNames weaponName)
         {
             List<EnhanceNames> list = new List<EnhanceNames>();
             EnhanceNames[] firstEnhances = GameApp.data.enhance.GetFirstEnhances();
@@ -22,7 +22,7 @@ namespace ObmeRix
             return list;
         }
 
-        public static EnhanceNames[] GetUpgradableNotMyEnhances(WeaponNames currentWeaponName,
+        public static EnhanceNames[] GetUpgradableNotMyEnhances(this WeaponNames currentWeaponName,
             EnhanceNames[] ignoreEnhances)
         {
             List<EnhanceNames> list = new List<EnhanceNames>();
@@ -100,7 +100,7 @@ namespace ObmeRix
             return deck;
         }
 
-        public static float[] GetValuesForString(WeaponPassiveNames weaponPassiveName, int level)
+        public static float[] GetValuesForString(this WeaponPassiveNames weaponPassiveName, int level)
         {
             if (weaponPassiveName == WeaponPassiveNames.None)
             {
@@ -130,7 +130,7 @@ namespace ObmeRix
             return list.ToArray();
         }
 
-        public static float[] GetValuesForString(EnhanceNames weaponEnhanceName, int level)
+        public static float[] GetValuesForString(this EnhanceNames weaponEnhanceName, int level)
         {
             if (weaponEnhanceName == EnhanceNames.None)
             {

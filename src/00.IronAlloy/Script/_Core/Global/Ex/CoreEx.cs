@@ -6,7 +6,7 @@ namespace ObmeRix
 {
     public static class CoreEx
     {
-        public static float[] GetValuesForString(int coreTID, int grade, int level)
+        public static float[] GetValuesForString(this int coreTID, int grade, int level)
         {
             List<float> ret = new List<float>();
 

@@ -6,7 +6,7 @@ namespace ObmeRix
 
     public static class GachaEx
     {
-        public static GradeNames GachaGrade(GachaNames gachaName)
+        public static GradeNames GachaGrade(this GachaNames gachaName)
         {
             return GachaGrade(gachaName, 0, 0f);
         }

@@ -6,7 +6,7 @@ namespace ObmeRix
 {
     public static class GearEx
     {
-        public static float[] GetValuesForString(GearNames gearName)
+        public static float[] GetValuesForString(this GearNames gearName)
         {
             if (gearName == GearNames.None)
             {
@@ -46,7 +46,7 @@ namespace ObmeRix
             return GetValuesForString(gearName, 1);
         }
 
-        public static float[] GetValuesForString(GearNames gearName, int level)
+        public static float[] GetValuesForString(this GearNames gearName, int level)
         {
             if (gearName == GearNames.None)
             {
@@ -174,7 +174,7 @@ namespace ObmeRix
         }
 
 
-        public static bool CheckBrokenGear(GearNames gearName)
+        public static bool CheckBrokenGear(this GearNames gearName)
         {
             switch (gearName)
             {

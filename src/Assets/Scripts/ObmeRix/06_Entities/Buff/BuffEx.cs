@@ -8,7 +8,7 @@ namespace ObmeRix
 		/// <summary>
 		/// 버프 등급, 레벨에 대한 데미지 값 (0: 데미지를 입히지 않음)
 		/// </summary>
-		public static int GetBuffDamage(BuffNames buffName, int grade, int level)
+		public static int GetBuffDamage(this BuffNames buffName, int grade, int level)
 		{
 			if (buffName == BuffNames.None)
 				return 0;
@@ -28,7 +28,7 @@ namespace ObmeRix
 		/// 지속 시간 = 버프 지속 시간 + (단계별 버프 지속 시간 * 단계 값)
 		/// 적용 주기 = 버프 반복 주기
 		/// </summary>
-		public static float[] GetBuffTimeValues(BuffNames buffName, int level)
+		public static float[] GetBuffTimeValues(this BuffNames buffName, int level)
 		{
 			if (buffName == BuffNames.None)
 				return null;
@@ -75,7 +75,7 @@ namespace ObmeRix
 		/// <summary>
 		/// 버프의 스탯 값 반환. 값은 순서대로 저장됩니다.
 		/// </summary>
-		public static float[] GetBuffStatValues(BuffNames buffName, int grade, int level)
+		public static float[] GetBuffStatValues(this BuffNames buffName, int grade, int level)
 		{
 			if (buffName == BuffNames.None)
 				return null;

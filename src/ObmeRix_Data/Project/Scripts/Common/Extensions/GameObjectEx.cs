@@ -23,7 +23,7 @@ namespace ObmeRix
 
     public static class CharacterTraitEx
     {
-        public static float[] GetValuesForString(TraitNames traitName, int level)
+        public static float[] GetValuesForString(this TraitNames traitName, int level)
         {
             if (traitName == TraitNames.None)
             {
