@@ -864,6 +864,26 @@ namespace ObmeRix
 			return name.ToString().ToLower();
 		}
 
+		public static string ToLowerString(this CoreTypes name)
+		{
+			return name.ToString().ToLower();
+		}
+
+		public static string ToLowerString(this RiskTraitNames name)
+		{
+			return name.ToString().ToLower();
+		}
+
+		public static string ToLowerString(this GradeNames name)
+		{
+			return name.ToString().ToLower();
+		}
+
+		public static string ToLowerString(this WeaponPassiveNames name)
+		{
+			return name.ToString().ToLower();
+		}
+
 		/// <summary>
 		/// 위험 보상 특성 이름 문자열을 반환합니다.
 		/// </summary>
