@@ -15,7 +15,7 @@ namespace ObmeRix
 			{
 				return false;
 			}
-			if (hitmarkData.DamageCore != DamageCoreNames.None)
+			if (hitmarkData.DamageCore != CoreTypes.None)
 			{
 				return true;
 			}
@@ -27,7 +27,7 @@ namespace ObmeRix
 			{
 				return true;
 			}
-			if (hitmarkData.LinkedTrait != RiskTraitNames.None)
+			if (hitmarkData.LinkedTrait != TraitNames.None)
 			{
 				return true;
 			}
