@@ -233,9 +233,10 @@ namespace ObmeRix
         private static Sprite LoadWeaponOrCharacterIcon(WeaponNames weaponName, CharacterNames characterName, string attack)
         {
             string weaponTextureName = string.Format(kPlayerAttackIconTextureNameFormat, weaponName.ToLowerString(), attack);
-            if (!string.IsNullOrEmpty(PathManager.FindImagePath(weaponTextureName)))
+            Sprite weaponSprite = ResourcesManager.LoadResources<Sprite>(PathManager.FindImagePath(weaponTextureName));
+            if (weaponSprite != null)
             {
-                return LoadSprite(weaponTextureName);
+                return weaponSprite;
             }
             return LoadSprite(string.Format(kPlayerAttackIconTextureNameFormat, characterName.ToLowerString(), attack));
         }
