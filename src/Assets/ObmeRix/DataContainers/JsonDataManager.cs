@@ -11,6 +11,7 @@ namespace ObmeRix.Data
     public static class JsonDataManager
     {
         private const string kTablePathFormat = "Data/{0}";
+        private const string kNoneName = "None";
 
         private static Table<int, BuffData> _buffs;
         private static Table<int, CharacterData> _characters;
@@ -114,11 +115,11 @@ namespace ObmeRix.Data
         }
 
         /// <summary>
-        /// 데이터를 찾습니다. 없다면 오류를 출력합니다. (0 또는 None 은 찾지 않습니다.)
+        /// 데이터를 찾습니다. 없다면 오류를 출력합니다. (이름이 None 인 데이터는 찾지 않습니다.)
         /// </summary>
         private static T Find<T>(Table<int, T> table, int tid, string name) where T : class, IData<int>
         {
-            if (tid == 0)
+            if (name == kNoneName)
             {
                 return null;
             }

@@ -22,11 +22,11 @@ namespace ObmeRix.Data
         public float DelayTime;
 
         // 스탯 (Stats 와 같은 순서의 기본 값, 레벨 당 값, 등급 당 값)
-        public StatNames[] Stats = new StatNames[1];
-        public float[] DefaultValues = new float[1];
-        public float[] LevelValues = new float[1];
-        public float[] GradeValues = new float[1];
-        public StatNames ReleaseApplyStat;
+        public StatNames[] Stats = new StatNames[0];
+        public float[] DefaultValues = new float[0];
+        public float[] LevelValues = new float[0];
+        public float[] GradeValues = new float[0];
+        public StatNames ReleaseApplyStat = StatNames.None;
 
         // 히트마크
         public HitmarkNames ActivateHitmark;

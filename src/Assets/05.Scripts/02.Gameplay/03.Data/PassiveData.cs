@@ -98,7 +98,7 @@ namespace ObmeRix.Data
         public string DamageFX;
 
         // 드랍 오브젝트
-        public DropObjectTypes DropObjectType;
+        public DropObjectTypes DropObjectType = DropObjectTypes.None;
         public int DropObjectCount;
         public int DropObjectAddCount;                  // 레벨 당 개수
         public float DropObjectValue;

@@ -58,7 +58,7 @@ namespace ObmeRix
 
         // 충돌
         public GameMasks[] CollisionLayer = new GameMasks[1];
-        public Directions RaycastDirection;
+        public Directions RaycastDirection = Directions.None;
         public float RaycastDistance;
 
         // 로더에서 읽고 파싱하는 문자열 (Convert Property)

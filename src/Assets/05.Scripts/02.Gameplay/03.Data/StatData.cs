@@ -6,7 +6,7 @@ namespace ObmeRix.Data
     public class StatData : IData<int>
     {
         public int TID;
-        public StatNames Name;
+        public StatNames Name = StatNames.None;
         public StatForm Form;
         public StatModType StatMod;
         public float DefaultValue;
