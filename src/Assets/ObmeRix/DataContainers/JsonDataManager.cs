@@ -642,15 +642,24 @@ namespace ObmeRix.Data
         }
 
         /// <summary>
-        /// 조건에 맞는 대화 문자열 목록 (대화 순서)
+        /// 조건에 맞는 대화 문자열 목록 (대화 순서). 호감도는 조건에 맞는 가장 높은 호감도의 대화.
         /// </summary>
         public static TalkStringData[] FindTalkStringDataClone(NpcNames npcName, StageNames stageName, TutorialNames tutorialName, bool isComplete, int affinity)
         {
-            List<TalkStringData> result = new List<TalkStringData>();
             List<TalkStringData> rows = TalkStrings.Rows;
+            int talkAffinity = -1;
             for (int i = 0; i < rows.Count; i++)
             {
                 if (rows[i].Check(npcName, stageName, tutorialName, isComplete, affinity))
+                {
+                    talkAffinity = System.Math.Max(talkAffinity, rows[i].Affinity);
+                }
+            }
+
+            List<TalkStringData> result = new List<TalkStringData>();
+            for (int i = 0; i < rows.Count; i++)
+            {
+                if (rows[i].Affinity == talkAffinity && rows[i].Check(npcName, stageName, tutorialName, isComplete, affinity))
                 {
                     result.Add(rows[i].Clone());
                 }

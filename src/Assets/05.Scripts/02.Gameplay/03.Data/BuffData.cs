@@ -64,7 +64,7 @@ namespace ObmeRix.Data
         public CharacterFXTypes CharacterVFX;
         public string ApplySFX;
         public string DeactiveSFX;
-        public MaterialColorType RendererColor;
+        public ColorNames RendererColor;
         public bool UseFloatyText;
         public bool UseReleaseFloatyText;
 

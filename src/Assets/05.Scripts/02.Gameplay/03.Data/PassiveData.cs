@@ -34,7 +34,7 @@ namespace ObmeRix.Data
         public GameMasks TriggerAttackerLayer;
         public CharacterTypes[] TriggerTargetCharacters = new CharacterTypes[1];
         public CharacterTypes[] TriggerAttackerCharacters = new CharacterTypes[1];
-        public CurrencyTypes TriggerCurrency;
+        public CurrencyNames TriggerCurrency;
 
         //==========
         // 조건 (Condition)

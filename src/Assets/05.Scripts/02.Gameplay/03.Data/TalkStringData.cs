@@ -4,6 +4,7 @@ namespace ObmeRix.Data
 {
     /// <summary>
     /// NPC 대화 문자열. 같은 조건(NPC, 스테이지, 튜토리얼, 완료 여부, 호감도)의 대화는 테이블 순서대로 이어집니다.
+    /// 호감도는 그 호감도부터 쓰는 대화입니다. (가장 높은 호감도의 대화를 씁니다.)
     /// </summary>
     [Serializable]
     public class TalkStringData : IData<int>
@@ -13,7 +14,7 @@ namespace ObmeRix.Data
         public StageNames Stage;                        // None : 모든 스테이지
         public TutorialNames Tutorial;
         public bool IsComplete;
-        public int Affinity;
+        public int Affinity;                            // 이 호감도 이상에서 쓰는 대화
 
         public SpeakerNames Speaker;
         public int BubblePointIndex;                    // 말풍선이 따라가는 대상 순서
@@ -37,7 +38,7 @@ namespace ObmeRix.Data
 
         public bool Check(NpcNames npc, StageNames stage, TutorialNames tutorial, bool isComplete, int affinity)
         {
-            if (Npc != npc || Tutorial != tutorial || IsComplete != isComplete || Affinity != affinity)
+            if (Npc != npc || Tutorial != tutorial || IsComplete != isComplete || Affinity > affinity)
             {
                 return false;
             }
