@@ -83,9 +83,7 @@ namespace ObmeRix
                     return Vector2.zero;
                 }
 
-                Vector2 velocity = _data.ForceVelocity;
-                velocity.x = Mathf.Abs(velocity.x) * (FacingRight ? 1f : -1f);
-                return velocity;
+                return VectorEx.ApplyFacingRight(_data.ForceVelocity, FacingRight);
             }
         }
 

@@ -580,13 +580,11 @@ namespace ObmeRix
 
             _isFollowCompleted = false;
 
-            Vector2 direction = new Vector2(offset.x, offset.y).normalized;
             if (IsFlying == false)
             {
-                direction.x = Mathf.Sign(offset.x);
-                direction.y = input.y;
+                return new Vector2(Mathf.Sign(offset.x), input.y);
             }
-            return direction;
+            return VectorEx.Normalize(new Vector2(offset.x, offset.y));
         }
 
         private void ResetFollowing()
