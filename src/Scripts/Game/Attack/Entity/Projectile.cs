@@ -1,4 +1,3 @@
-using System;
 using System.Collections.Generic;
 using Lean.Pool;
 using ObmeRix.Data;
@@ -508,9 +507,9 @@ namespace ObmeRix
         /// </summary>
         public void SetPhysicsMotion(bool facingRight)
         {
-            float radian = PhysicsAngle * (MathF.PI / 180f);
-            float x = MathF.Cos(radian) * Speed;
-            float y = MathF.Sin(radian) * Speed;
+            float radian = PhysicsAngle * Mathf.Deg2Rad;
+            float x = Mathf.Cos(radian) * Speed;
+            float y = Mathf.Sin(radian) * Speed;
 
             _velocity = new Vector3(facingRight ? x : -x, y);
             _direction = VectorEx.Normalize(_velocity);
@@ -769,17 +768,9 @@ namespace ObmeRix
                 return;
             }
 
-            float current = MathF.Atan2(_direction.y, _direction.x) * (180f / MathF.PI);
-            float target = MathF.Atan2(toTarget.y, toTarget.x) * (180f / MathF.PI);
-            float delta = target - current;
-            while (delta > 180f)
-            {
-                delta -= 360f;
-            }
-            while (delta < -180f)
-            {
-                delta += 360f;
-            }
+            float current = Mathf.Atan2(_direction.y, _direction.x) * Mathf.Rad2Deg;
+            float target = Mathf.Atan2(toTarget.y, toTarget.x) * Mathf.Rad2Deg;
+            float delta = Mathf.DeltaAngle(current, target);
 
             float maxDelta = HomingAngularSpeed * deltaTime;
             delta = Mathf.Clamp(delta, -maxDelta, maxDelta);
@@ -847,9 +838,9 @@ namespace ObmeRix
 
         private static Vector3 Rotate(Vector3 vector, float degree)
         {
-            float radian = degree * (MathF.PI / 180f);
-            float cos = MathF.Cos(radian);
-            float sin = MathF.Sin(radian);
+            float radian = degree * Mathf.Deg2Rad;
+            float cos = Mathf.Cos(radian);
+            float sin = Mathf.Sin(radian);
             return new Vector3(vector.x * cos - vector.y * sin, vector.x * sin + vector.y * cos);
         }
 
