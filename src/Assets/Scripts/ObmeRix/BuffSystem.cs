@@ -1427,7 +1427,7 @@ namespace ObmeRix
             {
                 if (buffState.Name != States[i].Name)
                 {
-                    if (States[i].NoWeaponType != BuffNoWeapon.None)
+                    if (States[i].NoWeaponType != NoWeaponTypes.HaveWeapon)
                     {
                         States[i].ApplyNoWeaponType(Owner.characterRenderer);
                         return;

@@ -89,19 +89,19 @@ namespace ObmeRix.Develop
 
         private void Heal(int value)
         {
-            GameCharacter player = CharacterManager.playerCharacter;
+            Character player = CharacterManager.playerCharacter;
             player.MyVital.HealHealth(value);
         }
 
         private void Recharge(int value)
         {
-            GameCharacter player = CharacterManager.playerCharacter;
+            Character player = CharacterManager.playerCharacter;
             player.MyVital.ReChargeBarrier(value);
         }
 
         private void Damage(int value)
         {
-            GameCharacter player = CharacterManager.playerCharacter;
+            Character player = CharacterManager.playerCharacter;
             XDamage damage = new XDamage();
 
             damage.SetHitmark(HitmarkNames.Suicide);
@@ -117,13 +117,13 @@ namespace ObmeRix.Develop
 
         private void RecoveryMana(int value)
         {
-            GameCharacter player = CharacterManager.playerCharacter;
+            Character player = CharacterManager.playerCharacter;
             player.MyVital.RecoveryMana(value);
         }
 
         private void UseMana(int value)
         {
-            GameCharacter player = CharacterManager.playerCharacter;
+            Character player = CharacterManager.playerCharacter;
             if (player.MyVital.mana.TryUse(value))
             {
                 player.MyVital.mana.Use(value);

@@ -32,7 +32,7 @@ namespace ObmeRix.Develop
                 return;
             }
 
-            GameCharacter playerCharacter = CharacterManager.playerCharacter;
+            Character playerCharacter = CharacterManager.playerCharacter;
             if (playerCharacter == null)
             {
                 return;
@@ -69,7 +69,7 @@ namespace ObmeRix.Develop
 
         protected void RefreshString()
         {
-            GameCharacter playerCharacter = CharacterManager.playerCharacter;
+            Character playerCharacter = CharacterManager.playerCharacter;
             if (playerCharacter == null)
             {
                 return;

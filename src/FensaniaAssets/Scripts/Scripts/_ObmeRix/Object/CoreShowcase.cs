@@ -244,7 +244,7 @@ namespace ObmeRix {
         }
 
         private void PlayGainCoreAnimation() {
-            CharacterBase character = CharacterManager.playerCharacter;
+            Character character = CharacterManager.playerCharacter;
             if ( character != null ) {
                 character.characterAnimator.AnimationGainCore();
 

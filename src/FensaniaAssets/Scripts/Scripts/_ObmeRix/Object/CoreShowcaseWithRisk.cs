@@ -181,7 +181,7 @@ namespace ObmeRix {
         }
 
         private void PlayGainCoreAnimation() {
-            CharacterBase character = CharacterManager.playerCharacter;
+            Character character = CharacterManager.playerCharacter;
             if ( character != null ) {
                 character.characterAnimator.AnimationGainCore();
                 character.FXController.SpawnFXWithIndex(CharacterFXTypes.GetCore, CoreType.Enum32ToInt() - 1);
