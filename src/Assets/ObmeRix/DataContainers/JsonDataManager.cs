@@ -19,6 +19,7 @@ namespace ObmeRix.Data
         private static Table<int, ColorData> _colors;
         private static Table<int, CoreData> _cores;
         private static Table<int, DroneData> _drones;
+        private static Table<int, DropObjectData> _dropObjects;
         private static Table<int, ForceVelocityData> _forceVelocities;
         private static Table<int, GachaData> _gachas;
         private static Table<int, GameConstantData> _gameConstants;
@@ -420,6 +421,21 @@ namespace ObmeRix.Data
         }
 
         #endregion 드론
+
+        #region 드랍 오브젝트
+
+        private static Table<int, DropObjectData> DropObjects
+        {
+            get { return Load(ref _dropObjects, "DropObject"); }
+        }
+
+        public static DropObjectData FindDropObjectDataClone(DropObjectNames dropObjectName)
+        {
+            DropObjectData data = Find(DropObjects, dropObjectName.Enum32ToInt(), dropObjectName.ToString());
+            return (data != null) ? data.Clone() : new DropObjectData();
+        }
+
+        #endregion 드랍 오브젝트
 
         #region 힘 속도 (Force Velocity)
 
