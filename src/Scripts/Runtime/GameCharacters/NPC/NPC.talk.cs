@@ -96,7 +96,7 @@ namespace ObmeRix
 
             GameOption.LockCharacterInput();
 
-            SpeechBubble spawned;
+            UISpeechBubble spawned;
             StageNames currentStageName = GameApp.data.stage.CurrentStageName;
 
             if (CheckCompleteTutorial() == false)

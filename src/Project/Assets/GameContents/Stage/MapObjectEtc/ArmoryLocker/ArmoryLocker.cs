@@ -179,7 +179,7 @@ namespace ObmeRix
 
         private void PlayOperateSFX()
         {
-            XAudioClip xAudioClip = ResourcesManager.LoadClip(OperateSFX);
+            AudioClip xAudioClip = ResourcesManager.LoadClip(OperateSFX);
             AudioManager.PlaySFXOneShot(xAudioClip, position);
         }
 

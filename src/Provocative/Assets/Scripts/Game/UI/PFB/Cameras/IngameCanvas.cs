@@ -40,14 +40,14 @@ namespace ObmeRix.UI
         protected override void RegisterGlobalEvent()
         {
             base.RegisterGlobalEvent();
-            GlobalEvent<Setting.CoreTypes>.Register(GlobalEventType.CORE_SHOWCASE_OPERATE, CreateCoreTransition);
+            GlobalEvent<CoreTypes>.Register(GlobalEventType.CORE_SHOWCASE_OPERATE, CreateCoreTransition);
             GlobalEvent<GearNames, int>.Register(GlobalEventType.UI_GEAR_NOTICE_OPEN, CreateGearNotice);
         }
 
         protected override void UnregisterGlobalEvent()
         {
             base.UnregisterGlobalEvent();
-            GlobalEvent<Setting.CoreTypes>.Unregister(GlobalEventType.CORE_SHOWCASE_OPERATE, CreateCoreTransition);
+            GlobalEvent<CoreTypes>.Unregister(GlobalEventType.CORE_SHOWCASE_OPERATE, CreateCoreTransition);
             GlobalEvent<GearNames, int>.Unregister(GlobalEventType.UI_GEAR_NOTICE_OPEN, CreateGearNotice);
         }
         #endregion
