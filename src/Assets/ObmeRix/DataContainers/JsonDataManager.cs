@@ -11,6 +11,7 @@ namespace ObmeRix.Data
     public static class JsonDataManager
     {
         private const string kTablePathFormat = "Data/{0}";
+        private const string kNoneName = "None";
 
         private static Table<int, BuffData> _buffs;
         private static Table<int, CharacterData> _characters;
@@ -18,6 +19,7 @@ namespace ObmeRix.Data
         private static Table<int, ColorData> _colors;
         private static Table<int, CoreData> _cores;
         private static Table<int, DroneData> _drones;
+        private static Table<int, DropObjectData> _dropObjects;
         private static Table<int, ForceVelocityData> _forceVelocities;
         private static Table<int, GachaData> _gachas;
         private static Table<int, GameConstantData> _gameConstants;
@@ -114,11 +116,11 @@ namespace ObmeRix.Data
         }
 
         /// <summary>
-        /// 데이터를 찾습니다. 없다면 오류를 출력합니다. (0 또는 None 은 찾지 않습니다.)
+        /// 데이터를 찾습니다. 없다면 오류를 출력합니다. (이름이 None 인 데이터는 찾지 않습니다.)
         /// </summary>
         private static T Find<T>(Table<int, T> table, int tid, string name) where T : class, IData<int>
         {
-            if (tid == 0)
+            if (name == kNoneName)
             {
                 return null;
             }
@@ -420,6 +422,21 @@ namespace ObmeRix.Data
 
         #endregion 드론
 
+        #region 드랍 오브젝트
+
+        private static Table<int, DropObjectData> DropObjects
+        {
+            get { return Load(ref _dropObjects, "DropObject"); }
+        }
+
+        public static DropObjectData FindDropObjectDataClone(DropObjectNames dropObjectName)
+        {
+            DropObjectData data = Find(DropObjects, dropObjectName.Enum32ToInt(), dropObjectName.ToString());
+            return (data != null) ? data.Clone() : new DropObjectData();
+        }
+
+        #endregion 드랍 오브젝트
+
         #region 힘 속도 (Force Velocity)
 
         private static Table<int, ForceVelocityData> ForceVelocities
@@ -641,15 +658,24 @@ namespace ObmeRix.Data
         }
 
         /// <summary>
-        /// 조건에 맞는 대화 문자열 목록 (대화 순서)
+        /// 조건에 맞는 대화 문자열 목록 (대화 순서). 호감도는 조건에 맞는 가장 높은 호감도의 대화.
         /// </summary>
         public static TalkStringData[] FindTalkStringDataClone(NpcNames npcName, StageNames stageName, TutorialNames tutorialName, bool isComplete, int affinity)
         {
-            List<TalkStringData> result = new List<TalkStringData>();
             List<TalkStringData> rows = TalkStrings.Rows;
+            int talkAffinity = -1;
             for (int i = 0; i < rows.Count; i++)
             {
                 if (rows[i].Check(npcName, stageName, tutorialName, isComplete, affinity))
+                {
+                    talkAffinity = System.Math.Max(talkAffinity, rows[i].Affinity);
+                }
+            }
+
+            List<TalkStringData> result = new List<TalkStringData>();
+            for (int i = 0; i < rows.Count; i++)
+            {
+                if (rows[i].Affinity == talkAffinity && rows[i].Check(npcName, stageName, tutorialName, isComplete, affinity))
                 {
                     result.Add(rows[i].Clone());
                 }

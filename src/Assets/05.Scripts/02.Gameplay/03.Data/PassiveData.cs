@@ -34,7 +34,7 @@ namespace ObmeRix.Data
         public GameMasks TriggerAttackerLayer;
         public CharacterTypes[] TriggerTargetCharacters = new CharacterTypes[1];
         public CharacterTypes[] TriggerAttackerCharacters = new CharacterTypes[1];
-        public CurrencyTypes TriggerCurrency;
+        public CurrencyNames TriggerCurrency;
 
         //==========
         // 조건 (Condition)
@@ -98,7 +98,7 @@ namespace ObmeRix.Data
         public string DamageFX;
 
         // 드랍 오브젝트
-        public DropObjectTypes DropObjectType;
+        public DropObjectTypes DropObjectType = DropObjectTypes.None;
         public int DropObjectCount;
         public int DropObjectAddCount;                  // 레벨 당 개수
         public float DropObjectValue;
