@@ -47,8 +47,8 @@ namespace ObmeRix.Develop
                 WeaponData[] weaponDatas = JsonDataManager.GetCharacterWeaponDatasClone(CurrentCharacterTID);
                 for (int i = 1; i < weaponDatas.Length; i++)
                 {
-                    string name = weaponDatas[i].Name;
-                    name = StringGetter.GetWeaponName(name);
+                    string name = weaponDatas[i].Name.ToString();
+                    name = StringGetter.GetWeaponName(weaponDatas[i].Name);
                     weaponString.Add(name);
                 }
             }

@@ -167,7 +167,7 @@ namespace ObmeRix.UI
             }
 
             // 유저 정보에 해당 핵심 타이플이 등록되어 있을 경우 minValue, midValue값 추가 작업
-            XCore core = GameApp.data.core.Find(_coreName);
+            Data.XCore core = GameApp.data.core.Find(_coreName);
             CoreData coreData = Data.JsonDataManager.FindCoreDataClone(_coreName);
             if (core.Level >= coreData.MaxLevel)
             {

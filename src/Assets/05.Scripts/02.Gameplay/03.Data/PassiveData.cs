@@ -8,6 +8,7 @@ namespace ObmeRix.Data
     {
         public int TID;
         public PassiveNames Name;
+        public CharacterTypes OwnerType;                // 패시브를 가지는 캐릭터 종류
         public WeaponNames Weapon;
         public GearNames Gear;
         public PassiveTargetTypes TargetType;

@@ -220,7 +220,7 @@ namespace ObmeRix
             // 경고 : 출력 장리 레벨 최대치 도달
             if (GameApp.data.gear.ContainsKey(OutputGearName))
             {
-                XGearData gearData = JsonDataManager.FindGearDataClone(OutputGearName);
+                GearData gearData = JsonDataManager.FindGearDataClone(OutputGearName);
                 if (gearData.CheckMaxLevel())
                 {
                     SpawnWarningFloatyText();

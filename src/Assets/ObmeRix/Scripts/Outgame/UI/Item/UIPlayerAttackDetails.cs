@@ -233,7 +233,7 @@ namespace ObmeRix.UI
 
         private void SetSubWeaponDetails()
         {
-            XCore core = GameApp.data.core.Find(CoreAttackMethods.SubWeapon);
+            Data.XCore core = GameApp.data.core.Find(CoreAttackMethods.SubWeapon);
             if (core == null || core.TID == 0)
             {
                 stringBuilder.AppendLine(GetCommandName(CommandNames.SubWeapon));
@@ -324,7 +324,7 @@ namespace ObmeRix.UI
                     }
                     else
                     {
-                        CharacterData records = JsonDataManager.FindCharacterDataClone(GameApp.data.character.CurrentCharacterTID);
+                        Data.CharacterData records = Data.JsonDataManager.FindCharacterDataClone(GameApp.data.character.CurrentCharacterTID);
                         weaponString = records.Weapons[0].ToLowerString();
                     }
                 }
