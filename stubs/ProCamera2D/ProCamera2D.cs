@@ -2,7 +2,7 @@
 // Kept as state, nothing is drawn: each LateUpdate it moves its transform (x, y) towards the weighted middle of its
 // camera targets plus its offsets (fractions of half the view), smoothed per axis, kept inside the boundaries a
 // ProCamera2DTriggerBoundaries set; then it adds this frame's influences (a shake) and eases the camera's size
-// towards the zoom a ProCamera2DTriggerZoom asked for.
+// towards the zoom a ProCamera2DTriggerZoom asked for (a multiplier works on the size the game last gave the camera).
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
@@ -26,8 +26,8 @@ namespace Com.LuisPedroFonseca.ProCamera2D
 
         public Camera GameCamera;
 
-        // The camera's size when it started; a zoom multiplier is taken from it.
-        internal float StartSize;
+        // The camera's size as the game last set it (not as a zoom did); a zoom multiplier is taken from it.
+        internal float BaseSize;
 
         private readonly List<Vector2> influences = new List<Vector2>();
         private Vector2 appliedInfluence;
@@ -37,8 +37,10 @@ namespace Com.LuisPedroFonseca.ProCamera2D
         private float leftBoundary, rightBoundary, topBoundary, bottomBoundary;
 
         private bool zooming;
-        private float targetSize;
+        private float zoom;
+        private bool zoomAsMultiplier;
         private float zoomSmoothness;
+        private float writtenSize = -1f;
 
         private void Awake()
         {
@@ -47,7 +49,7 @@ namespace Com.LuisPedroFonseca.ProCamera2D
             {
                 GameCamera = GetComponent<Camera>();
             }
-            StartSize = GameCamera != null ? GameCamera.orthographicSize : 0f;
+            BaseSize = GameCamera != null ? GameCamera.orthographicSize : 0f;
         }
 
         public CameraTarget AddCameraTarget(Transform targetTransform, float targetInfluenceH = 1f, float targetInfluenceV = 1f, float duration = 0f, Vector2 targetOffset = default(Vector2))
@@ -121,10 +123,12 @@ namespace Com.LuisPedroFonseca.ProCamera2D
             bottomBoundary = bottom;
         }
 
-        internal void ZoomTo(float size, float smoothness)
+        // Eases the camera's size to zoom: the base size divided by it (asMultiplier), or zoom itself.
+        internal void ZoomTo(float zoom, bool asMultiplier, float smoothness)
         {
             zooming = true;
-            targetSize = size;
+            this.zoom = zoom;
+            zoomAsMultiplier = asMultiplier;
             zoomSmoothness = smoothness;
         }
 
@@ -199,14 +203,26 @@ namespace Com.LuisPedroFonseca.ProCamera2D
             position.y += influence.y;
             transform.position = position;
 
-            if (zooming && GameCamera != null)
+            if (GameCamera == null)
             {
-                GameCamera.orthographicSize = Approach(GameCamera.orthographicSize, targetSize, zoomSmoothness, deltaTime);
-                if (Mathf.Abs(GameCamera.orthographicSize - targetSize) < 0.001f)
+                return;
+            }
+            float size = GameCamera.orthographicSize;
+            if (size != writtenSize)
+            {
+                BaseSize = size;
+            }
+            if (zooming)
+            {
+                float targetSize = zoomAsMultiplier ? (zoom != 0f ? BaseSize / zoom : BaseSize) : zoom;
+                size = Approach(size, targetSize, zoomSmoothness, deltaTime);
+                if (Mathf.Abs(size - targetSize) < 0.001f)
                 {
-                    GameCamera.orthographicSize = targetSize;
+                    size = targetSize;
                     zooming = false;
                 }
+                GameCamera.orthographicSize = size;
+                writtenSize = size;
             }
         }
 

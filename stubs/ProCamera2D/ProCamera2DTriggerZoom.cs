@@ -1,6 +1,6 @@
 // Stands in for ProCamera2D (Luis Pedro Fonseca): Com.LuisPedroFonseca.ProCamera2D.ProCamera2DTriggerZoom.
-// Entered, it zooms the camera to TargetZoom (a multiplier of the camera's starting size, or a size); exited,
-// it gives the starting size back if ResetSizeOnExit.
+// Entered, it zooms the camera to TargetZoom (with SetSizeAsMultiplier, the camera's size divided by it; else the
+// size itself), with the trigger's settings at that moment; exited, it gives the size back if ResetSizeOnExit.
 namespace Com.LuisPedroFonseca.ProCamera2D
 {
     public class ProCamera2DTriggerZoom : BaseTrigger
@@ -20,8 +20,7 @@ namespace Com.LuisPedroFonseca.ProCamera2D
             {
                 return;
             }
-            float size = SetSizeAsMultiplier ? camera.StartSize / TargetZoom : TargetZoom;
-            camera.ZoomTo(size, ZoomSmoothness);
+            camera.ZoomTo(TargetZoom, SetSizeAsMultiplier, ZoomSmoothness);
         }
 
         protected override void ExitedTrigger()
@@ -33,7 +32,7 @@ namespace Com.LuisPedroFonseca.ProCamera2D
             {
                 return;
             }
-            camera.ZoomTo(camera.StartSize, ResetSizeSmoothness);
+            camera.ZoomTo(1f, true, ResetSizeSmoothness);
         }
     }
 }
