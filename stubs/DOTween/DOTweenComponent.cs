@@ -23,5 +23,14 @@ namespace DG.Tweening.Core
         {
             TweenManager.Update(Time.deltaTime);
         }
+
+        // Without its driver no tween can go on: they all go with it (the engine being torn down).
+        private void OnDestroy()
+        {
+            if (ReferenceEquals(instance, this))
+            {
+                TweenManager.KillAll();
+            }
+        }
     }
 }

@@ -136,6 +136,15 @@ namespace DG.Tweening.Core
             return count;
         }
 
+        internal static void KillAll()
+        {
+            for (int i = 0; i < activeTweens.Count; i++)
+            {
+                Despawn(activeTweens[i]);
+            }
+            activeTweens.Clear();
+        }
+
         private static void Despawn(Tween t)
         {
             t.active = false;
