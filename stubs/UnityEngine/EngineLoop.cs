@@ -183,7 +183,6 @@ namespace UnityEngine
                 foreach (Component c in go.m_Components.ToArray())
                 {
                     if (c.m_Destroyed || !type.IsInstanceOfType(c)) continue;
-                    if (!includeInactive && c is Behaviour b && !b.enabled && !(c is Transform)) continue;
                     yield return c;
                 }
             }

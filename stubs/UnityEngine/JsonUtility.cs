@@ -24,7 +24,7 @@ namespace UnityEngine
         {
             if (string.IsNullOrEmpty(json)) return null;
             if (typeof(Object).IsAssignableFrom(type)) throw new ArgumentException("Cannot deserialize JSON to new instances of type '" + type.Name + ".'");
-            object result = Activator.CreateInstance(type, true);
+            object result = UnitySerialization.CreateInstance(type);
             JsonConvert.PopulateObject(json, result, Settings);
             return result;
         }

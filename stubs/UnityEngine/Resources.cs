@@ -11,11 +11,13 @@
 //                          is never live; Instantiate makes live copies, as in Unity
 //   a Component type       the component of that type on the root of the prefab at <path>
 //   other engine assets    (Sprite, AudioClip, Material, Texture2D, Font, RuntimeAnimatorController...):
-//                          <path>.json filled into a new one if that file exists, else a blank placeholder
-//                          named after the last part of the path (the art is not here)
+//                          <path>.asset.json filled into a new one if that file exists (e.g. the parameters
+//                          and states of an animator controller, the length of a clip), else a blank
+//                          placeholder named after the last part of the path (the art is not here)
 //   missing data           null
 // The same path and type give the same object each time. LoadAll<T>(folder) loads every file under
-// the folder (and its subfolders) that loads as T.
+// the folder (and its subfolders) that loads as T (for engine assets: any file that is not JSON data,
+// e.g. an art file's name, and *.asset.json).
 //
 // Prefab description (<path>.prefab.json), a GameObject tree:
 //   {
@@ -144,8 +146,8 @@ namespace UnityEngine
                 if (FindFile(path, ".prefab.json") != null) return Load(path, typeof(GameObject));
                 return Load(path, typeof(TextAsset));
             }
-            string json = FindFile(path, ".json");
-            if (json != null) return LoadData(json, type, NameOf(path));
+            string description = FindFile(path, ".asset.json");
+            if (description != null) return LoadData(description, type, NameOf(path));
             if (type.IsAbstract) return null;
             return Placeholder(type, NameOf(path));
         }
@@ -237,6 +239,7 @@ namespace UnityEngine
         static string StripExtension(string rel)
         {
             if (rel.EndsWith(".prefab.json")) return rel.Substring(0, rel.Length - ".prefab.json".Length);
+            if (rel.EndsWith(".asset.json")) return rel.Substring(0, rel.Length - ".asset.json".Length);
             int dot = rel.LastIndexOf('.');
             int slash = rel.LastIndexOf('/');
             return dot > slash ? rel.Substring(0, dot) : rel;
@@ -245,9 +248,12 @@ namespace UnityEngine
         static bool IsCandidate(string rel, Type type)
         {
             bool prefab = rel.EndsWith(".prefab.json");
+            bool asset = rel.EndsWith(".asset.json");
+            bool data = !prefab && !asset && Array.Exists(s_TextExtensions, e => rel.EndsWith(e));
+            if (type == typeof(Object)) return true;
             if (type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type)) return prefab;
-            if (prefab) return type == typeof(Object);
-            return true;
+            if (typeof(TextAsset).IsAssignableFrom(type) || typeof(ScriptableObject).IsAssignableFrom(type)) return data;
+            return asset || (!prefab && !rel.EndsWith(".json"));
         }
 
         // ---- prefabs ----

@@ -104,12 +104,15 @@ namespace UnityEngine
             CopyFields(source, target, map, 0);
         }
 
+        // Unity tells a receiver before its fields are read and after they are written.
         static void CopyFields(object source, object target, IDictionary<Object, Object> map, int depth)
         {
+            if (source is ISerializationCallbackReceiver before) before.OnBeforeSerialize();
             foreach (FieldInfo f in SerializedFields(source.GetType()))
             {
                 f.SetValue(target, CopyValue(f.GetValue(source), f.FieldType, map, depth));
             }
+            if (target is ISerializationCallbackReceiver after) after.OnAfterDeserialize();
         }
 
         static object CopyValue(object value, Type type, IDictionary<Object, Object> map, int depth)
