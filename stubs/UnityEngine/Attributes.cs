@@ -1,6 +1,7 @@
-// Stands in for Unity's script attributes: plain attribute classes. SerializeField and HideInInspector
-// are read by the stand-in's serialization (Instantiate, Resources, JsonUtility); RequireComponent by
-// AddComponent. The others only carry editor information.
+// Stands in for Unity's script attributes: plain attribute classes. SerializeField is read by the
+// stand-in's serialization (Instantiate, Resources, JsonUtility), RequireComponent by AddComponent;
+// the others (HideInInspector, Header, Space, Range, Tooltip, CreateAssetMenu, ContextMenu,
+// FormerlySerializedAs) only carry editor information.
 using System;
 
 namespace UnityEngine
