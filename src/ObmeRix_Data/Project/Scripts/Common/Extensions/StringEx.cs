@@ -61,7 +61,7 @@ namespace ObmeRix
         /// <summary>
         /// "A, B, C"
         /// </summary>
-        public static string GetString(string[] values)
+        public static string GetString<T>(this T[] values)
         {
             if (values == null)
             {

@@ -10,7 +10,7 @@ namespace ObmeRix
 		/// <summary>
 		/// 스폰 위치에 다른 콜라이더 박스가 있다면 다른 위치에서 스폰합니다
 		/// </summary>
-		public static Vector3 GetSpawnPosition(Vector3 spawnPosition, BoxCollider2D collider2D)
+		public static Vector3 GetSpawnPosition(this Vector3 spawnPosition, BoxCollider2D collider2D)
 		{
 			if (collider2D == null)
 			{
@@ -41,7 +41,7 @@ namespace ObmeRix
 			return m_Position;
 		}
 
-		public static Vector3 GetSpawnPosition(Vector3 spawnPosition, Vector2 randomAreaSize, BoxCollider2D collider2D)
+		public static Vector3 GetSpawnPosition(this Vector3 spawnPosition, Vector2 randomAreaSize, BoxCollider2D collider2D)
 		{
 			Vector3 m_Position = spawnPosition - (Vector3)collider2D.offset;
 			float m_MinX = m_Position.x - (randomAreaSize.x * 0.5f);

@@ -21,6 +21,9 @@ namespace ObmeRix
         /// </summary>
         public bool isStarted { get; private set; }
 
+        private bool _isPunchingPosition;
+        private Vector3 _punchPositionOrigin;
+
         #region Unity Messages
 
         private void Awake()
@@ -301,6 +304,33 @@ namespace ObmeRix
         public virtual void PunchScaleShort1Rewind()
         {
             transform.PunchScaleShort1Rewind(Vector3.one);
+        }
+
+        /// <summary>
+        /// 위치 펀치. 끝나면 펀치를 시작하기 전 위치로 되돌립니다. (펀치 중에 다시 불러도 처음 위치)
+        /// </summary>
+        public void PunchPosition1Rewind()
+        {
+            if (!_isPunchingPosition)
+            {
+                _punchPositionOrigin = transform.localPosition;
+                _isPunchingPosition = true;
+            }
+
+            RectTransform rect = rectTransform;
+            if (rect != null)
+            {
+                rect.PunchPosition1Rewind(_punchPositionOrigin, OnPunchPositionCompleted);
+            }
+            else
+            {
+                transform.PunchPosition1Rewind(_punchPositionOrigin, OnPunchPositionCompleted);
+            }
+        }
+
+        private void OnPunchPositionCompleted()
+        {
+            _isPunchingPosition = false;
         }
 
         public void PunchScale2RewindWithCustomTarget(Transform target)

@@ -67,7 +67,7 @@ namespace ObmeRix
                 : new Vector2(-Mathf.Abs(vector.x), vector.y);
         }
 
-        public static Vector3 ApplyFacingRight(Vector3 vector, bool facingRight)
+        public static Vector3 ApplyFacingRight(this Vector3 vector, bool facingRight)
         {
             return facingRight
                 ? new Vector3(Mathf.Abs(vector.x), vector.y)
