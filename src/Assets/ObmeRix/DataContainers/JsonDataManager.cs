@@ -194,7 +194,7 @@ namespace ObmeRix.Data
         }
 
         /// <summary>
-        /// 캐릭터의 모든 특성 데이터
+        /// 캐릭터의 모든 특성 데이터 (그 캐릭터의 특성과 모든 캐릭터가 함께 쓰는 특성(Character None))
         /// </summary>
         public static CharacterTraitData[] GetCharacterTraitDatasClone(int characterTID)
         {
@@ -203,7 +203,7 @@ namespace ObmeRix.Data
             List<CharacterTraitData> rows = CharacterTraits.Rows;
             for (int i = 0; i < rows.Count; i++)
             {
-                if (rows[i].Character == characterName)
+                if (rows[i].Character == characterName || rows[i].Character == CharacterNames.None)
                 {
                     result.Add(rows[i].Clone());
                 }
