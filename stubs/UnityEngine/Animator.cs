@@ -15,11 +15,9 @@ namespace UnityEngine
     {
         internal int m_ShortNameHash;
         internal int m_FullPathHash;
-        internal int m_TagHash;
         internal float m_NormalizedTime;
         internal float m_Length;
         internal float m_Speed;
-        internal bool m_Loop;
 
         public bool IsName(string name)
         {
@@ -27,24 +25,16 @@ namespace UnityEngine
             return hash == m_ShortNameHash || hash == m_FullPathHash;
         }
 
-        public bool IsTag(string tag) { return Animator.StringToHash(tag) == m_TagHash; }
-
         public int shortNameHash { get { return m_ShortNameHash; } }
-        public int fullPathHash { get { return m_FullPathHash; } }
-        public int nameHash { get { return m_FullPathHash; } }
-        public int tagHash { get { return m_TagHash; } }
         public float normalizedTime { get { return m_NormalizedTime; } }
         public float length { get { return m_Length; } }
         public float speed { get { return m_Speed; } }
-        public float speedMultiplier { get { return 1f; } }
-        public bool loop { get { return m_Loop; } }
     }
 
     public class Animator : Behaviour
     {
         [SerializeField] RuntimeAnimatorController m_Controller;
         [SerializeField] float m_Speed = 1f;
-        [SerializeField] bool m_ApplyRootMotion;
 
         class Parameter
         {
@@ -79,9 +69,6 @@ namespace UnityEngine
         }
 
         public float speed { get { return m_Speed; } set { m_Speed = value; } }
-        public bool applyRootMotion { get { return m_ApplyRootMotion; } set { m_ApplyRootMotion = value; } }
-        public bool isInitialized { get { return gameObject != null && gameObject.activeInHierarchy; } }
-        public int layerCount { get { return 1; } }
 
         // ---- hashes ----
 
@@ -146,15 +133,6 @@ namespace UnityEngine
             return null;
         }
 
-        Parameter FindByHash(int id)
-        {
-            foreach (Parameter p in Parameters.Values)
-            {
-                if (StringToHash(p.Name) == id) return p;
-            }
-            return null;
-        }
-
         public AnimatorControllerParameter[] parameters
         {
             get
@@ -168,29 +146,17 @@ namespace UnityEngine
             }
         }
 
-        public int parameterCount { get { return Parameters.Count; } }
-
-        public AnimatorControllerParameter GetParameter(int index) { return parameters[index]; }
-
         public void SetTrigger(string name) { Parameter p = Find(name, AnimatorControllerParameterType.Trigger, true); if (p != null) p.Bool = true; }
-        public void SetTrigger(int id) { Parameter p = FindByHash(id); if (p != null) p.Bool = true; }
         public void ResetTrigger(string name) { Parameter p = Find(name, AnimatorControllerParameterType.Trigger, true); if (p != null) p.Bool = false; }
-        public void ResetTrigger(int id) { Parameter p = FindByHash(id); if (p != null) p.Bool = false; }
 
         public void SetBool(string name, bool value) { Parameter p = Find(name, AnimatorControllerParameterType.Bool, true); if (p != null) p.Bool = value; }
-        public void SetBool(int id, bool value) { Parameter p = FindByHash(id); if (p != null) p.Bool = value; }
         public bool GetBool(string name) { Parameter p = Find(name, AnimatorControllerParameterType.Bool, false); return p != null && p.Bool; }
-        public bool GetBool(int id) { Parameter p = FindByHash(id); return p != null && p.Bool; }
 
         public void SetFloat(string name, float value) { Parameter p = Find(name, AnimatorControllerParameterType.Float, true); if (p != null) p.Float = value; }
-        public void SetFloat(int id, float value) { Parameter p = FindByHash(id); if (p != null) p.Float = value; }
         public float GetFloat(string name) { Parameter p = Find(name, AnimatorControllerParameterType.Float, false); return p != null ? p.Float : 0f; }
-        public float GetFloat(int id) { Parameter p = FindByHash(id); return p != null ? p.Float : 0f; }
 
         public void SetInteger(string name, int value) { Parameter p = Find(name, AnimatorControllerParameterType.Int, true); if (p != null) p.Int = value; }
-        public void SetInteger(int id, int value) { Parameter p = FindByHash(id); if (p != null) p.Int = value; }
         public int GetInteger(string name) { Parameter p = Find(name, AnimatorControllerParameterType.Int, false); return p != null ? p.Int : 0; }
-        public int GetInteger(int id) { Parameter p = FindByHash(id); return p != null ? p.Int : 0; }
 
         // ---- states ----
 
@@ -216,25 +182,6 @@ namespace UnityEngine
             state.PendingNormalizedTime = normalizedTime;
         }
 
-        public void Play(int stateNameHash) { Play(stateNameHash, -1, float.NegativeInfinity); }
-        public void Play(int stateNameHash, int layer) { Play(stateNameHash, layer, float.NegativeInfinity); }
-
-        public void Play(int stateNameHash, int layer, float normalizedTime)
-        {
-            AnimatorStateDescription s = m_Controller != null ? m_Controller.FindState(stateNameHash) : null;
-            if (s == null)
-            {
-                Debug.LogWarning(string.Format("Animator.GotoState: State could not be found ({0})", stateNameHash));
-                return;
-            }
-            Play(s.name, layer, normalizedTime);
-        }
-
-        public bool HasState(int layerIndex, int stateID)
-        {
-            return m_Controller != null && m_Controller.FindState(stateID) != null;
-        }
-
         AnimatorStateDescription Describe(string stateName)
         {
             return m_Controller != null ? m_Controller.FindState(StringToHash(stateName)) : null;
@@ -249,15 +196,11 @@ namespace UnityEngine
             {
                 m_ShortNameHash = StringToHash(state.Name),
                 m_FullPathHash = StringToHash("Base Layer." + state.Name),
-                m_TagHash = StringToHash(d != null ? d.tag : ""),
                 m_NormalizedTime = state.Time / length,
                 m_Length = length,
-                m_Speed = 1f,
-                m_Loop = d != null && d.loop
+                m_Speed = 1f
             };
         }
-
-        public bool IsInTransition(int layerIndex) { return false; }
 
         // Called by EngineLoop once a frame, after Update: applies Play and advances the state time.
         internal void AnimatorUpdate(float deltaTime)

@@ -58,12 +58,6 @@ namespace UnityEngine
         Hungarian = 18
     }
 
-    public enum RuntimePlatform
-    {
-        WindowsPlayer = 2,
-        LinuxPlayer = 13
-    }
-
     public class Application
     {
         public delegate void LogCallback(string condition, string stackTrace, LogType type);
@@ -100,8 +94,6 @@ namespace UnityEngine
             }
         }
 
-        public static string dataPath { get { return AppContext.BaseDirectory.TrimEnd('/', '\\'); } }
-
         public static string version
         {
             get
@@ -123,8 +115,6 @@ namespace UnityEngine
         }
 
         public static bool isPlaying { get { return true; } }
-        public static bool isEditor { get { return false; } }
-        public static RuntimePlatform platform { get { return RuntimePlatform.LinuxPlayer; } }
 
         public static int targetFrameRate
         {
@@ -135,7 +125,5 @@ namespace UnityEngine
         public static void OpenURL(string url) { Debug.Log("OpenURL: " + url); }
 
         public static void Quit() { EngineLoop.QuitRequested = true; }
-
-        public static void Quit(int exitCode) { EngineLoop.QuitRequested = true; }
     }
 }

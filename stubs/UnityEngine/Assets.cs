@@ -21,53 +21,19 @@ namespace UnityEngine
 
     public sealed class Texture2D : Texture
     {
-        public Texture2D(int width, int height)
-        {
-            this.width = width;
-            this.height = height;
-        }
-
         Texture2D() { }
     }
 
     public sealed class Sprite : Object
     {
         [SerializeField] Rect m_Rect = new Rect(0f, 0f, 1f, 1f);
-        [SerializeField] Vector2 m_Pivot = new Vector2(0.5f, 0.5f);
-        [SerializeField] float m_PixelsPerUnit = 100f;
         [SerializeField] Texture2D m_Texture;
 
         Sprite() { }
 
         public Rect rect { get { return m_Rect; } }
-        public Vector2 pivot { get { return m_Pivot; } }
-        public float pixelsPerUnit { get { return m_PixelsPerUnit; } }
         public Texture2D texture { get { return m_Texture; } }
 
-        public Bounds bounds
-        {
-            get
-            {
-                Vector2 size = m_Rect.size / m_PixelsPerUnit;
-                Vector2 center = Vector2.Scale(new Vector2(0.5f, 0.5f) - m_Pivot, size);
-                return new Bounds(center, size);
-            }
-        }
-
-        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot)
-        {
-            return Create(texture, rect, pivot, 100f);
-        }
-
-        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit)
-        {
-            Sprite sprite = new Sprite();
-            sprite.m_Texture = texture;
-            sprite.m_Rect = rect;
-            sprite.m_Pivot = new Vector2(rect.width != 0f ? pivot.x : 0.5f, rect.height != 0f ? pivot.y : 0.5f);
-            sprite.m_PixelsPerUnit = pixelsPerUnit;
-            return sprite;
-        }
     }
 
     public sealed class AudioClip : Object
@@ -82,7 +48,6 @@ namespace UnityEngine
     public sealed class Font : Object
     {
         public Font() { }
-        public Font(string name) { this.name = name; }
     }
 
     public sealed class Shader : Object
@@ -147,14 +112,12 @@ namespace UnityEngine
         public bool defaultBool { get { return m_DefaultBool; } set { m_DefaultBool = value; } }
     }
 
-    // A state of an animator controller as the stand-in knows it: its name, clip length and looping.
+    // A state of an animator controller as the stand-in knows it: its name and clip length.
     [Serializable]
     public class AnimatorStateDescription
     {
         public string name = "";
         public float length = 1f;
-        public bool loop;
-        public string tag = "";
     }
 
     public class RuntimeAnimatorController : Object

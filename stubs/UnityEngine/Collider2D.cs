@@ -30,13 +30,6 @@ namespace UnityEngine
         // Takes part in physics: enabled on an active live object.
         internal bool IsActiveInPhysics { get { return isActiveAndEnabled; } }
 
-        public bool OverlapPoint(Vector2 point) { return GetWorldShape().Contains(point); }
-
-        public bool IsTouching(Collider2D collider)
-        {
-            return collider != null && collider.IsActiveInPhysics && IsActiveInPhysics && GetWorldShape().Overlaps(collider.GetWorldShape());
-        }
-
         internal virtual Shape2D GetWorldShape() { return Shape2D.Circle(transform.TransformPoint(m_Offset), 0f); }
     }
 

@@ -1,5 +1,5 @@
 // Stands in for Unity's UnityEngine.Debug: log calls are written to the console, one line each with a
-// prefix per type ("[Log]", "[Warning]", "[Error]", "[Exception]", "[Assert]"), and raise
+// prefix per type ("[Log]", "[Warning]", "[Error]", "[Exception]"), and raise
 // Application.logMessageReceived. DrawLine/DrawRay draw nothing (there is no scene view).
 using System;
 
@@ -16,15 +16,12 @@ namespace UnityEngine
 
     public class Debug
     {
-        public static bool isDebugBuild { get { return true; } }
-
         internal static void Write(LogType type, string message, string stackTrace)
         {
             string prefix;
             switch (type)
             {
                 case LogType.Error: prefix = "[Error] "; break;
-                case LogType.Assert: prefix = "[Assert] "; break;
                 case LogType.Warning: prefix = "[Warning] "; break;
                 case LogType.Exception: prefix = "[Exception] "; break;
                 default: prefix = "[Log] "; break;
@@ -36,34 +33,18 @@ namespace UnityEngine
         static string Text(object message) { return message == null ? "Null" : message.ToString(); }
 
         public static void Log(object message) { Write(LogType.Log, Text(message), null); }
-        public static void Log(object message, Object context) { Write(LogType.Log, Text(message), null); }
         public static void LogFormat(string format, params object[] args) { Write(LogType.Log, string.Format(format, args), null); }
-        public static void LogFormat(Object context, string format, params object[] args) { Write(LogType.Log, string.Format(format, args), null); }
 
         public static void LogWarning(object message) { Write(LogType.Warning, Text(message), null); }
-        public static void LogWarning(object message, Object context) { Write(LogType.Warning, Text(message), null); }
         public static void LogWarningFormat(string format, params object[] args) { Write(LogType.Warning, string.Format(format, args), null); }
-        public static void LogWarningFormat(Object context, string format, params object[] args) { Write(LogType.Warning, string.Format(format, args), null); }
 
         public static void LogError(object message) { Write(LogType.Error, Text(message), null); }
-        public static void LogError(object message, Object context) { Write(LogType.Error, Text(message), null); }
         public static void LogErrorFormat(string format, params object[] args) { Write(LogType.Error, string.Format(format, args), null); }
-        public static void LogErrorFormat(Object context, string format, params object[] args) { Write(LogType.Error, string.Format(format, args), null); }
 
         public static void LogException(Exception exception) { LogException(exception, null); }
         public static void LogException(Exception exception, Object context)
         {
             Write(LogType.Exception, exception.GetType().Name + ": " + exception.Message, exception.StackTrace);
-        }
-
-        public static void Assert(bool condition)
-        {
-            if (!condition) Write(LogType.Assert, "Assertion failed", null);
-        }
-
-        public static void Assert(bool condition, object message)
-        {
-            if (!condition) Write(LogType.Assert, Text(message), null);
         }
 
         public static void DrawLine(Vector3 start, Vector3 end) { }

@@ -1,9 +1,7 @@
 // Stands in for Unity's immediate-mode GUI (GUI, GUILayout, GUILayoutOption, GUIStyle, GUIStyleState,
-// GUISkin, GUIContent, TextAnchor, FontStyle, RectOffset): nothing is drawn and nobody clicks, so a
+// GUISkin, GUIContent, TextAnchor, FontStyle): nothing is drawn and nobody clicks, so a
 // Button answers false, a Toggle returns the value it was given, a slider its value, a scroll view its
-// position, a selection grid its selection.
-using System;
-
+// position, a selection grid its selection; Gizmos draw nothing.
 namespace UnityEngine
 {
     public enum TextAnchor
@@ -27,56 +25,22 @@ namespace UnityEngine
         BoldAndItalic = 3
     }
 
-    [Serializable]
-    public class RectOffset
-    {
-        public int left;
-        public int right;
-        public int top;
-        public int bottom;
-
-        public RectOffset() { }
-        public RectOffset(int left, int right, int top, int bottom)
-        {
-            this.left = left;
-            this.right = right;
-            this.top = top;
-            this.bottom = bottom;
-        }
-    }
-
     public class GUIContent
     {
         public string text = "";
         public string tooltip = "";
-        public Texture image;
 
-        public GUIContent() { }
-        public GUIContent(string text) { this.text = text; }
         public GUIContent(string text, string tooltip) { this.text = text; this.tooltip = tooltip; }
-        public GUIContent(Texture image) { this.image = image; }
     }
 
     public sealed class GUIStyleState
     {
         public Color textColor = Color.black;
-        public Texture2D background;
     }
 
     public sealed class GUIStyle
     {
         public GUIStyle() { }
-
-        public GUIStyle(GUIStyle other)
-        {
-            name = other.name;
-            alignment = other.alignment;
-            fontSize = other.fontSize;
-            fontStyle = other.fontStyle;
-            richText = other.richText;
-            wordWrap = other.wordWrap;
-            normal = new GUIStyleState { textColor = other.normal.textColor, background = other.normal.background };
-        }
 
         public string name { get; set; } = "";
         public TextAnchor alignment { get; set; } = TextAnchor.UpperLeft;
@@ -86,8 +50,6 @@ namespace UnityEngine
         public bool wordWrap { get; set; }
         public GUIStyleState normal { get; set; } = new GUIStyleState();
 
-        public static GUIStyle none { get { return new GUIStyle(); } }
-
         // A style named by a string is the skin's style of that name, as in Unity.
         public static implicit operator GUIStyle(string str) { return GUI.skin.GetStyle(str); }
     }
@@ -95,11 +57,6 @@ namespace UnityEngine
     public sealed class GUISkin : ScriptableObject
     {
         readonly System.Collections.Generic.Dictionary<string, GUIStyle> m_Styles = new System.Collections.Generic.Dictionary<string, GUIStyle>();
-
-        public GUIStyle label { get { return GetStyle("label"); } }
-        public GUIStyle button { get { return GetStyle("button"); } }
-        public GUIStyle box { get { return GetStyle("box"); } }
-        public GUIStyle window { get { return GetStyle("window"); } }
 
         public GUIStyle GetStyle(string styleName)
         {
@@ -129,10 +86,7 @@ namespace UnityEngine
     {
         static GUISkin s_Skin;
 
-        public static Color color { get; set; } = Color.white;
         public static Color contentColor { get; set; } = Color.white;
-        public static Color backgroundColor { get; set; } = Color.white;
-        public static bool enabled { get; set; } = true;
 
         public static GUISkin skin
         {
@@ -144,83 +98,51 @@ namespace UnityEngine
             set { s_Skin = value; }
         }
 
-        public delegate void WindowFunction(int id);
-
-        public static Rect Window(int id, Rect clientRect, WindowFunction func, string text) { return clientRect; }
-
         public static void DragWindow(Rect position) { }
-        public static void DragWindow() { }
-
-        public static void Label(Rect position, string text) { }
-        public static void Label(Rect position, string text, GUIStyle style) { }
-        public static bool Button(Rect position, string text) { return false; }
     }
 
     public class GUILayout
     {
         public static GUILayoutOption Width(float width) { return new GUILayoutOption("Width", width); }
         public static GUILayoutOption Height(float height) { return new GUILayoutOption("Height", height); }
-        public static GUILayoutOption MinWidth(float minWidth) { return new GUILayoutOption("MinWidth", minWidth); }
         public static GUILayoutOption MinHeight(float minHeight) { return new GUILayoutOption("MinHeight", minHeight); }
-        public static GUILayoutOption MaxWidth(float maxWidth) { return new GUILayoutOption("MaxWidth", maxWidth); }
-        public static GUILayoutOption MaxHeight(float maxHeight) { return new GUILayoutOption("MaxHeight", maxHeight); }
         public static GUILayoutOption ExpandWidth(bool expand) { return new GUILayoutOption("ExpandWidth", expand ? 1f : 0f); }
-        public static GUILayoutOption ExpandHeight(bool expand) { return new GUILayoutOption("ExpandHeight", expand ? 1f : 0f); }
 
         public static void BeginHorizontal(params GUILayoutOption[] options) { }
         public static void BeginHorizontal(GUIStyle style, params GUILayoutOption[] options) { }
-        public static void BeginHorizontal(string text, GUIStyle style, params GUILayoutOption[] options) { }
         public static void EndHorizontal() { }
         public static void BeginVertical(params GUILayoutOption[] options) { }
         public static void BeginVertical(GUIStyle style, params GUILayoutOption[] options) { }
-        public static void BeginVertical(string text, GUIStyle style, params GUILayoutOption[] options) { }
         public static void EndVertical() { }
 
         public static Vector2 BeginScrollView(Vector2 scrollPosition, params GUILayoutOption[] options) { return scrollPosition; }
         public static Vector2 BeginScrollView(Vector2 scrollPosition, bool showHorizontalScrollbar, bool showVerticalScrollbar, params GUILayoutOption[] options) { return scrollPosition; }
-        public static Vector2 BeginScrollView(Vector2 scrollPosition, GUIStyle style, params GUILayoutOption[] options) { return scrollPosition; }
         public static void EndScrollView() { }
 
         public static void Space(float pixels) { }
-        public static void FlexibleSpace() { }
 
         public static void Label(string text, params GUILayoutOption[] options) { }
         public static void Label(string text, GUIStyle style, params GUILayoutOption[] options) { }
-        public static void Label(GUIContent content, params GUILayoutOption[] options) { }
-        public static void Label(GUIContent content, GUIStyle style, params GUILayoutOption[] options) { }
-        public static void Label(Texture image, params GUILayoutOption[] options) { }
 
         public static bool Button(string text, params GUILayoutOption[] options) { return false; }
         public static bool Button(string text, GUIStyle style, params GUILayoutOption[] options) { return false; }
         public static bool Button(GUIContent content, params GUILayoutOption[] options) { return false; }
-        public static bool Button(GUIContent content, GUIStyle style, params GUILayoutOption[] options) { return false; }
 
         public static bool Toggle(bool value, string text, params GUILayoutOption[] options) { return value; }
         public static bool Toggle(bool value, string text, GUIStyle style, params GUILayoutOption[] options) { return value; }
         public static bool Toggle(bool value, GUIContent content, params GUILayoutOption[] options) { return value; }
-        public static bool Toggle(bool value, GUIContent content, GUIStyle style, params GUILayoutOption[] options) { return value; }
 
         public static float HorizontalSlider(float value, float leftValue, float rightValue, params GUILayoutOption[] options) { return value; }
-        public static float VerticalSlider(float value, float topValue, float bottomValue, params GUILayoutOption[] options) { return value; }
-
-        public static string TextField(string text, params GUILayoutOption[] options) { return text; }
 
         public static int SelectionGrid(int selected, string[] texts, int xCount, params GUILayoutOption[] options) { return selected; }
         public static int SelectionGrid(int selected, string[] texts, int xCount, GUIStyle style, params GUILayoutOption[] options) { return selected; }
-        public static int Toolbar(int selected, string[] texts, params GUILayoutOption[] options) { return selected; }
-
-        public static Rect Window(int id, Rect screenRect, GUI.WindowFunction func, string text, params GUILayoutOption[] options) { return screenRect; }
     }
 
     public sealed class Gizmos
     {
-        public static Color color { get; set; } = Color.white;
 
         public static void DrawLine(Vector3 from, Vector3 to) { }
         public static void DrawRay(Vector3 from, Vector3 direction) { }
         public static void DrawWireSphere(Vector3 center, float radius) { }
-        public static void DrawSphere(Vector3 center, float radius) { }
-        public static void DrawWireCube(Vector3 center, Vector3 size) { }
-        public static void DrawCube(Vector3 center, Vector3 size) { }
     }
 }

@@ -6,7 +6,7 @@
 //                                                even if it went down and up again between two frames
 //   Input.SetButton(string name, bool pressed)   the same for a named button (Input Manager name)
 //   Input.SetAxis(string name, float value)      an axis value, kept until set again
-// anyKey/anyKeyDown follow the keys and buttons; GetJoystickNames answers no joysticks.
+// anyKeyDown follows the keys and buttons; GetJoystickNames answers no joysticks.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -97,22 +97,6 @@ namespace UnityEngine
         {
             float value;
             return axisName != null && s_Axes.TryGetValue(axisName, out value) ? value : 0f;
-        }
-
-        public static float GetAxisRaw(string axisName)
-        {
-            float value = GetAxis(axisName);
-            return value > 0f ? 1f : value < 0f ? -1f : 0f;
-        }
-
-        public static bool anyKey
-        {
-            get
-            {
-                foreach (ButtonState s in s_Keys.Values) if (s.Pressed || s.Down) return true;
-                foreach (ButtonState s in s_Buttons.Values) if (s.Pressed || s.Down) return true;
-                return false;
-            }
         }
 
         public static bool anyKeyDown

@@ -37,12 +37,6 @@ namespace UnityEngine
         /// <summary>Not Unity API: names a project layer (Unity keeps these in the project's tag manager).</summary>
         public static void SetLayerName(int layer, string layerName) { s_LayerNames[layer] = layerName; }
 
-        public static string LayerToName(int layer)
-        {
-            if (layer < 0 || layer >= 32) return "";
-            return s_LayerNames[layer] ?? "";
-        }
-
         public static int NameToLayer(string layerName)
         {
             for (int i = 0; i < 32; i++)

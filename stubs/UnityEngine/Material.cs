@@ -1,5 +1,5 @@
-// Stands in for Unity's UnityEngine.Material: named shader properties (colors, floats, ints, vectors,
-// textures) and keywords kept as state. With no shaders to read, every property name is accepted
+// Stands in for Unity's UnityEngine.Material: named shader properties (colors, floats, ints) kept as
+// state. With no shaders to read, every property name is accepted
 // (HasProperty answers true) and one never set reads as its zero value; "_Color" is the main color.
 using System.Collections.Generic;
 
@@ -10,9 +10,6 @@ namespace UnityEngine
         [SerializeField] Shader m_Shader;
         Dictionary<string, Color> m_Colors = new Dictionary<string, Color>();
         Dictionary<string, float> m_Floats = new Dictionary<string, float>();
-        Dictionary<string, Vector4> m_Vectors = new Dictionary<string, Vector4>();
-        Dictionary<string, Texture> m_Textures = new Dictionary<string, Texture>();
-        HashSet<string> m_Keywords = new HashSet<string>();
 
         public Material(Shader shader)
         {
@@ -33,8 +30,6 @@ namespace UnityEngine
 
         public Color color { get { return GetColor("_Color"); } set { SetColor("_Color", value); } }
 
-        public Texture mainTexture { get { return GetTexture("_MainTex"); } set { SetTexture("_MainTex", value); } }
-
         public bool HasProperty(string name) { return true; }
 
         public void SetColor(string name, Color value) { m_Colors[name] = value; }
@@ -54,31 +49,10 @@ namespace UnityEngine
         public void SetInt(string name, int value) { m_Floats[name] = value; }
         public int GetInt(string name) { return (int)GetFloat(name); }
 
-        public void SetVector(string name, Vector4 value) { m_Vectors[name] = value; }
-        public Vector4 GetVector(string name)
-        {
-            Vector4 value;
-            return m_Vectors.TryGetValue(name, out value) ? value : Vector4.zero;
-        }
-
-        public void SetTexture(string name, Texture value) { m_Textures[name] = value; }
-        public Texture GetTexture(string name)
-        {
-            Texture value;
-            return m_Textures.TryGetValue(name, out value) ? value : null;
-        }
-
-        public void EnableKeyword(string keyword) { m_Keywords.Add(keyword); }
-        public void DisableKeyword(string keyword) { m_Keywords.Remove(keyword); }
-        public bool IsKeywordEnabled(string keyword) { return m_Keywords.Contains(keyword); }
-
         public void CopyPropertiesFromMaterial(Material mat)
         {
             m_Colors = new Dictionary<string, Color>(mat.m_Colors);
             m_Floats = new Dictionary<string, float>(mat.m_Floats);
-            m_Vectors = new Dictionary<string, Vector4>(mat.m_Vectors);
-            m_Textures = new Dictionary<string, Texture>(mat.m_Textures);
-            m_Keywords = new HashSet<string>(mat.m_Keywords);
         }
 
         internal override void OnAssetCloned() { CopyPropertiesFromMaterial(this); }

@@ -15,8 +15,6 @@ namespace UnityEngine
         // OnEnable has been sent and OnDisable not yet.
         internal bool m_EnableSent;
 
-        public bool useGUILayout { get; set; } = true;
-
         // ---- coroutines ----
 
         public Coroutine StartCoroutine(IEnumerator routine)
@@ -93,7 +91,5 @@ namespace UnityEngine
         public bool IsInvoking() { return EngineLoop.IsInvoking(this, null); }
 
         public bool IsInvoking(string methodName) { return EngineLoop.IsInvoking(this, methodName); }
-
-        public static void print(object message) { Debug.Log(message); }
     }
 }

@@ -1,5 +1,5 @@
 // Stands in for Unity's UnityEngine.Random: a seedable random source (InitState), Range with Unity's
-// bounds (float max inclusive, int max exclusive), value and insideUnitCircle.
+// bounds (float max inclusive, int max exclusive) and value.
 namespace UnityEngine
 {
     public static class Random
@@ -19,16 +19,6 @@ namespace UnityEngine
         {
             if (maxExclusive <= minInclusive) return minInclusive;
             return s_Random.Next(minInclusive, maxExclusive);
-        }
-
-        public static Vector2 insideUnitCircle
-        {
-            get
-            {
-                float angle = Range(0f, Mathf.PI * 2f);
-                float radius = Mathf.Sqrt(value);
-                return new Vector2(Mathf.Cos(angle) * radius, Mathf.Sin(angle) * radius);
-            }
         }
     }
 }

@@ -23,12 +23,6 @@ namespace UnityEngine
             set { m_LocalPosition = new Vector3(value.x, value.y, m_LocalPosition.z); }
         }
 
-        public Vector3 anchoredPosition3D
-        {
-            get { return m_LocalPosition; }
-            set { m_LocalPosition = value; }
-        }
-
         public Rect rect
         {
             get
@@ -66,21 +60,5 @@ namespace UnityEngine
             }
         }
 
-        public enum Axis
-        {
-            Horizontal = 0,
-            Vertical = 1
-        }
-
-        public void SetSizeWithCurrentAnchors(Axis axis, float size)
-        {
-            Vector2 parentSize = Vector2.zero;
-            RectTransform parentRect = m_Parent as RectTransform;
-            if (parentRect != null) parentSize = parentRect.rect.size;
-            Vector2 delta = m_SizeDelta;
-            int i = (int)axis;
-            delta[i] = size - parentSize[i] * (m_AnchorMax[i] - m_AnchorMin[i]);
-            m_SizeDelta = delta;
-        }
     }
 }

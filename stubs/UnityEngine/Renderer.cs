@@ -1,6 +1,6 @@
 // Stands in for Unity's renderers: Renderer (enabled, material with a per-renderer copy made on first
 // use of .material as in Unity, sharedMaterial, sorting layer and order), SpriteRenderer (sprite, color,
-// flip, draw mode, size) and LineRenderer (positions, colors, widths). Nothing is drawn.
+// flip, draw mode, size) and LineRenderer (positions). Nothing is drawn.
 namespace UnityEngine
 {
     public enum SpriteDrawMode
@@ -19,8 +19,6 @@ namespace UnityEngine
         Material m_InstanceMaterial;
 
         public bool enabled { get { return m_Enabled; } set { m_Enabled = value; } }
-
-        public bool isVisible { get { return m_Enabled && gameObject.activeInHierarchy; } }
 
         public Material sharedMaterial
         {
@@ -51,16 +49,9 @@ namespace UnityEngine
             }
         }
 
-        public Material[] materials
-        {
-            get { return new Material[] { material }; }
-            set { material = value != null && value.Length > 0 ? value[0] : null; }
-        }
-
         public string sortingLayerName { get { return m_SortingLayerName; } set { m_SortingLayerName = value; } }
         public int sortingOrder { get { return m_SortingOrder; } set { m_SortingOrder = value; } }
 
-        public Bounds bounds { get { return new Bounds(transform.position, Vector3.zero); } }
     }
 
     public sealed class SpriteRenderer : Renderer
@@ -68,14 +59,12 @@ namespace UnityEngine
         [SerializeField] Sprite m_Sprite;
         [SerializeField] Color m_Color = Color.white;
         [SerializeField] bool m_FlipX;
-        [SerializeField] bool m_FlipY;
         [SerializeField] SpriteDrawMode m_DrawMode = SpriteDrawMode.Simple;
         [SerializeField] Vector2 m_Size = Vector2.one;
 
         public Sprite sprite { get { return m_Sprite; } set { m_Sprite = value; } }
         public Color color { get { return m_Color; } set { m_Color = value; } }
         public bool flipX { get { return m_FlipX; } set { m_FlipX = value; } }
-        public bool flipY { get { return m_FlipY; } set { m_FlipY = value; } }
         public SpriteDrawMode drawMode { get { return m_DrawMode; } set { m_DrawMode = value; } }
         public Vector2 size { get { return m_Size; } set { m_Size = value; } }
     }
@@ -83,11 +72,6 @@ namespace UnityEngine
     public sealed class LineRenderer : Renderer
     {
         [SerializeField] Vector3[] m_Positions = new Vector3[2];
-        [SerializeField] Color m_StartColor = Color.white;
-        [SerializeField] Color m_EndColor = Color.white;
-        [SerializeField] float m_StartWidth = 1f;
-        [SerializeField] float m_EndWidth = 1f;
-        [SerializeField] bool m_UseWorldSpace = true;
 
         public int positionCount
         {
@@ -98,16 +82,5 @@ namespace UnityEngine
         public void SetPosition(int index, Vector3 position) { m_Positions[index] = position; }
         public Vector3 GetPosition(int index) { return m_Positions[index]; }
 
-        public void SetPositions(Vector3[] positions)
-        {
-            int n = System.Math.Min(positions.Length, m_Positions.Length);
-            System.Array.Copy(positions, m_Positions, n);
-        }
-
-        public Color startColor { get { return m_StartColor; } set { m_StartColor = value; } }
-        public Color endColor { get { return m_EndColor; } set { m_EndColor = value; } }
-        public float startWidth { get { return m_StartWidth; } set { m_StartWidth = value; } }
-        public float endWidth { get { return m_EndWidth; } set { m_EndWidth = value; } }
-        public bool useWorldSpace { get { return m_UseWorldSpace; } set { m_UseWorldSpace = value; } }
     }
 }

@@ -15,7 +15,6 @@ namespace UnityEngine
         [SerializeField] RigidbodyType2D m_BodyType = RigidbodyType2D.Dynamic;
         [SerializeField] bool m_Simulated = true;
         [SerializeField] float m_GravityScale = 1f;
-        [SerializeField] float m_Mass = 1f;
         Vector2 m_Velocity;
 
         public RigidbodyType2D bodyType
@@ -36,18 +35,11 @@ namespace UnityEngine
 
         public bool simulated { get { return m_Simulated; } set { m_Simulated = value; } }
         public float gravityScale { get { return m_GravityScale; } set { m_GravityScale = value; } }
-        public float mass { get { return m_Mass; } set { m_Mass = value; } }
 
         public Vector2 velocity
         {
             get { return m_Velocity; }
             set { if (m_BodyType != RigidbodyType2D.Static) m_Velocity = value; }
-        }
-
-        public Vector2 position
-        {
-            get { return transform.position; }
-            set { transform.position = new Vector3(value.x, value.y, transform.position.z); }
         }
 
         // Takes part in physics: simulated, on an active live object.

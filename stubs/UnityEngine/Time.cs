@@ -13,18 +13,15 @@ namespace UnityEngine
         static float s_TimeScale = 1f;
         static float s_FixedDeltaTime = 0.02f;
         static int s_FrameCount;
-        static float s_LevelLoadTime;
 
         public static float time { get { return EngineLoop.InFixedStep ? s_FixedTime : s_Time; } }
         public static float deltaTime { get { return EngineLoop.InFixedStep ? s_FixedDeltaTime : s_DeltaTime; } }
         public static float unscaledTime { get { return s_UnscaledTime; } }
         public static float unscaledDeltaTime { get { return s_UnscaledDeltaTime; } }
-        public static float fixedTime { get { return s_FixedTime; } }
         public static float fixedDeltaTime { get { return s_FixedDeltaTime; } set { s_FixedDeltaTime = value; } }
         public static float timeScale { get { return s_TimeScale; } set { s_TimeScale = value; } }
         public static int frameCount { get { return s_FrameCount; } }
         public static float realtimeSinceStartup { get { return s_UnscaledTime; } }
-        public static float timeSinceLevelLoad { get { return s_Time - s_LevelLoadTime; } }
 
         internal static void BeginFrame(float unscaledDelta)
         {
@@ -40,8 +37,6 @@ namespace UnityEngine
             s_FixedTime += s_FixedDeltaTime;
         }
 
-        internal static void MarkLevelLoad() { s_LevelLoadTime = s_Time; }
-
         internal static void ResetState()
         {
             s_Time = 0f;
@@ -52,7 +47,6 @@ namespace UnityEngine
             s_TimeScale = 1f;
             s_FixedDeltaTime = 0.02f;
             s_FrameCount = 0;
-            s_LevelLoadTime = 0f;
         }
     }
 }

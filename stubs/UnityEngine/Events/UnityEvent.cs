@@ -29,8 +29,6 @@ namespace UnityEngine.Events
 
         public void RemoveAllListeners() { m_Calls.Clear(); }
 
-        public int GetPersistentEventCount() { return 0; }
-
         protected Delegate[] Calls { get { return m_Calls.ToArray(); } }
     }
 

@@ -15,11 +15,8 @@ namespace UnityEngine
         internal bool m_IsDone;
         bool m_AllowSceneActivation = true;
 
-        public event Action<AsyncOperation> completed;
-
         public bool isDone { get { return m_IsDone; } }
         public float progress { get { return m_IsDone ? 1f : 0.9f; } }
-        public int priority { get; set; }
 
         public bool allowSceneActivation
         {
@@ -27,12 +24,7 @@ namespace UnityEngine
             set { m_AllowSceneActivation = value; }
         }
 
-        internal void Complete()
-        {
-            m_IsDone = true;
-            Action<AsyncOperation> handler = completed;
-            if (handler != null) handler(this);
-        }
+        internal void Complete() { m_IsDone = true; }
     }
 }
 
@@ -50,12 +42,8 @@ namespace UnityEngine.SceneManagement
 
         internal Scene(int handle) { m_Handle = handle; }
 
-        public int handle { get { return m_Handle; } }
         public string name { get { SceneManager.SceneData d = SceneManager.Data(m_Handle); return d != null ? d.Name : null; } }
         public int buildIndex { get { SceneManager.SceneData d = SceneManager.Data(m_Handle); return d != null ? d.BuildIndex : -1; } }
-        public bool isLoaded { get { SceneManager.SceneData d = SceneManager.Data(m_Handle); return d != null && d.Loaded; } }
-        public bool IsValid() { return SceneManager.Data(m_Handle) != null; }
-        public int rootCount { get { return GetRootGameObjects().Length; } }
 
         public GameObject[] GetRootGameObjects()
         {
@@ -97,7 +85,6 @@ namespace UnityEngine.SceneManagement
         internal const int DontDestroyOnLoadHandle = -1;
 
         public static event UnityAction<Scene, LoadSceneMode> sceneLoaded;
-        public static event UnityAction<Scene> sceneUnloaded;
         public static event UnityAction<Scene, Scene> activeSceneChanged;
 
         static SceneManager() { ResetState(); }
@@ -125,37 +112,7 @@ namespace UnityEngine.SceneManagement
 
         internal static int ActiveHandle { get { return s_ActiveHandle; } }
 
-        public static int sceneCount
-        {
-            get
-            {
-                int n = 0;
-                foreach (KeyValuePair<int, SceneData> s in s_Scenes) if (s.Key != DontDestroyOnLoadHandle && s.Value.Loaded) n++;
-                return n;
-            }
-        }
-
-        public static int sceneCountInBuildSettings { get { return EngineLoop.BuildScenes.Count; } }
-
         public static Scene GetActiveScene() { return new Scene(s_ActiveHandle); }
-
-        public static bool SetActiveScene(Scene scene)
-        {
-            if (!scene.isLoaded || scene.handle == DontDestroyOnLoadHandle) return false;
-            Scene old = GetActiveScene();
-            s_ActiveHandle = scene.handle;
-            if (activeSceneChanged != null) activeSceneChanged(old, scene);
-            return true;
-        }
-
-        public static Scene GetSceneByName(string name)
-        {
-            foreach (KeyValuePair<int, SceneData> s in s_Scenes)
-            {
-                if (s.Key != DontDestroyOnLoadHandle && s.Value.Loaded && s.Value.Name == name) return new Scene(s.Key);
-            }
-            return new Scene(0);
-        }
 
         static string NameOf(int sceneBuildIndex)
         {
@@ -214,18 +171,10 @@ namespace UnityEngine.SceneManagement
                     foreach (GameObject go in new Scene(handle).GetRootGameObjects()) EngineLoop.DestroyNow(go);
                     s_Scenes[handle].Loaded = false;
                 }
-                foreach (int handle in unloaded)
-                {
-                    if (sceneUnloaded != null) sceneUnloaded(new Scene(handle));
-                }
             }
             int newHandle = NewScene(sceneName);
             Scene scene = new Scene(newHandle);
-            if (mode == LoadSceneMode.Single)
-            {
-                s_ActiveHandle = newHandle;
-                Time.MarkLevelLoad();
-            }
+            if (mode == LoadSceneMode.Single) s_ActiveHandle = newHandle;
             EngineLoop.RaiseSceneLoading(scene);
             if (mode == LoadSceneMode.Single && activeSceneChanged != null) activeSceneChanged(old, scene);
             if (sceneLoaded != null) sceneLoaded(scene, mode);

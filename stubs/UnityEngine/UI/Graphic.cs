@@ -1,6 +1,6 @@
 // Stands in for Unity UI's graphics (UnityEngine.UI): Graphic (color, material, raycastTarget,
-// CrossFadeColor/CrossFadeAlpha tinting the CanvasRenderer over time as in Unity), MaskableGraphic,
-// Image (sprite, fill, type), Text (text, font, size, style, alignment), and the CanvasRenderer tint.
+// CrossFadeColor tinting the CanvasRenderer over time as in Unity), MaskableGraphic, Image (sprite,
+// fill amount, type, SetNativeSize), Text (text, font, size), and the CanvasRenderer tint.
 // Nothing is drawn.
 using UnityEngine.EventSystems;
 
@@ -104,8 +104,6 @@ namespace UnityEngine.UI
             }
         }
 
-        public Canvas canvas { get { return GetComponentInParent<Canvas>(); } }
-
         public virtual void CrossFadeColor(Color targetColor, float duration, bool ignoreTimeScale, bool useAlpha)
         {
             CrossFadeColor(targetColor, duration, ignoreTimeScale, useAlpha, true);
@@ -121,21 +119,12 @@ namespace UnityEngine.UI
             canvasRenderer.FadeTo(target, duration, ignoreTimeScale);
         }
 
-        public virtual void CrossFadeAlpha(float alpha, float duration, bool ignoreTimeScale)
-        {
-            CrossFadeColor(new Color(1f, 1f, 1f, alpha), duration, ignoreTimeScale, true, false);
-        }
-
         public virtual void SetNativeSize() { }
 
-        public virtual void SetAllDirty() { }
     }
 
     public abstract class MaskableGraphic : Graphic
     {
-        [SerializeField] bool m_Maskable = true;
-
-        public bool maskable { get { return m_Maskable; } set { m_Maskable = value; } }
     }
 
     public class Image : MaskableGraphic
@@ -148,27 +137,13 @@ namespace UnityEngine.UI
             Filled = 3
         }
 
-        public enum FillMethod
-        {
-            Horizontal = 0,
-            Vertical = 1,
-            Radial90 = 2,
-            Radial180 = 3,
-            Radial360 = 4
-        }
-
         [SerializeField] Sprite m_Sprite;
         [SerializeField] Type m_Type = Type.Simple;
-        [SerializeField] FillMethod m_FillMethod = FillMethod.Radial360;
         [SerializeField] float m_FillAmount = 1f;
-        [SerializeField] bool m_PreserveAspect;
 
         public Sprite sprite { get { return m_Sprite; } set { m_Sprite = value; } }
-        public Sprite overrideSprite { get { return m_Sprite; } set { m_Sprite = value; } }
         public Type type { get { return m_Type; } set { m_Type = value; } }
-        public FillMethod fillMethod { get { return m_FillMethod; } set { m_FillMethod = value; } }
         public float fillAmount { get { return m_FillAmount; } set { m_FillAmount = Mathf.Clamp01(value); } }
-        public bool preserveAspect { get { return m_PreserveAspect; } set { m_PreserveAspect = value; } }
 
         // Sizes the rect to the sprite's pixel size.
         public override void SetNativeSize()
@@ -184,17 +159,9 @@ namespace UnityEngine.UI
         [SerializeField] protected string m_Text = "";
         [SerializeField] Font m_Font;
         [SerializeField] int m_FontSize = 14;
-        [SerializeField] FontStyle m_FontStyle = FontStyle.Normal;
-        [SerializeField] TextAnchor m_Alignment = TextAnchor.UpperLeft;
-        [SerializeField] bool m_RichText = true;
-        [SerializeField] float m_LineSpacing = 1f;
 
         public virtual string text { get { return m_Text; } set { m_Text = value ?? ""; } }
         public Font font { get { return m_Font; } set { m_Font = value; } }
         public int fontSize { get { return m_FontSize; } set { m_FontSize = value; } }
-        public FontStyle fontStyle { get { return m_FontStyle; } set { m_FontStyle = value; } }
-        public TextAnchor alignment { get { return m_Alignment; } set { m_Alignment = value; } }
-        public bool supportRichText { get { return m_RichText; } set { m_RichText = value; } }
-        public float lineSpacing { get { return m_LineSpacing; } set { m_LineSpacing = value; } }
     }
 }
