@@ -241,21 +241,23 @@ namespace UnityEngine
         static void UpdateContacts()
         {
             s_Colliders.RemoveAll(c => c.m_Destroyed);
-            List<Collider2D> active = new List<Collider2D>();
-            List<Shape2D> shapes = new List<Shape2D>();
-            List<Rigidbody2D> bodies = new List<Rigidbody2D>();
+            List<KeyValuePair<Collider2D, Shape2D>> entries = new List<KeyValuePair<Collider2D, Shape2D>>();
             foreach (Collider2D c in s_Colliders)
             {
                 if (!c.IsActiveInPhysics) continue;
                 Rigidbody2D body = c.attachedRigidbody;
                 if (body != null && !body.simulated) continue;
-                active.Add(c);
+                entries.Add(new KeyValuePair<Collider2D, Shape2D>(c, c.GetWorldShape()));
             }
-            active.Sort((a, b) => a.GetWorldShape().Min.x.CompareTo(b.GetWorldShape().Min.x));
-            foreach (Collider2D c in active)
+            entries.Sort((a, b) => a.Value.Min.x.CompareTo(b.Value.Min.x));
+            List<Collider2D> active = new List<Collider2D>();
+            List<Shape2D> shapes = new List<Shape2D>();
+            List<Rigidbody2D> bodies = new List<Rigidbody2D>();
+            foreach (KeyValuePair<Collider2D, Shape2D> e in entries)
             {
-                shapes.Add(c.GetWorldShape());
-                bodies.Add(c.attachedRigidbody);
+                active.Add(e.Key);
+                shapes.Add(e.Value);
+                bodies.Add(e.Key.attachedRigidbody);
             }
 
             Dictionary<long, Contact> current = new Dictionary<long, Contact>();
