@@ -1,20 +1,172 @@
 using System;
+using System.Collections.Generic;
+using System.Text;
+using ObmeRix.UI;
+using UnityEngine;
+using UnityEngine.SceneManagement;
 
 namespace ObmeRix.Host
 {
-    // The start. Until GameApp and the engine loop are in the build (issues 3 and 9), it only reads its commands.
+    // The start: does what Unity does for the game and no more. It calls the game's own start
+    // (GameApp.Initialize: save data, assets, options), creates for each scene the root objects that the
+    // scene holds (the prefabs listed in src/Resources/Scenes/<scene>.txt), steps the engine stand-in's
+    // loop at 60 frames a second of game time, and plays a keyboard from the commands on standard input:
+    //
+    //   wait N         run N frames (1/60 s each)
+    //   press KEY      KEY (a KeyCode name) down for one frame, then up (one more frame)
+    //   hold KEY       KEY down until released
+    //   release KEY    KEY up (one frame runs)
+    //   screen         print the active scene, the opened dialog and the text of each active Text/TMP
+    //   quit           stop
+    //
+    // Blank lines and lines starting with '#' are skipped. At the end of input, or when the game quits
+    // (Application.Quit), it exits with 0. Everything the game logs goes to the console.
     public static class Program
     {
+        // The scenes of the build, in order.
+        static readonly string[] Scenes = { GameApp.SPLASH_SCENE_NAME, GameApp.TITLE_SCENE_NAME, GameApp.GAME_MAIN_SCENE_NAME };
+
         public static int Main(string[] args)
         {
-            Console.WriteLine("ObmeRix host: the game's start is not in the build yet.");
+            EngineLoop.BuildScenes.Clear();
+            EngineLoop.BuildScenes.AddRange(Scenes);
+            EngineLoop.SceneLoading += CreateSceneObjects;
+            SceneManager.sceneLoaded += (scene, mode) => Console.WriteLine("[Host] scene loaded: " + scene.name);
+
+            GameApp.Initialize();
+            SceneManager.LoadScene(0);
+            EngineLoop.Step();
+
             string line;
-            while ((line = Console.ReadLine()) != null)
+            int lineNumber = 0;
+            while (!EngineLoop.QuitRequested && (line = Console.ReadLine()) != null)
             {
-                if (line.Trim() == "quit")
-                    break;
+                lineNumber++;
+                line = line.Trim();
+                if (line.Length == 0 || line.StartsWith("#")) continue;
+                Console.WriteLine("> " + line);
+                if (!Run(line, lineNumber)) break;
             }
+
+            if (EngineLoop.QuitRequested) Console.WriteLine("[Host] the game quit");
             return 0;
+        }
+
+        // Runs one command; false to stop.
+        static bool Run(string line, int lineNumber)
+        {
+            string[] words = line.Split((char[])null, StringSplitOptions.RemoveEmptyEntries);
+            string command = words[0].ToLowerInvariant();
+            string argument = words.Length > 1 ? words[1] : null;
+            switch (command)
+            {
+                case "quit":
+                    return false;
+                case "wait":
+                    int frames;
+                    if (argument == null || !int.TryParse(argument, out frames) || frames < 0)
+                    {
+                        Console.WriteLine("[Host] line " + lineNumber + ": wait takes a number of frames");
+                        return true;
+                    }
+                    Step(frames);
+                    return true;
+                case "press":
+                case "hold":
+                case "release":
+                    KeyCode key;
+                    if (argument == null || !Enum.TryParse(argument, true, out key))
+                    {
+                        Console.WriteLine("[Host] line " + lineNumber + ": unknown key '" + argument + "' (a KeyCode name, e.g. Z, Return, UpArrow)");
+                        return true;
+                    }
+                    if (command == "press")
+                    {
+                        Input.SetKey(key, true);
+                        Step(1);
+                        Input.SetKey(key, false);
+                        Step(1);
+                    }
+                    else if (command == "hold")
+                    {
+                        Input.SetKey(key, true);
+                        Step(1);
+                    }
+                    else
+                    {
+                        Input.SetKey(key, false);
+                        Step(1);
+                    }
+                    return true;
+                case "screen":
+                    PrintScreen();
+                    return true;
+                default:
+                    Console.WriteLine("[Host] line " + lineNumber + ": unknown command '" + words[0] + "' (wait N, press KEY, hold KEY, release KEY, screen, quit)");
+                    return true;
+            }
+        }
+
+        static void Step(int frames)
+        {
+            for (int i = 0; i < frames && !EngineLoop.QuitRequested; i++)
+            {
+                EngineLoop.Step();
+            }
+        }
+
+        // Unity builds a scene's objects when it loads it; scenes are not written here, so the host
+        // instantiates the scene's root objects, the prefabs listed (one Resources path a line, in the
+        // order Unity would wake them) in Resources/Scenes/<scene>.txt.
+        static void CreateSceneObjects(Scene scene)
+        {
+            TextAsset list = Resources.Load<TextAsset>("Scenes/" + scene.name);
+            if (list == null)
+            {
+                Console.WriteLine("[Host] scene '" + scene.name + "' has no list of root objects (Resources/Scenes/" + scene.name + ".txt)");
+                return;
+            }
+            foreach (string entry in list.text.Split('\n'))
+            {
+                string path = entry.Trim();
+                if (path.Length == 0 || path.StartsWith("#")) continue;
+                GameObject prefab = Resources.Load<GameObject>(path);
+                if (prefab == null)
+                {
+                    Console.WriteLine("[Host] scene '" + scene.name + "': no prefab at Resources/" + path);
+                    continue;
+                }
+                GameObject root = UnityEngine.Object.Instantiate(prefab);
+                root.name = prefab.name;
+            }
+        }
+
+        static void PrintScreen()
+        {
+            StringBuilder sb = new StringBuilder();
+            sb.AppendLine("[Screen] scene: " + SceneManager.GetActiveScene().name + ", frame " + Time.frameCount + ", time " + Time.time.ToString("0.00") + " s");
+            DialogManager dialogs = UnityEngine.Object.FindObjectOfType<DialogManager>();
+            XDialog opened = dialogs != null ? dialogs.OpenedDialog : null;
+            sb.AppendLine("[Screen] dialog: " + (opened != null ? opened.DialogName.ToString() : "none"));
+            List<string> texts = new List<string>();
+            foreach (UnityEngine.UI.Text text in UnityEngine.Object.FindObjectsOfType<UnityEngine.UI.Text>())
+            {
+                if (text.isActiveAndEnabled && !string.IsNullOrEmpty(text.text)) texts.Add(PathOf(text.transform) + ": " + text.text);
+            }
+            foreach (TMPro.TMP_Text text in UnityEngine.Object.FindObjectsOfType<TMPro.TMP_Text>())
+            {
+                if (text.isActiveAndEnabled && !string.IsNullOrEmpty(text.text)) texts.Add(PathOf(text.transform) + ": " + text.text);
+            }
+            texts.Sort(StringComparer.Ordinal);
+            foreach (string text in texts) sb.AppendLine("[Screen]   " + text.Replace("\n", " / "));
+            Console.Write(sb.ToString());
+        }
+
+        static string PathOf(Transform t)
+        {
+            string path = t.name;
+            for (Transform p = t.parent; p != null; p = p.parent) path = p.name + "/" + path;
+            return path;
         }
     }
 }

@@ -1,0 +1,41 @@
+using System.Collections;
+using ObmeRix.Data;
+using UnityEngine;
+
+namespace ObmeRix {
+    //
+    // GameMain 씬. 현재 스테이지(GameApp.data.stage)의 프리팹(StageAsset.stagePrefab)을 띄우고 스테이지를 시작합니다.
+    // 스테이지 이동(COMMAND_MOVE_*)은 GameApp이 data.stage를 옮기고 이 씬을 다시 불러옵니다.
+    //
+    public class GameMainScene : XBehaviour {
+
+        public StageSystem Stage;
+
+        protected override void OnStart() {
+            base.OnStart();
+
+            StartXCoroutine(ProcessStartStage());
+        }
+
+        private IEnumerator ProcessStartStage() {
+            StageAsset stageAsset = AssetManager.GetCurrentStageAsset();
+            if (stageAsset == null || stageAsset.stagePrefab == null) {
+                Log.Error("스테이지 프리팹을 찾을 수 없습니다. stageName: {0}", GameApp.data.stage.CurrentStageName);
+                yield break;
+            }
+
+            GameObject stageObject = Instantiate(stageAsset.stagePrefab);
+            stageObject.name = stageAsset.stagePrefab.name;
+            Stage = stageObject.GetComponentInChildren<StageSystem>();
+            if (Stage == null) {
+                Log.Error("스테이지 프리팹에 StageSystem이 없습니다. stageName: {0}", GameApp.data.stage.CurrentStageName);
+                yield break;
+            }
+
+            // 스테이지의 오브젝트들이 Start를 마친 다음 스테이지를 시작합니다.
+            yield return null;
+
+            Stage.StartStage();
+        }
+    }
+}
