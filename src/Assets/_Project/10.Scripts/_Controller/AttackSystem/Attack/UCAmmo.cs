@@ -27,7 +27,9 @@ namespace ObmeRix {
                 Ammos = GetComponentsInChildren<SpriteRenderer>();
             }
 
+            // 프리팹에 놓인 상태(렌더러가 켜져 있는지)에서 시작한다.
             m_count = Ammos.Length;
+            m_isActiveRenderer = Ammos.Length > 0 && Ammos[0] != null && Ammos[0].enabled;
             Refresh();
         }
 
