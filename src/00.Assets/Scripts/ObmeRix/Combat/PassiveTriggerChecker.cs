@@ -102,7 +102,7 @@ namespace ObmeRix
             return true;
         }
 
-        public bool CheckConditional(Vital targetVital)
+        public bool CheckConditional(Vital targetVital = null)
         {
             switch (passiveData.Condition)
             {
