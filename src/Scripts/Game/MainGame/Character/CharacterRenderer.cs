@@ -253,7 +253,7 @@ namespace ObmeRix
 		}
 
 		// 무기 컬러 설정
-		public void ResetNoWeapon(int noWeapon)
+		public void ResetNoWeapon(int noWeapon = 1)
 		{
 			if (EmissionRenderer == null)
 			{ return; }
@@ -265,7 +265,7 @@ namespace ObmeRix
 			}
 		}
 
-		public void SetNoWeapon(int noWeapon)
+		public void SetNoWeapon(int noWeapon = 1)
 		{
 			if (EmissionRenderer == null)
 			{ return; }
