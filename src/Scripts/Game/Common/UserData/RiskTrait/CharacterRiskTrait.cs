@@ -60,7 +60,7 @@ namespace ObmeRix
 			}
 		}
 
-		protected void AddRiskTrait(RiskTraitData data, int level)
+		protected void AddRiskTrait(RiskTraitData data, int level = 1)
 		{
 			if (data.Character == Owner.Type &&
 				TryAddRiskTrait(data.Name))
