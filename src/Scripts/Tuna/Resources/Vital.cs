@@ -279,7 +279,7 @@ namespace ObmeRix
             }
         }
 
-        public void IncreaseProgressBar(float targetRate, float duration, UnityAction onIncrese)
+        public void IncreaseProgressBar(float targetRate, float duration, UnityAction onIncrese = null)
         {
             if (_progressBar != null)
             {
