@@ -346,7 +346,7 @@ namespace ObmeRix
                 else
                 {
                     UIDetails = ResourcesManager.SpawnGearDetails(UIDetailPoint);
-                    UIDetails.Setup(_gearName, grade: _grade, isUsingAnchor: true, isBottomAlign: false);
+                    UIDetails.Setup(_gearName, gradeName: _grade, isSelected: true, isDoubleLevelUp: false);
                 }
             }
         }
