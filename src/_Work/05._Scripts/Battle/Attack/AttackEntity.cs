@@ -1949,7 +1949,7 @@ namespace ObmeRix
                     result = ResourcesManager.SpawnVFX(prefabName, targetPosition, isFacingRight);
                     if (result != null && result.UseRotate)
                     {
-                        Vector3 targetDirection = (targetPosition - position).Normalize();
+                        Vector3 targetDirection = VectorEx.Normalize(targetPosition - position);
                         result.Rotate(targetDirection);
                     }
 
@@ -1959,7 +1959,7 @@ namespace ObmeRix
                     result = ResourcesManager.SpawnVFX(prefabName, targetPosition, isFacingRight);
                     if (result != null && result.UseRotate)
                     {
-                        Vector3 targetDirection = (targetPosition - position).Normalize();
+                        Vector3 targetDirection = VectorEx.Normalize(targetPosition - position);
                         result.Rotate(targetDirection);
                     }
 
@@ -1970,7 +1970,7 @@ namespace ObmeRix
                         result = ResourcesManager.SpawnVFX(prefabName, TargetVital.transform, isFacingRight);
                         if (result != null && result.UseRotate)
                         {
-                            Vector3 targetDirection = (TargetVital.position - position).Normalize();
+                            Vector3 targetDirection = VectorEx.Normalize(TargetVital.position - position);
                             result.Rotate(targetDirection);
                         }
                     }
