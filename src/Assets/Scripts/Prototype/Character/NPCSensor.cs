@@ -131,7 +131,7 @@ namespace ObmeRix
         {
             if (TalkInteraction == null)
             {
-                Vector3 interaction = CharacterManager.playerCharacter.TalkInteractionPoint;
+                Transform interaction = CharacterManager.playerCharacter.TalkInteractionPoint;
                 TalkInteraction = ResourcesManager.SpawnTalkInteraction(TalkInteractionTitle, interaction);
             }
         }
