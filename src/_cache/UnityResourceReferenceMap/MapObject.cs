@@ -469,7 +469,7 @@ namespace ObmeRix
         {
             if (_progressBar != null)
             {
-                _ = ResourcesManager.Despawn(_progressBar.gameObject, 0f);
+                ResourcesManager.Despawn(_progressBar.gameObject, 0f);
                 _progressBar = null;
             }
         }
