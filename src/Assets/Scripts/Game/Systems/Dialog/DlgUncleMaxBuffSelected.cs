@@ -213,7 +213,7 @@ namespace ObmeRix.UI
 
                 if (GameApp.data.cooking.CheckRegisteredPickedCooking(i))
                 {
-                    XCooking cooking = GameApp.data.cooking.GetPickedCookingBuffs(i);
+                    Data.Game.XCooking cooking = GameApp.data.cooking.GetPickedCookingBuffs(i);
                     cookingTIDs[i] = cooking.CookingTID;
                     cookingTierBuff.AddRange(i, cooking.CookingBuffs);
                 }
