@@ -2,7 +2,6 @@ using Newtonsoft.Json;
 using System.Text;
 using ObmeRix.Data;
 using ObmeRix.Data.Game;
-using ObmeRix.UserInterface;
 using UnityEngine;
 
 namespace ObmeRix
@@ -864,6 +863,26 @@ namespace ObmeRix
 			return name.ToString().ToLower();
 		}
 
+		public static string ToLowerString(this CoreTypes name)
+		{
+			return name.ToString().ToLower();
+		}
+
+		public static string ToLowerString(this RiskTraitNames name)
+		{
+			return name.ToString().ToLower();
+		}
+
+		public static string ToLowerString(this GradeNames name)
+		{
+			return name.ToString().ToLower();
+		}
+
+		public static string ToLowerString(this WeaponPassiveNames name)
+		{
+			return name.ToString().ToLower();
+		}
+
 		/// <summary>
 		/// 위험 보상 특성 이름 문자열을 반환합니다.
 		/// </summary>
@@ -1115,7 +1134,7 @@ namespace ObmeRix
 			return name;
 		}
 
-		public static string GetSpeakerName(string speakerName)
+		public static string GetSpeakerName(this string speakerName)
 		{
 			stringBuilder.Clear();
 			stringBuilder.Append("Speaker_Name_");

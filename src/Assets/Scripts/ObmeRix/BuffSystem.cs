@@ -709,7 +709,7 @@ namespace ObmeRix
             if (Owner == null) { return; }
             if (Owner.stackSystem == null) { return; }
             if (false == data.UseStack) { return; }
-            if (BuffNames.None == data.StackName) { return; }
+            if (StackNames.None == data.StackName) { return; }
 
             if (false == Owner.stackSystem.ContainsKey(data.StackName))
             {
@@ -1249,7 +1249,7 @@ namespace ObmeRix
                     buffState.ApplyAnimation(Owner.characterAnimator);
                 }
 
-                if (buffState.NoWeaponType != BuffNoWeapon.None)
+                if (buffState.NoWeaponType != NoWeaponTypes.HaveWeapon)
                 {
                     buffState.ApplyNoWeaponType(Owner.characterRenderer);
                 }
@@ -1279,7 +1279,7 @@ namespace ObmeRix
         {
             if (Owner.trailController != null)
             {
-                if (buffState.TrailName != TrailNames.None)
+                if (buffState.TrailName != CharacterTrailNames.None)
                 {
                     Owner.trailController.ActivateTrail(buffState.TrailName);
                 }
@@ -1395,7 +1395,7 @@ namespace ObmeRix
         {
             if (Owner.trailController != null)
             {
-                if (buffState.TrailName != TrailNames.None)
+                if (buffState.TrailName != CharacterTrailNames.None)
                 {
                     Owner.trailController.DeactivateTrail(buffState.TrailName);
                 }
@@ -1427,7 +1427,7 @@ namespace ObmeRix
             {
                 if (buffState.Name != States[i].Name)
                 {
-                    if (States[i].NoWeaponType != BuffNoWeapon.None)
+                    if (States[i].NoWeaponType != NoWeaponTypes.HaveWeapon)
                     {
                         States[i].ApplyNoWeaponType(Owner.characterRenderer);
                         return;

@@ -5,7 +5,7 @@ using ObmeRix.Data;
 
 namespace ObmeRix {
     public static class PassiveEx {
-        public static float[] GetPassiveValuesForString(PassiveNames passiveName, int grade, int level) {
+        public static float[] GetPassiveValuesForString(this PassiveNames passiveName, int grade, int level) {
             if (passiveName == PassiveNames.None) {
                 return null;
             }
@@ -73,7 +73,7 @@ namespace ObmeRix {
 
         private static float GetPassiveConditionValue(PassiveData passiveData, int grade, int level) {
             float retValue = 0f;
-            if (passiveData.Condition != HitmarkCondition.None) {
+            if (passiveData.Condition != PassiveConditionTypes.None) {
                 if (level > 1) {
                     retValue = (float)(passiveData.ConditionValue + passiveData.ConditionAddValue * (float)(level - 1));
                 } else {

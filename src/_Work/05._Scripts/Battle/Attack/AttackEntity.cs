@@ -3,6 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using Lean.Pool;
 using UnityEngine;
+using ForceVelocityNames = ObmeRix.FVNames;
 
 namespace ObmeRix
 {
@@ -239,7 +240,7 @@ namespace ObmeRix
                 return DataHitmark.DamageCore;
             }
 
-            if (DataHitmark.LinkedGear > CoreTypes.None)
+            if (DataHitmark.LinkedGear > GearNames.None)
             {
                 return CoreTypes.None;
             }
@@ -1351,7 +1352,7 @@ namespace ObmeRix
                 return;
             }
 
-            if (DataHitmark.AttackableAreaType == AttackableAreaTypes.None)
+            if (DataHitmark.AttackableAreaType == HitmarkAreaTypes.None)
             {
                 return;
             }
@@ -1948,7 +1949,7 @@ namespace ObmeRix
                     result = ResourcesManager.SpawnVFX(prefabName, targetPosition, isFacingRight);
                     if (result != null && result.UseRotate)
                     {
-                        Vector3 targetDirection = (targetPosition - position).Normalize();
+                        Vector3 targetDirection = VectorEx.Normalize(targetPosition - position);
                         result.Rotate(targetDirection);
                     }
 
@@ -1958,7 +1959,7 @@ namespace ObmeRix
                     result = ResourcesManager.SpawnVFX(prefabName, targetPosition, isFacingRight);
                     if (result != null && result.UseRotate)
                     {
-                        Vector3 targetDirection = (targetPosition - position).Normalize();
+                        Vector3 targetDirection = VectorEx.Normalize(targetPosition - position);
                         result.Rotate(targetDirection);
                     }
 
@@ -1969,7 +1970,7 @@ namespace ObmeRix
                         result = ResourcesManager.SpawnVFX(prefabName, TargetVital.transform, isFacingRight);
                         if (result != null && result.UseRotate)
                         {
-                            Vector3 targetDirection = (TargetVital.position - position).Normalize();
+                            Vector3 targetDirection = VectorEx.Normalize(TargetVital.position - position);
                             result.Rotate(targetDirection);
                         }
                     }
