@@ -5,8 +5,10 @@ namespace UnityEngine
     public sealed class Camera : Behaviour
     {
         [SerializeField] float m_OrthographicSize = 5f;
+        [SerializeField] Color m_BackgroundColor = new Color(0.19f, 0.3f, 0.47f, 0f);
 
         public float orthographicSize { get { return m_OrthographicSize; } set { m_OrthographicSize = value; } }
+        public Color backgroundColor { get { return m_BackgroundColor; } set { m_BackgroundColor = value; } }
         public float aspect { get { return (float)Screen.width / Screen.height; } }
 
         public Vector3 WorldToScreenPoint(Vector3 position)

@@ -140,6 +140,7 @@ namespace UnityEngine
 
     public sealed class Gizmos
     {
+        public static Color color { get; set; } = Color.white;
 
         public static void DrawLine(Vector3 from, Vector3 to) { }
         public static void DrawRay(Vector3 from, Vector3 direction) { }
