@@ -770,7 +770,15 @@ namespace ObmeRix
 
             float current = Mathf.Atan2(_direction.y, _direction.x) * Mathf.Rad2Deg;
             float target = Mathf.Atan2(toTarget.y, toTarget.x) * Mathf.Rad2Deg;
-            float delta = Mathf.DeltaAngle(current, target);
+            float delta = target - current;
+            while (delta > 180f)
+            {
+                delta -= 360f;
+            }
+            while (delta < -180f)
+            {
+                delta += 360f;
+            }
 
             float maxDelta = HomingAngularSpeed * deltaTime;
             delta = Mathf.Clamp(delta, -maxDelta, maxDelta);
