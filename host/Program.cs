@@ -33,6 +33,8 @@ namespace ObmeRix.Host
             EngineLoop.SceneLoading += CreateSceneObjects;
             SceneManager.sceneLoaded += (scene, mode) => Console.WriteLine("[Host] scene loaded: " + scene.name);
 
+            TraceEvents();
+
             GameApp.Initialize();
             SceneManager.LoadScene(0);
             EngineLoop.Step();
@@ -139,6 +141,38 @@ namespace ObmeRix.Host
                 GameObject root = UnityEngine.Object.Instantiate(prefab);
                 root.name = prefab.name;
             }
+        }
+
+        // The milestones of a run, as the game announces them (GlobalEvent), printed as they happen.
+        static readonly GlobalEventType[] TracedEvents =
+        {
+            GlobalEventType.GAME_STARTED, GlobalEventType.STAGE_STARTED, GlobalEventType.STAGE_FIRST_STARTED,
+            GlobalEventType.STAGE_ENDED, GlobalEventType.BATTLE_STARTED, GlobalEventType.BATTLE_ENDED,
+            GlobalEventType.PLAYER_CHARACTER_SPAWNED, GlobalEventType.PLAYER_CHARACTER_DIED,
+        };
+
+        static void TraceEvents()
+        {
+            foreach (GlobalEventType type in TracedEvents)
+            {
+                GlobalEventType traced = type;
+                GlobalEvent.Register(traced, () => PrintEvent(traced));
+            }
+        }
+
+        static void PrintEvent(GlobalEventType type)
+        {
+            string detail = "";
+            if (type == GlobalEventType.PLAYER_CHARACTER_SPAWNED && CharacterManager.playerCharacter != null)
+            {
+                PlayerCharacter player = CharacterManager.playerCharacter;
+                detail = " " + player.name + " at " + player.transform.position;
+            }
+            else if (GameApp.data != null && (type == GlobalEventType.STAGE_STARTED || type == GlobalEventType.STAGE_ENDED))
+            {
+                detail = " " + GameApp.data.stage.CurrentStageName;
+            }
+            Console.WriteLine("[Event] " + type + detail);
         }
 
         static void PrintScreen()
