@@ -16,7 +16,8 @@ namespace ObmeRix.Host
     //   press KEY      KEY (a KeyCode name) down for one frame, then up (one more frame)
     //   hold KEY       KEY down until released
     //   release KEY    KEY up (one frame runs)
-    //   screen         print the active scene, the opened dialog and the text of each active Text/TMP
+    //   screen         print the active scene, the opened dialog, the player's place and the text of
+    //                  each active Text/TMP
     //   quit           stop
     //
     // Blank lines and lines starting with '#' are skipped. At the end of input, or when the game quits
@@ -182,6 +183,8 @@ namespace ObmeRix.Host
             DialogManager dialogs = UnityEngine.Object.FindObjectOfType<DialogManager>();
             XDialog opened = dialogs != null ? dialogs.OpenedDialog : null;
             sb.AppendLine("[Screen] dialog: " + (opened != null ? opened.DialogName.ToString() : "none"));
+            PlayerCharacter player = CharacterManager.playerCharacter;
+            if (player != null) sb.AppendLine("[Screen] player: " + player.name + " at " + player.transform.position);
             List<string> texts = new List<string>();
             foreach (UnityEngine.UI.Text text in UnityEngine.Object.FindObjectsOfType<UnityEngine.UI.Text>())
             {
