@@ -17,7 +17,7 @@ namespace ObmeRix.Host
     //   hold KEY       KEY down until released
     //   release KEY    KEY up (one frame runs)
     //   screen         print the active scene, the opened dialog, the player's place and the text of
-    //                  each active Text/TMP
+    //                  each active Text/TMP (marked '<' when on a toggle that is on: a menu's cursor)
     //   quit           stop
     //
     // Blank lines and lines starting with '#' are skipped. At the end of input, or when the game quits
@@ -188,15 +188,21 @@ namespace ObmeRix.Host
             List<string> texts = new List<string>();
             foreach (UnityEngine.UI.Text text in UnityEngine.Object.FindObjectsOfType<UnityEngine.UI.Text>())
             {
-                if (text.isActiveAndEnabled && !string.IsNullOrEmpty(text.text)) texts.Add(PathOf(text.transform) + ": " + text.text);
+                if (text.isActiveAndEnabled && !string.IsNullOrEmpty(text.text)) texts.Add(PathOf(text.transform) + ": " + text.text + Selected(text.transform));
             }
             foreach (TMPro.TMP_Text text in UnityEngine.Object.FindObjectsOfType<TMPro.TMP_Text>())
             {
-                if (text.isActiveAndEnabled && !string.IsNullOrEmpty(text.text)) texts.Add(PathOf(text.transform) + ": " + text.text);
+                if (text.isActiveAndEnabled && !string.IsNullOrEmpty(text.text)) texts.Add(PathOf(text.transform) + ": " + text.text + Selected(text.transform));
             }
-            texts.Sort(StringComparer.Ordinal);
             foreach (string text in texts) sb.AppendLine("[Screen]   " + text.Replace("\n", " / "));
             Console.Write(sb.ToString());
+        }
+
+        // A text on a toggle that is on (the menu's cursor) is marked.
+        static string Selected(Transform t)
+        {
+            UnityEngine.UI.Toggle toggle = t.GetComponentInParent<UnityEngine.UI.Toggle>();
+            return toggle != null && toggle.isOn ? "  <" : "";
         }
 
         static string PathOf(Transform t)
