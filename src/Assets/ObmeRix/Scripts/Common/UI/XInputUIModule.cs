@@ -87,8 +87,15 @@ namespace ObmeRix.UI
 
         public virtual void UpdateInput()
         {
-            if (InputBlock || IsInputBlockTimeOnOpen)
+            if (InputBlock)
             {
+                return;
+            }
+
+            if (IsInputBlockTimeOnOpen)
+            {
+                // 열린 직후의 입력은 나중에 처리하지 않고 버린다.
+                InputManager.ResetUICommand();
                 return;
             }
 
