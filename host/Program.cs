@@ -21,7 +21,9 @@ namespace ObmeRix.Host
     //   quit           stop
     //
     // Blank lines and lines starting with '#' are skipped. At the end of input, or when the game quits
-    // (Application.Quit), it exits with 0. Everything the game logs goes to the console.
+    // (Application.Quit), it exits with 0. Everything the game logs goes to the console; the host adds its
+    // own lines: "> command" (the command read), "[Host] scene loaded: X", "[Event] X" (a milestone the
+    // game announces: stage started, player spawned...) and "[Screen] ..." (the screen command).
     public static class Program
     {
         // The scenes of the build, in order.
