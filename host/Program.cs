@@ -16,11 +16,14 @@ namespace ObmeRix.Host
     //   press KEY      KEY (a KeyCode name) down for one frame, then up (one more frame)
     //   hold KEY       KEY down until released
     //   release KEY    KEY up (one frame runs)
-    //   screen         print the active scene, the opened dialog and the text of each active Text/TMP
+    //   screen         print the active scene, the opened dialog, the player's place and the text of
+    //                  each active Text/TMP (marked '<' when on a toggle that is on: a menu's cursor)
     //   quit           stop
     //
     // Blank lines and lines starting with '#' are skipped. At the end of input, or when the game quits
-    // (Application.Quit), it exits with 0. Everything the game logs goes to the console.
+    // (Application.Quit), it exits with 0. Everything the game logs goes to the console; the host adds its
+    // own lines: "> command" (the command read), "[Host] scene loaded: X", "[Event] X" (a milestone the
+    // game announces: stage started, player spawned...) and "[Screen] ..." (the screen command).
     public static class Program
     {
         // The scenes of the build, in order.
@@ -32,6 +35,8 @@ namespace ObmeRix.Host
             EngineLoop.BuildScenes.AddRange(Scenes);
             EngineLoop.SceneLoading += CreateSceneObjects;
             SceneManager.sceneLoaded += (scene, mode) => Console.WriteLine("[Host] scene loaded: " + scene.name);
+
+            TraceEvents();
 
             GameApp.Initialize();
             SceneManager.LoadScene(0);
@@ -141,6 +146,38 @@ namespace ObmeRix.Host
             }
         }
 
+        // The milestones of a run, as the game announces them (GlobalEvent), printed as they happen.
+        static readonly GlobalEventType[] TracedEvents =
+        {
+            GlobalEventType.GAME_STARTED, GlobalEventType.STAGE_STARTED, GlobalEventType.STAGE_FIRST_STARTED,
+            GlobalEventType.STAGE_ENDED, GlobalEventType.BATTLE_STARTED, GlobalEventType.BATTLE_ENDED,
+            GlobalEventType.PLAYER_CHARACTER_SPAWNED, GlobalEventType.PLAYER_CHARACTER_DIED,
+        };
+
+        static void TraceEvents()
+        {
+            foreach (GlobalEventType type in TracedEvents)
+            {
+                GlobalEventType traced = type;
+                GlobalEvent.Register(traced, () => PrintEvent(traced));
+            }
+        }
+
+        static void PrintEvent(GlobalEventType type)
+        {
+            string detail = "";
+            if (type == GlobalEventType.PLAYER_CHARACTER_SPAWNED && CharacterManager.playerCharacter != null)
+            {
+                PlayerCharacter player = CharacterManager.playerCharacter;
+                detail = " " + player.name + " at " + player.transform.position;
+            }
+            else if (GameApp.data != null && (type == GlobalEventType.STAGE_STARTED || type == GlobalEventType.STAGE_ENDED))
+            {
+                detail = " " + GameApp.data.stage.CurrentStageName;
+            }
+            Console.WriteLine("[Event] " + type + detail);
+        }
+
         static void PrintScreen()
         {
             StringBuilder sb = new StringBuilder();
@@ -148,18 +185,26 @@ namespace ObmeRix.Host
             DialogManager dialogs = UnityEngine.Object.FindObjectOfType<DialogManager>();
             XDialog opened = dialogs != null ? dialogs.OpenedDialog : null;
             sb.AppendLine("[Screen] dialog: " + (opened != null ? opened.DialogName.ToString() : "none"));
+            PlayerCharacter player = CharacterManager.playerCharacter;
+            if (player != null) sb.AppendLine("[Screen] player: " + player.name + " at " + player.transform.position);
             List<string> texts = new List<string>();
             foreach (UnityEngine.UI.Text text in UnityEngine.Object.FindObjectsOfType<UnityEngine.UI.Text>())
             {
-                if (text.isActiveAndEnabled && !string.IsNullOrEmpty(text.text)) texts.Add(PathOf(text.transform) + ": " + text.text);
+                if (text.isActiveAndEnabled && !string.IsNullOrEmpty(text.text)) texts.Add(PathOf(text.transform) + ": " + text.text + Selected(text.transform));
             }
             foreach (TMPro.TMP_Text text in UnityEngine.Object.FindObjectsOfType<TMPro.TMP_Text>())
             {
-                if (text.isActiveAndEnabled && !string.IsNullOrEmpty(text.text)) texts.Add(PathOf(text.transform) + ": " + text.text);
+                if (text.isActiveAndEnabled && !string.IsNullOrEmpty(text.text)) texts.Add(PathOf(text.transform) + ": " + text.text + Selected(text.transform));
             }
-            texts.Sort(StringComparer.Ordinal);
             foreach (string text in texts) sb.AppendLine("[Screen]   " + text.Replace("\n", " / "));
             Console.Write(sb.ToString());
+        }
+
+        // A text on a toggle that is on (the menu's cursor) is marked.
+        static string Selected(Transform t)
+        {
+            UnityEngine.UI.Toggle toggle = t.GetComponentInParent<UnityEngine.UI.Toggle>();
+            return toggle != null && toggle.isOn ? "  <" : "";
         }
 
         static string PathOf(Transform t)
