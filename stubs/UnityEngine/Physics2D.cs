@@ -47,25 +47,14 @@ namespace UnityEngine
         public Collider2D collider { get { return m_Collider; } }
         public Collider2D otherCollider { get { return m_OtherCollider; } }
         public Rigidbody2D rigidbody { get { return m_Collider != null ? m_Collider.attachedRigidbody : null; } }
-        public Rigidbody2D otherRigidbody { get { return m_OtherCollider != null ? m_OtherCollider.attachedRigidbody : null; } }
         public GameObject gameObject { get { return m_Collider != null ? m_Collider.gameObject : null; } }
         public Transform transform { get { return m_Collider != null ? m_Collider.transform : null; } }
-        public Vector2 relativeVelocity
-        {
-            get
-            {
-                Vector2 a = rigidbody != null ? rigidbody.velocity : Vector2.zero;
-                Vector2 b = otherRigidbody != null ? otherRigidbody.velocity : Vector2.zero;
-                return a - b;
-            }
-        }
     }
 
     public class Physics2D
     {
         public const int IgnoreRaycastLayer = 1 << 2;
         public const int DefaultRaycastLayers = ~IgnoreRaycastLayer;
-        public const int AllLayers = ~0;
 
         public static Vector2 gravity { get; set; } = new Vector2(0f, -9.81f);
         public static bool queriesHitTriggers { get; set; } = true;
@@ -252,21 +241,23 @@ namespace UnityEngine
         static void UpdateContacts()
         {
             s_Colliders.RemoveAll(c => c.m_Destroyed);
-            List<Collider2D> active = new List<Collider2D>();
-            List<Shape2D> shapes = new List<Shape2D>();
-            List<Rigidbody2D> bodies = new List<Rigidbody2D>();
+            List<KeyValuePair<Collider2D, Shape2D>> entries = new List<KeyValuePair<Collider2D, Shape2D>>();
             foreach (Collider2D c in s_Colliders)
             {
                 if (!c.IsActiveInPhysics) continue;
                 Rigidbody2D body = c.attachedRigidbody;
                 if (body != null && !body.simulated) continue;
-                active.Add(c);
+                entries.Add(new KeyValuePair<Collider2D, Shape2D>(c, c.GetWorldShape()));
             }
-            active.Sort((a, b) => a.GetWorldShape().Min.x.CompareTo(b.GetWorldShape().Min.x));
-            foreach (Collider2D c in active)
+            entries.Sort((a, b) => a.Value.Min.x.CompareTo(b.Value.Min.x));
+            List<Collider2D> active = new List<Collider2D>();
+            List<Shape2D> shapes = new List<Shape2D>();
+            List<Rigidbody2D> bodies = new List<Rigidbody2D>();
+            foreach (KeyValuePair<Collider2D, Shape2D> e in entries)
             {
-                shapes.Add(c.GetWorldShape());
-                bodies.Add(c.attachedRigidbody);
+                active.Add(e.Key);
+                shapes.Add(e.Value);
+                bodies.Add(e.Key.attachedRigidbody);
             }
 
             Dictionary<long, Contact> current = new Dictionary<long, Contact>();
