@@ -31,9 +31,7 @@ namespace ObmeRix.Host
 
         public static int Main(string[] args)
         {
-            EngineLoop.BuildScenes.Clear();
-            EngineLoop.BuildScenes.AddRange(Scenes);
-            EngineLoop.SceneLoading += CreateSceneObjects;
+            InstallScenes();
             SceneManager.sceneLoaded += (scene, mode) => Console.WriteLine("[Host] scene loaded: " + scene.name);
 
             TraceEvents();
@@ -55,6 +53,15 @@ namespace ObmeRix.Host
 
             if (EngineLoop.QuitRequested) Console.WriteLine("[Host] the game quit");
             return 0;
+        }
+
+        // The scenes of the build, and their root objects built when each loads (tests use it too).
+        public static void InstallScenes()
+        {
+            EngineLoop.BuildScenes.Clear();
+            EngineLoop.BuildScenes.AddRange(Scenes);
+            EngineLoop.SceneLoading -= CreateSceneObjects;
+            EngineLoop.SceneLoading += CreateSceneObjects;
         }
 
         // Runs one command; false to stop.

@@ -1,4 +1,3 @@
-using System;
 using System.IO;
 using ObmeRix;
 using ObmeRix.Data.Game;
@@ -8,51 +7,34 @@ using Xunit;
 
 namespace ObmeRix.Tests
 {
-    public class GameAppTests
+    public class GameAppTests : GameTest
     {
         [Fact]
         public void MoveNextStageMovesTheStageSavesAndLoadsGameMain()
         {
-            string dataPath = Path.Combine(Path.GetTempPath(), "obmerix-gameapp-" + Guid.NewGuid().ToString("N"));
-            Environment.SetEnvironmentVariable("OBMERIX_DATA_PATH", dataPath);
-            try
-            {
-                EngineLoop.Reset();
-                GameApp.Initialize();
+            string saveFilePath = GameDataManager.GetSaveFilePath(0);
+            Assert.False(File.Exists(saveFilePath));
+            Assert.Equal(StageNames.Tutorial_Prison, GameApp.data.stage.CurrentStageName);
+            GameApp.data.progress.IsBattleEnd = true;
+            GameApp.data.progress.IsGetReward = true;
 
-                string saveFilePath = GameDataManager.GetSaveFilePath(0);
-                Assert.False(File.Exists(saveFilePath));
-                Assert.Equal(StageNames.Tutorial_Prison, GameApp.data.stage.CurrentStageName);
-                GameApp.data.progress.IsBattleEnd = true;
-                GameApp.data.progress.IsGetReward = true;
+            GlobalEvent.Send(GlobalEventType.COMMAND_MOVE_NEXT_STAGE);
 
-                GlobalEvent.Send(GlobalEventType.COMMAND_MOVE_NEXT_STAGE);
+            // The next stage of the prison is the one its stage asset names as its port stage.
+            Assert.Equal(StageNames.Tutorial_PrisonWeapon, GameApp.data.stage.CurrentStageName);
+            Assert.Equal(StageNames.Tutorial_Prison, GameApp.data.stage.PrevStageName);
+            Assert.False(GameApp.data.progress.IsBattleEnd);
+            Assert.False(GameApp.data.progress.IsGetReward);
 
-                // The next stage of the prison is the one its stage asset names as its port stage.
-                Assert.Equal(StageNames.Tutorial_PrisonWeapon, GameApp.data.stage.CurrentStageName);
-                Assert.Equal(StageNames.Tutorial_Prison, GameApp.data.stage.PrevStageName);
-                Assert.False(GameApp.data.progress.IsBattleEnd);
-                Assert.False(GameApp.data.progress.IsGetReward);
+            // Saved: the file is there and loads back the moved stage.
+            Assert.True(File.Exists(saveFilePath));
+            GameDataManager loaded = new GameDataManager();
+            Assert.True(loaded.LoadAndSetup(saveFilePath));
+            Assert.Equal(StageNames.Tutorial_PrisonWeapon, loaded.Data.stage.CurrentStageName);
 
-                // Saved: the file is there and loads back the moved stage.
-                Assert.True(File.Exists(saveFilePath));
-                GameDataManager loaded = new GameDataManager();
-                Assert.True(loaded.LoadAndSetup(saveFilePath));
-                Assert.Equal(StageNames.Tutorial_PrisonWeapon, loaded.Data.stage.CurrentStageName);
-
-                // The GameMain scene is loaded at the next frame.
-                EngineLoop.Step();
-                Assert.Equal("GameMain", SceneManager.GetActiveScene().name);
-            }
-            finally
-            {
-                EngineLoop.Reset();
-                Environment.SetEnvironmentVariable("OBMERIX_DATA_PATH", null);
-                if (Directory.Exists(dataPath))
-                {
-                    Directory.Delete(dataPath, true);
-                }
-            }
+            // The GameMain scene is loaded at the next frame.
+            EngineLoop.Step();
+            Assert.Equal("GameMain", SceneManager.GetActiveScene().name);
         }
     }
 }
