@@ -1,0 +1,24 @@
+using ObmeRix.UI;
+using UnityEngine;
+
+namespace ObmeRix.Tests
+{
+    // A UI test drives menus as the player does: keys on the keyboard, read by InputSystem into InputManager's UI command.
+    public abstract class UITest : GameTest
+    {
+        // A key down for one frame and up, then the frames a menu waits before it takes the next key
+        // (the directional block of InputSystem and the toggle groups: 0.2 s of real time).
+        protected static void Press(KeyCode key, int wait = 15)
+        {
+            Input.SetKey(key, true);
+            Step(1);
+            Input.SetKey(key, false);
+            Step(wait);
+        }
+
+        protected static XDialog Opened
+        {
+            get { return DialogManager.Instance != null ? DialogManager.Instance.OpenedDialog : null; }
+        }
+    }
+}
