@@ -72,12 +72,10 @@ namespace UnityEngine
             }
         }
 
+        // Forgets the loaded assets (the next Load reads the files again). The assets themselves stay valid, as
+        // Unity's do while something refers to them: the game's statics (AssetManager's stage assets...) may hold them.
         internal static void ResetCache()
         {
-            foreach (Object asset in s_Cache.Values)
-            {
-                if (asset is GameObject go) EngineLoop.DestroyNow(go);
-            }
             s_Cache.Clear();
             s_Index = null;
         }

@@ -1,0 +1,70 @@
+using ObmeRix.Data.Game;
+using ObmeRix.UI;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+using Xunit;
+
+namespace ObmeRix.Tests
+{
+    public class TitleTests : UITest
+    {
+        static UIToggleGroup LoadTitle()
+        {
+            SceneManager.LoadScene(GameApp.TITLE_SCENE_NAME);
+            Step(2);
+            return Object.FindObjectOfType<HUDTitleScene>().ToggleGroup;
+        }
+
+        // J2: the cursor moves round the menu (Up from Play wraps to Quit); Language can be decided again and again;
+        // Quit ends the game.
+        [Fact]
+        public void TitleMenuMovesChangesLanguageAndQuits()
+        {
+            UIToggleGroup menu = LoadTitle();
+            Assert.Equal(0, menu.SelectedIndex);
+            Press(KeyCode.DownArrow);
+            Press(KeyCode.DownArrow);
+            Assert.Equal(2, menu.SelectedIndex);
+            Assert.True(menu.GetComponentsInChildren<Toggle>()[2].isOn);
+            Assert.False(menu.GetComponentsInChildren<Toggle>()[0].isOn);
+
+            Press(KeyCode.Return);
+            Assert.Equal(GameLanguages.ChineseSimplified, GameApp.data.setting.GetLanguage());
+            Press(KeyCode.Return);
+            Assert.Equal(GameLanguages.ChineseTraditional, GameApp.data.setting.GetLanguage());
+
+            Press(KeyCode.UpArrow);
+            Press(KeyCode.UpArrow);
+            Press(KeyCode.UpArrow);
+            Assert.Equal(3, menu.SelectedIndex);
+            Assert.False(EngineLoop.QuitRequested);
+            Press(KeyCode.Return);
+            Assert.True(EngineLoop.QuitRequested);
+        }
+
+        // J3: Play opens the save slots; Right and Return pick the second, which blinks; the dialog closes after 2 s
+        // and the title loads GameMain, where the first stage starts.
+        [Fact]
+        public void PlayPicksASaveSlotAndStartsTheGame()
+        {
+            LoadTitle();
+            Press(KeyCode.Return);
+            XDialog slots = Opened;
+            Assert.Equal(DialogNames.SelectSaveSlot, slots.DialogName);
+            UCSelectSaveSlotCard[] cards = ((DialogSelectSaveSlot)slots).Cards;
+            Assert.True(cards[0].SelectedImage.ActiveSelf);
+
+            Press(KeyCode.RightArrow);
+            Assert.False(cards[0].SelectedImage.ActiveSelf);
+            Assert.True(cards[1].SelectedImage.ActiveSelf);
+            Press(KeyCode.Return);
+            Assert.Equal("Title", SceneManager.GetActiveScene().name);
+            Step(120);
+            Assert.Null(Opened);
+            Step(5);
+            Assert.Equal("GameMain", SceneManager.GetActiveScene().name);
+            Assert.NotNull(CharacterManager.playerCharacter);
+        }
+    }
+}
