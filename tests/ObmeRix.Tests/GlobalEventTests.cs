@@ -12,10 +12,10 @@ namespace ObmeRix.Tests
             var got = new List<int>();
             GlobalCallback<int> handler = value => got.Add(value);
 
-            GlobalEvent<int>.Register(GlobalEventType.STAGE_STARTED, handler);
-            GlobalEvent<int>.Send(GlobalEventType.STAGE_STARTED, 3);
-            GlobalEvent<int>.Unregister(GlobalEventType.STAGE_STARTED, handler);
-            GlobalEvent<int>.Send(GlobalEventType.STAGE_STARTED, 4);
+            GlobalEvent<int>.Register(GlobalEventType.EVENT_SEQEUNCE_CALLED, handler);
+            GlobalEvent<int>.Send(GlobalEventType.EVENT_SEQEUNCE_CALLED, 3);
+            GlobalEvent<int>.Unregister(GlobalEventType.EVENT_SEQEUNCE_CALLED, handler);
+            GlobalEvent<int>.Send(GlobalEventType.EVENT_SEQEUNCE_CALLED, 4);
 
             Assert.Equal(new[] { 3 }, got);
         }
