@@ -1,0 +1,104 @@
+using System;
+using System.Collections.Generic;
+using ObmeRix;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+
+namespace ObmeRix.Tests
+{
+    // A stage of the world as the game runs it: GameMain loads, the current stage's prefab is put in the scene,
+    // the map objects and NPCs of the test are put in that stage (where the level designer would have placed
+    // them, beside the player's start) before the stage starts, then the player spawns and gets the input.
+    public abstract class WorldTest : GameTest, IDisposable
+    {
+        readonly List<Action> _unregisters = new List<Action>();
+
+        void IDisposable.Dispose()
+        {
+            foreach (Action unregister in _unregisters) unregister();
+            Dispose();
+        }
+
+        // The values sent with a global event while the test runs.
+        protected List<T> Listen<T>(GlobalEventType type)
+        {
+            List<T> sent = new List<T>();
+            GlobalCallback<T> callback = value => sent.Add(value);
+            GlobalEvent<T>.Register(type, callback);
+            _unregisters.Add(() => GlobalEvent<T>.Unregister(type, callback));
+            return sent;
+        }
+
+        protected List<GlobalEventType> Listen(params GlobalEventType[] types)
+        {
+            List<GlobalEventType> sent = new List<GlobalEventType>();
+            foreach (GlobalEventType type in types)
+            {
+                GlobalCallback callback = () => sent.Add(type);
+                GlobalEvent.Register(type, callback);
+                _unregisters.Add(() => GlobalEvent.Unregister(type, callback));
+            }
+            return sent;
+        }
+
+        protected PlayerCharacter Player { get { return CharacterManager.playerCharacter as PlayerCharacter; } }
+
+        // Loads GameMain with these prefabs (Resources paths) placed in the stage at the player's start; returns them.
+        protected GameObject[] Enter(params string[] prefabs)
+        {
+            SceneManager.LoadScene(GameApp.GAME_MAIN_SCENE_NAME);
+            StageSystem stage = null;
+            for (int i = 0; i < 10 && stage == null; i++)
+            {
+                Step(1);
+                stage = UnityEngine.Object.FindObjectOfType<StageSystem>();
+            }
+            List<GameObject> placed = new List<GameObject>();
+            foreach (string prefab in prefabs)
+            {
+                GameObject placedObject = UnityEngine.Object.Instantiate(Resources.Load<GameObject>(prefab), stage.transform);
+                placedObject.transform.position = stage.PlayerCharacterSpawnerPositionGroup.transform.GetChild(0).position;
+                placed.Add(placedObject);
+            }
+            // The stage holds the player's input while it starts (the spawn animation, the enter cinematic).
+            for (int i = 0; i < 600 && (Player == null || GameOption.IsLockCharacterInput); i++)
+            {
+                Step(1);
+            }
+            return placed.ToArray();
+        }
+
+        protected T Enter<T>(string prefab) where T : Component
+        {
+            return Enter(prefab)[0].GetComponent<T>();
+        }
+
+        // A key down for one frame (the game reads it in Update), then up.
+        protected static void Press(KeyCode key)
+        {
+            Input.SetKey(key, true);
+            Step(1);
+            Input.SetKey(key, false);
+            Step(1);
+        }
+
+        // The interaction key (E) and the talk key (Space) of the keyboard profile.
+        protected static void Interact() { Press(KeyCode.E); }
+
+        protected static void Talk() { Press(KeyCode.Space); }
+
+        // What the animator controller's state machine behaviour does when a state of the clip ends.
+        protected static void ExitState(XAnimator animator, string stateName)
+        {
+            animator.m_animator.Play(stateName);
+            Step(1);
+            animator.OnAnimatorStateExit(animator.m_animator, animator.m_animator.GetCurrentAnimatorStateInfo(0), 0);
+        }
+
+        protected static int Gems
+        {
+            get { return GameApp.data.currency.Get(CurrencyNames.Gem); }
+            set { GameApp.data.currency.Set(CurrencyNames.Gem, value); }
+        }
+    }
+}
