@@ -72,12 +72,11 @@ namespace UnityEngine
             }
         }
 
+        // Forgets the loaded assets (the next Load reads the files again). They are not destroyed: as in Unity,
+        // an asset outlives scenes, and the game's statics (AssetManager's stage and prefab assets, loaded once a
+        // run) keep using the ones they hold.
         internal static void ResetCache()
         {
-            foreach (Object asset in s_Cache.Values)
-            {
-                if (asset is GameObject go) EngineLoop.DestroyNow(go);
-            }
             s_Cache.Clear();
             s_Index = null;
         }

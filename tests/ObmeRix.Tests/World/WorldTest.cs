@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using ObmeRix;
 using UnityEngine;
 using UnityEngine.SceneManagement;
+using Xunit;
 
 namespace ObmeRix.Tests
 {
@@ -13,10 +14,24 @@ namespace ObmeRix.Tests
     {
         readonly List<Action> _unregisters = new List<Action>();
 
+        // What the game logs as an exception (Unity's loop logs it and goes on): the test fails at the end.
+        protected readonly List<string> Exceptions = new List<string>();
+
+        protected WorldTest()
+        {
+            Application.LogCallback log = (message, stackTrace, type) =>
+            {
+                if (type == LogType.Exception) Exceptions.Add(message + "\n" + stackTrace);
+            };
+            Application.logMessageReceived += log;
+            _unregisters.Add(() => Application.logMessageReceived -= log);
+        }
+
         void IDisposable.Dispose()
         {
             foreach (Action unregister in _unregisters) unregister();
             Dispose();
+            Assert.True(Exceptions.Count == 0, string.Join("\n", Exceptions));
         }
 
         // The values sent with a global event while the test runs.
@@ -42,6 +57,14 @@ namespace ObmeRix.Tests
         }
 
         protected PlayerCharacter Player { get { return CharacterManager.playerCharacter as PlayerCharacter; } }
+
+        // Gives the player a stat as he spawns (as an owned gear or passive would), before the stage's objects hear of it.
+        protected void SpawnPlayerWith(StatNames statName, float value)
+        {
+            GlobalCallback callback = () => Player.statSystem.Add(statName, new StatModifier(value, StatModType.Add));
+            GlobalEvent.Register(GlobalEventType.PLAYER_CHARACTER_SPAWNED, callback);
+            _unregisters.Add(() => GlobalEvent.Unregister(GlobalEventType.PLAYER_CHARACTER_SPAWNED, callback));
+        }
 
         // Loads GameMain with these prefabs (Resources paths) placed in the stage at the player's start; returns them.
         protected GameObject[] Enter(params string[] prefabs)
