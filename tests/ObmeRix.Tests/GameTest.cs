@@ -1,5 +1,7 @@
 using System;
+using System.Collections;
 using System.IO;
+using System.Reflection;
 using ObmeRix.Host;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -17,8 +19,23 @@ namespace ObmeRix.Tests
             DataPath = Path.Combine(Path.GetTempPath(), "obmerix-test-" + Guid.NewGuid().ToString("N"));
             Environment.SetEnvironmentVariable("OBMERIX_DATA_PATH", DataPath);
             EngineLoop.Reset();
+            ClearLoadedAssets();
             Program.InstallScenes();
             GameApp.Initialize();
+        }
+
+        // AssetManager keeps the assets it loaded in static tables and adds only those it has not got yet; a new
+        // process starts with them empty. The engine reset above dropped the loaded assets (a stage asset's prefab
+        // is destroyed with them), so the tables are emptied for GameApp's start to load them again.
+        static void ClearLoadedAssets()
+        {
+            foreach (FieldInfo field in typeof(ObmeRix.Data.AssetManager).GetFields(BindingFlags.Static | BindingFlags.NonPublic))
+            {
+                if (field.GetValue(null) is IDictionary table)
+                {
+                    table.Clear();
+                }
+            }
         }
 
         public void Dispose()
