@@ -1,0 +1,105 @@
+using System;
+using System.Collections.Generic;
+using System.Reflection;
+using UnityEngine;
+
+namespace ObmeRix.Tests
+{
+    // The first stage started as a new game starts it, with the player driven by the keyboard (the default key
+    // bindings) and the animator's clips and state machine played by hand, as Unity's would.
+    public abstract class Combat2Test : GameTest, IDisposable
+    {
+        protected PlayerCharacter Player;
+        protected readonly List<GlobalEventType> Events = new List<GlobalEventType>();
+        readonly List<Action> unregister = new List<Action>();
+
+        protected Combat2Test()
+        {
+            // GameOption keeps the input lock in a static: a test starts unlocked, as the game does.
+            GameOption.ClearCharacterInput();
+            Application.logMessageReceived += OnLog;
+            unregister.Add(() => Application.logMessageReceived -= OnLog);
+        }
+
+        void OnLog(string message, string stackTrace, LogType type)
+        {
+            if (type == LogType.Exception)
+            {
+                Console.WriteLine(stackTrace);
+            }
+        }
+
+        void IDisposable.Dispose()
+        {
+            unregister.ForEach(action => action());
+            Dispose();
+        }
+
+        // Records the events of these types as they are sent (in Events).
+        protected void Listen(params GlobalEventType[] types)
+        {
+            foreach (GlobalEventType type in types)
+            {
+                GlobalCallback callback = () => Events.Add(type);
+                GlobalEvent.Register(type, callback);
+                unregister.Add(() => GlobalEvent.Unregister(type, callback));
+            }
+        }
+
+        protected void Listen<T>(GlobalEventType type, List<T> args)
+        {
+            GlobalCallback<T> callback = arg => { Events.Add(type); args.Add(arg); };
+            GlobalEvent<T>.Register(type, callback);
+            unregister.Add(() => GlobalEvent<T>.Unregister(type, callback));
+        }
+
+        protected PlayerCharacter StartStage()
+        {
+            LoadGameMain();
+            // The stage locks the player's input for its first 2 s.
+            Step(150);
+            Player = (PlayerCharacter)CharacterManager.playerCharacter;
+            return Player;
+        }
+
+        protected static void Press(KeyCode key)
+        {
+            Input.SetKey(key, true);
+            Step(1);
+            Input.SetKey(key, false);
+            Step(1);
+        }
+
+        protected static void Hold(KeyCode key, int frames)
+        {
+            Input.SetKey(key, true);
+            Step(frames);
+            Input.SetKey(key, false);
+            Step(1);
+        }
+
+        // An animation event of a clip: Unity calls the method by name on every script of the animator's object.
+        protected static void AnimationEvent(Component animator, string method, params object[] args)
+        {
+            foreach (MonoBehaviour script in animator.GetComponents<MonoBehaviour>())
+            {
+                MethodInfo m = script.GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+                if (m != null)
+                {
+                    m.Invoke(script, args);
+                }
+            }
+        }
+
+        // The animator controller's state machine behaviour: tells the animator the state it is entering or leaving.
+        protected static void StateEnter(CharacterAnimator animator)
+        {
+            animator.OnAnimatorStateEnter(animator.Animator, animator.Animator.GetCurrentAnimatorStateInfo(0), 0);
+        }
+
+        protected static void StateExit(CharacterAnimator animator)
+        {
+            animator.OnAnimatorStateExit(animator.Animator, animator.Animator.GetCurrentAnimatorStateInfo(0), 0);
+        }
+    }
+}
