@@ -184,11 +184,11 @@ namespace ObmeRix
         {
             if (passiveData.Comparison == ComparisonTypes.NotLessThan)
             {
-                return value1 > value2;
+                return value1 >= value2;
             }
             else if (passiveData.Comparison == ComparisonTypes.MoreThan)
             {
-                return value1 >= value2;
+                return value1 > value2;
             }
             else if (passiveData.Comparison == ComparisonTypes.NotMoreThan)
             {

@@ -1,0 +1,111 @@
+using System;
+using ObmeRix;
+using ObmeRix.Develop;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+namespace ObmeRix.Tests
+{
+    // Passives (jobs-combat2 D): a passive entity joins the player's PassiveSystem, its receivers listen to the game's
+    // events, and when one fires the entity applies its effects.
+    public class PassiveTests : GameTest
+    {
+        private static Character StartStageWithPlayer()
+        {
+            LoadGameMain();
+            return CharacterManager.playerCharacter;
+        }
+
+        [Fact]
+        public void PassiveFiresOnItsCurrencyAndItsEffectsLeaveWithIt()
+        {
+            Character player = StartStageWithPlayer();
+
+            player.passiveSystem.Add(PassiveNames.FinancialStrength, 1, 1);
+            PassiveEntity entity = player.passiveSystem.GetComponentInChildren<PassiveEntity>();
+            Assert.Equal(PassiveNames.FinancialStrength, entity.Name);
+            Assert.Same(player, entity.Owner);
+
+            GameApp.data.currency.Add(CurrencyNames.Gem, 5);
+            Assert.False(player.buffSystem.ContainsKey(BuffNames.EnergyBarrier));
+
+            GameApp.data.currency.Add(CurrencyNames.Coin, 5);
+            Assert.True(player.buffSystem.ContainsKey(BuffNames.EnergyBarrier));
+
+            // Removing the passive takes its buff away and stops its receiver.
+            player.passiveSystem.Remove(PassiveNames.FinancialStrength);
+            Assert.False(player.passiveSystem.ContainsKey(PassiveNames.FinancialStrength));
+            Assert.False(player.buffSystem.ContainsKey(BuffNames.EnergyBarrier));
+            GameApp.data.currency.Add(CurrencyNames.Coin, 5);
+            Assert.False(player.buffSystem.ContainsKey(BuffNames.EnergyBarrier));
+        }
+
+        [Fact]
+        public void HealthConditionFiresAtItsThresholdAndReverseExecuteTakesTheEffectBack()
+        {
+            Character player = StartStageWithPlayer();
+            player.passiveSystem.Add(PassiveNames.Conditioning, 1, 1);
+            Health health = player.MyVital.health;
+
+            // "Health not less than 100 %": a heal that fills the health exactly fires it.
+            health.SetCurrentValue(health.Max / 2);
+            player.MyVital.HealHealth(health.Max - health.Current);
+            Assert.Equal(health.Max, health.Current);
+            Assert.True(player.buffSystem.ContainsKey(BuffNames.FrostBarrier));
+
+            // A heal that leaves the health below full fails the condition: the reverse execute removes the buff.
+            health.SetCurrentValue(health.Max / 2);
+            player.MyVital.HealHealth(1);
+            Assert.False(player.buffSystem.ContainsKey(BuffNames.FrostBarrier));
+        }
+
+        public static TheoryData<PassiveNames, Action> Triggers = new TheoryData<PassiveNames, Action>
+        {
+            { PassiveNames.Calculator, () => GameApp.data.gear.Add(BitConvert.Enum32ToInt(GearNames.RedDrone)) },
+            { PassiveNames.Adrenaline, () => CharacterManager.playerCharacter.buffSystem.Insert(BuffNames.Invulnerability) },
+        };
+
+        [Theory]
+        [MemberData(nameof(Triggers))]
+        public void PassiveFiresOnTheGameEventItsTriggerNames(PassiveNames passiveName, Action trigger)
+        {
+            Character player = StartStageWithPlayer();
+            player.passiveSystem.Add(passiveName, 1, 1);
+            Assert.False(player.buffSystem.ContainsKey(BuffNames.EnergyBarrier));
+
+            trigger();
+
+            Assert.True(player.buffSystem.ContainsKey(BuffNames.EnergyBarrier));
+        }
+
+        [Fact]
+        public void UseOncePassiveFiresOnlyOnce()
+        {
+            Character player = StartStageWithPlayer();
+            player.passiveSystem.Add(PassiveNames.Adrenaline, 1, 1);
+
+            player.buffSystem.Insert(BuffNames.Invulnerability);
+            player.buffSystem.Remove(BuffNames.EnergyBarrier);
+            player.buffSystem.Insert(BuffNames.StateEffectImmunity);
+
+            Assert.False(player.buffSystem.ContainsKey(BuffNames.EnergyBarrier));
+        }
+
+        [Fact]
+        public void PassiveDeveloperAddsItsPassiveToTheSpawnedPlayer()
+        {
+            SceneManager.LoadScene(GameApp.GAME_MAIN_SCENE_NAME);
+            Step(1);
+            PassiveDeveloper developer = new GameObject("PassiveDeveloper").AddComponent<PassiveDeveloper>();
+            developer.PassiveName = PassiveNames.FinancialStrength;
+            Step(3);
+
+            Character player = CharacterManager.playerCharacter;
+            PassiveEntity entity = player.GetComponentInChildren<PassiveEntity>();
+            Assert.Equal(PassiveNames.FinancialStrength, entity.Name);
+            GameApp.data.currency.Add(CurrencyNames.Coin, 5);
+            Assert.True(player.buffSystem.ContainsKey(BuffNames.EnergyBarrier));
+        }
+    }
+}
