@@ -72,10 +72,12 @@ namespace UnityEngine
             }
         }
 
-        // Forgets the loaded assets (the next Load reads the file again). As in Unity, a loaded asset is not
-        // destroyed: whoever still holds it (the game's static asset tables) keeps a usable prefab.
         internal static void ResetCache()
         {
+            foreach (Object asset in s_Cache.Values)
+            {
+                if (asset is GameObject go) EngineLoop.DestroyNow(go);
+            }
             s_Cache.Clear();
             s_Index = null;
         }
