@@ -20,8 +20,18 @@ namespace ObmeRix.Tests
             Environment.SetEnvironmentVariable("OBMERIX_DATA_PATH", DataPath);
             EngineLoop.Reset();
             ClearLoadedAssets();
+            ClearInputLocks();
             Program.InstallScenes();
             GameApp.Initialize();
+        }
+
+        // GameOption keeps the input locks in statics (a new process starts unlocked; a scene change by GameApp clears
+        // the character's): a test that ended with a dialog open or the stage's start lock on left them set.
+        static void ClearInputLocks()
+        {
+            GameOption.ClearCharacterInput();
+            GameOption.UnlockUIInput();
+            GameOption.SetChangingCommandInput(false);
         }
 
         // AssetManager keeps the assets it loaded in static tables and adds only those it has not got yet; a new

@@ -4,11 +4,11 @@ using UnityEngine;
 namespace ObmeRix.Tests
 {
     // A UI test drives menus as the player does: keys on the keyboard, read by InputSystem into InputManager's UI command.
-    public abstract class UITest : GameTest
+    public abstract class UITest : WorldTest
     {
         // A key down for one frame and up, then the frames a menu waits before it takes the next key
         // (the directional block of InputSystem and the toggle groups: 0.2 s of real time).
-        protected static void Press(KeyCode key, int wait = 15)
+        protected static new void Press(KeyCode key, int wait = 15)
         {
             Input.SetKey(key, true);
             Step(1);
