@@ -1,0 +1,117 @@
+using System.Collections.Generic;
+using System.Linq;
+using ObmeRix;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+namespace ObmeRix.Tests
+{
+    // jobs-world §1 and §6, jobs-combat1 I: a stage starts, its port starts the battle, the room's waves spawn
+    // monsters, the last kill ends the battle and the stage, the reward is taken and the exit moves to the next stage.
+    public class StageFlowTests : WorldTest
+    {
+        // J1, J3-J5, J9, J10, I1, §6: the whole battle stage Stage_01_01, then GameMain reloads with Stage_01_02.
+        [Fact]
+        public void BattleStageRunsFromThePortToTheNextStage()
+        {
+            List<GlobalEventType> events = Listen(GlobalEventType.STAGE_STARTED, GlobalEventType.STAGE_PORT_OPERATE,
+                GlobalEventType.BATTLE_STARTED, GlobalEventType.BATTLE_ENDED, GlobalEventType.STAGE_ENDED,
+                GlobalEventType.TREASUREBOX_OPERATED, GlobalEventType.COMMAND_MOVE_NEXT_STAGE);
+            // The chapter's reward order begins with a currency reward: the stage's treasure box.
+            GameApp.data.stageReward.RewardTypes.Add(StageRewardTypes.Currency);
+            MoveToStage(StageNames.Stage_01_01);
+
+            Assert.Equal(new[] { GlobalEventType.STAGE_STARTED }, events);
+            Assert.Equal(-8f, Player.position.x, 2);
+            Assert.Contains((int)StageNames.Stage_01_01, GameApp.data.stage.EnteredStage);
+            StagePort port = GameApp.port;
+            Assert.False(port.IsLocked);
+
+            // The port starts the battle: the first wave spawns its two monsters.
+            Player.position = port.position;
+            Step(2);
+            Interact();
+            Step(60);
+            Assert.Equal(GlobalEventType.BATTLE_STARTED, events.Last());
+            Assert.True(GameApp.data.progress.IsBattleStart);
+            Assert.Equal(2, LiveMonsters().Length);
+
+            // Killing them starts the second wave; killing its monster ends the battle and the stage.
+            KillAll();
+            Assert.Single(LiveMonsters());
+            Assert.DoesNotContain(GlobalEventType.BATTLE_ENDED, events);
+            KillAll();
+            Assert.Equal(new[] { GlobalEventType.BATTLE_ENDED, GlobalEventType.STAGE_ENDED }, events.Skip(3));
+            Assert.True(GameApp.data.progress.IsBattleEnd);
+            Assert.True(GameApp.data.stage.CheckClearedStage(StageNames.Stage_01_01));
+            Assert.True(port.IsOperated);
+            StageTeleport teleport = port.GetComponentInChildren<StageTeleport>();
+            Assert.True(teleport.IsLocked);
+
+            // The reward: the treasure box (no core showcase this stage) drops its currency and unlocks the teleporter.
+            TreasureBox box = Object.FindObjectOfType<TreasureBox>();
+            Assert.Equal(CoreTypes.None, Object.FindObjectOfType<CoreShowcase>().CoreType);
+            Player.position = box.position;
+            Step(2);
+            Interact();
+            Assert.True(box.IsOperated);
+            box.GetComponentInChildren<MapObjectAnimator>().AnimationOperateEvent();
+            Assert.Equal(GlobalEventType.TREASUREBOX_OPERATED, events.Last());
+            Assert.True(GameApp.data.progress.IsGetReward);
+            Step(60);
+            Assert.False(teleport.IsLocked);
+
+            // The teleporter: at the end of its operate clip the game moves to the next stage.
+            Player.position = teleport.position;
+            Step(2);
+            Interact();
+            Assert.True(GameOption.IsLockCharacterInput);
+            ExitState(port.GetComponentInChildren<MapObjectAnimator>(), "Operate");
+            Assert.Equal(GlobalEventType.COMMAND_MOVE_NEXT_STAGE, events.Last());
+            Assert.Equal(StageNames.Stage_01_02, GameApp.data.stage.CurrentStageName);
+            Assert.False(GameApp.data.progress.IsGetReward);
+            WaitForPlayer();
+            Assert.Equal(GlobalEventType.STAGE_STARTED, events.Last());
+            Assert.Equal(StageNames.Stage_01_02, Object.FindObjectOfType<StageSystem>().StageName);
+            Assert.False(GameApp.port.IsOperated);
+        }
+
+        // Moves to a stage as the game's stage movers do (COMMAND_MOVE_CUSTOM_STAGE) and waits until the player can play.
+        void MoveToStage(StageNames stageName)
+        {
+            GlobalEvent<int>.Send(GlobalEventType.COMMAND_MOVE_CUSTOM_STAGE, (int)stageName);
+            Step(1);
+            WaitForPlayer();
+        }
+
+        void WaitForPlayer()
+        {
+            Step(5);
+            for (int i = 0; i < 600 && (Player == null || GameOption.IsLockCharacterInput); i++)
+            {
+                Step(1);
+            }
+            Step(5);
+        }
+
+        static MonsterCharacter[] LiveMonsters()
+        {
+            return Object.FindObjectsOfType<MonsterCharacter>().Where(m => !m.IsDied).ToArray();
+        }
+
+        // The player kills every live monster (with the greatest damage, once each can be hurt), then the next wave spawns.
+        void KillAll()
+        {
+            foreach (MonsterCharacter monster in LiveMonsters())
+            {
+                for (int i = 0; i < 600 && !monster.MyVital.TryDamage(); i++)
+                {
+                    Step(1);
+                }
+                monster.MyVital.Suicide(Player);
+            }
+            Step(120);
+        }
+    }
+}
