@@ -1,0 +1,38 @@
+using System.Collections.Generic;
+using System.Linq;
+using ObmeRix.UI;
+using UnityEngine;
+using Xunit;
+
+namespace ObmeRix.Tests
+{
+    public class AttackTests : CombatTest
+    {
+        // A1, A3, B1, H: the attack key, the clip's hit event, the Blade's area attack entity, XDamage, the
+        // monster's Vital; a critical hit multiplies the damage by 1 + the critical damage stat.
+        [Fact]
+        public void PlayerAttackHitLowersMonsterHealthAndACriticalHitMultipliesIt()
+        {
+            MonsterCharacter monster = SpawnMonster(CharacterNames.RedHairRat);
+            List<XDamage> hits = Listen<XDamage>(GlobalEventType.PLAYER_CHARACTER_ATTACK_ENEMY);
+            Assert.Equal(30, monster.MyVital.CurrentHealth);
+
+            PlayerAttack();
+
+            Assert.Equal(20, monster.MyVital.CurrentHealth);
+            Assert.Single(hits);
+            Assert.False(hits[0].IsCritical);
+            XFloatyText text = Object.FindObjectsOfType<XFloatyText>().Single();
+            Assert.Equal("10", text.NumberText.GetContent());
+            Assert.Equal(FloatyTextTypes.Damage, text.Type);
+
+            // Kill's critical damage is 0.5: 10 * 1.5.
+            Player.statSystem.Add(StatNames.CriticalTotalChance, new StatModifier(1f, StatModType.Add));
+            PlayerAttack();
+
+            Assert.Equal(5, monster.MyVital.CurrentHealth);
+            Assert.True(hits[1].IsCritical);
+            Assert.Contains(Object.FindObjectsOfType<XFloatyText>(), t => t.Type == FloatyTextTypes.CriticalDamage && t.NumberText.GetContent() == "15");
+        }
+    }
+}
