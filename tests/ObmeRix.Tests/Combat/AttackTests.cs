@@ -16,6 +16,9 @@ namespace ObmeRix.Tests
             MonsterCharacter monster = SpawnMonster(CharacterNames.RedHairRat);
             List<XDamage> hits = Listen<XDamage>(GlobalEventType.PLAYER_CHARACTER_ATTACK_ENEMY);
             Assert.Equal(30, monster.MyVital.CurrentHealth);
+            // Kill's critical chance (0.05) off for the first hit, then certain.
+            StatModifier noCritical = new StatModifier(0f, StatModType.Mult);
+            Player.statSystem.Add(StatNames.CriticalTotalChance, noCritical);
 
             PlayerAttack();
 
@@ -27,7 +30,7 @@ namespace ObmeRix.Tests
             Assert.Equal(FloatyTextTypes.Damage, text.Type);
 
             // Kill's critical damage is 0.5: 10 * 1.5.
-            Player.statSystem.Add(StatNames.CriticalTotalChance, new StatModifier(1f, StatModType.Add));
+            Player.statSystem.Replace(StatNames.CriticalTotalChance, noCritical, new StatModifier(1f, StatModType.Add));
             PlayerAttack();
 
             Assert.Equal(5, monster.MyVital.CurrentHealth);
