@@ -91,6 +91,18 @@ namespace ObmeRix.Tests
             }
         }
 
+        // A clip of the state the code played: the state is entered, the clip's events are called, and it is left.
+        protected static void PlayClip(CharacterAnimator animator, params (string Name, object Arg)[] events)
+        {
+            Step(1);
+            StateEnter(animator);
+            foreach ((string Name, object Arg) e in events)
+            {
+                AnimationEvent(animator, e.Name, e.Arg == null ? new object[0] : new[] { e.Arg });
+            }
+            StateExit(animator);
+        }
+
         // The animator controller's state machine behaviour: tells the animator the state it is entering or leaving.
         protected static void StateEnter(CharacterAnimator animator)
         {

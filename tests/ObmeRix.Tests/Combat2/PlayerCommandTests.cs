@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
 
@@ -38,6 +39,81 @@ namespace ObmeRix.Tests
             Step(120);
             Assert.True(Player.collisionController.IsGrounded);
             Assert.True(Player.abilitySystem.TryAirJump());
+        }
+    
+        [Fact]
+        public void AttackKeyRunsTheComboReservesAPressDuringAnAttackAndTheOrderResetsAfterACooldown()
+        {
+            StartStage();
+            CharacterAnimator animator = Player.characterAnimator;
+            Order order = Player.attackSystem.WeaponAttackOrder;
+            List<int> starts = new List<int>(), hits = new List<int>();
+            Listen(GlobalEventType.PLAYER_CHARACTER_ATTACK_ANIMATION_START, starts);
+            Listen(GlobalEventType.PLAYER_CHARACTER_ATTACK_ANIMATION_EVENT, hits);
+
+            Press(KeyCode.X);
+            Step(1);
+            StateEnter(animator);
+            AnimationEvent(animator, "CallAttackAnimationEvent", 0);
+            Assert.Equal(1, order.current);
+            // A press during the attack is kept and played as soon as the attack ends.
+            Press(KeyCode.X);
+            Assert.Single(starts);
+            StateExit(animator);
+            Step(1);
+            Assert.Equal(new[] { 0, 1 }, starts);
+
+            PlayClip(animator, ("CallAttackAnimationEvent", 1));
+            Press(KeyCode.X);
+            PlayClip(animator, ("CallAttackAnimationEvent", 2));
+            Assert.Equal(new[] { 0, 1, 2 }, starts);
+            Assert.Equal(new[] { 0, 1, 2 }, hits);
+            Assert.Equal(order.max, order.current);
+            Assert.Equal(2, order.max);
+
+            // Half a second after the last attack the combo starts over.
+            Step(40);
+            Assert.Equal(0, order.current);
+
+            // In the air: one air attack until the player lands.
+            Listen(GlobalEventType.PLAYER_CHARACTER_AIR_ATTACK_ANIMATION_START);
+            Press(KeyCode.Z);
+            Step(10);
+            Press(KeyCode.X);
+            PlayClip(animator, ("CallAirAttackAnimationEvent", 0));
+            Press(KeyCode.X);
+            Assert.Single(Events.FindAll(e => e == GlobalEventType.PLAYER_CHARACTER_AIR_ATTACK_ANIMATION_START));
+        }
+    
+        [Fact]
+        public void HoldingTheAttackKeyChargesAndReleasingItPlaysTheChargeAttack()
+        {
+            StartStage();
+            CharacterAnimator animator = Player.characterAnimator;
+            AttackEntity chargeAttack = Player.attackSystem.GetAttackEntity(CharacterAttackTypes.ChargeAttack);
+            Listen(GlobalEventType.PLAYER_CHARACTER_CHARGE_ATTACK_ANIMATION_START);
+
+            // Let go before the least charge (0.5 s): no charge attack.
+            Hold(KeyCode.X, 15);
+            Assert.False(animator.CheckPlayingAnimation(PlayingAnimationStates.Charge));
+            Assert.False(animator.CheckPlayingAnimation(PlayingAnimationStates.ChargeAttack));
+            Assert.False(Player.buffSystem.ContainsKey(BuffNames.PlayerCharge));
+
+            Step(40);
+            Input.SetKey(KeyCode.X, true);
+            Step(20);
+            Assert.True(animator.CheckPlayingAnimation(PlayingAnimationStates.Charge));
+            Assert.True(Player.buffSystem.ContainsKey(BuffNames.PlayerCharge));
+            Step(80);
+            Input.SetKey(KeyCode.X, false);
+            Step(1);
+            Assert.False(animator.CheckPlayingAnimation(PlayingAnimationStates.Charge));
+            Assert.False(Player.buffSystem.ContainsKey(BuffNames.PlayerCharge));
+
+            // Held past the full charge (1.5 s): the clip's hit is a full-rate charge attack.
+            PlayClip(animator, ("CallChargeAttackAnimationEvent", null));
+            Assert.Equal(new[] { GlobalEventType.PLAYER_CHARACTER_CHARGE_ATTACK_ANIMATION_START }, Events);
+            Assert.Equal(1f, chargeAttack.ChargeRate);
         }
     }
 }
