@@ -9,18 +9,12 @@ namespace ObmeRix.Tests
 {
     // Passives (jobs-combat2 D): a passive entity joins the player's PassiveSystem, its receivers listen to the game's
     // events, and when one fires the entity applies its effects.
-    public class PassiveTests : GameTest
+    public class PassiveTests : Combat2bTest
     {
-        private static Character StartStageWithPlayer()
-        {
-            LoadGameMain();
-            return CharacterManager.playerCharacter;
-        }
-
         [Fact]
         public void PassiveFiresOnItsCurrencyAndItsEffectsLeaveWithIt()
         {
-            Character player = StartStageWithPlayer();
+            Character player = StartStage();
 
             player.passiveSystem.Add(PassiveNames.FinancialStrength, 1, 1);
             PassiveEntity entity = player.passiveSystem.GetComponentInChildren<PassiveEntity>();
@@ -44,7 +38,7 @@ namespace ObmeRix.Tests
         [Fact]
         public void HealthConditionFiresAtItsThresholdAndReverseExecuteTakesTheEffectBack()
         {
-            Character player = StartStageWithPlayer();
+            Character player = StartStage();
             player.passiveSystem.Add(PassiveNames.Conditioning, 1, 1);
             Health health = player.MyVital.health;
 
@@ -70,7 +64,7 @@ namespace ObmeRix.Tests
         [MemberData(nameof(Triggers))]
         public void PassiveFiresOnTheGameEventItsTriggerNames(PassiveNames passiveName, Action trigger)
         {
-            Character player = StartStageWithPlayer();
+            Character player = StartStage();
             player.passiveSystem.Add(passiveName, 1, 1);
             Assert.False(player.buffSystem.ContainsKey(BuffNames.EnergyBarrier));
 
@@ -82,7 +76,7 @@ namespace ObmeRix.Tests
         [Fact]
         public void UseOncePassiveFiresOnlyOnce()
         {
-            Character player = StartStageWithPlayer();
+            Character player = StartStage();
             player.passiveSystem.Add(PassiveNames.Adrenaline, 1, 1);
 
             player.buffSystem.Insert(BuffNames.Invulnerability);

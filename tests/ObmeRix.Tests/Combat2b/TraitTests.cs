@@ -6,21 +6,8 @@ using Xunit;
 namespace ObmeRix.Tests
 {
     // Traits, risk traits, elites and risk objects (jobs-combat2 E).
-    public class TraitTests : GameTest
+    public class TraitTests : Combat2bTest
     {
-        // As the character dialog does: buy (add, level up) and decide (put it in its slot of the preset).
-        private static void BuyAndDecideTrait(TraitNames traitName)
-        {
-            CharacterTraitData data = JsonDataManager.FindCharacterTraitDataClone(traitName);
-            int characterTID = BitConvert.Enum32ToInt(GameApp.data.character.CurrentCharacterName);
-            if (!GameApp.data.trait.ContainsKey(traitName))
-            {
-                GameApp.data.trait.Add(characterTID, traitName);
-            }
-            GameApp.data.trait.Upgrade(traitName);
-            GameApp.data.trait.SetTraitInPreset(data.Type.Enum32ToInt(), data.Step, data.TID);
-        }
-
         [Fact]
         public void PresetTraitsGiveTheSpawnedPlayerTheirPassivesAndASwapReplacesThem()
         {

@@ -1,0 +1,103 @@
+using System;
+using System.Collections.Generic;
+using ObmeRix;
+using ObmeRix.Data;
+using UnityEngine;
+
+namespace ObmeRix.Tests
+{
+    // The first stage started as a new game starts it, monsters put there by a stage spawner as a wave would, and
+    // what the engine stand-in leaves to Unity's animator controller (entering and leaving a state) done by hand.
+    public abstract class Combat2bTest : GameTest, IDisposable
+    {
+        private readonly List<Action> _unregister = new List<Action>();
+
+        void IDisposable.Dispose()
+        {
+            foreach (Action unregister in _unregister)
+            {
+                unregister();
+            }
+            Dispose();
+        }
+
+        protected static PlayerCharacter StartStage()
+        {
+            LoadGameMain();
+            return (PlayerCharacter)CharacterManager.playerCharacter;
+        }
+
+        // A spawner placed in the stage at `at`, in a spawner group that starts it; the monster is returned once spawned.
+        protected static CharacterSpawnerInStage PlaceSpawner(Vector3 at, CharacterNames[] monsters, CharacterNames[] elites = null)
+        {
+            GameObject group = new GameObject("MonsterSpawnerGroup");
+            group.transform.SetParent(UnityEngine.Object.FindObjectOfType<StageSystem>().transform);
+            GameObject go = new GameObject("CharacterSpawnerInStage");
+            go.transform.SetParent(group.transform);
+            go.transform.position = at;
+            CharacterSpawnerInStage spawner = go.AddComponent<CharacterSpawnerInStage>();
+            spawner.Monsters = monsters;
+            spawner.EliteMonsters = elites;
+            group.AddComponent<MonsterSpawnerGroup>();
+            return spawner;
+        }
+
+        protected static MonsterCharacter SpawnMonster(CharacterNames name, Vector3 at, CharacterNames[] elites = null)
+        {
+            CharacterSpawnerInStage spawner = PlaceSpawner(at, new[] { name }, elites);
+            spawner.GetComponentInParent<MonsterSpawnerGroup>().Spawn(0f);
+            for (int i = 0; i < 120 && spawner.SpawnedCharacter == null; i++)
+            {
+                Step(1);
+            }
+            Step(2);
+            return (MonsterCharacter)spawner.SpawnedCharacter;
+        }
+
+        // Unity's state machine entering (and leaving) the state, as the StateMachineBehaviour forwards it.
+        protected static AnimatorStateInfo EnterState(CharacterAnimator characterAnimator, string state)
+        {
+            Animator animator = characterAnimator.Animator;
+            animator.Play(state);
+            Step(1);
+            AnimatorStateInfo info = animator.GetCurrentAnimatorStateInfo(0);
+            characterAnimator.OnAnimatorStateEnter(animator, info, 0);
+            return info;
+        }
+
+        protected static void ExitState(CharacterAnimator characterAnimator, AnimatorStateInfo info)
+        {
+            characterAnimator.OnAnimatorStateExit(characterAnimator.Animator, info, 0);
+        }
+
+        // As the character dialog does: buy the trait (add, level up) and decide it (its slot of the preset).
+        protected static void BuyAndDecideTrait(TraitNames traitName)
+        {
+            CharacterTraitData data = JsonDataManager.FindCharacterTraitDataClone(traitName);
+            if (!GameApp.data.trait.ContainsKey(traitName))
+            {
+                GameApp.data.trait.Add(BitConvert.Enum32ToInt(GameApp.data.character.CurrentCharacterName), traitName);
+            }
+            GameApp.data.trait.Upgrade(traitName);
+            GameApp.data.trait.SetTraitInPreset(data.Type.Enum32ToInt(), data.Step, data.TID);
+        }
+
+        protected List<T> Listen<T>(GlobalEventType type)
+        {
+            List<T> sent = new List<T>();
+            GlobalCallback<T> callback = value => sent.Add(value);
+            GlobalEvent<T>.Register(type, callback);
+            _unregister.Add(() => GlobalEvent<T>.Unregister(type, callback));
+            return sent;
+        }
+
+        protected Func<int> Count(GlobalEventType type)
+        {
+            int count = 0;
+            GlobalCallback callback = () => count++;
+            GlobalEvent.Register(type, callback);
+            _unregister.Add(() => GlobalEvent.Unregister(type, callback));
+            return () => count;
+        }
+    }
+}
