@@ -6,7 +6,9 @@
 //                                                even if it went down and up again between two frames
 //   Input.SetButton(string name, bool pressed)   the same for a named button (Input Manager name)
 //   Input.SetAxis(string name, float value)      an axis value, kept until set again
-// anyKeyDown follows the keys and buttons; GetJoystickNames answers no joysticks.
+//   Input.SetJoystickNames(params string[] names) the pads plugged in, as GetJoystickNames reports them
+//                                                (joystick N is names[N-1]); none until set
+// anyKeyDown follows the keys and buttons.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -25,6 +27,7 @@ namespace UnityEngine
         static readonly Dictionary<KeyCode, ButtonState> s_Keys = new Dictionary<KeyCode, ButtonState>();
         static readonly Dictionary<string, ButtonState> s_Buttons = new Dictionary<string, ButtonState>();
         static readonly Dictionary<string, float> s_Axes = new Dictionary<string, float>();
+        static string[] s_JoystickNames = new string[0];
 
         public static void SetKey(KeyCode key, bool pressed)
         {
@@ -41,6 +44,8 @@ namespace UnityEngine
         }
 
         public static void SetAxis(string name, float value) { s_Axes[name] = value; }
+
+        public static void SetJoystickNames(params string[] names) { s_JoystickNames = names ?? new string[0]; }
 
         static void Set(ButtonState state, bool pressed)
         {
@@ -68,6 +73,7 @@ namespace UnityEngine
             s_Keys.Clear();
             s_Buttons.Clear();
             s_Axes.Clear();
+            s_JoystickNames = new string[0];
         }
 
         static ButtonState Key(KeyCode key)
@@ -109,6 +115,6 @@ namespace UnityEngine
             }
         }
 
-        public static string[] GetJoystickNames() { return new string[0]; }
+        public static string[] GetJoystickNames() { return (string[])s_JoystickNames.Clone(); }
     }
 }
