@@ -25,13 +25,17 @@ namespace ObmeRix.Tests
             GameApp.Initialize();
         }
 
-        // GameOption keeps the input locks in statics (a new process starts unlocked; a scene change by GameApp clears
-        // the character's): a test that ended with a dialog open or the stage's start lock on left them set.
+        // GameOption and InputManager keep the input state in statics (a new process starts with none; a scene change
+        // by GameApp clears the character's lock): a test that ended with a dialog open, the stage's start lock on or a
+        // key read for rebinding left it set.
         static void ClearInputLocks()
         {
             GameOption.ClearCharacterInput();
             GameOption.UnlockUIInput();
             GameOption.SetChangingCommandInput(false);
+            InputManager.ResetChangeInput();
+            InputManager.SetUICommand(null);
+            InputManager.SetCharacterCommand(null);
         }
 
         // AssetManager keeps the assets it loaded in static tables and adds only those it has not got yet; a new
