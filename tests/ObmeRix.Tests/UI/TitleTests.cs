@@ -1,4 +1,3 @@
-using ObmeRix.Data.Game;
 using ObmeRix.UI;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -16,10 +15,9 @@ namespace ObmeRix.Tests
             return Object.FindObjectOfType<HUDTitleScene>().ToggleGroup;
         }
 
-        // J2: the cursor moves round the menu (Up from Play wraps to Quit); Language can be decided again and again;
-        // Quit ends the game.
+        // J2: the cursor moves round the menu (Up from Play wraps to Quit); Quit ends the game. (Language: Sys/SettingsTests.)
         [Fact]
-        public void TitleMenuMovesChangesLanguageAndQuits()
+        public void TitleMenuMovesAndQuits()
         {
             UIToggleGroup menu = LoadTitle();
             Assert.Equal(0, menu.SelectedIndex);
@@ -28,11 +26,6 @@ namespace ObmeRix.Tests
             Assert.Equal(2, menu.SelectedIndex);
             Assert.True(menu.GetComponentsInChildren<Toggle>()[2].isOn);
             Assert.False(menu.GetComponentsInChildren<Toggle>()[0].isOn);
-
-            Press(KeyCode.Return);
-            Assert.Equal(GameLanguages.ChineseSimplified, GameApp.data.setting.GetLanguage());
-            Press(KeyCode.Return);
-            Assert.Equal(GameLanguages.ChineseTraditional, GameApp.data.setting.GetLanguage());
 
             Press(KeyCode.UpArrow);
             Press(KeyCode.UpArrow);

@@ -1,0 +1,86 @@
+using System.Linq;
+using ObmeRix.UI;
+using UnityEngine;
+using Xunit;
+
+namespace ObmeRix.Tests
+{
+    public class HUDTests : UITest
+    {
+        // J29 J36: the HUD bars bind to the spawned player's health and mana; falling out of the world empties the
+        // health bar, and the screen flashes.
+        [Fact]
+        public void HealthBarFollowsThePlayerAndTheScreenFlashesOnDeath()
+        {
+            Enter();
+            HUDPlayerHealthProgressBar health = Find<HUDPlayerHealthProgressBar>();
+            HUDPlayerManaProgressBar mana = Find<HUDPlayerManaProgressBar>();
+            Assert.Equal(1f, health.FillAmount);
+            Assert.Equal(Player.MyVital.CurrentHealth.ToString(), health.ValueText.GetContent());
+            Assert.Equal(Player.MyVital.MaxHealth.ToString(), health.MaxValueText.GetContent());
+            Assert.Equal(Player.MyVital.MaxMana.ToString(), mana.MaxValueText.GetContent());
+            Animator flash = Find<UIPlayerVFX>().GetComponent<Animator>();
+            Assert.False(flash.enabled);
+
+            Player.position = new Vector3(0f, GameDefine.DEFAULT_PHYSICS_MIN_POSITION_Y - 1f, 0f);
+            Step(60);
+            Assert.Equal(0f, health.FillAmount);
+            Assert.Equal("0", health.ValueText.GetContent());
+            Assert.True(flash.enabled);
+            Assert.True(flash.GetCurrentAnimatorStateInfo(0).IsName("Damage"));
+        }
+
+        // J33: the currencies show when the stage starts and follow every change of the player's wallet.
+        [Fact]
+        public void CurrencyHUDFollowsTheWallet()
+        {
+            Enter();
+            HUDCurrency hud = Find<HUDCurrency>();
+            UCCurrency[] currencies = hud.GetComponentsInChildren<UCCurrency>();
+            Assert.Equal(5, currencies.Length);
+            UCCurrency gem = currencies.Single(c => c.Name == CurrencyNames.Gem);
+            Assert.Equal("0", gem.Text.GetContent());
+
+            GameApp.data.currency.Add(CurrencyNames.Gem, 30);
+            Assert.Equal("30", gem.Text.GetContent());
+            GameApp.data.currency.Use(CurrencyNames.Gem, 12);
+            Assert.Equal("18", gem.Text.GetContent());
+        }
+
+        static string[] Missions()
+        {
+            return Find<HUDMission>().GetComponentsInChildren<UCMissionText>().Select(m => m.Text.GetContent()).ToArray();
+        }
+
+        // J34: the stage's name shows when it starts, with the mission to operate its port; operating it ticks that
+        // mission off (gone a second later) and shows the battle's; the last monster's death ends that one.
+        [Fact]
+        public void StageNameAndMissionsShow()
+        {
+            EnterStage(StageNames.Stage_01_01);
+            Assert.Equal("Stage 01 01", Find<UIStageName>().StageNameText.GetContent());
+            Assert.Equal(new[] { "Operate Port" }, Missions());
+
+            Player.position = GameApp.port.position;
+            Step(2);
+            Interact();
+            Step(30);
+            UCMissionText operate = Find<HUDMission>().GetComponentInChildren<UCMissionText>();
+            Assert.True(operate.CheckImage.ActiveSelf);
+            Step(60);
+            Assert.Equal(new[] { "Kill All Monsters" }, Missions());
+
+            for (int wave = 0; wave < 2; wave++)
+            {
+                foreach (MonsterCharacter monster in Object.FindObjectsOfType<MonsterCharacter>().Where(m => !m.IsDied))
+                {
+                    for (int i = 0; i < 600 && !monster.MyVital.TryDamage(); i++) Step(1);
+                    monster.MyVital.Suicide(Player);
+                }
+                Step(120);
+            }
+            Assert.True(GameApp.data.progress.IsBattleEnd);
+            Assert.Empty(Missions());
+        }
+    }
+}
