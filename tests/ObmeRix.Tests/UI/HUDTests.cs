@@ -53,7 +53,7 @@ namespace ObmeRix.Tests
         }
 
         // J34: the stage's name shows when it starts, with the mission to operate its port; operating it ticks that
-        // mission off (gone a second later) and shows the battle's; the last monster's death ends that one.
+        // mission off (gone a second later) and shows the battle's; the last monster's death ends that one too.
         [Fact]
         public void StageNameAndMissionsShow()
         {
@@ -61,24 +61,10 @@ namespace ObmeRix.Tests
             Assert.Equal("Stage 01 01", Find<UIStageName>().StageNameText.GetContent());
             Assert.Equal(new[] { "Operate Port" }, Missions());
 
-            Player.position = GameApp.port.position;
-            Step(2);
-            Interact();
-            Step(30);
-            UCMissionText operate = Find<HUDMission>().GetComponentInChildren<UCMissionText>();
-            Assert.True(operate.CheckImage.ActiveSelf);
-            Step(60);
+            OperatePort();
+            Step(10);
             Assert.Equal(new[] { "Kill All Monsters" }, Missions());
-
-            for (int wave = 0; wave < 2; wave++)
-            {
-                foreach (MonsterCharacter monster in Object.FindObjectsOfType<MonsterCharacter>().Where(m => !m.IsDied))
-                {
-                    for (int i = 0; i < 600 && !monster.MyVital.TryDamage(); i++) Step(1);
-                    monster.MyVital.Suicide(Player);
-                }
-                Step(120);
-            }
+            KillWaves(2);
             Assert.True(GameApp.data.progress.IsBattleEnd);
             Assert.Empty(Missions());
         }

@@ -24,6 +24,30 @@ namespace ObmeRix.Tests
             for (int i = 0; i < 600 && (Player == null || GameOption.IsLockCharacterInput); i++) Step(1);
         }
 
+        // The player operates the stage's port, which starts the battle.
+        protected void OperatePort()
+        {
+            Player.position = GameApp.port.position;
+            Step(2);
+            Interact();
+            Step(60);
+        }
+
+        // The player kills the monsters of each wave (with the greatest damage, once each can be hurt).
+        protected void KillWaves(int waves)
+        {
+            for (int wave = 0; wave < waves; wave++)
+            {
+                foreach (MonsterCharacter monster in Object.FindObjectsOfType<MonsterCharacter>())
+                {
+                    if (monster.IsDied) continue;
+                    for (int i = 0; i < 600 && !monster.MyVital.TryDamage(); i++) Step(1);
+                    monster.MyVital.Suicide(Player);
+                }
+                Step(120);
+            }
+        }
+
         protected static T Find<T>() where T : Object
         {
             return Object.FindObjectOfType<T>();
