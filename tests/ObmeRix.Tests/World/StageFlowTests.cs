@@ -23,7 +23,8 @@ namespace ObmeRix.Tests
             MoveToStage(StageNames.Stage_01_01);
 
             Assert.Equal(new[] { GlobalEventType.STAGE_STARTED }, events);
-            Assert.Equal(-8f, Player.position.x, 2);
+            // Not arriving from a port stage: the player starts at the first of the stage's player positions.
+            Assert.Equal(Object.FindObjectOfType<StageSystem>().PlayerCharacterSpawnerPositionGroup.FindPositionAt(0).x, Player.position.x, 2);
             Assert.Contains((int)StageNames.Stage_01_01, GameApp.data.stage.EnteredStage);
             StagePort port = GameApp.port;
             Assert.False(port.IsLocked);
@@ -75,6 +76,45 @@ namespace ObmeRix.Tests
             Assert.Equal(GlobalEventType.STAGE_STARTED, events.Last());
             Assert.Equal(StageNames.Stage_01_02, Object.FindObjectOfType<StageSystem>().StageName);
             Assert.False(GameApp.port.IsOperated);
+        }
+
+        // J2, J3, J4, I2: Stage_01_02's hall holds pre-battle monsters; walking in spawns them and shuts the hall,
+        // the locked port refuses to start the battle until they are dead, then the hall opens and the port unlocks.
+        [Fact]
+        public void PreBattleMonstersHoldThePortUntilKilled()
+        {
+            List<GlobalEventType> events = Listen(GlobalEventType.STAGE_PORT_OPERATE, GlobalEventType.BATTLE_STARTED);
+            List<BattleMissions> started = Listen<BattleMissions>(GlobalEventType.UI_MISSION_START);
+            MoveToStage(StageNames.Stage_01_02);
+            StagePort port = GameApp.port;
+            StageSection[] sections = Object.FindObjectOfType<StageSectionGroup>().Sections;
+            SectionDoor wall = Object.FindObjectOfType<SectionDoor>();
+            Assert.True(port.IsLocked);
+            Assert.Equal(new[] { StageSection.SectionStates.Entered, StageSection.SectionStates.Exited }, sections.Select(x => x.State));
+            Assert.Equal(new[] { BattleMissions.KillAllMonsters }, started);
+
+            Player.position = new Vector3(-2, 0, 0);
+            Step(60);
+            Assert.Equal(StageSection.SectionStates.InBattle, sections[1].State);
+            Assert.True(wall.GetComponent<BoxCollider2D>().enabled);
+            Assert.Equal(2, LiveMonsters().Length);
+
+            Player.position = port.position;
+            Step(2);
+            Interact();
+            Step(60);
+            Assert.Empty(events);
+            Assert.False(port.IsOperated);
+
+            KillAll();
+            Assert.False(port.IsLocked);
+            Assert.True(GameApp.data.progress.IsBattleReady);
+            Assert.Equal(StageSection.SectionStates.Completed, sections[1].State);
+            Assert.False(wall.GetComponent<BoxCollider2D>().enabled);
+            Assert.True(GameApp.data.progress.ContainsUsedObject(sections[1].SID));
+            Interact();
+            Step(60);
+            Assert.Equal(new[] { GlobalEventType.STAGE_PORT_OPERATE, GlobalEventType.BATTLE_STARTED }, events);
         }
 
         // Moves to a stage as the game's stage movers do (COMMAND_MOVE_CUSTOM_STAGE) and waits until the player can play.
