@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
 using ObmeRix;
+using ObmeRix.Data;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
@@ -115,6 +116,55 @@ namespace ObmeRix.Tests
             Interact();
             Step(60);
             Assert.Equal(new[] { GlobalEventType.STAGE_PORT_OPERATE, GlobalEventType.BATTLE_STARTED }, events);
+        }
+
+        // §6, J11, I4: a stage restarted after its battle (the save says the battle is over) comes back with the port
+        // spent, the pre-battle cleared and the reward waiting; the reward unlocks the stage doors, each showing a reward
+        // candidate; a door reserves its candidate and leads to a door stage, whose showcase offers the reserved core.
+        [Fact]
+        public void StageDoorLeadsToADoorStageWithTheRewardItShowed()
+        {
+            List<GlobalEventType> events = Listen(GlobalEventType.STAGE_STARTED, GlobalEventType.COMMAND_MOVE_BONUS_STAGE);
+            GameApp.data.stageReward.RewardTypes.AddRange(new[] { StageRewardTypes.Currency, StageRewardTypes.Core });
+            MoveToStage(StageNames.Stage_01_02);
+            GameApp.data.progress.OnEndBattle();
+            GlobalEvent.Send(GlobalEventType.COMMAND_RESTART_SCENE);
+            Step(1);
+            WaitForPlayer();
+
+            Assert.Equal(new[] { GlobalEventType.STAGE_STARTED, GlobalEventType.STAGE_STARTED }, events);
+            Assert.True(GameApp.port.IsOperated);
+            Assert.True(GameApp.port.GetComponentInChildren<StageTeleport>().IsLocked);
+            Assert.False(Object.FindObjectOfType<MonsterSpawnerManager>(true).ActiveSelf);
+            Assert.All(Object.FindObjectOfType<StageSectionGroup>().Sections, x => Assert.Equal(StageSection.SectionStates.Completed, x.State));
+            StageDoor[] doors = Object.FindObjectOfType<StageDoorManager>().StageDoors;
+            Assert.All(doors, door => Assert.True(door.IsLocked));
+
+            TreasureBox box = Object.FindObjectOfType<TreasureBox>();
+            Player.position = box.position;
+            Step(2);
+            Interact();
+            box.GetComponentInChildren<MapObjectAnimator>().AnimationOperateEvent();
+            Assert.All(doors, door => Assert.False(door.IsLocked));
+            CoreTypes[] candidates = GameApp.data.stageReward.CoreCandidates;
+            Assert.Equal(4, candidates.Length);
+
+            ExitState(doors[1].GetComponentInChildren<MapObjectAnimator>(), "Unlock");
+            Player.position = doors[1].position;
+            Step(2);
+            Interact();
+            Assert.Equal(candidates[1], GameApp.data.stageReward.ReservedCoreType);
+            Assert.Null(GameApp.data.stageReward.CoreCandidates);
+            ExitState(doors[1].GetComponentInChildren<MapObjectAnimator>(), "Operate");
+            Assert.Equal(GlobalEventType.COMMAND_MOVE_BONUS_STAGE, events.Last());
+            StageNames doorStage = GameApp.data.stage.CurrentStageName;
+            Assert.Contains(doorStage, AssetManager.GetStageAsset(StageNames.Stage_01_02).Data.DoorStageNames);
+            Assert.Equal(StageNames.Stage_01_03, GameApp.data.stage.NextStageName);
+
+            WaitForPlayer();
+            Assert.Equal(GlobalEventType.STAGE_STARTED, events.Last());
+            Assert.Equal(doorStage, Object.FindObjectOfType<StageSystem>().StageName);
+            Assert.Equal(candidates[1], Object.FindObjectOfType<CoreShowcase>().CoreType);
         }
 
         // Moves to a stage as the game's stage movers do (COMMAND_MOVE_CUSTOM_STAGE) and waits until the player can play.

@@ -32,9 +32,9 @@ namespace ObmeRix {
                 yield break;
             }
 
-            // 스테이지의 오브젝트들이 Start를 마친 다음 스테이지를 시작합니다.
-            yield return null;
-
+            // 스테이지의 오브젝트들이 깨어난(Awake) 다음, 그들의 Start보다 먼저 스테이지를 시작합니다.
+            // (StartStage가 정리한 상태를 Start가 봅니다: 전투가 끝난 스테이지에서는 MonsterSpawnerManager가 먼저 비활성화되어,
+            //  완료 처리되는 구역들이 포트를 다시 전투 준비 상태로 되돌리지 않습니다.)
             Stage.StartStage();
         }
     }
