@@ -1,0 +1,37 @@
+using System.Collections.Generic;
+using ObmeRix.Data.Game;
+using UnityEngine;
+using Xunit;
+
+namespace ObmeRix.Tests
+{
+    public class PassiveTests : CombatTest
+    {
+        // E1, E2, A6: the Vampire trait set in the preset gives the player its passive, which heals the
+        // player when a hit of the player kills a monster.
+        [Fact]
+        public void KillTriggersTheVampireTraitPassive()
+        {
+            int vampire = TraitNames.Vampire.Enum32ToInt();
+            GameApp.data.trait.Add(CharacterNames.Kill.Enum32ToInt(), vampire);
+            GameApp.data.trait.Upgrade(vampire);
+            GameApp.data.trait.SetTraitInPreset((int)CharacterTraitTypes.Attack, 4, vampire);
+            Assert.True(Player.passiveSystem.ContainsKey(PassiveNames.Vampire));
+
+            MonsterCharacter monster = SpawnMonster(CharacterNames.RedHairRat);
+            List<XDamage> kills = Listen<XDamage>(GlobalEventType.PLAYER_CHARACTER_KILL_MONSTER);
+            Player.MyVital.health.SetCurrentValue(50);
+            System.Console.WriteLine("hp " + Player.MyVital.CurrentHealth);
+
+            PlayerAttack();
+            PlayerAttack();
+            Assert.Empty(kills);
+            Assert.Equal(50, Player.MyVital.CurrentHealth);
+            PlayerAttack();
+
+            Assert.True(monster.IsDied);
+            Assert.Single(kills);
+            Assert.Equal(55, Player.MyVital.CurrentHealth);
+        }
+    }
+}
