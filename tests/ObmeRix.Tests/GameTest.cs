@@ -20,6 +20,10 @@ namespace ObmeRix.Tests
             Environment.SetEnvironmentVariable("OBMERIX_DATA_PATH", DataPath);
             EngineLoop.Reset();
             ClearLoadedAssets();
+            // GameOption keeps the input locks in statics, which a new process starts with none of: a test that
+            // ended while the stage held the player's input (its first 2 s) would leave the next one locked.
+            GameOption.ClearCharacterInput();
+            GameOption.UnlockUIInput();
             Program.InstallScenes();
             GameApp.Initialize();
         }

@@ -15,8 +15,6 @@ namespace ObmeRix.Tests
 
         protected Combat2Test()
         {
-            // GameOption keeps the input lock in a static: a test starts unlocked, as the game does.
-            GameOption.ClearCharacterInput();
             Application.logMessageReceived += OnLog;
             unregister.Add(() => Application.logMessageReceived -= OnLog);
         }
