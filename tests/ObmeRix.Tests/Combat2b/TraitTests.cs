@@ -37,5 +37,46 @@ namespace ObmeRix.Tests
             }
             Assert.True(GameApp.data.achievements.Contains(GameAchievements.Upgrade_All_CharacterPassive));
         }
+    
+        private static void AddStageRiskTrait(RiskTraitNames riskTraitName, int levels = 1)
+        {
+            GameApp.data.stage.DangerLevelUp(levels, BitConvert.Enum32ToInt(riskTraitName));
+        }
+
+        [Fact]
+        public void StageRiskTraitsGiveASpawnedMonsterTheirStatBuffsAndOnlyOneSkill()
+        {
+            StartStage();
+            AddStageRiskTrait(RiskTraitNames.PowerBarrier);
+            AddStageRiskTrait(RiskTraitNames.DeathDefiance);
+            AddStageRiskTrait(RiskTraitNames.Enrage);
+            AddStageRiskTrait(RiskTraitNames.PoisonTrail); // a player's risk trait: not for monsters
+
+            MonsterCharacter monster = SpawnMonster(CharacterNames.RedHairRat, new Vector3(3f, 1f, 0f));
+
+            Assert.True(monster.buffSystem.ContainsKey(BuffNames.EliteBarrier));
+            Assert.Equal(20, monster.MyVital.barrier.Max);
+            bool deathDefiance = monster.buffSystem.ContainsKey(BuffNames.DeathDefiance);
+            bool enrage = monster.passiveSystem.ContainsKey(PassiveNames.Enrage);
+            Assert.True(deathDefiance != enrage);
+        }
+
+        [Fact]
+        public void EliteInstructorMakesTheSpawnerPickAnEliteWithOneEliteBuffAtTheRiskLevel()
+        {
+            StartStage();
+            AddStageRiskTrait(RiskTraitNames.EliteInstructor, 3);
+
+            MonsterCharacter monster = SpawnMonster(CharacterNames.RedHairRat, new Vector3(3f, 1f, 0f), new[] { CharacterNames.RedHairRatElite });
+
+            EliteCharacter elite = Assert.IsType<EliteCharacter>(monster);
+            Assert.Equal(CharacterTypes.Elite, elite.Type);
+            Assert.InRange(elite.Level, 1, 2);
+            Assert.Equal(100, elite.MyVital.health.Max);
+            BuffNames[] eliteBuffs = { BuffNames.ResistanceElectric, BuffNames.ResistanceIgnition, BuffNames.ResistanceFrozen,
+                BuffNames.EliteMoveSpeed, BuffNames.EliteDamageReduction, BuffNames.EliteAttackSpeed };
+            BuffNames added = Assert.Single(eliteBuffs, buff => elite.buffSystem.ContainsKey(buff));
+            Assert.Equal(4, elite.buffSystem.FindEntity(added).Level);
+        }
     }
 }
