@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Reflection;
 using ObmeRix;
 using ObmeRix.Data;
 using UnityEngine;
@@ -29,7 +30,7 @@ namespace ObmeRix.Tests
             return (PlayerCharacter)CharacterManager.playerCharacter;
         }
 
-        // A spawner placed in the stage at `at`, in a spawner group that starts it; the monster is returned once spawned.
+        // A spawner placed in the stage at `at`, in a spawner group (as a wave has them).
         protected static CharacterSpawnerInStage PlaceSpawner(Vector3 at, CharacterNames[] monsters, CharacterNames[] elites = null)
         {
             GameObject group = new GameObject("MonsterSpawnerGroup");
@@ -44,6 +45,7 @@ namespace ObmeRix.Tests
             return spawner;
         }
 
+        // The group starts it; the monster is returned once spawned and its spawn clip played.
         protected static MonsterCharacter SpawnMonster(CharacterNames name, Vector3 at, CharacterNames[] elites = null)
         {
             CharacterSpawnerInStage spawner = PlaceSpawner(at, new[] { name }, elites);
@@ -52,8 +54,11 @@ namespace ObmeRix.Tests
             {
                 Step(1);
             }
-            Step(2);
-            return (MonsterCharacter)spawner.SpawnedCharacter;
+            MonsterCharacter monster = (MonsterCharacter)spawner.SpawnedCharacter;
+            // Its spawn clip plays out.
+            ExitState(monster.characterAnimator, EnterState(monster.characterAnimator, "Spawn"));
+            Step(1);
+            return monster;
         }
 
         // Unity's state machine entering (and leaving) the state, as the StateMachineBehaviour forwards it.
@@ -70,6 +75,19 @@ namespace ObmeRix.Tests
         protected static void ExitState(CharacterAnimator characterAnimator, AnimatorStateInfo info)
         {
             characterAnimator.OnAnimatorStateExit(characterAnimator.Animator, info, 0);
+        }
+
+        // A clip's animation event: Unity calls the method of that name on the animator's GameObject.
+        protected static void CallAnimationEvent(CharacterAnimator characterAnimator, string name, object arg = null)
+        {
+            foreach (MonoBehaviour behaviour in characterAnimator.GetComponents<MonoBehaviour>())
+            {
+                MethodInfo method = behaviour.GetType().GetMethod(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+                if (method != null)
+                {
+                    method.Invoke(behaviour, method.GetParameters().Length == 0 ? null : new[] { arg });
+                }
+            }
         }
 
         // As the character dialog does: buy the trait (add, level up) and decide it (its slot of the preset).

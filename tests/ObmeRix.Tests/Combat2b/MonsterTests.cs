@@ -70,5 +70,73 @@ namespace ObmeRix.Tests
             Assert.Same(again, CharacterManager.Instance.Find(again.SID));
             Assert.Contains(again.MyVital, VitalManager.Instance.m_vitals);
         }
+    
+        // Its behaviour tree (the graphs are not in the repo) patrols when the cooldown allows: picks a target on the
+        // floor it stands on, then walks there each frame; on arrival the patrol cools down again.
+        [Fact]
+        public void MonsterPatrolsToAPointOfItsFloorAndCoolsDownOnArrival()
+        {
+            StartStage();
+            MonsterCharacter monster = SpawnMonster(CharacterNames.RedHairRat, new Vector3(8.5f, 1f, 0f));
+            MonsterPatrolSystem patrol = monster.monsterPatrolSystem;
+            Assert.False(patrol.TryPatrol());
+            Step(300);
+            Assert.True(patrol.TryPatrol());
+
+            patrol.SetPatrolPositionInGround();
+            Vector3 target = patrol.TargetPosition;
+            Assert.InRange(target.x, -10f, 10f);
+            Assert.InRange(Mathf.Abs(target.x - monster.position.x), 1f, 3f);
+
+            for (int i = 0; i < 180 && patrol.TryPatrol(); i++)
+            {
+                patrol.DoPatrol();
+                Step(1);
+            }
+            Assert.False(patrol.TryPatrol());
+            Assert.InRange(Mathf.Abs(target.x - monster.position.x), 0f, 1f);
+            Assert.False(patrol.IsVaildTargetPosition());
+
+            // A flying patrol point never goes above the map's top (DEFAULT_POSITION_MAX_Y).
+            monster.position = new Vector3(0f, 21f, 0f);
+            patrol.SetPatrolPositionInAir();
+            Assert.InRange(patrol.TargetPosition.y, 19.5f, 20f);
+        }
+    
+        // Flash: ordered by its behaviour tree, the Flash clip's event moves the monster after the pattern's delay to a
+        // point of its position group (shuffled: the point's scale gives the facing); leaving the state starts the cooldown.
+        [Fact]
+        public void FlashClipMovesTheMonsterToAPointOfItsGroupAfterTheDelayThenCoolsDown()
+        {
+            StartStage();
+            MonsterCharacter monster = SpawnMonster(CharacterNames.RedHairRat, new Vector3(3f, 1f, 0f));
+            PositionGroup points = new GameObject("FlashPoints").AddComponent<PositionGroup>();
+            Transform point = new GameObject("Point").transform;
+            point.SetParent(points.transform);
+            point.position = new Vector3(-6f, 0f, 0f);
+            point.localScale = new Vector3(-1f, 1f, 1f);
+            points.Points = new[] { point };
+            points.UseShuffle = true;
+            MonsterFlashSystem flash = monster.monsterFlashSystem;
+            flash.PositionGroups = new[] { points };
+            flash.FlashInfos = new[] { new XFlashByPattern { DelayTime = 0.2f, CooldownTime = 3f } };
+            flash.FlashOrder = new Order();
+            Assert.True(flash.TryFlash());
+
+            monster.commandSystem.CurrentCommand.flash = true;
+            monster.commandSystem.ExecuteCommand();
+            AnimatorStateInfo state = EnterState(monster.characterAnimator, "Flash");
+            CallAnimationEvent(monster.characterAnimator, "CallFlashAnimationEvent");
+            Step(6);
+            Assert.Equal(3f, monster.position.x, 1);
+            Step(12);
+            Assert.Equal(-6f, monster.position.x, 2);
+            Assert.False(monster.FacingRight);
+
+            ExitState(monster.characterAnimator, state);
+            Assert.False(flash.TryFlash());
+            Step(185);
+            Assert.True(flash.TryFlash());
+        }
     }
 }
