@@ -133,12 +133,36 @@ namespace ObmeRix.Data
             clone.ConditionOwnerBuffs = (BuffNames[])ConditionOwnerBuffs?.Clone();
             clone.ConditionTargetBuffs = (BuffNames[])ConditionTargetBuffs?.Clone();
             clone.IgnoreOwnerBuffs = (BuffNames[])IgnoreOwnerBuffs?.Clone();
-            clone.ChangedAttacks = (PassiveChangedAttack[])ChangedAttacks?.Clone();
+            clone.ChangedAttacks = CloneChangedAttacks(ChangedAttacks);
             clone.AppliedOwnerBuffs = (BuffNames[])AppliedOwnerBuffs?.Clone();
             clone.AppliedTargetBuffs = (BuffNames[])AppliedTargetBuffs?.Clone();
             clone.AppliedAttackerBuffs = (BuffNames[])AppliedAttackerBuffs?.Clone();
             clone.ReleaseOwnerBuffs = (BuffNames[])ReleaseOwnerBuffs?.Clone();
             clone.ReleaseTargetBuffs = (BuffNames[])ReleaseTargetBuffs?.Clone();
+            return clone;
+        }
+
+        // 바뀌는 공격은 클래스이므로 항목까지 복제합니다. (복제본을 바꿔도 테이블은 그대로)
+        private static PassiveChangedAttack[] CloneChangedAttacks(PassiveChangedAttack[] changedAttacks)
+        {
+            if (changedAttacks == null)
+            {
+                return null;
+            }
+
+            PassiveChangedAttack[] clone = new PassiveChangedAttack[changedAttacks.Length];
+            for (int i = 0; i < changedAttacks.Length; i++)
+            {
+                if (changedAttacks[i] != null)
+                {
+                    clone[i] = new PassiveChangedAttack()
+                    {
+                        CharacterAttack = changedAttacks[i].CharacterAttack,
+                        ChangedAnimation = changedAttacks[i].ChangedAnimation,
+                        ChangedHitmarks = (HitmarkNames[])changedAttacks[i].ChangedHitmarks?.Clone(),
+                    };
+                }
+            }
             return clone;
         }
     }

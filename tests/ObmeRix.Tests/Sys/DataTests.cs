@@ -1,0 +1,80 @@
+using System;
+using System.IO;
+using ObmeRix.Data;
+using UnityEngine;
+using Xunit;
+
+namespace ObmeRix.Tests
+{
+    public class DataTests : GameTest
+    {
+        // Issue 7: a finder hands out a clone; changing it leaves the table as it was. A missing row is logged
+        // and answered with an empty row (None is not looked up).
+        [Fact]
+        public void FindersHandOutClonesThatLeaveTheTableAsItWas()
+        {
+            CoreData core = JsonDataManager.FindCoreDataClone(CoreNames.ElectricWeapon_A);
+            core.Type = CoreTypes.Frozen;
+            core.EnhancedCores[0] = CoreNames.None;
+            WeaponData weapon = JsonDataManager.FindWeaponDataClone(WeaponNames.Blade);
+            weapon.Attack[0] = HitmarkNames.None;
+            weapon.SkillManaCost = 0;
+            GearData[] gears = JsonDataManager.GetAllGearDataClone();
+            GearNames firstGear = gears[0].Name;
+            gears[0].Name = GearNames.None;
+            JsonDataManager.FindStringDataClone("LevelFormat").English = "changed";
+
+            core = JsonDataManager.FindCoreDataClone(CoreNames.ElectricWeapon_A);
+            Assert.Equal(CoreTypes.Electric, core.Type);
+            Assert.Equal(CoreNames.ElectricWeapon_Enhanced_A2, core.EnhancedCores[0]);
+            weapon = JsonDataManager.FindWeaponDataClone(WeaponNames.Blade);
+            Assert.Equal(HitmarkNames.BladeAttack1, weapon.Attack[0]);
+            Assert.NotEqual(0, weapon.SkillManaCost);
+            Assert.Equal(firstGear, JsonDataManager.GetAllGearDataClone()[0].Name);
+            Assert.Equal("Lv.2 > Lv.3", StringGetter.GetLevelNext(2));
+
+            using (LogCapture log = new LogCapture())
+            {
+                Assert.Equal(CoreNames.None, JsonDataManager.FindCoreDataClone(CoreNames.None).Name);
+                Assert.Empty(log.Errors);
+                Assert.Equal(CharacterNames.None, JsonDataManager.FindCharacterDataClone(CharacterNames.HostilePort).Name);
+                Assert.Single(log.Errors);
+            }
+        }
+
+        // Every asset AssetManager.Load read at the start is found by its name; texts and sprites come by name too.
+        [Fact]
+        public void TheAssetsLoadedAtTheStartAreFoundByName()
+        {
+            string[] paths = PathManager.FindAllAssetPath();
+            Assert.NotEmpty(paths);
+            foreach (string path in paths)
+            {
+                string name = Path.GetFileName(path);
+                string folder = Path.GetFileName(Path.GetDirectoryName(path));
+                switch (folder)
+                {
+                    case "Stage": Assert.NotNull(AssetManager.GetStageAsset(Enum.Parse<StageNames>(name))); break;
+                    case "Chapters": Assert.NotNull(AssetManager.GetChapterAsset(Enum.Parse<ChapterNames>(name))); break;
+                    case "Font": Assert.NotNull(AssetManager.GetFontAsset(Enum.Parse<GameLanguages>(name.Substring(5)))); break;
+                    case "Hitmark": Assert.True(AssetManager.ContainsKeyHitmark(Resources.Load<HitmarkAsset>(path).TID), name); break;
+                    case "BuffState": Assert.NotNull(AssetManager.GetBuffStateClone(Enum.Parse<BuffNames>(name).ToInt())); break;
+                }
+            }
+            Assert.NotNull(AssetManager.GetPrefab("Kill_Blade"));
+            Assert.NotNull(AssetManager.GetCookingAssetDataClone());
+            Assert.Same(ResourcesManager.LoadSprite("weapon_passive_icon_1"), ResourcesManager.LoadSprite("weapon_passive_icon_1"));
+
+            // Texts: the string table in the current language, English where a language has none.
+            Assert.Equal("Kill", StringGetter.GetCharacterName(CharacterNames.Kill));
+            GameApp.data.setting.SetGameLanguage(GameLanguages.Korean);
+            Assert.Equal("Lv.7", StringGetter.GetLevel(7));
+
+            using (LogCapture log = new LogCapture())
+            {
+                Assert.Null(ResourcesManager.LoadClip("NoSuchSound"));
+                Assert.NotEmpty(log.Errors);
+            }
+        }
+    }
+}
