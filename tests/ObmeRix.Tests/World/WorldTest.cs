@@ -66,10 +66,10 @@ namespace ObmeRix.Tests
             _unregisters.Add(() => GlobalEvent.Unregister(GlobalEventType.PLAYER_CHARACTER_SPAWNED, callback));
         }
 
-        // Loads GameMain with these prefabs (Resources paths) placed in the stage at the player's start; returns them.
+        // Loads GameMain as the game changes scene (which also frees the character input a previous scene held) with these prefabs (Resources paths) placed in the stage at the player's start; returns them.
         protected GameObject[] Enter(params string[] prefabs)
         {
-            SceneManager.LoadScene(GameApp.GAME_MAIN_SCENE_NAME);
+            GameApp.ChangeScene(GameApp.GAME_MAIN_SCENE_NAME);
             StageSystem stage = null;
             for (int i = 0; i < 10 && stage == null; i++)
             {
