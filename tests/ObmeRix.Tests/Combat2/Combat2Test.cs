@@ -15,8 +15,6 @@ namespace ObmeRix.Tests
 
         protected Combat2Test()
         {
-            // GameOption keeps the input lock in a static: a test starts unlocked, as the game does.
-            GameOption.ClearCharacterInput();
             Application.logMessageReceived += OnLog;
             unregister.Add(() => Application.logMessageReceived -= OnLog);
         }
@@ -89,6 +87,18 @@ namespace ObmeRix.Tests
                     m.Invoke(script, args);
                 }
             }
+        }
+
+        // A clip of the state the code played: the state is entered, the clip's events are called, and it is left.
+        protected static void PlayClip(CharacterAnimator animator, params (string Name, object Arg)[] events)
+        {
+            Step(1);
+            StateEnter(animator);
+            foreach ((string Name, object Arg) e in events)
+            {
+                AnimationEvent(animator, e.Name, e.Arg == null ? new object[0] : new[] { e.Arg });
+            }
+            StateExit(animator);
         }
 
         // The animator controller's state machine behaviour: tells the animator the state it is entering or leaving.

@@ -6,21 +6,8 @@ using Xunit;
 namespace ObmeRix.Tests
 {
     // Traits, risk traits, elites and risk objects (jobs-combat2 E).
-    public class TraitTests : GameTest
+    public class TraitTests : Combat2bTest
     {
-        // As the character dialog does: buy (add, level up) and decide (put it in its slot of the preset).
-        private static void BuyAndDecideTrait(TraitNames traitName)
-        {
-            CharacterTraitData data = JsonDataManager.FindCharacterTraitDataClone(traitName);
-            int characterTID = BitConvert.Enum32ToInt(GameApp.data.character.CurrentCharacterName);
-            if (!GameApp.data.trait.ContainsKey(traitName))
-            {
-                GameApp.data.trait.Add(characterTID, traitName);
-            }
-            GameApp.data.trait.Upgrade(traitName);
-            GameApp.data.trait.SetTraitInPreset(data.Type.Enum32ToInt(), data.Step, data.TID);
-        }
-
         [Fact]
         public void PresetTraitsGiveTheSpawnedPlayerTheirPassivesAndASwapReplacesThem()
         {
@@ -49,6 +36,47 @@ namespace ObmeRix.Tests
                 }
             }
             Assert.True(GameApp.data.achievements.Contains(GameAchievements.Upgrade_All_CharacterPassive));
+        }
+    
+        private static void AddStageRiskTrait(RiskTraitNames riskTraitName, int levels = 1)
+        {
+            GameApp.data.stage.DangerLevelUp(levels, BitConvert.Enum32ToInt(riskTraitName));
+        }
+
+        [Fact]
+        public void StageRiskTraitsGiveASpawnedMonsterTheirStatBuffsAndOnlyOneSkill()
+        {
+            StartStage();
+            AddStageRiskTrait(RiskTraitNames.PowerBarrier);
+            AddStageRiskTrait(RiskTraitNames.DeathDefiance);
+            AddStageRiskTrait(RiskTraitNames.Enrage);
+            AddStageRiskTrait(RiskTraitNames.PoisonTrail); // a player's risk trait: not for monsters
+
+            MonsterCharacter monster = SpawnMonster(CharacterNames.RedHairRat, new Vector3(3f, 1f, 0f));
+
+            Assert.True(monster.buffSystem.ContainsKey(BuffNames.EliteBarrier));
+            Assert.Equal(20, monster.MyVital.barrier.Max);
+            bool deathDefiance = monster.buffSystem.ContainsKey(BuffNames.DeathDefiance);
+            bool enrage = monster.passiveSystem.ContainsKey(PassiveNames.Enrage);
+            Assert.True(deathDefiance != enrage);
+        }
+
+        [Fact]
+        public void EliteInstructorMakesTheSpawnerPickAnEliteWithOneEliteBuffAtTheRiskLevel()
+        {
+            StartStage();
+            AddStageRiskTrait(RiskTraitNames.EliteInstructor, 3);
+
+            MonsterCharacter monster = SpawnMonster(CharacterNames.RedHairRat, new Vector3(3f, 1f, 0f), new[] { CharacterNames.RedHairRatElite });
+
+            EliteCharacter elite = Assert.IsType<EliteCharacter>(monster);
+            Assert.Equal(CharacterTypes.Elite, elite.Type);
+            Assert.InRange(elite.Level, 1, 2);
+            Assert.Equal(100, elite.MyVital.health.Max);
+            BuffNames[] eliteBuffs = { BuffNames.ResistanceElectric, BuffNames.ResistanceIgnition, BuffNames.ResistanceFrozen,
+                BuffNames.EliteMoveSpeed, BuffNames.EliteDamageReduction, BuffNames.EliteAttackSpeed };
+            BuffNames added = Assert.Single(eliteBuffs, buff => elite.buffSystem.ContainsKey(buff));
+            Assert.Equal(4, elite.buffSystem.FindEntity(added).Level);
         }
     }
 }
