@@ -50,6 +50,8 @@ namespace ObmeRix.Tests
             Assert.True(port.IsOperated);
             StageTeleport teleport = port.GetComponentInChildren<StageTeleport>();
             Assert.True(teleport.IsLocked);
+            LockedDoor exitDoor = Object.FindObjectOfType<LockedDoor>();
+            Assert.True(exitDoor.IsLocked);
 
             // The reward: the treasure box (no core showcase this stage) drops its currency and unlocks the teleporter.
             TreasureBox box = Object.FindObjectOfType<TreasureBox>();
@@ -63,6 +65,10 @@ namespace ObmeRix.Tests
             Assert.True(GameApp.data.progress.IsGetReward);
             Step(60);
             Assert.False(teleport.IsLocked);
+            // J16: the reward opens the locked door by itself; its collider goes at the end of the opening clip.
+            Assert.True(exitDoor.IsOperated);
+            ExitState(exitDoor.GetComponentInChildren<MapObjectAnimator>(), "Operate");
+            Assert.False(exitDoor.GetComponent<BoxCollider2D>().enabled);
 
             // The teleporter: at the end of its operate clip the game moves to the next stage.
             Player.position = teleport.position;
@@ -165,6 +171,39 @@ namespace ObmeRix.Tests
             Assert.Equal(GlobalEventType.STAGE_STARTED, events.Last());
             Assert.Equal(doorStage, Object.FindObjectOfType<StageSystem>().StageName);
             Assert.Equal(candidates[1], Object.FindObjectOfType<CoreShowcase>().CoreType);
+        }
+
+        // J17: the player breaks the crate: it drops its gem, tells the passives, and stays broken when the stage restarts.
+        [Fact]
+        public void CrateBreaksOnceAndStaysBroken()
+        {
+            List<Transform> broken = Listen<Transform>(GlobalEventType.BREAKABLE_DESTROY);
+            MoveToStage(StageNames.Stage_01_01);
+            BreakableObject crate = Object.FindObjectOfType<BreakableObject>();
+
+            crate.MyVital.Suicide(Player);
+            Assert.Equal(new[] { crate.transform }, broken);
+            Assert.Contains(Object.FindObjectsOfType<DropObject>(), drop => drop.Currency == CurrencyNames.Gem);
+            Assert.False(crate.GetComponent<BoxCollider2D>().enabled);
+            Assert.True(GameApp.data.progress.ContainsUsedObject(crate.MyVital.SID));
+
+            GlobalEvent.Send(GlobalEventType.COMMAND_RESTART_SCENE);
+            Step(1);
+            WaitForPlayer();
+            Assert.False(Object.FindObjectOfType<BreakableObject>(true).ActiveSelf);
+            Assert.Single(broken);
+        }
+
+        // J15: once the stage has started, a character leaving its bounds dies.
+        [Fact]
+        public void LeavingTheStageBoundsKills()
+        {
+            MoveToStage(StageNames.Stage_01_01);
+            Assert.True(Object.FindObjectOfType<StageBoundary>().BoundaryCollider.enabled);
+
+            Player.position = new Vector3(30, 0, 0);
+            Step(2);
+            Assert.True(Player.IsDied);
         }
 
         // Moves to a stage as the game's stage movers do (COMMAND_MOVE_CUSTOM_STAGE) and waits until the player can play.
