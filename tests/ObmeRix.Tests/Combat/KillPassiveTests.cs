@@ -5,7 +5,7 @@ using Xunit;
 
 namespace ObmeRix.Tests
 {
-    public class PassiveTests : CombatTest
+    public class KillPassiveTests : CombatTest
     {
         // E1, E2, A6: the Vampire trait set in the preset gives the player its passive, which heals the
         // player when a hit of the player kills a monster.
@@ -21,7 +21,6 @@ namespace ObmeRix.Tests
             MonsterCharacter monster = SpawnMonster(CharacterNames.RedHairRat);
             List<XDamage> kills = Listen<XDamage>(GlobalEventType.PLAYER_CHARACTER_KILL_MONSTER);
             Player.MyVital.health.SetCurrentValue(50);
-            System.Console.WriteLine("hp " + Player.MyVital.CurrentHealth);
 
             PlayerAttack();
             PlayerAttack();
