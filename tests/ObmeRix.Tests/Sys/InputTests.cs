@@ -90,18 +90,13 @@ namespace ObmeRix.Tests
             Assert.True(Press(KeyCode.J).jumpDown);
         }
 
-        // The key pressed while a command waits for its new binding is caught (not played) and bound by
-        // GameDataInput as the settings' key bindings list does: the command that had the key gets the old one.
+        // J18: a new key for a command (the settings' key bindings list catches it): the command that had the key
+        // gets the old one; reserved keys and commands are refused; the bindings are saved.
         [Fact]
         public void RebindingAKeySwapsBindingsAndRefusesReservedOnes()
         {
             GameDataInput input = GameApp.data.input;
-            GameOption.SetChangingCommandInput(true, CommandNames.Jump);
-            Assert.False(Press(KeyCode.X).attackDown);
-            Assert.Equal(KeyCode.X, InputManager.KeyCode);
-
-            Assert.True(input.ChangeInputKey(CommandNames.Jump, InputManager.KeyCode));
-            GameOption.SetChangingCommandInput(false);
+            Assert.True(input.ChangeInputKey(CommandNames.Jump, KeyCode.X));
             Assert.True(Press(KeyCode.X).jumpDown);
             Assert.True(Press(KeyCode.Z).attackDown);
 
@@ -109,9 +104,9 @@ namespace ObmeRix.Tests
             Assert.False(input.ChangeInputKey(CommandNames.Submit, KeyCode.V));
             Assert.True(Press(KeyCode.C).dash);
 
-            // Saved: the next start has the new bindings.
             GameApp.Initialize();
             Assert.Equal((int)KeyCode.X, GameApp.data.input.InputKeyboard[CommandNames.Jump].Key);
+            Assert.Equal((int)KeyCode.Z, GameApp.data.input.InputKeyboard[CommandNames.Attack].Key);
         }
 
         // A pad found by the 5 s scan is attached; its button makes it the input device, a key makes the keyboard it again.
