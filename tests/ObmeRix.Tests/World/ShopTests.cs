@@ -1,3 +1,4 @@
+using System.Linq;
 using ObmeRix;
 using ObmeRix.Data;
 using ObmeRix.Data.Game;
@@ -83,6 +84,31 @@ namespace ObmeRix.Tests
             Assert.Equal(0, GamePrefs.GetInt("RefreshGearListCount"));
             Assert.False(box.TrySecondaryOperate(Player));
             Assert.Equal(0, GameApp.data.gear.Count);
+        }
+        // J22: once Django is met, his jazz-bar shop shows the gears drawn for the run (kept in the save), one open slot
+        // per affinity point; a gear bought there is paid and added; a slot past the affinity stays locked.
+        [Fact]
+        public void DjangoSellsAsManyGearsAsHisAffinity()
+        {
+            GameApp.data.tutorial.Add(TutorialNames.MeetDjango);
+            GameApp.data.affinity.Add(NpcNames.Django, 2);
+            Gems = 250;
+            Django django = Enter<Django>("Prefabs/NPC/Django");
+            Step(90);
+            ShopGear[] gears = django.LinkedShopGearGroup.Gears;
+            Assert.Equal(3, gears.Select(g => g.GearName).Distinct().Count());
+            Assert.Equal(gears.Select(g => g.GearName), GameApp.data.gear.GetDjangoGearListInJazzBar());
+            Assert.False(gears[1].IsLocked);
+            Assert.True(gears[2].IsLocked);
+
+            MovePlayerTo(gears[1]);
+            Interact();
+            Assert.Equal(1, GameApp.data.gear.Find(gears[1].GearName).Level);
+            Assert.Equal(150, Gems);
+            MovePlayerTo(gears[2]);
+            Interact();
+            Assert.Equal(1, GameApp.data.gear.Count);
+            Assert.Equal(150, Gems);
         }
     }
 }

@@ -105,6 +105,13 @@ namespace ObmeRix.Tests
             Step(1);
         }
 
+        // The player steps on the ground below that place (his detector leaves the sensors behind, enters those there).
+        protected void MovePlayerTo(Component target)
+        {
+            Player.position = new Vector3(target.transform.position.x, Player.position.y, 0f);
+            Step(2);
+        }
+
         // The interaction key (E) and the talk key (Space) of the keyboard profile.
         protected static void Interact() { Press(KeyCode.E); }
 
