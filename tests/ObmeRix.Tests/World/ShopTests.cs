@@ -110,5 +110,50 @@ namespace ObmeRix.Tests
             Assert.Equal(1, GameApp.data.gear.Count);
             Assert.Equal(150, Gems);
         }
+        // J23: Django outside (the NPC the stage's outside-NPC manager keeps for the run) trades one owned gear of his
+        // grade, never the one he gives, for his gear, at his price; without another gear of that grade he refuses.
+        [Fact]
+        public void DjangoOutsideTradesAGearOfHisGradeForHisGear()
+        {
+            GameApp.data.tutorial.Add(TutorialNames.MeetDjango);
+            GamePrefs.SetInt("OutsideNPC", (int)NpcNames.Django);
+            Gems = 100;
+            DjangoOutside django = Enter("Prefabs/NPC/NPCOutsideManager")[0].GetComponentInChildren<DjangoOutside>();
+            Assert.Equal(GradeNames.Epic, django.InputGradeName);
+            GearNames output = django.OutputGearName;
+            GearNames input = JsonDataManager.GetAllGearDataClone().First(g => g.Type == GearTypes.Gear && g.Name != output).Name;
+
+            Interact();
+            GameApp.data.gear.Add(output);
+            Step(2);
+            Interact();
+            Assert.Equal(100, Gems);
+            Assert.Equal(1, GameApp.data.gear.Find(output).Level);
+
+            GameApp.data.gear.Add(input);
+            Step(2);
+            Interact();
+            Assert.Equal(70, Gems);
+            Assert.False(GameApp.data.gear.ContainsKey(input));
+            Assert.Equal(2, GameApp.data.gear.Find(output).Level);
+        }
+        // J24: Leda outside swaps a level of one owned core of her input type for a core of her output type of the same
+        // grade, paid once.
+        [Fact]
+        public void LedaOutsideSwapsACoreOfHerInputTypeForOneOfHerOutputType()
+        {
+            GamePrefs.SetInt("OutsideNPC", (int)NpcNames.Leda);
+            GamePrefs.SetInt("Leda_InputCoreType", (int)CoreTypes.Electric);
+            GamePrefs.SetInt("Leda_OutputCoreType", (int)CoreTypes.Frozen);
+            GameApp.data.core.Add(CoreNames.ElectricWeapon_A, GradeNames.Rare, 2);
+            Gems = 100;
+            Enter("Prefabs/NPC/NPCOutsideManager");
+
+            Interact();
+            Assert.Equal(60, Gems);
+            Assert.Equal(1, GameApp.data.core.Find(CoreNames.ElectricWeapon_A).Level);
+            XCore frozen = Assert.Single(GameApp.data.core.FindCoresByType(CoreTypes.Frozen));
+            Assert.Equal((int)GradeNames.Rare, frozen.Grade);
+        }
     }
 }

@@ -145,7 +145,6 @@ namespace ObmeRix
 
             GameApp.data.core.Add(addCoreName, grade, 1);
             GameApp.data.core.LevelDown(inputCore.TID);
-            GameApp.data.currency.Use(Currency, Price);
         }
 
         private void LoadCoreType()
