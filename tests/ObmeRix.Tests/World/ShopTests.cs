@@ -155,5 +155,23 @@ namespace ObmeRix.Tests
             XCore frozen = Assert.Single(GameApp.data.core.FindCoresByType(CoreTypes.Frozen));
             Assert.Equal((int)GradeNames.Rare, frozen.Grade);
         }
+        // J25: Jack outside, met, raises the run's minimum risk (and the risk with it) by his deal's levels; with the
+        // minimum risk at its max the outside-NPC manager does not bring him.
+        [Fact]
+        public void JackOutsideRaisesTheMinimumRisk()
+        {
+            GameApp.data.tutorial.Add(TutorialNames.MeetJack);
+            GamePrefs.SetInt("OutsideNPC", (int)NpcNames.Jack);
+            GamePrefs.SetInt("Limited_Add_Danger_Level", 2);
+            Enter("Prefabs/NPC/NPCOutsideManager");
+
+            Interact();
+            Assert.Equal(2, GameApp.data.stage.RiskMinLevel);
+            Assert.Equal(2, GameApp.data.stage.RiskLevel);
+
+            GameApp.data.stage.RiskMinLevel = GameDefine.DEFAULT_STAGE_RISK_LEVEL_MAX;
+            Enter("Prefabs/NPC/NPCOutsideManager");
+            Assert.Null(Object.FindObjectOfType<JackOutside>());
+        }
     }
 }

@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
 using ObmeRix;
+using ObmeRix.Data;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
@@ -23,7 +24,8 @@ namespace ObmeRix.Tests
             MoveToStage(StageNames.Stage_01_01);
 
             Assert.Equal(new[] { GlobalEventType.STAGE_STARTED }, events);
-            Assert.Equal(-8f, Player.position.x, 2);
+            // Not arriving from a port stage: the player starts at the first of the stage's player positions.
+            Assert.Equal(Object.FindObjectOfType<StageSystem>().PlayerCharacterSpawnerPositionGroup.FindPositionAt(0).x, Player.position.x, 2);
             Assert.Contains((int)StageNames.Stage_01_01, GameApp.data.stage.EnteredStage);
             StagePort port = GameApp.port;
             Assert.False(port.IsLocked);
@@ -75,6 +77,94 @@ namespace ObmeRix.Tests
             Assert.Equal(GlobalEventType.STAGE_STARTED, events.Last());
             Assert.Equal(StageNames.Stage_01_02, Object.FindObjectOfType<StageSystem>().StageName);
             Assert.False(GameApp.port.IsOperated);
+        }
+
+        // J2, J3, J4, I2: Stage_01_02's hall holds pre-battle monsters; walking in spawns them and shuts the hall,
+        // the locked port refuses to start the battle until they are dead, then the hall opens and the port unlocks.
+        [Fact]
+        public void PreBattleMonstersHoldThePortUntilKilled()
+        {
+            List<GlobalEventType> events = Listen(GlobalEventType.STAGE_PORT_OPERATE, GlobalEventType.BATTLE_STARTED);
+            List<BattleMissions> started = Listen<BattleMissions>(GlobalEventType.UI_MISSION_START);
+            MoveToStage(StageNames.Stage_01_02);
+            StagePort port = GameApp.port;
+            StageSection[] sections = Object.FindObjectOfType<StageSectionGroup>().Sections;
+            SectionDoor wall = Object.FindObjectOfType<SectionDoor>();
+            Assert.True(port.IsLocked);
+            Assert.Equal(new[] { StageSection.SectionStates.Entered, StageSection.SectionStates.Exited }, sections.Select(x => x.State));
+            Assert.Equal(new[] { BattleMissions.KillAllMonsters }, started);
+
+            Player.position = new Vector3(-2, 0, 0);
+            Step(60);
+            Assert.Equal(StageSection.SectionStates.InBattle, sections[1].State);
+            Assert.True(wall.GetComponent<BoxCollider2D>().enabled);
+            Assert.Equal(2, LiveMonsters().Length);
+
+            Player.position = port.position;
+            Step(2);
+            Interact();
+            Step(60);
+            Assert.Empty(events);
+            Assert.False(port.IsOperated);
+
+            KillAll();
+            Assert.False(port.IsLocked);
+            Assert.True(GameApp.data.progress.IsBattleReady);
+            Assert.Equal(StageSection.SectionStates.Completed, sections[1].State);
+            Assert.False(wall.GetComponent<BoxCollider2D>().enabled);
+            Assert.True(GameApp.data.progress.ContainsUsedObject(sections[1].SID));
+            Interact();
+            Step(60);
+            Assert.Equal(new[] { GlobalEventType.STAGE_PORT_OPERATE, GlobalEventType.BATTLE_STARTED }, events);
+        }
+
+        // §6, J11, I4: a stage restarted after its battle (the save says the battle is over) comes back with the port
+        // spent, the pre-battle cleared and the reward waiting; the reward unlocks the stage doors, each showing a reward
+        // candidate; a door reserves its candidate and leads to a door stage, whose showcase offers the reserved core.
+        [Fact]
+        public void StageDoorLeadsToADoorStageWithTheRewardItShowed()
+        {
+            List<GlobalEventType> events = Listen(GlobalEventType.STAGE_STARTED, GlobalEventType.COMMAND_MOVE_BONUS_STAGE);
+            GameApp.data.stageReward.RewardTypes.AddRange(new[] { StageRewardTypes.Currency, StageRewardTypes.Core });
+            MoveToStage(StageNames.Stage_01_02);
+            GameApp.data.progress.OnEndBattle();
+            GlobalEvent.Send(GlobalEventType.COMMAND_RESTART_SCENE);
+            Step(1);
+            WaitForPlayer();
+
+            Assert.Equal(new[] { GlobalEventType.STAGE_STARTED, GlobalEventType.STAGE_STARTED }, events);
+            Assert.True(GameApp.port.IsOperated);
+            Assert.True(GameApp.port.GetComponentInChildren<StageTeleport>().IsLocked);
+            Assert.False(Object.FindObjectOfType<MonsterSpawnerManager>(true).ActiveSelf);
+            Assert.All(Object.FindObjectOfType<StageSectionGroup>().Sections, x => Assert.Equal(StageSection.SectionStates.Completed, x.State));
+            StageDoor[] doors = Object.FindObjectOfType<StageDoorManager>().StageDoors;
+            Assert.All(doors, door => Assert.True(door.IsLocked));
+
+            TreasureBox box = Object.FindObjectOfType<TreasureBox>();
+            Player.position = box.position;
+            Step(2);
+            Interact();
+            box.GetComponentInChildren<MapObjectAnimator>().AnimationOperateEvent();
+            Assert.All(doors, door => Assert.False(door.IsLocked));
+            CoreTypes[] candidates = GameApp.data.stageReward.CoreCandidates;
+            Assert.Equal(4, candidates.Length);
+
+            ExitState(doors[1].GetComponentInChildren<MapObjectAnimator>(), "Unlock");
+            Player.position = doors[1].position;
+            Step(2);
+            Interact();
+            Assert.Equal(candidates[1], GameApp.data.stageReward.ReservedCoreType);
+            Assert.Null(GameApp.data.stageReward.CoreCandidates);
+            ExitState(doors[1].GetComponentInChildren<MapObjectAnimator>(), "Operate");
+            Assert.Equal(GlobalEventType.COMMAND_MOVE_BONUS_STAGE, events.Last());
+            StageNames doorStage = GameApp.data.stage.CurrentStageName;
+            Assert.Contains(doorStage, AssetManager.GetStageAsset(StageNames.Stage_01_02).Data.DoorStageNames);
+            Assert.Equal(StageNames.Stage_01_03, GameApp.data.stage.NextStageName);
+
+            WaitForPlayer();
+            Assert.Equal(GlobalEventType.STAGE_STARTED, events.Last());
+            Assert.Equal(doorStage, Object.FindObjectOfType<StageSystem>().StageName);
+            Assert.Equal(candidates[1], Object.FindObjectOfType<CoreShowcase>().CoreType);
         }
 
         // Moves to a stage as the game's stage movers do (COMMAND_MOVE_CUSTOM_STAGE) and waits until the player can play.
