@@ -1,6 +1,8 @@
 using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
+using ObmeRix.UI;
+using Object = UnityEngine.Object;
 
 namespace ObmeRix.Tests
 {
@@ -114,6 +116,86 @@ namespace ObmeRix.Tests
             PlayClip(animator, ("CallChargeAttackAnimationEvent", null));
             Assert.Equal(new[] { GlobalEventType.PLAYER_CHARACTER_CHARGE_ATTACK_ANIMATION_START }, Events);
             Assert.Equal(1f, chargeAttack.ChargeRate);
+        }
+    
+        [Fact]
+        public void SkillKeyCastsTheSkillForItsManaThenItCoolsDown()
+        {
+            StartStage();
+            CharacterAnimator animator = Player.characterAnimator;
+            AttackEntity skill = Player.attackSystem.GetAttackEntity(CharacterAttackTypes.Skill);
+            Listen(GlobalEventType.PLAYER_CHARACTER_SKILL_ANIMATION_START, GlobalEventType.PLAYER_CHARACTER_SKILL_ANIMATION_EVENT, GlobalEventType.PLAYER_CHARACTER_SKILL_ANIMATION_END);
+
+            // No mana at the start of a run: the skill (30 mana) is refused with a warning.
+            Press(KeyCode.S);
+            Step(2);
+            Assert.False(animator.CheckPlayingAnimation(PlayingAnimationStates.Skill));
+            Assert.Contains(Object.FindObjectsOfType<XFloatyText>(), text => text.ContentText.GetContent() == StringGetter.GetWarningText(WarningTypes.ManaCost));
+
+            Player.MyVital.RecoveryMana(80);
+            Press(KeyCode.S);
+            PlayClip(animator, ("CallSkillAnimationEvent", 0));
+            Assert.Equal(new[] { GlobalEventType.PLAYER_CHARACTER_SKILL_ANIMATION_START, GlobalEventType.PLAYER_CHARACTER_SKILL_ANIMATION_EVENT, GlobalEventType.PLAYER_CHARACTER_SKILL_ANIMATION_END }, Events);
+            Assert.Equal(50, Player.MyVital.CurrentMana);
+
+            // Its 5 s cooldown runs from the end of the animation.
+            Step(240);
+            Press(KeyCode.S);
+            Assert.Equal(3, Events.Count);
+            Step(60);
+            Press(KeyCode.S);
+            Assert.Equal(GlobalEventType.PLAYER_CHARACTER_SKILL_ANIMATION_START, Events[3]);
+            // The mana is spent when the clip's hit comes.
+            PlayClip(animator, ("CallSkillAnimationEvent", 0));
+            Assert.Equal(20, Player.MyVital.CurrentMana);
+        }
+    
+        [Fact]
+        public void SubWeaponKeyFiresForItsManaUntilItsCooldown()
+        {
+            StartStage();
+            CharacterAnimator animator = Player.characterAnimator;
+            AttackEntity subWeapon = Player.attackSystem.GetAttackEntity(CharacterAttackTypes.SubWeapon);
+            Listen(GlobalEventType.PLAYER_CHARACTER_SUBWEAPON_ANIMATION_START);
+            Player.MyVital.RecoveryMana(50);
+
+            Press(KeyCode.A);
+            Assert.Equal(30, Player.MyVital.CurrentMana);
+            Assert.Single(Events);
+            PlayClip(animator, ("CallSubWeaponAnimationEvent", null));
+            Assert.True(subWeapon.IsCooldown);
+
+            Press(KeyCode.A);
+            Assert.Equal(30, Player.MyVital.CurrentMana);
+            Assert.Single(Events);
+            Step(180);
+            Press(KeyCode.A);
+            Assert.Equal(10, Player.MyVital.CurrentMana);
+            Assert.Equal(2, Events.Count);
+        }
+
+        [Fact]
+        public void DashKeyThrustsThePlayerForwardAndResetsTheCombo()
+        {
+            StartStage();
+            CharacterAnimator animator = Player.characterAnimator;
+            Listen(GlobalEventType.PLAYER_CHARACTER_DASH_ANIMATION_START, GlobalEventType.PLAYER_CHARACTER_DASH_ANIMATION_END);
+            Player.attackSystem.WeaponAttackOrder.Set(1);
+            float x = Player.position.x;
+
+            Press(KeyCode.C);
+            Assert.Equal(0, Player.attackSystem.WeaponAttackOrder.current);
+            Step(1);
+            StateEnter(animator);
+            AnimationEvent(animator, "CallDashAnimationEvent");
+            Assert.True(Player.CheckAppliedAnyForceVelocity());
+            Step(20);
+            // FV_KillDash: 20 units a second for 0.2 s, facing right.
+            Assert.InRange(Player.position.x - x, 3.5f, 4.5f);
+            Assert.False(Player.CheckAppliedAnyForceVelocity());
+            AnimationEvent(animator, "CallDashRollbackAnimationEvent");
+            StateExit(animator);
+            Assert.Equal(new[] { GlobalEventType.PLAYER_CHARACTER_DASH_ANIMATION_START, GlobalEventType.PLAYER_CHARACTER_DASH_ANIMATION_END }, Events);
         }
     }
 }
