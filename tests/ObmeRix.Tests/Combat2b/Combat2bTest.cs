@@ -19,8 +19,6 @@ namespace ObmeRix.Tests
             {
                 unregister();
             }
-            // The stage locks the player's input for its first seconds in a static of GameOption: left unlocked.
-            GameOption.ClearCharacterInput();
             Dispose();
         }
 

@@ -9,7 +9,7 @@ namespace ObmeRix.Tests
 {
     // Passives (jobs-combat2 D): a passive entity joins the player's PassiveSystem, its receivers listen to the game's
     // events, and when one fires the entity applies its effects.
-    public class PassiveTests : Combat2bTest
+    public class PassiveTriggerTests : Combat2bTest
     {
         [Fact]
         public void PassiveFiresOnItsCurrencyAndItsEffectsLeaveWithIt()
