@@ -1,3 +1,4 @@
+using System.Linq;
 using ObmeRix;
 using ObmeRix.Data;
 using ObmeRix.Data.Game;
@@ -83,6 +84,94 @@ namespace ObmeRix.Tests
             Assert.Equal(0, GamePrefs.GetInt("RefreshGearListCount"));
             Assert.False(box.TrySecondaryOperate(Player));
             Assert.Equal(0, GameApp.data.gear.Count);
+        }
+        // J22: once Django is met, his jazz-bar shop shows the gears drawn for the run (kept in the save), one open slot
+        // per affinity point; a gear bought there is paid and added; a slot past the affinity stays locked.
+        [Fact]
+        public void DjangoSellsAsManyGearsAsHisAffinity()
+        {
+            GameApp.data.tutorial.Add(TutorialNames.MeetDjango);
+            GameApp.data.affinity.Add(NpcNames.Django, 2);
+            Gems = 250;
+            Django django = Enter<Django>("Prefabs/NPC/Django");
+            Step(90);
+            ShopGear[] gears = django.LinkedShopGearGroup.Gears;
+            Assert.Equal(3, gears.Select(g => g.GearName).Distinct().Count());
+            Assert.Equal(gears.Select(g => g.GearName), GameApp.data.gear.GetDjangoGearListInJazzBar());
+            Assert.False(gears[1].IsLocked);
+            Assert.True(gears[2].IsLocked);
+
+            MovePlayerTo(gears[1]);
+            Interact();
+            Assert.Equal(1, GameApp.data.gear.Find(gears[1].GearName).Level);
+            Assert.Equal(150, Gems);
+            MovePlayerTo(gears[2]);
+            Interact();
+            Assert.Equal(1, GameApp.data.gear.Count);
+            Assert.Equal(150, Gems);
+        }
+        // J23: Django outside (the NPC the stage's outside-NPC manager keeps for the run) trades one owned gear of his
+        // grade, never the one he gives, for his gear, at his price; without another gear of that grade he refuses.
+        [Fact]
+        public void DjangoOutsideTradesAGearOfHisGradeForHisGear()
+        {
+            GameApp.data.tutorial.Add(TutorialNames.MeetDjango);
+            GamePrefs.SetInt("OutsideNPC", (int)NpcNames.Django);
+            Gems = 100;
+            DjangoOutside django = Enter("Prefabs/NPC/NPCOutsideManager")[0].GetComponentInChildren<DjangoOutside>();
+            Assert.Equal(GradeNames.Epic, django.InputGradeName);
+            GearNames output = django.OutputGearName;
+            GearNames input = JsonDataManager.GetAllGearDataClone().First(g => g.Type == GearTypes.Gear && g.Name != output).Name;
+
+            Interact();
+            GameApp.data.gear.Add(output);
+            Step(2);
+            Interact();
+            Assert.Equal(100, Gems);
+            Assert.Equal(1, GameApp.data.gear.Find(output).Level);
+
+            GameApp.data.gear.Add(input);
+            Step(2);
+            Interact();
+            Assert.Equal(70, Gems);
+            Assert.False(GameApp.data.gear.ContainsKey(input));
+            Assert.Equal(2, GameApp.data.gear.Find(output).Level);
+        }
+        // J24: Leda outside swaps a level of one owned core of her input type for a core of her output type of the same
+        // grade, paid once.
+        [Fact]
+        public void LedaOutsideSwapsACoreOfHerInputTypeForOneOfHerOutputType()
+        {
+            GamePrefs.SetInt("OutsideNPC", (int)NpcNames.Leda);
+            GamePrefs.SetInt("Leda_InputCoreType", (int)CoreTypes.Electric);
+            GamePrefs.SetInt("Leda_OutputCoreType", (int)CoreTypes.Frozen);
+            GameApp.data.core.Add(CoreNames.ElectricWeapon_A, GradeNames.Rare, 2);
+            Gems = 100;
+            Enter("Prefabs/NPC/NPCOutsideManager");
+
+            Interact();
+            Assert.Equal(60, Gems);
+            Assert.Equal(1, GameApp.data.core.Find(CoreNames.ElectricWeapon_A).Level);
+            XCore frozen = Assert.Single(GameApp.data.core.FindCoresByType(CoreTypes.Frozen));
+            Assert.Equal((int)GradeNames.Rare, frozen.Grade);
+        }
+        // J25: Jack outside, met, raises the run's minimum risk (and the risk with it) by his deal's levels; with the
+        // minimum risk at its max the outside-NPC manager does not bring him.
+        [Fact]
+        public void JackOutsideRaisesTheMinimumRisk()
+        {
+            GameApp.data.tutorial.Add(TutorialNames.MeetJack);
+            GamePrefs.SetInt("OutsideNPC", (int)NpcNames.Jack);
+            GamePrefs.SetInt("Limited_Add_Danger_Level", 2);
+            Enter("Prefabs/NPC/NPCOutsideManager");
+
+            Interact();
+            Assert.Equal(2, GameApp.data.stage.RiskMinLevel);
+            Assert.Equal(2, GameApp.data.stage.RiskLevel);
+
+            GameApp.data.stage.RiskMinLevel = GameDefine.DEFAULT_STAGE_RISK_LEVEL_MAX;
+            Enter("Prefabs/NPC/NPCOutsideManager");
+            Assert.Null(Object.FindObjectOfType<JackOutside>());
         }
     }
 }
