@@ -88,6 +88,32 @@ namespace ObmeRix.Tests
             }
         }
 
+        // A clip of the state the code played (or `state`): entered, its events called, left.
+        protected static void PlayClip(CharacterAnimator characterAnimator, string state, params (string Name, object Arg)[] events)
+        {
+            if (state != null)
+            {
+                characterAnimator.Animator.Play(state);
+            }
+            Step(1);
+            AnimatorStateInfo info = characterAnimator.Animator.GetCurrentAnimatorStateInfo(0);
+            characterAnimator.OnAnimatorStateEnter(characterAnimator.Animator, info, 0);
+            foreach ((string Name, object Arg) animationEvent in events)
+            {
+                CallAnimationEvent(characterAnimator, animationEvent.Name, animationEvent.Arg);
+            }
+            ExitState(characterAnimator, info);
+            Step(1);
+        }
+
+        // A monster's attack as its behaviour tree orders it, then its clip.
+        protected static void MonsterAttack(MonsterCharacter monster)
+        {
+            monster.commandSystem.CurrentCommand.attackDown = true;
+            monster.commandSystem.ExecuteCommand();
+            PlayClip(monster.characterAnimator, null, ("CallAttackAnimationEvent", 0));
+        }
+
         // As the character dialog does: buy the trait (add, level up) and decide it (its slot of the preset).
         protected static void BuyAndDecideTrait(TraitNames traitName)
         {
