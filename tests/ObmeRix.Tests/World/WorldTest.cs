@@ -66,10 +66,10 @@ namespace ObmeRix.Tests
             _unregisters.Add(() => GlobalEvent.Unregister(GlobalEventType.PLAYER_CHARACTER_SPAWNED, callback));
         }
 
-        // Loads GameMain with these prefabs (Resources paths) placed in the stage at the player's start; returns them.
+        // Loads GameMain as the game changes scene (which also frees the character input a previous scene held) with these prefabs (Resources paths) placed in the stage at the player's start; returns them.
         protected GameObject[] Enter(params string[] prefabs)
         {
-            SceneManager.LoadScene(GameApp.GAME_MAIN_SCENE_NAME);
+            GameApp.ChangeScene(GameApp.GAME_MAIN_SCENE_NAME);
             StageSystem stage = null;
             for (int i = 0; i < 10 && stage == null; i++)
             {
@@ -103,6 +103,13 @@ namespace ObmeRix.Tests
             Step(1);
             Input.SetKey(key, false);
             Step(1);
+        }
+
+        // The player steps on the ground below that place (his detector leaves the sensors behind, enters those there).
+        protected void MovePlayerTo(Component target)
+        {
+            Player.position = new Vector3(target.transform.position.x, Player.position.y, 0f);
+            Step(2);
         }
 
         // The interaction key (E) and the talk key (Space) of the keyboard profile.
