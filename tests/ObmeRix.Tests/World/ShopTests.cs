@@ -173,5 +173,36 @@ namespace ObmeRix.Tests
             Enter("Prefabs/NPC/NPCOutsideManager");
             Assert.Null(Object.FindObjectOfType<JackOutside>());
         }
+        // J30: a health pack heals a hurt player 60-120 points and (here always) raises the risk; at full health it
+        // is refused and stays.
+        [Fact]
+        public void HealthPackHealsAHurtPlayerAtARisk()
+        {
+            HealthPack pack = Enter<HealthPack>("Prefabs/MapObjects/HealthPack");
+            Interact();
+            Assert.False(pack.IsOperated);
+
+            Player.MyVital.health.SetCurrentValue(1);
+            Interact();
+            Assert.InRange(Player.MyVital.CurrentHealth, 61, 120);
+            Assert.Equal(1, GameApp.data.stage.RiskLevel);
+            Assert.True(pack.IsOperated);
+        }
+
+        // J33: a priced item box is paid, and at its opening clip's event drops its data's reward (a health food),
+        // which flies to the hurt player and heals him.
+        [Fact]
+        public void ItemBoxDropsItsRewardForItsPrice()
+        {
+            ItemBox box = Enter<ItemBox>("Prefabs/MapObjects/ItemBox");
+            Player.MyVital.health.SetCurrentValue(10);
+            Gems = 25;
+            Interact();
+            Assert.Equal(5, Gems);
+
+            box.GetComponentInChildren<MapObjectAnimator>().AnimationOperateEvent();
+            Step(120);
+            Assert.Equal(30, Player.MyVital.CurrentHealth);
+        }
     }
 }
