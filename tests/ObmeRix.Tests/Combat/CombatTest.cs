@@ -15,7 +15,8 @@ namespace ObmeRix.Tests
         protected CombatTest()
         {
             LoadGameMain();
-            Step(30);
+            // The stage locks the player's input for its first 2 s.
+            Step(150);
         }
 
         void IDisposable.Dispose()
@@ -46,6 +47,12 @@ namespace ObmeRix.Tests
             MonsterCharacter monster = (MonsterCharacter)spawner.SpawnedCharacter;
             PlayClip(monster.characterAnimator, "Spawn");
             return monster;
+        }
+
+        // A risk trait of the stage, as the risk level dialog adds it: monsters spawned next get it.
+        protected static void AddStageRiskTrait(RiskTraitNames name)
+        {
+            GameApp.data.stage.DangerLevelUp(1, name.Enum32ToInt());
         }
 
         // The player's attack key for one frame, as the keyboard gives it.
