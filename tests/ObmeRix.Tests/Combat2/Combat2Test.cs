@@ -60,6 +60,38 @@ namespace ObmeRix.Tests
             return Player;
         }
 
+        // A stage spawner dx from the player spawns the monster (without the spawn-point VFX wait) and its spawn
+        // clip plays out.
+        protected MonsterCharacter SpawnMonster(CharacterNames name, float dx = 1.5f)
+        {
+            GameObject go = new GameObject("CharacterSpawnerInStage");
+            go.transform.position = Player.position + new Vector3(dx, 0f, 0f);
+            CharacterSpawnerInStage spawner = go.AddComponent<CharacterSpawnerInStage>();
+            spawner.Monsters = new[] { name };
+            spawner.BlockSpawnVFX = true;
+            spawner.StartSpawn();
+            Step(3);
+            MonsterCharacter monster = (MonsterCharacter)spawner.SpawnedCharacter;
+            monster.characterAnimator.Animator.Play("Spawn");
+            PlayClip(monster.characterAnimator);
+            return monster;
+        }
+
+        // A monster's behaviour tree (its graphs are not in the repo) orders it to face its target and attack; the
+        // animator controller goes to the Attack state on the trigger, whose clip hits.
+        protected static void MonsterAttack(MonsterCharacter monster)
+        {
+            monster.commandSystem.CurrentCommand.face = true;
+            monster.commandSystem.CurrentCommand.attackDown = true;
+            monster.commandSystem.ExecuteCommand();
+            if (monster.characterAnimator.Animator.GetBool("Attack"))
+            {
+                monster.characterAnimator.Animator.ResetTrigger("Attack");
+                monster.characterAnimator.Animator.Play("Attack");
+                PlayClip(monster.characterAnimator, ("CallAnimationEvent", AnimationEventTypes.Attack));
+            }
+        }
+
         protected static void Press(KeyCode key)
         {
             Input.SetKey(key, true);
