@@ -20,12 +20,18 @@ namespace ObmeRix.Tests
             Environment.SetEnvironmentVariable("OBMERIX_DATA_PATH", DataPath);
             EngineLoop.Reset();
             ClearLoadedAssets();
-            // GameOption keeps the input locks in statics, which a new process starts with none of: a test that
-            // ended while the stage held the player's input (its first 2 s) would leave the next one locked.
-            GameOption.ClearCharacterInput();
-            GameOption.UnlockUIInput();
+            ClearInputLocks();
             Program.InstallScenes();
             GameApp.Initialize();
+        }
+
+        // GameOption keeps the input locks in statics (a new process starts unlocked; a scene change by GameApp clears
+        // the character's): a test that ended with a dialog open or the stage's start lock on left them set.
+        static void ClearInputLocks()
+        {
+            GameOption.ClearCharacterInput();
+            GameOption.UnlockUIInput();
+            GameOption.SetChangingCommandInput(false);
         }
 
         // AssetManager keeps the assets it loaded in static tables and adds only those it has not got yet; a new
