@@ -1,0 +1,110 @@
+using ObmeRix.Data;
+using ObmeRix.Data.Game;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+namespace ObmeRix.Tests
+{
+    // The run's state in the save: wiped when the player dies, kept by a resurrection, resumed from the save.
+    public class RunStateTests : Combat2Test
+    {
+        // The player is killed where he stands; his Dead state despawns him (as VitalTests pins).
+        private void KillAndDespawnPlayer()
+        {
+            Player.MyVital.Suicide();
+            Step(2);
+            Assert.True(Player.IsDied);
+            Player.characterAnimator.Animator.Play("Dead");
+            Step(1);
+            StateEnter(Player.characterAnimator);
+            Step(2);
+        }
+
+        // J4: a death without resurrection wipes the run (run currencies, cores, in-run PlayerPrefs), keeps the
+        // rest (coins, traits), notes the first death and saves.
+        [Fact]
+        public void DeathWipesTheRunAndSavesIt()
+        {
+            StartStage();
+            GameData data = GameApp.data;
+            data.currency.Add(CurrencyNames.Gem, 50);
+            data.currency.Add(CurrencyNames.Coin, 5);
+            data.core.Add(CoreNames.ElectricWeapon_A, GradeNames.Normal, 1);
+            GamePrefs.SetInt("DiceBuff", 1);
+            GamePrefs.AddLocalKey("DiceBuff");
+
+            KillAndDespawnPlayer();
+
+            Assert.Equal(0, data.currency.Get(CurrencyNames.Gem));
+            Assert.Equal(5, data.currency.Get(CurrencyNames.Coin));
+            Assert.Equal(0, data.core.CoreCount);
+            Assert.False(GamePrefs.HasKey("DiceBuff"));
+            Assert.True(data.tutorial.CheckCompleted(TutorialNames.FirstDeath));
+            GameDataManager saved = new GameDataManager();
+            Assert.True(saved.LoadAndSetup(GameDataManager.GetSaveFilePath(0)));
+            Assert.Equal(0, saved.Data.currency.Get(CurrencyNames.Gem));
+            Assert.Equal(5, saved.Data.currency.Get(CurrencyNames.Coin));
+        }
+
+        // J7: with the Resurrection trait a new run has one resurrection: the death keeps the run, the despawned
+        // player comes back in the same stage, and the next death wipes the run.
+        [Fact]
+        public void TheResurrectionTraitBringsThePlayerBackOnce()
+        {
+            CharacterTraitData resurrection = JsonDataManager.FindCharacterTraitDataClone(TraitNames.Resurrection);
+            GameApp.data.trait.SetTraitInPreset(resurrection.Type.ToInt(), resurrection.Step, resurrection.TID);
+            GameApp.data.stage.MoveCustomStage((int)StageNames.Stage_01_01);
+            StartStage();
+            GameDataResurrection resurrections = GameApp.data.resurrection;
+            Assert.Equal(1, resurrections.Max);
+            Assert.Equal(1, resurrections.Current);
+            GameApp.data.currency.Add(CurrencyNames.Gem, 50);
+            Listen(GlobalEventType.PLAYER_CHARACTER_RESURRECTION, GlobalEventType.PLAYER_CHARACTER_SPAWNED);
+
+            KillAndDespawnPlayer();
+
+            Assert.Equal(50, GameApp.data.currency.Get(CurrencyNames.Gem));
+            Assert.Equal(0, resurrections.Current);
+            Assert.Equal((int)StageNames.Stage_01_01, resurrections.StageTID);
+            Step(150);
+            Assert.Equal(new[] { GlobalEventType.PLAYER_CHARACTER_RESURRECTION, GlobalEventType.PLAYER_CHARACTER_SPAWNED }, Events);
+            Player = (PlayerCharacter)CharacterManager.playerCharacter;
+            Assert.False(Player.IsDied);
+
+            KillAndDespawnPlayer();
+            Assert.Equal(0, GameApp.data.currency.Get(CurrencyNames.Gem));
+        }
+
+        // GameMain with a gacha (a gear box's spot) placed in the stage before it starts, as a level has it.
+        private static MapObjectGacha EnterWithGacha()
+        {
+            SceneManager.LoadScene(GameApp.GAME_MAIN_SCENE_NAME);
+            Step(1);
+            StageSystem stage = Object.FindObjectOfType<StageSystem>();
+            GameObject gacha = Object.Instantiate(Resources.Load<GameObject>("Prefabs/MapObjects/MapObjectGacha"), stage.transform);
+            Step(150);
+            return gacha.GetComponent<MapObjectGacha>();
+        }
+
+        // J5: the stage's start is saved, and an object used in the run (kept by its SID) stays used when the game
+        // starts again from the save: the same object in the reloaded stage has the same SID and spawns no box.
+        [Fact]
+        public void AUsedObjectStaysUsedWhenTheRunResumes()
+        {
+            MapObjectGacha gacha = EnterWithGacha();
+            Assert.NotNull(gacha.GetSpawnedMapObject());
+            SID sid = gacha.SID;
+            GameApp.data.progress.AddUsedObject(sid);
+            GameApp.SaveGameData();
+
+            GameApp.Initialize();
+            Assert.True(GameApp.data.progress.IsStageStart);
+            gacha = EnterWithGacha();
+
+            Assert.Equal(sid, gacha.SID);
+            Assert.True(GameApp.data.progress.ContainsUsedObject(gacha.SID));
+            Assert.Null(gacha.GetSpawnedMapObject());
+        }
+    }
+}
