@@ -101,5 +101,25 @@ namespace ObmeRix.Tests
             GameApp.data.currency.Add(CurrencyNames.Coin, 5);
             Assert.True(player.buffSystem.ContainsKey(BuffNames.EnergyBarrier));
         }
+    
+        // J33: TopBlade, activated, swaps the air attack for its own hitmark and animation; removed, it rolls them back.
+        [Fact]
+        public void PassiveSwapsTheAirAttackAndItsAnimationUntilItIsRemoved()
+        {
+            PlayerCharacter player = StartStage();
+            Assert.Equal(HitmarkNames.BladeAirAttack, player.attackSystem.GetAttackEntity(CharacterAttackTypes.AirAttack).HitmarkName);
+
+            player.passiveSystem.Add(PassiveNames.TopBlade, 1, 1);
+            Assert.Equal(HitmarkNames.TopBlade, player.attackSystem.GetAttackEntity(CharacterAttackTypes.AirAttack).HitmarkName);
+            player.characterAnimator.AnimationAirAttack();
+            Step(1);
+            Assert.True(player.characterAnimator.Animator.GetCurrentAnimatorStateInfo(0).IsName("TopBlade"));
+
+            player.passiveSystem.Remove(PassiveNames.TopBlade);
+            Assert.Equal(HitmarkNames.BladeAirAttack, player.attackSystem.GetAttackEntity(CharacterAttackTypes.AirAttack).HitmarkName);
+            player.characterAnimator.AnimationAirAttack();
+            Step(1);
+            Assert.True(player.characterAnimator.Animator.GetCurrentAnimatorStateInfo(0).IsName("AirAttack"));
+        }
     }
 }
