@@ -102,24 +102,26 @@ namespace ObmeRix.Tests
             Assert.True(player.buffSystem.ContainsKey(BuffNames.EnergyBarrier));
         }
     
-        // J33: TopBlade, activated, swaps the air attack for its own hitmark and animation; removed, it rolls them back.
+        // J33: the Jolt trait's passive, activated, swaps the Blade's skill for its own hitmark and animation; when another
+        // trait takes its slot the passive goes and rolls them back.
         [Fact]
-        public void PassiveSwapsTheAirAttackAndItsAnimationUntilItIsRemoved()
+        public void TraitPassiveSwapsTheSkillAndItsAnimationUntilItIsRemoved()
         {
             PlayerCharacter player = StartStage();
-            Assert.Equal(HitmarkNames.BladeAirAttack, player.attackSystem.GetAttackEntity(CharacterAttackTypes.AirAttack).HitmarkName);
+            Assert.Equal(HitmarkNames.BladeSkill, player.attackSystem.GetAttackEntity(CharacterAttackTypes.Skill).HitmarkName);
 
-            player.passiveSystem.Add(PassiveNames.TopBlade, 1, 1);
-            Assert.Equal(HitmarkNames.TopBlade, player.attackSystem.GetAttackEntity(CharacterAttackTypes.AirAttack).HitmarkName);
-            player.characterAnimator.AnimationAirAttack();
+            BuyAndDecideTrait(TraitNames.Jolt);
+            Assert.Equal(HitmarkNames.Jolt, player.attackSystem.GetAttackEntity(CharacterAttackTypes.Skill).HitmarkName);
+            player.characterAnimator.AnimationSkill();
             Step(1);
-            Assert.True(player.characterAnimator.Animator.GetCurrentAnimatorStateInfo(0).IsName("TopBlade"));
+            Assert.True(player.characterAnimator.Animator.GetCurrentAnimatorStateInfo(0).IsName("Jolt"));
 
-            player.passiveSystem.Remove(PassiveNames.TopBlade);
-            Assert.Equal(HitmarkNames.BladeAirAttack, player.attackSystem.GetAttackEntity(CharacterAttackTypes.AirAttack).HitmarkName);
-            player.characterAnimator.AnimationAirAttack();
+            BuyAndDecideTrait(TraitNames.Ruthless);
+            Assert.False(player.passiveSystem.ContainsKey(PassiveNames.Jolt));
+            Assert.Equal(HitmarkNames.BladeSkill, player.attackSystem.GetAttackEntity(CharacterAttackTypes.Skill).HitmarkName);
+            player.characterAnimator.AnimationSkill();
             Step(1);
-            Assert.True(player.characterAnimator.Animator.GetCurrentAnimatorStateInfo(0).IsName("AirAttack"));
+            Assert.True(player.characterAnimator.Animator.GetCurrentAnimatorStateInfo(0).IsName("Skill"));
         }
     }
 }
