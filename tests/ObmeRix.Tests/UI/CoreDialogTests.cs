@@ -49,5 +49,36 @@ namespace ObmeRix.Tests
             Assert.True(showcase.IsOperated);
             Assert.Equal(CoreTypes.None, showcase.CoreType);
         }
+
+        // J16: the price showcase of a core type the player owns offers his cores of that type; Return buys a level for
+        // the price, which rises with each purchase; a purchase he can't pay is refused.
+        [Fact]
+        public void PriceShowcaseSellsLevelsOfAnOwnedCore()
+        {
+            CoreNames owned = BitConvert.IntToEnum32<CoreNames>(JsonDataManager.FindCoreTIDCloneWithType(CoreTypes.Electric)[0]);
+            GameApp.data.core.Add(owned, GradeNames.Normal, 1);
+            Gems = 200;
+            PriceCoreShowcase showcase = Enter<PriceCoreShowcase>("Prefabs/MapObjects/PriceCoreShowcase");
+            ExitState(showcase.GetComponentInChildren<MapObjectAnimator>(), "Spawn");
+            Step(2);
+            Interact();
+            DialogUpgradeCore dialog = Assert.IsType<DialogUpgradeCore>(Opened);
+            Step(15);
+            UCUpgradeCoreCandidateCard card = dialog.CoreCandidates[0];
+            Assert.Equal(owned, card.CoreName);
+            Assert.Equal("100", card.Currency.Text.GetContent());
+
+            Press(KeyCode.Return);
+            Assert.Equal(2, GameApp.data.core.Find(owned).Level);
+            Assert.Equal(100, Gems);
+            Assert.Equal("150", card.Currency.Text.GetContent());
+            Press(KeyCode.Return, 1);
+            Assert.True(card.FailedImage.ActiveSelf);
+            Assert.Equal(2, GameApp.data.core.Find(owned).Level);
+            Assert.Equal(100, Gems);
+
+            Press(KeyCode.Escape);
+            Assert.Null(Opened);
+        }
     }
 }

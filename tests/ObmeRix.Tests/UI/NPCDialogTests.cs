@@ -1,0 +1,42 @@
+using ObmeRix.UI;
+using UnityEngine;
+using Xunit;
+
+namespace ObmeRix.Tests
+{
+    public class NPCDialogTests : UITest
+    {
+        // J6 J22: Rio offers to lower the risk level while it is above its floor; his dialog starts at one level for the
+        // price, Right asks for one more, Return pays and lowers it; it refuses when the gems are short, and closes a
+        // second after the last level is gone.
+        [Fact]
+        public void RioLowersTheRiskLevelForItsPrice()
+        {
+            GameApp.data.stage.RiskLevel = 3;
+            Gems = 500;
+            Enter("Prefabs/NPC/Rio");
+            Interact();
+            DialogRiskLevel dialog = Assert.IsType<DialogRiskLevel>(Opened);
+            Step(15);
+            Assert.Equal("200", dialog.PriceCurrency.Text.GetContent());
+
+            Press(KeyCode.RightArrow);
+            Assert.Equal("400", dialog.PriceCurrency.Text.GetContent());
+            Press(KeyCode.Return);
+            Assert.Equal(1, GameApp.data.stage.RiskLevel);
+            Assert.Equal(100, Gems);
+            Assert.Equal("ui_risk_icon_active", dialog.RiskIcons[0].ActivedIconImage.Image.sprite.name);
+            Assert.Equal("ui_risk_icon_deactive", dialog.RiskIcons[1].ActivedIconImage.Image.sprite.name);
+
+            Press(KeyCode.Return);
+            Assert.Equal(1, GameApp.data.stage.RiskLevel);
+            Gems = 200;
+            Press(KeyCode.Return);
+            Assert.Equal(0, GameApp.data.stage.RiskLevel);
+            Assert.Same(dialog, Opened);
+            Step(60);
+            Assert.Null(Opened);
+            Assert.False(GameOption.IsLockCharacterInput);
+        }
+    }
+}
