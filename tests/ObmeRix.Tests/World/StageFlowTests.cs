@@ -173,6 +173,28 @@ namespace ObmeRix.Tests
             Assert.Equal(candidates[1], Object.FindObjectOfType<CoreShowcase>().CoreType);
         }
 
+        // J12, §6: a new game's first stage; its elevator, at the end of its operate clip, takes the player to the next one.
+        [Fact]
+        public void PrisonElevatorTakesTheNewGameToTheNextStage()
+        {
+            List<GlobalEventType> events = Listen(GlobalEventType.GAME_STARTED, GlobalEventType.STAGE_STARTED, GlobalEventType.COMMAND_MOVE_NEXT_STAGE);
+            LoadGameMain();
+            WaitForPlayer();
+            Assert.Equal(new[] { GlobalEventType.STAGE_STARTED }, events);
+            Elevator elevator = Object.FindObjectOfType<Elevator>();
+
+            Player.position = elevator.position;
+            Step(2);
+            Interact();
+            Assert.True(elevator.IsOperated);
+            ExitState(elevator.GetComponentInChildren<MapObjectAnimator>(), "Operate");
+            Assert.Equal(GlobalEventType.COMMAND_MOVE_NEXT_STAGE, events.Last());
+            Assert.Equal(StageNames.Tutorial_Prison, GameApp.data.stage.PrevStageName);
+            WaitForPlayer();
+            Assert.Equal(StageNames.Tutorial_PrisonWeapon, Object.FindObjectOfType<StageSystem>().StageName);
+            Assert.Equal(GlobalEventType.STAGE_STARTED, events.Last());
+        }
+
         // J17: the player breaks the crate: it drops its gem, tells the passives, and stays broken when the stage restarts.
         [Fact]
         public void CrateBreaksOnceAndStaysBroken()
