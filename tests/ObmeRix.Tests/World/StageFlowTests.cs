@@ -195,6 +195,25 @@ namespace ObmeRix.Tests
             Assert.Equal(GlobalEventType.STAGE_STARTED, events.Last());
         }
 
+        // L4: the prison's weapon locker hands its weapon over (owned, equipped, the main-weapon deprivation lifted) once.
+        [Fact]
+        public void WeaponLockerHandsOverItsWeapon()
+        {
+            MoveToStage(StageNames.Tutorial_PrisonWeapon);
+            WeaponLocker locker = Object.FindObjectOfType<WeaponLocker>();
+            Player.buffSystem.Insert(BuffNames.MainWeaponDeprivation);
+            Assert.True(Player.buffSystem.ContainsKey(BuffNames.MainWeaponDeprivation));
+
+            Player.position = locker.position;
+            Step(2);
+            Interact();
+            Assert.Equal(WeaponNames.Chainsaw, GameApp.data.weapon.CurrentWeaponName);
+            Assert.False(Player.buffSystem.ContainsKey(BuffNames.MainWeaponDeprivation));
+            ExitState(locker.GetComponentInChildren<MapObjectAnimator>(), "Operate");
+            Assert.Equal(0, locker.gameObject.layer);
+            Assert.False(locker.TryOperate(Player));
+        }
+
         // J17: the player breaks the crate: it drops its gem, tells the passives, and stays broken when the stage restarts.
         [Fact]
         public void CrateBreaksOnceAndStaysBroken()
