@@ -132,11 +132,7 @@ namespace ObmeRix.Tests
         {
             List<GlobalEventType> events = Listen(GlobalEventType.STAGE_STARTED, GlobalEventType.COMMAND_MOVE_BONUS_STAGE);
             GameApp.data.stageReward.RewardTypes.AddRange(new[] { StageRewardTypes.Currency, StageRewardTypes.Core });
-            MoveToStage(StageNames.Stage_01_02);
-            GameApp.data.progress.OnEndBattle();
-            GlobalEvent.Send(GlobalEventType.COMMAND_RESTART_SCENE);
-            Step(1);
-            WaitForPlayer();
+            RestartAfterTheBattle(StageNames.Stage_01_02);
 
             Assert.Equal(new[] { GlobalEventType.STAGE_STARTED, GlobalEventType.STAGE_STARTED }, events);
             Assert.True(GameApp.port.IsOperated);
@@ -214,6 +210,32 @@ namespace ObmeRix.Tests
             Assert.False(locker.TryOperate(Player));
         }
 
+        // J8: with the RefreshCoreType stat, the talk key redraws the showcase's core type (never the same) that many times.
+        [Fact]
+        public void CoreShowcaseRedrawsItsCoreTypeAsOftenAsTheStatAllows()
+        {
+            SpawnPlayerWith(StatNames.RefreshCoreType, 2);
+            GameApp.data.stageReward.RewardTypes.Add(StageRewardTypes.Core);
+            RestartAfterTheBattle(StageNames.Stage_01_01);
+            CoreShowcase showcase = Object.FindObjectOfType<CoreShowcase>();
+            ExitState(showcase.GetComponentInChildren<MapObjectAnimator>(), "Spawn");
+            Player.position = showcase.position;
+            Step(2);
+
+            for (int count = 1; count >= 0; count--)
+            {
+                CoreTypes before = showcase.CoreType;
+                Talk();
+                Assert.NotEqual(before, showcase.CoreType);
+                Assert.NotEqual(CoreTypes.None, showcase.CoreType);
+                Assert.Equal(count, GamePrefs.GetInt("RefreshCoreTypeCount"));
+                Assert.Equal((int)showcase.CoreType, GamePrefs.GetInt("RefreshCoreTypeResult"));
+            }
+            CoreTypes last = showcase.CoreType;
+            Talk();
+            Assert.Equal(last, showcase.CoreType);
+        }
+
         // J17: the player breaks the crate: it drops its gem, tells the passives, and stays broken when the stage restarts.
         [Fact]
         public void CrateBreaksOnceAndStaysBroken()
@@ -251,6 +273,16 @@ namespace ObmeRix.Tests
         void MoveToStage(StageNames stageName)
         {
             GlobalEvent<int>.Send(GlobalEventType.COMMAND_MOVE_CUSTOM_STAGE, (int)stageName);
+            Step(1);
+            WaitForPlayer();
+        }
+
+        // The stage as the game restarts it after its battle (the save says the battle is over).
+        void RestartAfterTheBattle(StageNames stageName)
+        {
+            MoveToStage(stageName);
+            GameApp.data.progress.OnEndBattle();
+            GlobalEvent.Send(GlobalEventType.COMMAND_RESTART_SCENE);
             Step(1);
             WaitForPlayer();
         }
