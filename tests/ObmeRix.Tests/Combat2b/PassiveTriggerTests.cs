@@ -101,5 +101,27 @@ namespace ObmeRix.Tests
             GameApp.data.currency.Add(CurrencyNames.Coin, 5);
             Assert.True(player.buffSystem.ContainsKey(BuffNames.EnergyBarrier));
         }
+    
+        // J33: the Jolt trait's passive, activated, swaps the Blade's skill for its own hitmark and animation; when another
+        // trait takes its slot the passive goes and rolls them back.
+        [Fact]
+        public void TraitPassiveSwapsTheSkillAndItsAnimationUntilItIsRemoved()
+        {
+            PlayerCharacter player = StartStage();
+            Assert.Equal(HitmarkNames.BladeSkill, player.attackSystem.GetAttackEntity(CharacterAttackTypes.Skill).HitmarkName);
+
+            BuyAndDecideTrait(TraitNames.Jolt);
+            Assert.Equal(HitmarkNames.Jolt, player.attackSystem.GetAttackEntity(CharacterAttackTypes.Skill).HitmarkName);
+            player.characterAnimator.AnimationSkill();
+            Step(1);
+            Assert.True(player.characterAnimator.Animator.GetCurrentAnimatorStateInfo(0).IsName("Jolt"));
+
+            BuyAndDecideTrait(TraitNames.Ruthless);
+            Assert.False(player.passiveSystem.ContainsKey(PassiveNames.Jolt));
+            Assert.Equal(HitmarkNames.BladeSkill, player.attackSystem.GetAttackEntity(CharacterAttackTypes.Skill).HitmarkName);
+            player.characterAnimator.AnimationSkill();
+            Step(1);
+            Assert.True(player.characterAnimator.Animator.GetCurrentAnimatorStateInfo(0).IsName("Skill"));
+        }
     }
 }
