@@ -37,5 +37,21 @@ namespace ObmeRix.Tests
             Assert.True(hits[1].IsCritical);
             Assert.Contains(Object.FindObjectsOfType<XFloatyText>(), t => t.Type == FloatyTextTypes.CriticalDamage && t.NumberText.GetContent() == "15");
         }
+    
+
+        // A1: the target's damage reduction takes its part of the hit, but a hit keeps at least a quarter.
+        [Theory]
+        [InlineData(0.2f, 8)]
+        [InlineData(0.9f, 2)]
+        public void DamageReductionLowersAHitButNeverBelowAQuarter(float reduction, int damage)
+        {
+            MonsterCharacter monster = SpawnMonster(CharacterNames.RedHairRat);
+            Player.statSystem.Add(StatNames.CriticalTotalChance, new StatModifier(0f, StatModType.Mult));
+            monster.statSystem.Add(StatNames.DamageReduction, new StatModifier(reduction, StatModType.Add));
+
+            PlayerAttack();
+
+            Assert.Equal(30 - damage, monster.MyVital.CurrentHealth);
+        }
     }
 }

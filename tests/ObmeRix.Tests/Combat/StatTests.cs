@@ -1,0 +1,32 @@
+using Xunit;
+
+namespace ObmeRix.Tests
+{
+    public class StatTests : CombatTest
+    {
+        // C6, D1, D2: at difficulty 12 a spawned monster gets the difficulty buffs: max health -10 % a level
+        // above 10 (30 -> 24) and +10 % gems a level (capped at level 10: 3 gems -> 6).
+        [Fact]
+        public void DifficultyBuffsLowerASpawnedMonstersMaxHealthAndRaiseItsGems()
+        {
+            GameApp.data.stage.SetDifficulty(12);
+            MonsterCharacter monster = SpawnMonster(CharacterNames.RedHairRat);
+            int gems = GameApp.data.currency.Get(CurrencyNames.Gem);
+
+            Assert.Equal(2, monster.buffSystem.FindEntity(BuffNames.StageDifficultyMaxHealth).Level);
+            Assert.Equal(0.8f, monster.statSystem.FindValue(StatNames.MaxHealth), 3);
+            Assert.Equal(24, monster.MyVital.MaxHealth);
+            Assert.Equal(24, monster.MyVital.CurrentHealth);
+            Assert.Equal(10, monster.buffSystem.FindEntity(BuffNames.StageDifficultyAmountOfGemDropped).Level);
+
+            Player.statSystem.Add(StatNames.CriticalTotalChance, new StatModifier(0f, StatModType.Mult));
+            PlayerAttack();
+            PlayerAttack();
+            PlayerAttack();
+            Step(120);
+
+            Assert.True(monster.IsDied);
+            Assert.Equal(gems + 6, GameApp.data.currency.Get(CurrencyNames.Gem));
+        }
+    }
+}
