@@ -1,5 +1,7 @@
+using System.Collections.Generic;
 using ObmeRix.Data;
 using ObmeRix.Data.Game;
+using ObmeRix.UI;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
@@ -83,6 +85,7 @@ namespace ObmeRix.Tests
             Step(1);
             StageSystem stage = Object.FindObjectOfType<StageSystem>();
             GameObject gacha = Object.Instantiate(Resources.Load<GameObject>("Prefabs/MapObjects/MapObjectGacha"), stage.transform);
+            gacha.transform.position = stage.PlayerCharacterSpawnerPositionGroup.transform.GetChild(0).position;
             Step(150);
             return gacha.GetComponent<MapObjectGacha>();
         }
@@ -105,6 +108,26 @@ namespace ObmeRix.Tests
             Assert.Equal(sid, gacha.SID);
             Assert.True(GameApp.data.progress.ContainsUsedObject(gacha.SID));
             Assert.Null(gacha.GetSpawnedMapObject());
+        }
+
+        // J8: a paid map object the player can't afford refuses him: a warning over his head, the failure told
+        // to the currency displays, nothing paid or opened.
+        [Fact]
+        public void AShortPurseRefusesAPurchaseWithAWarning()
+        {
+            MapObjectGacha gacha = EnterWithGacha();
+            Player = (PlayerCharacter)CharacterManager.playerCharacter;
+            List<CurrencyNames> failed = new List<CurrencyNames>();
+            Listen(GlobalEventType.CURRENCY_UPDATE_FAILED, failed);
+            GameApp.data.currency.Set(CurrencyNames.Gem, 10);
+
+            Press(KeyCode.E);
+            Step(10);
+
+            Assert.Equal(new[] { CurrencyNames.Gem }, failed);
+            Assert.Equal(10, GameApp.data.currency.Get(CurrencyNames.Gem));
+            Assert.False(gacha.GetSpawnedMapObject().IsOperated);
+            Assert.Contains(Object.FindObjectsOfType<XFloatyText>(), text => text.ContentText.GetContent() == "Not enough currency");
         }
     }
 }
