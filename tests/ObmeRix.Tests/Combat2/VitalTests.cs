@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
 
@@ -28,6 +29,51 @@ namespace ObmeRix.Tests
             Assert.Null(CharacterManager.playerCharacter);
             Assert.False(Player.gameObject.activeSelf);
             Assert.Equal(GlobalEventType.PLAYER_CHARACTER_DESPAWNED, Events[1]);
+        }
+    
+        static void AddStat(Character character, StatNames stat, float value)
+        {
+            character.statSystem.Add(stat, new StatModifier(value, StatModType.Add));
+        }
+
+        [Fact]
+        public void BarrierTakesTheHitsFirstRegeneratesAfterAWaitAndBreaksIntoHealth()
+        {
+            StartStage();
+            MonsterCharacter monster = SpawnMonster(CharacterNames.RedHairRat, 1f);
+            Step(70);
+            List<XDamage> damaged = new List<XDamage>(), breaked = new List<XDamage>();
+            Listen(GlobalEventType.PLAYER_CHARACTER_BARRIER_DAMAGED, damaged);
+            Listen(GlobalEventType.PLAYER_CHARACTER_BARRIER_BREAKED, breaked);
+            Barrier barrier = Player.MyVital.barrier;
+
+            // The regeneration stat first: the stats added after it must not change its rate.
+            AddStat(Player, StatNames.BarrierRegeneration, 0.125f);
+            AddStat(Player, StatNames.FixedBarrier, 8);
+            AddStat(Player, StatNames.BarrierRechargeByMaxHeatlh, 0.08f);
+            AddStat(Player, StatNames.BarrierActivate, 5);
+            Assert.Equal(8, barrier.Current);
+            Assert.True(barrier.IsActiveBarrier);
+
+            MonsterAttack(monster);
+            Assert.Equal(3, barrier.Current);
+            Assert.Equal(100, Player.MyVital.CurrentHealth);
+            Assert.Single(damaged);
+
+            // 3 s after the hit the barrier recharges an eighth of its max (1) every 0.25 s.
+            Step(175);
+            Assert.Equal(3, barrier.Current);
+            Step(8);
+            Assert.Equal(4, barrier.Current);
+            Step(60);
+            Assert.Equal(8, barrier.Current);
+
+            MonsterAttack(monster);
+            MonsterAttack(monster);
+            Assert.Single(breaked);
+            Assert.Equal(0, barrier.Current);
+            Assert.False(barrier.IsActiveBarrier);
+            Assert.Equal(98, Player.MyVital.CurrentHealth);
         }
     }
 }

@@ -299,8 +299,8 @@ namespace ObmeRix {
 
         private void OnStatUpdate(StatNames statName) {
             if (Owner != null) {
-                if (Owner.statSystem.ContainsKey(statName)) {
-                    var stat = Owner.statSystem.Find(statName);
+                if (Owner.statSystem.ContainsKey(StatNames.BarrierRegeneration)) {
+                    var stat = Owner.statSystem.Find(StatNames.BarrierRegeneration);
                     if (stat != null) {
                         _regenRate = stat.Value;
                     }
