@@ -173,6 +173,47 @@ namespace ObmeRix.Tests
             Assert.Equal(candidates[1], Object.FindObjectOfType<CoreShowcase>().CoreType);
         }
 
+        // J12, §6: a new game's first stage; its elevator, at the end of its operate clip, takes the player to the next one.
+        [Fact]
+        public void PrisonElevatorTakesTheNewGameToTheNextStage()
+        {
+            List<GlobalEventType> events = Listen(GlobalEventType.GAME_STARTED, GlobalEventType.STAGE_STARTED, GlobalEventType.COMMAND_MOVE_NEXT_STAGE);
+            LoadGameMain();
+            WaitForPlayer();
+            Assert.Equal(new[] { GlobalEventType.STAGE_STARTED }, events);
+            Elevator elevator = Object.FindObjectOfType<Elevator>();
+
+            Player.position = elevator.position;
+            Step(2);
+            Interact();
+            Assert.True(elevator.IsOperated);
+            ExitState(elevator.GetComponentInChildren<MapObjectAnimator>(), "Operate");
+            Assert.Equal(GlobalEventType.COMMAND_MOVE_NEXT_STAGE, events.Last());
+            Assert.Equal(StageNames.Tutorial_Prison, GameApp.data.stage.PrevStageName);
+            WaitForPlayer();
+            Assert.Equal(StageNames.Tutorial_PrisonWeapon, Object.FindObjectOfType<StageSystem>().StageName);
+            Assert.Equal(GlobalEventType.STAGE_STARTED, events.Last());
+        }
+
+        // L4: the prison's weapon locker hands its weapon over (owned, equipped, the main-weapon deprivation lifted) once.
+        [Fact]
+        public void WeaponLockerHandsOverItsWeapon()
+        {
+            MoveToStage(StageNames.Tutorial_PrisonWeapon);
+            WeaponLocker locker = Object.FindObjectOfType<WeaponLocker>();
+            Player.buffSystem.Insert(BuffNames.MainWeaponDeprivation);
+            Assert.True(Player.buffSystem.ContainsKey(BuffNames.MainWeaponDeprivation));
+
+            Player.position = locker.position;
+            Step(2);
+            Interact();
+            Assert.Equal(WeaponNames.Chainsaw, GameApp.data.weapon.CurrentWeaponName);
+            Assert.False(Player.buffSystem.ContainsKey(BuffNames.MainWeaponDeprivation));
+            ExitState(locker.GetComponentInChildren<MapObjectAnimator>(), "Operate");
+            Assert.Equal(0, locker.gameObject.layer);
+            Assert.False(locker.TryOperate(Player));
+        }
+
         // J17: the player breaks the crate: it drops its gem, tells the passives, and stays broken when the stage restarts.
         [Fact]
         public void CrateBreaksOnceAndStaysBroken()
