@@ -210,6 +210,32 @@ namespace ObmeRix.Tests
             Assert.False(locker.TryOperate(Player));
         }
 
+        // J7: the core taken at the showcase (its dialog decided) is the stage's reward: the teleporter and the locked door open.
+        [Fact]
+        public void CoreTakenAtTheShowcaseOpensTheWayOut()
+        {
+            List<GlobalEventType> events = Listen(GlobalEventType.CORE_SHOWCASE_OPERATED);
+            GameApp.data.stageReward.RewardTypes.Add(StageRewardTypes.Core);
+            RestartAfterTheBattle(StageNames.Stage_01_01);
+            CoreShowcase showcase = Object.FindObjectOfType<CoreShowcase>();
+            ExitState(showcase.GetComponentInChildren<MapObjectAnimator>(), "Spawn");
+            Player.position = showcase.position;
+            Step(2);
+
+            Interact();
+            Assert.True(GameOption.IsLockCharacterInput);
+            Step(15);
+            Press(KeyCode.Return);
+            Step(40);
+            Assert.Equal(new[] { GlobalEventType.CORE_SHOWCASE_OPERATED }, events);
+            Assert.Single(GameApp.data.core.Cores);
+            Assert.True(GameApp.data.progress.IsGetReward);
+            Assert.False(GameOption.IsLockCharacterInput);
+            Assert.True(Object.FindObjectOfType<LockedDoor>().IsOperated);
+            Step(60);
+            Assert.False(GameApp.port.GetComponentInChildren<StageTeleport>().IsLocked);
+        }
+
         // J8: with the RefreshCoreType stat, the talk key redraws the showcase's core type (never the same) that many times.
         [Fact]
         public void CoreShowcaseRedrawsItsCoreTypeAsOftenAsTheStatAllows()
