@@ -9,7 +9,7 @@ namespace ObmeRix.Tests
     public class NPCTests : WorldTest
     {
         // J42: the talk key opens the NPC's talk box (its tutorial line while the tutorial is not done) and holds the
-        // player; the confirm key closes it, which completes the NPC's tutorial (saved, TUTORIAL_COMPLETED) and frees him.
+        // player; the confirm key closes it, which completes the NPC's tutorial (saved, TUTORIAL_COMPLETED) and, after the camera's closing cinematic, frees him.
         [Fact]
         public void TalkingToAnNPCCompletesItsTutorial()
         {
@@ -27,6 +27,8 @@ namespace ObmeRix.Tests
             Assert.False(talkBox.IsOpened);
             Assert.True(GameApp.data.tutorial.CheckCompleted(TutorialNames.MeetAngela));
             Assert.Equal(new[] { TutorialNames.MeetAngela }, completed);
+            Assert.True(GameOption.IsLockCharacterInput);
+            Step(70);
             Assert.False(GameOption.IsLockCharacterInput);
         }
 
