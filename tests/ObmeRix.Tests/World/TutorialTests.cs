@@ -1,0 +1,60 @@
+using System.IO;
+using ObmeRix;
+using ObmeRix.Data;
+using ObmeRix.Data.Game;
+using ObmeRix.UI;
+using Steamworks;
+using UnityEngine;
+using Xunit;
+
+namespace ObmeRix.Tests
+{
+    // jobs-world §5: tutorials, missions, achievements, utilities.
+    public class TutorialTests : WorldTest
+    {
+        // J47, J48: a stage's tutorial sequence not done yet prepares its guide (the dash manual over its point); the
+        // stage's controller completing it (as a battle sequence does) saves it, pays its reward and ends the guide;
+        // in the next scene the done tutorial shows nothing.
+        [Fact]
+        public void TutorialSequenceGuidesUntilItsTutorialIsCompleted()
+        {
+            TutorialSequence sequence = Enter<TutorialSequence>("Prefabs/Tutorials/ShowManualDash");
+            UITutorialManual manual = Object.FindObjectOfType<UITutorialManual>();
+            Assert.Equal("Dash", manual.ManualName.GetContent());
+
+            sequence.GetComponentInChildren<TutorialController>().CompleteTutorial();
+            Assert.Equal(10, Gems);
+            GameDataManager saved = new GameDataManager();
+            Assert.True(saved.LoadAndSetup(GameDataManager.GetSaveFilePath(0)));
+            Assert.True(saved.Data.tutorial.CheckCompleted(TutorialNames.ShowManualDash));
+            Step(200);
+            Assert.Null(Object.FindObjectOfType<UITutorialManual>());
+
+            Enter("Prefabs/Tutorials/ShowManualDash");
+            Assert.Null(Object.FindObjectOfType<UITutorialManual>());
+        }
+        // J49: a stage's achievement controller unlocks its achievement on Steam (the stand-in keeps it in the save
+        // folder's steam_achievements.txt) and can lock it again; the game's own rule unlocks "all gears" once every
+        // gear has been owned.
+        [Fact]
+        public void AchievementsAreUnlockedOnSteam()
+        {
+            SteamAPI.Shutdown();
+            SteamAPI.Init();
+            string steamFile = Path.Combine(Application.persistentDataPath, "steam_achievements.txt");
+            AchievementController controller = Enter<AchievementController>("Prefabs/Missions/AchievementController");
+            Assert.Equal(new[] { "SUMMON_ZIRA" }, File.ReadAllLines(steamFile));
+            Assert.True(GameApp.data.achievements.Contains(GameAchievements.Summon_Zira));
+            controller.RemoveAchievement();
+            Assert.Empty(File.ReadAllLines(steamFile));
+
+            GearData[] gears = JsonDataManager.GetAllGearDataClone();
+            for (int i = 0; i < gears.Length; i++)
+            {
+                Assert.Empty(File.ReadAllLines(steamFile));
+                GameApp.data.gear.Add(gears[i].Name);
+            }
+            Assert.Equal(new[] { "GETALLGEARS_ALL_GEARS" }, File.ReadAllLines(steamFile));
+        }
+    }
+}
