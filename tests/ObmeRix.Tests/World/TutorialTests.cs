@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.IO;
 using ObmeRix;
 using ObmeRix.Data;
@@ -55,6 +56,27 @@ namespace ObmeRix.Tests
                 GameApp.data.gear.Add(gears[i].Name);
             }
             Assert.Equal(new[] { "GETALLGEARS_ALL_GEARS" }, File.ReadAllLines(steamFile));
+        }
+        // J50-J53: the stage's helpers: currencies zeroed and stage rewards cleared at start, a global event sent after
+        // its delay; an event sequence called by index has its mission sender report success, which the mission's
+        // receiver turns into its callback (here: the player's input held).
+        [Fact]
+        public void StageHelpersRelayEventsAndMissions()
+        {
+            GameApp.data.currency.Set(CurrencyNames.Coin, 5);
+            GameApp.data.stageReward.RewardTypes.Add(StageRewardTypes.Currency);
+            List<GlobalEventType> hud = Listen(GlobalEventType.UI_DISAPPEAR_HUD);
+            List<BattleMissions> missions = Listen<BattleMissions>(GlobalEventType.UI_MISSION_SUCCESS);
+            Enter("Prefabs/Missions/MissionRelay");
+            Assert.Equal(0, GameApp.data.currency.Get(CurrencyNames.Coin));
+            Assert.Empty(GameApp.data.stageReward.RewardTypes);
+            Assert.Single(hud);
+
+            GlobalEvent<int>.Send(GlobalEventType.EVENT_SEQEUNCE_CALLED, 1);
+            Assert.Empty(missions);
+            GlobalEvent<int>.Send(GlobalEventType.EVENT_SEQEUNCE_CALLED, 2);
+            Assert.Equal(new[] { BattleMissions.LockedDoor }, missions);
+            Assert.True(GameOption.IsLockCharacterInput);
         }
     }
 }
