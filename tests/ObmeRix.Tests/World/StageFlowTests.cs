@@ -262,6 +262,44 @@ namespace ObmeRix.Tests
             Assert.Equal(last, showcase.CoreType);
         }
 
+        // J6, I3, J7: the boss stage starts its battle with the stage (the boss room's cinematic); the boss's death ends
+        // the battle and the stage once; a showcase of each core type follows, and the one taken closes the others and
+        // unlocks the teleporter.
+        [Fact]
+        public void BossDeathEndsTheBossStage()
+        {
+            List<GlobalEventType> events = Listen(GlobalEventType.BATTLE_STARTED, GlobalEventType.BATTLE_ENDED, GlobalEventType.STAGE_ENDED);
+            List<BattleTypes> bossRooms = Listen<BattleTypes>(GlobalEventType.BOSS_ROOM_STARTED);
+            List<SID> bossDeaths = Listen<SID>(GlobalEventType.BOSS_MONSTER_CHARACTER_DIED);
+            MoveToStage(StageNames.Stage_01_Boss);
+            Assert.Empty(events);
+            Step(150);
+            Assert.Equal(new[] { GlobalEventType.BATTLE_STARTED }, events);
+            Assert.Equal(new[] { BattleTypes.Boss }, bossRooms);
+            Assert.False(GameApp.port.IsOperated);
+
+            BossCharacter boss = Object.FindObjectOfType<BossCharacter>();
+            Assert.Same(Player.MyVital, boss.TargetVital);
+            KillAll();
+            Assert.Equal(new[] { boss.SID }, bossDeaths);
+            // The stage system ends the stage on the boss's death, then the boss wave ends the room's battle.
+            Assert.Equal(new[] { GlobalEventType.BATTLE_STARTED, GlobalEventType.STAGE_ENDED, GlobalEventType.BATTLE_ENDED }, events);
+            Assert.True(GameApp.data.stage.CheckClearedStage(StageNames.Stage_01_Boss));
+
+            CoreShowcase[] showcases = Object.FindObjectOfType<StageRewardManager>().CoreShowcases;
+            Assert.Equal(new[] { CoreTypes.Electric, CoreTypes.Ignition, CoreTypes.Frozen, CoreTypes.Toughness }, showcases.Select(x => x.CoreType));
+            ExitState(showcases[2].GetComponentInChildren<MapObjectAnimator>(), "Spawn");
+            Player.position = showcases[2].position;
+            Step(2);
+            Interact();
+            Step(15);
+            Press(KeyCode.Return);
+            Step(90);
+            Assert.Equal(CoreTypes.Frozen, JsonDataManager.FindCoreDataClone(Assert.Single(GameApp.data.core.Cores).Name).Type);
+            Assert.All(showcases, x => Assert.True(x.IsOperated));
+            Assert.False(GameApp.port.GetComponentInChildren<StageTeleport>().IsLocked);
+        }
+
         // J17: the player breaks the crate: it drops its gem, tells the passives, and stays broken when the stage restarts.
         [Fact]
         public void CrateBreaksOnceAndStaysBroken()
