@@ -47,6 +47,8 @@ namespace ObmeRix.Tests
             Assert.Equal(new[] { GlobalEventType.BATTLE_ENDED, GlobalEventType.STAGE_ENDED }, events.Skip(3));
             Assert.True(GameApp.data.progress.IsBattleEnd);
             Assert.True(GameApp.data.stage.CheckClearedStage(StageNames.Stage_01_01));
+            // J14: the HUD's stage timer adds the stage's time to the run's.
+            Assert.True(GameApp.data.statistics.GetGameElaspedTime() > 2f);
             Assert.True(port.IsOperated);
             StageTeleport teleport = port.GetComponentInChildren<StageTeleport>();
             Assert.True(teleport.IsLocked);
