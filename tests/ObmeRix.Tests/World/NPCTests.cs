@@ -1,4 +1,5 @@
 using ObmeRix;
+using ObmeRix.Data;
 using ObmeRix.UI;
 using UnityEngine;
 using Xunit;
@@ -53,6 +54,29 @@ namespace ObmeRix.Tests
             vital.health.SetCurrentValue(vital.MaxHealth);
             Interact();
             Assert.True(UITalkBoxManager.Instance.Talkbox.IsOpened);
+        }
+        // combat1 L1: once met, Haley offers a drone per affinity point (Rare, then Epic, then Legendary), kept for the
+        // stage; buying one ends her shop for the run and shows her own drone.
+        [Fact]
+        public void HaleySellsDronesByAffinity()
+        {
+            GameApp.data.tutorial.Add(TutorialNames.MeetHaley);
+            GameApp.data.affinity.Add(NpcNames.Haley, 2);
+            Gems = 150;
+            Haley haley = Enter<Haley>("Prefabs/NPC/Haley");
+            Step(90);
+            ShopGear[] drones = haley.LinkedShopGearGroup.Gears;
+            Assert.Equal(GradeNames.Rare, JsonDataManager.FindGearDataClone(drones[0].GearName).Grade);
+            Assert.Equal(GradeNames.Epic, JsonDataManager.FindGearDataClone(drones[1].GearName).Grade);
+            Assert.Equal(GearNames.None, drones[2].GearName);
+            Assert.Equal((int)drones[1].GearName, GamePrefs.GetInt("Haley_Drones2"));
+
+            MovePlayerTo(drones[1]);
+            Interact();
+            Assert.True(GameApp.data.gear.ContainsKey(drones[1].GearName));
+            Assert.Equal(50, Gems);
+            Assert.True(GamePrefs.GetBool("Haley_Drones_Purchased"));
+            Assert.True(haley.DefaultDroneRenderer.ActiveSelf);
         }
     }
 }
