@@ -78,5 +78,38 @@ namespace ObmeRix.Tests
             Assert.True(GamePrefs.GetBool("Haley_Drones_Purchased"));
             Assert.True(haley.DefaultDroneRenderer.ActiveSelf);
         }
+        // J38: the armory locker of a weapon the player lacks is locked: it is bought at its price (owned, unlocked,
+        // offered for equipping); one short of gems is refused. A locker of another character is not there.
+        [Fact]
+        public void ArmoryLockerSellsItsWeapon()
+        {
+            ArmoryLocker locker = Enter<ArmoryLocker>("Prefabs/MapObjects/ArmoryLocker");
+            Assert.True(locker.IsLocked);
+            Gems = 79;
+            Interact();
+            Assert.False(GameApp.data.weapon.ContainsWeapon(WeaponNames.Gun));
+
+            Gems = 100;
+            Step(2);
+            Interact();
+            Assert.True(GameApp.data.weapon.ContainsWeapon(WeaponNames.Gun));
+            Assert.Equal(20, Gems);
+            Assert.False(locker.IsLocked);
+            Assert.Equal("Interaction_Equip", locker.GetComponentInChildren<MapObjectSensor>().InteractionTitle);
+
+            GameApp.data.character.CurrentCharacterTID = (int)CharacterNames.Darcy;
+            Assert.False(Enter<ArmoryLocker>("Prefabs/MapObjects/ArmoryLocker").gameObject.activeSelf);
+        }
+
+        // combat1 L4: the weapon locker gives its weapon and equips it at once, lifting the main-weapon deprivation.
+        [Fact]
+        public void WeaponLockerGivesAndEquipsItsWeapon()
+        {
+            Enter("Prefabs/MapObjects/WeaponLocker");
+            Player.buffSystem.Insert(BuffNames.MainWeaponDeprivation);
+            Interact();
+            Assert.Equal(WeaponNames.Gun, GameApp.data.weapon.CurrentWeaponName);
+            Assert.False(Player.buffSystem.ContainsKey(BuffNames.MainWeaponDeprivation));
+        }
     }
 }
