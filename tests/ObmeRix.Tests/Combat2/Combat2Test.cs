@@ -92,6 +92,14 @@ namespace ObmeRix.Tests
             }
         }
 
+        // The player's attack key, then the clip of the attack it played, which hits at its order.
+        protected void PlayerAttack()
+        {
+            int order = Player.attackSystem.WeaponAttackOrder.current;
+            Press(KeyCode.X);
+            PlayClip(Player.characterAnimator, ("CallAttackAnimationEvent", order));
+        }
+
         protected static void Press(KeyCode key)
         {
             Input.SetKey(key, true);

@@ -1,0 +1,63 @@
+using System.Collections.Generic;
+using ObmeRix.UI;
+using UnityEngine;
+using Xunit;
+using Object = UnityEngine.Object;
+
+namespace ObmeRix.Tests
+{
+    public class HitTests : Combat2Test
+    {
+        // A monster's hit (5) on the player when a stat of the player, or Blind on the monster, is certain: evasion
+        // takes it all and tells so, a dodge lets 1 through, the blinded attacker misses.
+        [Theory]
+        [InlineData(StatNames.Evasion, false, 100, true, null)]
+        [InlineData(StatNames.Dodge, false, 99, false, null)]
+        [InlineData(StatNames.Blind, true, 100, false, "Miss")]
+        public void CertainAvoidanceStatsChangeAMonsterHit(StatNames stat, bool onAttacker, int health, bool evasion, string state)
+        {
+            StartStage();
+            MonsterCharacter monster = SpawnMonster(CharacterNames.RedHairRat, 1f);
+            Step(70);
+            List<XDamage> evasions = new List<XDamage>();
+            Listen(GlobalEventType.PLAYER_CHARACTER_EVASION, evasions);
+            Character holder = onAttacker ? (Character)monster : Player;
+            holder.statSystem.Add(stat, new StatModifier(1f, StatModType.Add));
+
+            MonsterAttack(monster);
+            Step(2);
+            Assert.Equal(health, Player.MyVital.CurrentHealth);
+            Assert.Equal(evasion, evasions.Count == 1);
+            if (state != null)
+            {
+                Assert.Contains(Object.FindObjectsOfType<XFloatyText>(), text => text.ContentText.GetContent() == StringGetter.GetStateName(state));
+            }
+        }
+    
+        // A normal attack that hits: the player regains the hitmark's mana (5 x the ManaRecovery stat, unless the
+        // limitation stat holds it back) and the living target gets the hitmark's damage buff from the player.
+        [Fact]
+        public void NormalHitGivesThePlayerManaAndTheTargetItsDamageBuff()
+        {
+            StartStage();
+            MonsterCharacter monster = SpawnMonster(CharacterNames.RedHairRat, 1f);
+            Step(70);
+
+            PlayerAttack();
+            Assert.Equal(20, monster.MyVital.CurrentHealth);
+            Assert.Equal(5, Player.MyVital.CurrentMana);
+            Assert.Same(Player, monster.buffSystem.FindEntity(BuffNames.MonsterRigidity).Caster);
+            // Rigid, the monster cannot attack.
+            MonsterAttack(monster);
+            Assert.Equal(100, Player.MyVital.CurrentHealth);
+
+            Player.statSystem.Add(StatNames.ManaRecovery, new StatModifier(1f, StatModType.Add));
+            PlayerAttack();
+            Assert.Equal(15, Player.MyVital.CurrentMana);
+            Player.statSystem.Add(StatNames.AttackManaRecoveryLimitation, new StatModifier(1f, StatModType.Add));
+            Step(40);
+            PlayerAttack();
+            Assert.Equal(15, Player.MyVital.CurrentMana);
+        }
+    }
+}
