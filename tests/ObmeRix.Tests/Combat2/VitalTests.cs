@@ -75,5 +75,34 @@ namespace ObmeRix.Tests
             Assert.False(barrier.IsActiveBarrier);
             Assert.Equal(98, Player.MyVital.CurrentHealth);
         }
+    
+        // A lethal hit on a monster with the Revive buff is cancelled: the buff goes, it is cleansed, made
+        // invulnerable and plays its revive. With DeathDefiance it is left at 1 HP and UndyingRage makes it immune.
+        [Fact]
+        public void ReviveAndDeathDefianceCancelALethalHit()
+        {
+            StartStage();
+            MonsterCharacter monster = SpawnMonster(CharacterNames.RedHairRat, 1f);
+            Step(70);
+            monster.buffSystem.Insert(BuffNames.Revive);
+            monster.MyVital.health.SetCurrentValue(5);
+
+            PlayerAttack();
+            Assert.Equal(5, monster.MyVital.CurrentHealth);
+            Assert.False(monster.IsDied);
+            Assert.False(monster.buffSystem.ContainsKey(BuffNames.Revive));
+            Assert.True(monster.buffSystem.ContainsKey(BuffNames.ReviveInvulnerability));
+            Assert.True(monster.characterAnimator.CheckPlayingAnimation(PlayingAnimationStates.Revive));
+
+            Step(150);
+            monster.buffSystem.Insert(BuffNames.DeathDefiance);
+            PlayerAttack();
+            Assert.Equal(1, monster.MyVital.CurrentHealth);
+            Assert.False(monster.buffSystem.ContainsKey(BuffNames.DeathDefiance));
+            Assert.True(monster.buffSystem.ContainsKey(BuffNames.UndyingRage));
+            PlayerAttack();
+            Assert.Equal(1, monster.MyVital.CurrentHealth);
+            Assert.False(monster.IsDied);
+        }
     }
 }
