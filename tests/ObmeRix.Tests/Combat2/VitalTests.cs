@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
+using Object = UnityEngine.Object;
 
 namespace ObmeRix.Tests
 {
@@ -103,6 +104,48 @@ namespace ObmeRix.Tests
             PlayerAttack();
             Assert.Equal(1, monster.MyVital.CurrentHealth);
             Assert.False(monster.IsDied);
+        }
+    
+        // GameMain reloads with the stage; a component put in the stage before it starts, as its designer would.
+        void MoveToStage(StageNames stage, System.Type placed = null)
+        {
+            GlobalEvent<int>.Send(GlobalEventType.COMMAND_MOVE_CUSTOM_STAGE, (int)stage);
+            StageSystem stageSystem = null;
+            for (int i = 0; i < 10 && stageSystem == null; i++)
+            {
+                Step(1);
+                stageSystem = Object.FindObjectOfType<StageSystem>();
+            }
+            if (placed != null)
+            {
+                new GameObject(placed.Name, placed).transform.SetParent(stageSystem.transform);
+            }
+            Step(150);
+            Player = (PlayerCharacter)CharacterManager.playerCharacter;
+        }
+
+        // The player's health and mana go on to the next stage; a stage with a PlayerHealthInitializer heals it.
+        [Fact]
+        public void VitalsCarryOverToTheNextStageUnlessItHealsThePlayer()
+        {
+            StartStage();
+            MonsterCharacter monster = SpawnMonster(CharacterNames.RedHairRat, 1f);
+            Step(70);
+            MonsterAttack(monster);
+            PlayerAttack();
+            Assert.Equal(95, Player.MyVital.CurrentHealth);
+            Assert.Equal(5, Player.MyVital.CurrentMana);
+
+            MoveToStage(StageNames.Stage_01_01);
+            Assert.Equal(StageNames.Stage_01_01, GameApp.data.stage.CurrentStageName);
+            Assert.Equal(95, Player.MyVital.CurrentHealth);
+            Assert.Equal(5, Player.MyVital.CurrentMana);
+
+            Listen(GlobalEventType.PLAYER_CHARACTER_HEALED);
+            MoveToStage(StageNames.Stage_01_02, typeof(PlayerHealthInitializer));
+            Assert.Equal(100, Player.MyVital.CurrentHealth);
+            Assert.Equal(5, Player.MyVital.CurrentMana);
+            Assert.Equal(new[] { GlobalEventType.PLAYER_CHARACTER_HEALED }, Events);
         }
     }
 }
