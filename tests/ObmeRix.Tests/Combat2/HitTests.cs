@@ -59,5 +59,38 @@ namespace ObmeRix.Tests
             PlayerAttack();
             Assert.Equal(15, Player.MyVital.CurrentMana);
         }
+    
+        // A hit that hurts the player is announced and makes it invulnerable for a second; a clip's immunity events
+        // take its vital out of reach (layer 0, collider off) until the release event.
+        [Fact]
+        public void HurtPlayerIsBrieflyInvulnerableAndImmunityEventsHideItsVital()
+        {
+            StartStage();
+            MonsterCharacter monster = SpawnMonster(CharacterNames.RedHairRat, 1f);
+            Step(70);
+            List<XDamage> damaged = new List<XDamage>();
+            Listen(GlobalEventType.PLAYER_CHARACTER_DAMAGED, damaged);
+
+            MonsterAttack(monster);
+            Assert.Equal(95, Player.MyVital.CurrentHealth);
+            Assert.Equal(5, Assert.Single(damaged).ResultDamage);
+            Assert.True(Player.buffSystem.ContainsKey(BuffNames.InvulnerabilityOnPlayerDamage));
+            MonsterAttack(monster);
+            Assert.Equal(95, Player.MyVital.CurrentHealth);
+
+            Step(70);
+            Assert.False(Player.buffSystem.ContainsKey(BuffNames.InvulnerabilityOnPlayerDamage));
+            AnimationEvent(Player.characterAnimator, "CallImmunityAnimationEvent");
+            Assert.Equal(0, Player.MyVital.gameObject.layer);
+            Assert.False(Player.MyVital.vitalCollider.boxCollider2D.enabled);
+            MonsterAttack(monster);
+            Assert.Equal(95, Player.MyVital.CurrentHealth);
+
+            AnimationEvent(Player.characterAnimator, "CallReleaseImmunityAnimationEvent");
+            Assert.Equal(Player.gameObject.layer, Player.MyVital.gameObject.layer);
+            MonsterAttack(monster);
+            Assert.Equal(90, Player.MyVital.CurrentHealth);
+            Assert.Equal(2, damaged.Count);
+        }
     }
 }
