@@ -114,6 +114,16 @@ namespace ObmeRix.Tests
             PlayClip(monster.characterAnimator, null, ("CallAttackAnimationEvent", 0));
         }
 
+        // The player's attack key, then the clip of the attack state the code played, whose event hits at the current order.
+        protected static void PlayerAttack()
+        {
+            int order = CharacterManager.playerCharacter.attackSystem.WeaponAttackOrder.current;
+            Input.SetKey(KeyCode.X, true);
+            Step(1);
+            Input.SetKey(KeyCode.X, false);
+            PlayClip(CharacterManager.playerCharacter.characterAnimator, null, ("CallAttackAnimationEvent", order));
+        }
+
         // As the character dialog does: buy the trait (add, level up) and decide it (its slot of the preset).
         protected static void BuyAndDecideTrait(TraitNames traitName)
         {

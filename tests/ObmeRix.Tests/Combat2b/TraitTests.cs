@@ -78,5 +78,25 @@ namespace ObmeRix.Tests
             BuffNames added = Assert.Single(eliteBuffs, buff => elite.buffSystem.ContainsKey(buff));
             Assert.Equal(4, elite.buffSystem.FindEntity(added).Level);
         }
+    
+        // The Enrage risk trait's passive listens to monsters being hit: once its monster is hit below half health it
+        // enrages (attack speed), once only.
+        [Fact]
+        public void EnragedMonsterGainsAttackSpeedWhenHitBelowHalfHealth()
+        {
+            PlayerCharacter player = StartStage();
+            Step(150);
+            AddStageRiskTrait(RiskTraitNames.Enrage);
+            MonsterCharacter monster = SpawnMonster(CharacterNames.RedHairRat, player.position + new Vector3(1f, 1f, 0f));
+
+            // Blade hits of 10 on its 30 health (Kill's critical chance off).
+            player.statSystem.Add(StatNames.CriticalTotalChance, new StatModifier(0f, StatModType.Mult));
+            PlayerAttack();
+            Assert.Equal(20, monster.MyVital.CurrentHealth);
+            Assert.False(monster.buffSystem.ContainsKey(BuffNames.EliteAttackSpeed));
+            PlayerAttack();
+            Assert.Equal(10, monster.MyVital.CurrentHealth);
+            Assert.True(monster.buffSystem.ContainsKey(BuffNames.EliteAttackSpeed));
+        }
     }
 }
