@@ -13,6 +13,20 @@ namespace ObmeRix.Tests
     {
         private readonly List<Action> _unregister = new List<Action>();
 
+        // An exception the engine caught in a game message is printed with its stack.
+        protected Combat2bTest()
+        {
+            Application.LogCallback printStack = (message, stackTrace, type) =>
+            {
+                if (type == LogType.Exception)
+                {
+                    Console.WriteLine(stackTrace);
+                }
+            };
+            Application.logMessageReceived += printStack;
+            _unregister.Add(() => Application.logMessageReceived -= printStack);
+        }
+
         void IDisposable.Dispose()
         {
             foreach (Action unregister in _unregister)
