@@ -1,6 +1,9 @@
 // Stands in for XInputDotNet: the pad calls of XInputDotNetPure (src keeps the plug-in's enums, in
 // Assets/XGame/Scripts/Etc/XInputDotNet). No pad is connected here: SetVibration keeps the motor speeds asked
 // for each pad, and nothing shakes.
+//
+// Host hook (not XInputDotNet API): LeftMotor(index) / RightMotor(index), the speeds last asked for pad index
+// (0 = PlayerGamePadIndex.One), for the host or a test to read.
 using System;
 
 namespace XInputDotNetPure
@@ -17,5 +20,9 @@ namespace XInputDotNetPure
             leftMotors[index] = leftMotor;
             rightMotors[index] = rightMotor;
         }
+
+        public static float LeftMotor(int playerIndex) { return leftMotors[playerIndex]; }
+
+        public static float RightMotor(int playerIndex) { return rightMotors[playerIndex]; }
     }
 }

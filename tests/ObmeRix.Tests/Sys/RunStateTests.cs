@@ -129,5 +129,36 @@ namespace ObmeRix.Tests
             Assert.False(gacha.GetSpawnedMapObject().IsOperated);
             Assert.Contains(Object.FindObjectsOfType<XFloatyText>(), text => text.ContentText.GetContent() == "Not enough currency");
         }
+
+        // J20: with an Xbox pad in use, the player's death rumbles it for the configured time; not with the
+        // vibration option off.
+        [Fact]
+        public void ThePlayersDeathRumblesTheXboxPad()
+        {
+            StartStage();
+            try
+            {
+                Input.SetJoystickNames("Controller (Xbox One For Windows)");
+                Step(5 * 60 + 1);
+                Input.SetButton("joystick 1 button 0", true);
+                Step(1);
+                Input.SetButton("joystick 1 button 0", false);
+                Assert.Equal(InputDevices.XBoxPad, GameApp.data.input.InputDevice);
+
+                Player.MyVital.Suicide();
+                Assert.Equal(1f, XInputDotNetPure.XInputGamePad.LeftMotor(0));
+                // 0.5 s of game time, slowed down by the death's slow motion.
+                Step(300);
+                Assert.Equal(0f, XInputDotNetPure.XInputGamePad.LeftMotor(0));
+
+                GameApp.data.setting.SetVibration(false);
+                JoystickVibrate.Instance.SetVibration(VibrateTypes.PlayerDie);
+                Assert.Equal(0f, XInputDotNetPure.XInputGamePad.RightMotor(0));
+            }
+            finally
+            {
+                GameOption.RemoveJoystickID(InputDevices.XBoxPad);
+            }
+        }
     }
 }

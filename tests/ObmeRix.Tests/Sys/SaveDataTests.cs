@@ -37,7 +37,7 @@ namespace ObmeRix.Tests
             Assert.Equal(JsonConvert.SerializeObject(data), JsonConvert.SerializeObject(loaded));
         }
 
-        // The main file is written at every save, the backup (file 2) at every third.
+        // The main file is written (encrypted) at every save, the backup (file 2) at every third.
         [Fact]
         public void EveryThirdSaveAlsoWritesTheBackup()
         {
@@ -50,6 +50,7 @@ namespace ObmeRix.Tests
             }
 
             Assert.True(File.Exists(backupPath));
+            Assert.DoesNotContain("currency", File.ReadAllText(backupPath));   // AES, not plain JSON
             GameDataManager backup = new GameDataManager();
             Assert.True(backup.LoadAndSetup(backupPath));
             Assert.Equal(3, backup.Data.currency.Get(CurrencyNames.Coin));
