@@ -32,6 +32,9 @@ namespace ObmeRix.Tests
             Assert.NotEqual(0, weapon.SkillManaCost);
             Assert.Equal(firstGear, JsonDataManager.GetAllGearDataClone()[0].Name);
             Assert.Equal("Lv.2 > Lv.3", StringGetter.GetLevelNext(2));
+            // K4: trait rows parse their list columns ("Passive_", "Buff_") at load.
+            Assert.Equal(new[] { PassiveNames.Evasion }, JsonDataManager.FindCharacterTraitDataClone(TraitNames.Evasion).Passives);
+            Assert.Equal(new[] { BuffNames.DeathDefiance }, JsonDataManager.FindRiskTraitDataClone(RiskTraitNames.DeathDefiance).Buffs);
 
             using (LogCapture log = new LogCapture())
             {

@@ -109,6 +109,19 @@ namespace ObmeRix.Tests
             Assert.Equal((int)KeyCode.Z, GameApp.data.input.InputKeyboard[CommandNames.Attack].Key);
         }
 
+        // J19: a device fills in the bindings a save lacks when the input system starts.
+        [Fact]
+        public void TheKeyboardFillsInBindingsTheSaveLacks()
+        {
+            GameDataInput input = GameApp.data.input;
+            input.InputKeyboard.Remove(CommandNames.Jump);
+            GameApp.ChangeScene(GameApp.TITLE_SCENE_NAME);
+            Step(2);
+
+            Assert.Equal((int)KeyCode.Z, input.InputKeyboard[CommandNames.Jump].Key);
+            Assert.True(Press(KeyCode.Z).jumpDown);
+        }
+
         // A pad found by the 5 s scan is attached; its button makes it the input device, a key makes the keyboard it again.
         [Fact]
         public void APluggedPadIsDetectedAndBecomesTheInputDevice()
