@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using ObmeRix.Data;
 using UnityEngine;
+using Object = UnityEngine.Object;
 using Xunit;
 
 namespace ObmeRix.Tests
@@ -78,6 +79,21 @@ namespace ObmeRix.Tests
                 Assert.Null(ResourcesManager.LoadClip("NoSuchSound"));
                 Assert.NotEmpty(log.Errors);
             }
+        }
+
+        // K5: no more than 30 of one effect at once: the spawn past the cap despawns them all instead.
+        [Fact]
+        public void SpawnedEffectsAreCappedPerPrefab()
+        {
+            const string effect = "fx_monster_spawnpoint";
+            for (int i = 0; i < 30; i++)
+            {
+                Assert.NotNull(ResourcesManager.SpawnVFX(effect, new Vector3(i, 0f, 0f), true));
+            }
+            Assert.Null(ResourcesManager.SpawnVFX(effect, Vector3.zero, true));
+            Step(1);
+            Assert.Empty(Object.FindObjectsOfType<XVisualEffect>());
+            Assert.NotNull(ResourcesManager.SpawnVFX(effect, Vector3.zero, true));
         }
     }
 }
