@@ -111,5 +111,21 @@ namespace ObmeRix.Tests
             Assert.Equal(WeaponNames.Gun, GameApp.data.weapon.CurrentWeaponName);
             Assert.False(Player.buffSystem.ContainsKey(BuffNames.MainWeaponDeprivation));
         }
+        // J41: back from the cleared mid-boss stage, Armstrong in the aircraft holds the teleporter until he is heard;
+        // closing his talk completes its story tutorial and unlocks the teleporter.
+        [Fact]
+        public void ArmstrongInTheAircraftHoldsTheTeleporterUntilHeard()
+        {
+            GameApp.data.stage.ClearedStage.Add((int)StageNames.Stage_01_MidBoss);
+            GameApp.data.stage.PrevStageTID = (int)StageNames.Stage_01_MidBoss;
+            ArmstrongInAircraft armstrong = Enter<ArmstrongInAircraft>("Prefabs/NPC/ArmstrongInAircraft");
+            Assert.True(armstrong.LinkedStageTeleport.IsLocked);
+
+            Talk();
+            Press(KeyCode.Return);
+            Press(KeyCode.Return);
+            Assert.True(GameApp.data.tutorial.CheckCompleted(TutorialNames.GetOffAircraft));
+            Assert.False(armstrong.LinkedStageTeleport.IsLocked);
+        }
     }
 }
