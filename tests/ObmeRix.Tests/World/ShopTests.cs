@@ -204,5 +204,26 @@ namespace ObmeRix.Tests
             Step(120);
             Assert.Equal(30, Player.MyVital.CurrentHealth);
         }
+        // J35: with Sophia's affinity the phone booth's second operation (talk key) opens the manhole; calling from
+        // it (interaction) brings Honk's limousine, unlocked when its arrival clip ends, which takes the player to
+        // Honk's car stage.
+        [Fact]
+        public void PhoneBoothCallsTheLimousineOrOpensTheManhole()
+        {
+            GameApp.data.affinity.Add(NpcNames.Sophia, 1);
+            PhoneBooth booth = Enter<PhoneBooth>("Prefabs/MapObjects/PhoneBooth");
+            Talk();
+            Assert.True(booth.ManholeCover.IsOperated);
+
+            Interact();
+            Assert.True(booth.SecondOperation.IsLocked);
+            HonkLimousine limousine = booth.Limousine;
+            Assert.True(limousine.IsLocked);
+            ExitState(limousine.GetComponentInChildren<MapObjectAnimator>(), "Spawn");
+            Assert.False(limousine.IsLocked);
+            MovePlayerTo(limousine);
+            Interact();
+            Assert.Equal(StageNames.HonkCar, GameApp.data.stage.CurrentStageName);
+        }
     }
 }
