@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Linq;
 using ObmeRix;
 using ObmeRix.Data;
@@ -224,6 +225,23 @@ namespace ObmeRix.Tests
             MovePlayerTo(limousine);
             Interact();
             Assert.Equal(StageNames.HonkCar, GameApp.data.stage.CurrentStageName);
+        }
+        // J29: Uncle Max's delivery shows the dish it picked (by the chapter's tier, kept in GamePrefs) when the player
+        // comes; eating it gives the Cooking_Heal buff, keeps the dish's buffs for the run, may raise the risk
+        // (here always) and forgets the dish.
+        [Fact]
+        public void UncleMaxDeliveryFeedsThePlayer()
+        {
+            Enter("Prefabs/MapObjects/UncleMaxDelivery");
+            Assert.Equal(2, GamePrefs.GetInt("DeliveryCookingTier"));
+            int buff = GamePrefs.GetInt("DeliveryCookingBuff_0");
+            List<int> buffs = Listen<int>(GlobalEventType.PLAYER_CHARACTER_BUFF_ADDED);
+
+            Interact();
+            Assert.Contains((int)BuffNames.Cooking_Heal, buffs);
+            Assert.True(GameApp.data.cooking.Buffs.ContainsKey(buff));
+            Assert.Equal(1, GameApp.data.stage.RiskLevel);
+            Assert.False(GamePrefs.HasKey("DeliveryCookingTier"));
         }
     }
 }
