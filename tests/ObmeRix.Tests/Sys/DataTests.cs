@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using ObmeRix.Data;
 using UnityEngine;
+using Object = UnityEngine.Object;
 using Xunit;
 
 namespace ObmeRix.Tests
@@ -32,6 +33,9 @@ namespace ObmeRix.Tests
             Assert.NotEqual(0, weapon.SkillManaCost);
             Assert.Equal(firstGear, JsonDataManager.GetAllGearDataClone()[0].Name);
             Assert.Equal("Lv.2 > Lv.3", StringGetter.GetLevelNext(2));
+            // K4: trait rows parse their list columns ("Passive_", "Buff_") at load.
+            Assert.Equal(new[] { PassiveNames.Evasion }, JsonDataManager.FindCharacterTraitDataClone(TraitNames.Evasion).Passives);
+            Assert.Equal(new[] { BuffNames.DeathDefiance }, JsonDataManager.FindRiskTraitDataClone(RiskTraitNames.DeathDefiance).Buffs);
 
             using (LogCapture log = new LogCapture())
             {
@@ -75,6 +79,21 @@ namespace ObmeRix.Tests
                 Assert.Null(ResourcesManager.LoadClip("NoSuchSound"));
                 Assert.NotEmpty(log.Errors);
             }
+        }
+
+        // K5: no more than 30 of one effect at once: the spawn past the cap despawns them all instead.
+        [Fact]
+        public void SpawnedEffectsAreCappedPerPrefab()
+        {
+            const string effect = "fx_monster_spawnpoint";
+            for (int i = 0; i < 30; i++)
+            {
+                Assert.NotNull(ResourcesManager.SpawnVFX(effect, new Vector3(i, 0f, 0f), true));
+            }
+            Assert.Null(ResourcesManager.SpawnVFX(effect, Vector3.zero, true));
+            Step(1);
+            Assert.Empty(Object.FindObjectsOfType<XVisualEffect>());
+            Assert.NotNull(ResourcesManager.SpawnVFX(effect, Vector3.zero, true));
         }
     }
 }

@@ -1,4 +1,5 @@
 using ObmeRix;
+using ObmeRix.Data;
 using ObmeRix.UI;
 using UnityEngine;
 using Xunit;
@@ -53,6 +54,78 @@ namespace ObmeRix.Tests
             vital.health.SetCurrentValue(vital.MaxHealth);
             Interact();
             Assert.True(UITalkBoxManager.Instance.Talkbox.IsOpened);
+        }
+        // combat1 L1: once met, Haley offers a drone per affinity point (Rare, then Epic, then Legendary), kept for the
+        // stage; buying one ends her shop for the run and shows her own drone.
+        [Fact]
+        public void HaleySellsDronesByAffinity()
+        {
+            GameApp.data.tutorial.Add(TutorialNames.MeetHaley);
+            GameApp.data.affinity.Add(NpcNames.Haley, 2);
+            Gems = 150;
+            Haley haley = Enter<Haley>("Prefabs/NPC/Haley");
+            Step(90);
+            ShopGear[] drones = haley.LinkedShopGearGroup.Gears;
+            Assert.Equal(GradeNames.Rare, JsonDataManager.FindGearDataClone(drones[0].GearName).Grade);
+            Assert.Equal(GradeNames.Epic, JsonDataManager.FindGearDataClone(drones[1].GearName).Grade);
+            Assert.Equal(GearNames.None, drones[2].GearName);
+            Assert.Equal((int)drones[1].GearName, GamePrefs.GetInt("Haley_Drones2"));
+
+            MovePlayerTo(drones[1]);
+            Interact();
+            Assert.True(GameApp.data.gear.ContainsKey(drones[1].GearName));
+            Assert.Equal(50, Gems);
+            Assert.True(GamePrefs.GetBool("Haley_Drones_Purchased"));
+            Assert.True(haley.DefaultDroneRenderer.ActiveSelf);
+        }
+        // J38: the armory locker of a weapon the player lacks is locked: it is bought at its price (owned, unlocked,
+        // offered for equipping); one short of gems is refused. A locker of another character is not there.
+        [Fact]
+        public void ArmoryLockerSellsItsWeapon()
+        {
+            ArmoryLocker locker = Enter<ArmoryLocker>("Prefabs/MapObjects/ArmoryLocker");
+            Assert.True(locker.IsLocked);
+            Gems = 79;
+            Interact();
+            Assert.False(GameApp.data.weapon.ContainsWeapon(WeaponNames.Gun));
+
+            Gems = 100;
+            Step(2);
+            Interact();
+            Assert.True(GameApp.data.weapon.ContainsWeapon(WeaponNames.Gun));
+            Assert.Equal(20, Gems);
+            Assert.False(locker.IsLocked);
+            Assert.Equal("Interaction_Equip", locker.GetComponentInChildren<MapObjectSensor>().InteractionTitle);
+
+            GameApp.data.character.CurrentCharacterTID = (int)CharacterNames.Darcy;
+            Assert.False(Enter<ArmoryLocker>("Prefabs/MapObjects/ArmoryLocker").gameObject.activeSelf);
+        }
+
+        // combat1 L4: the weapon locker gives its weapon and equips it at once, lifting the main-weapon deprivation.
+        [Fact]
+        public void WeaponLockerGivesAndEquipsItsWeapon()
+        {
+            Enter("Prefabs/MapObjects/WeaponLocker");
+            Player.buffSystem.Insert(BuffNames.MainWeaponDeprivation);
+            Interact();
+            Assert.Equal(WeaponNames.Gun, GameApp.data.weapon.CurrentWeaponName);
+            Assert.False(Player.buffSystem.ContainsKey(BuffNames.MainWeaponDeprivation));
+        }
+        // J41: back from the cleared mid-boss stage, Armstrong in the aircraft holds the teleporter until he is heard;
+        // closing his talk completes its story tutorial and unlocks the teleporter.
+        [Fact]
+        public void ArmstrongInTheAircraftHoldsTheTeleporterUntilHeard()
+        {
+            GameApp.data.stage.ClearedStage.Add((int)StageNames.Stage_01_MidBoss);
+            GameApp.data.stage.PrevStageTID = (int)StageNames.Stage_01_MidBoss;
+            ArmstrongInAircraft armstrong = Enter<ArmstrongInAircraft>("Prefabs/NPC/ArmstrongInAircraft");
+            Assert.True(armstrong.LinkedStageTeleport.IsLocked);
+
+            Talk();
+            Press(KeyCode.Return);
+            Press(KeyCode.Return);
+            Assert.True(GameApp.data.tutorial.CheckCompleted(TutorialNames.GetOffAircraft));
+            Assert.False(armstrong.LinkedStageTeleport.IsLocked);
         }
     }
 }
