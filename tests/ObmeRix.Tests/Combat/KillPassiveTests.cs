@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using ObmeRix.Data.Game;
+using ObmeRix.UI;
 using UnityEngine;
 using Xunit;
 
@@ -7,7 +8,7 @@ namespace ObmeRix.Tests
 {
     public class KillPassiveTests : CombatTest
     {
-        // E1, E2, A6: the Vampire trait set in the preset gives the player its passive, which heals the
+        // E1, E2, A6, H2: the Vampire trait set in the preset gives the player its passive, which heals the
         // player when a hit of the player kills a monster.
         [Fact]
         public void KillTriggersTheVampireTraitPassive()
@@ -31,6 +32,8 @@ namespace ObmeRix.Tests
             Assert.True(monster.IsDied);
             Assert.Single(kills);
             Assert.Equal(55, Player.MyVital.CurrentHealth);
+            // H2: the passive's name floats over the player.
+            Assert.Contains(Object.FindObjectsOfType<XFloatyText>(), text => text.ContentText != null && text.ContentText.GetContent() == "Vampire");
         }
     }
 }
