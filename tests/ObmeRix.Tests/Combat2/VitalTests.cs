@@ -1,5 +1,7 @@
+using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
+using Object = UnityEngine.Object;
 
 namespace ObmeRix.Tests
 {
@@ -28,6 +30,122 @@ namespace ObmeRix.Tests
             Assert.Null(CharacterManager.playerCharacter);
             Assert.False(Player.gameObject.activeSelf);
             Assert.Equal(GlobalEventType.PLAYER_CHARACTER_DESPAWNED, Events[1]);
+        }
+    
+        static void AddStat(Character character, StatNames stat, float value)
+        {
+            character.statSystem.Add(stat, new StatModifier(value, StatModType.Add));
+        }
+
+        [Fact]
+        public void BarrierTakesTheHitsFirstRegeneratesAfterAWaitAndBreaksIntoHealth()
+        {
+            StartStage();
+            MonsterCharacter monster = SpawnMonster(CharacterNames.RedHairRat, 1f);
+            Step(70);
+            List<XDamage> damaged = new List<XDamage>(), breaked = new List<XDamage>();
+            Listen(GlobalEventType.PLAYER_CHARACTER_BARRIER_DAMAGED, damaged);
+            Listen(GlobalEventType.PLAYER_CHARACTER_BARRIER_BREAKED, breaked);
+            Barrier barrier = Player.MyVital.barrier;
+
+            // The regeneration stat first: the stats added after it must not change its rate.
+            AddStat(Player, StatNames.BarrierRegeneration, 0.125f);
+            AddStat(Player, StatNames.FixedBarrier, 8);
+            AddStat(Player, StatNames.BarrierRechargeByMaxHeatlh, 0.08f);
+            AddStat(Player, StatNames.BarrierActivate, 5);
+            Assert.Equal(8, barrier.Current);
+            Assert.True(barrier.IsActiveBarrier);
+
+            MonsterAttack(monster);
+            Assert.Equal(3, barrier.Current);
+            Assert.Equal(100, Player.MyVital.CurrentHealth);
+            Assert.Single(damaged);
+
+            // 3 s after the hit the barrier recharges an eighth of its max (1) every 0.25 s.
+            Step(175);
+            Assert.Equal(3, barrier.Current);
+            Step(8);
+            Assert.Equal(4, barrier.Current);
+            Step(60);
+            Assert.Equal(8, barrier.Current);
+
+            MonsterAttack(monster);
+            MonsterAttack(monster);
+            Assert.Single(breaked);
+            Assert.Equal(0, barrier.Current);
+            Assert.False(barrier.IsActiveBarrier);
+            Assert.Equal(98, Player.MyVital.CurrentHealth);
+        }
+    
+        // A lethal hit on a monster with the Revive buff is cancelled: the buff goes, it is cleansed, made
+        // invulnerable and plays its revive. With DeathDefiance it is left at 1 HP and UndyingRage makes it immune.
+        [Fact]
+        public void ReviveAndDeathDefianceCancelALethalHit()
+        {
+            StartStage();
+            MonsterCharacter monster = SpawnMonster(CharacterNames.RedHairRat, 1f);
+            Step(70);
+            monster.buffSystem.Insert(BuffNames.Revive);
+            monster.MyVital.health.SetCurrentValue(5);
+
+            PlayerAttack();
+            Assert.Equal(5, monster.MyVital.CurrentHealth);
+            Assert.False(monster.IsDied);
+            Assert.False(monster.buffSystem.ContainsKey(BuffNames.Revive));
+            Assert.True(monster.buffSystem.ContainsKey(BuffNames.ReviveInvulnerability));
+            Assert.True(monster.characterAnimator.CheckPlayingAnimation(PlayingAnimationStates.Revive));
+
+            Step(150);
+            monster.buffSystem.Insert(BuffNames.DeathDefiance);
+            PlayerAttack();
+            Assert.Equal(1, monster.MyVital.CurrentHealth);
+            Assert.False(monster.buffSystem.ContainsKey(BuffNames.DeathDefiance));
+            Assert.True(monster.buffSystem.ContainsKey(BuffNames.UndyingRage));
+            PlayerAttack();
+            Assert.Equal(1, monster.MyVital.CurrentHealth);
+            Assert.False(monster.IsDied);
+        }
+    
+        // GameMain reloads with the stage; a component put in the stage before it starts, as its designer would.
+        void MoveToStage(StageNames stage, System.Type placed = null)
+        {
+            GlobalEvent<int>.Send(GlobalEventType.COMMAND_MOVE_CUSTOM_STAGE, (int)stage);
+            StageSystem stageSystem = null;
+            for (int i = 0; i < 10 && stageSystem == null; i++)
+            {
+                Step(1);
+                stageSystem = Object.FindObjectOfType<StageSystem>();
+            }
+            if (placed != null)
+            {
+                new GameObject(placed.Name, placed).transform.SetParent(stageSystem.transform);
+            }
+            Step(150);
+            Player = (PlayerCharacter)CharacterManager.playerCharacter;
+        }
+
+        // The player's health and mana go on to the next stage; a stage with a PlayerHealthInitializer heals it.
+        [Fact]
+        public void VitalsCarryOverToTheNextStageUnlessItHealsThePlayer()
+        {
+            StartStage();
+            MonsterCharacter monster = SpawnMonster(CharacterNames.RedHairRat, 1f);
+            Step(70);
+            MonsterAttack(monster);
+            PlayerAttack();
+            Assert.Equal(95, Player.MyVital.CurrentHealth);
+            Assert.Equal(5, Player.MyVital.CurrentMana);
+
+            MoveToStage(StageNames.Stage_01_01);
+            Assert.Equal(StageNames.Stage_01_01, GameApp.data.stage.CurrentStageName);
+            Assert.Equal(95, Player.MyVital.CurrentHealth);
+            Assert.Equal(5, Player.MyVital.CurrentMana);
+
+            Listen(GlobalEventType.PLAYER_CHARACTER_HEALED);
+            MoveToStage(StageNames.Stage_01_02, typeof(PlayerHealthInitializer));
+            Assert.Equal(100, Player.MyVital.CurrentHealth);
+            Assert.Equal(5, Player.MyVital.CurrentMana);
+            Assert.Equal(new[] { GlobalEventType.PLAYER_CHARACTER_HEALED }, Events);
         }
     }
 }

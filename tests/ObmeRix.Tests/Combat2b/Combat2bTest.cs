@@ -13,14 +13,26 @@ namespace ObmeRix.Tests
     {
         private readonly List<Action> _unregister = new List<Action>();
 
+        // An exception the engine caught in a game message is printed with its stack.
+        protected Combat2bTest()
+        {
+            Application.LogCallback printStack = (message, stackTrace, type) =>
+            {
+                if (type == LogType.Exception)
+                {
+                    Console.WriteLine(stackTrace);
+                }
+            };
+            Application.logMessageReceived += printStack;
+            _unregister.Add(() => Application.logMessageReceived -= printStack);
+        }
+
         void IDisposable.Dispose()
         {
             foreach (Action unregister in _unregister)
             {
                 unregister();
             }
-            // The stage locks the player's input for its first seconds in a static of GameOption: left unlocked.
-            GameOption.ClearCharacterInput();
             Dispose();
         }
 
@@ -88,6 +100,42 @@ namespace ObmeRix.Tests
                     method.Invoke(behaviour, method.GetParameters().Length == 0 ? null : new[] { arg });
                 }
             }
+        }
+
+        // A clip of the state the code played (or `state`): entered, its events called, left.
+        protected static void PlayClip(CharacterAnimator characterAnimator, string state, params (string Name, object Arg)[] events)
+        {
+            if (state != null)
+            {
+                characterAnimator.Animator.Play(state);
+            }
+            Step(1);
+            AnimatorStateInfo info = characterAnimator.Animator.GetCurrentAnimatorStateInfo(0);
+            characterAnimator.OnAnimatorStateEnter(characterAnimator.Animator, info, 0);
+            foreach ((string Name, object Arg) animationEvent in events)
+            {
+                CallAnimationEvent(characterAnimator, animationEvent.Name, animationEvent.Arg);
+            }
+            ExitState(characterAnimator, info);
+            Step(1);
+        }
+
+        // A monster's attack as its behaviour tree orders it, then its clip.
+        protected static void MonsterAttack(MonsterCharacter monster)
+        {
+            monster.commandSystem.CurrentCommand.attackDown = true;
+            monster.commandSystem.ExecuteCommand();
+            PlayClip(monster.characterAnimator, null, ("CallAttackAnimationEvent", 0));
+        }
+
+        // The player's attack key, then the clip of the attack state the code played, whose event hits at the current order.
+        protected static void PlayerAttack()
+        {
+            int order = CharacterManager.playerCharacter.attackSystem.WeaponAttackOrder.current;
+            Input.SetKey(KeyCode.X, true);
+            Step(1);
+            Input.SetKey(KeyCode.X, false);
+            PlayClip(CharacterManager.playerCharacter.characterAnimator, null, ("CallAttackAnimationEvent", order));
         }
 
         // As the character dialog does: buy the trait (add, level up) and decide it (its slot of the preset).

@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
 using ObmeRix;
+using ObmeRix.Data;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
@@ -49,6 +50,8 @@ namespace ObmeRix.Tests
             Assert.True(port.IsOperated);
             StageTeleport teleport = port.GetComponentInChildren<StageTeleport>();
             Assert.True(teleport.IsLocked);
+            LockedDoor exitDoor = Object.FindObjectOfType<LockedDoor>();
+            Assert.True(exitDoor.IsLocked);
 
             // The reward: the treasure box (no core showcase this stage) drops its currency and unlocks the teleporter.
             TreasureBox box = Object.FindObjectOfType<TreasureBox>();
@@ -62,6 +65,10 @@ namespace ObmeRix.Tests
             Assert.True(GameApp.data.progress.IsGetReward);
             Step(60);
             Assert.False(teleport.IsLocked);
+            // J16: the reward opens the locked door by itself; its collider goes at the end of the opening clip.
+            Assert.True(exitDoor.IsOperated);
+            ExitState(exitDoor.GetComponentInChildren<MapObjectAnimator>(), "Operate");
+            Assert.False(exitDoor.GetComponent<BoxCollider2D>().enabled);
 
             // The teleporter: at the end of its operate clip the game moves to the next stage.
             Player.position = teleport.position;
@@ -117,10 +124,191 @@ namespace ObmeRix.Tests
             Assert.Equal(new[] { GlobalEventType.STAGE_PORT_OPERATE, GlobalEventType.BATTLE_STARTED }, events);
         }
 
+        // §6, J11, I4: a stage restarted after its battle (the save says the battle is over) comes back with the port
+        // spent, the pre-battle cleared and the reward waiting; the reward unlocks the stage doors, each showing a reward
+        // candidate; a door reserves its candidate and leads to a door stage, whose showcase offers the reserved core.
+        [Fact]
+        public void StageDoorLeadsToADoorStageWithTheRewardItShowed()
+        {
+            List<GlobalEventType> events = Listen(GlobalEventType.STAGE_STARTED, GlobalEventType.COMMAND_MOVE_BONUS_STAGE);
+            GameApp.data.stageReward.RewardTypes.AddRange(new[] { StageRewardTypes.Currency, StageRewardTypes.Core });
+            RestartAfterTheBattle(StageNames.Stage_01_02);
+
+            Assert.Equal(new[] { GlobalEventType.STAGE_STARTED, GlobalEventType.STAGE_STARTED }, events);
+            Assert.True(GameApp.port.IsOperated);
+            Assert.True(GameApp.port.GetComponentInChildren<StageTeleport>().IsLocked);
+            Assert.False(Object.FindObjectOfType<MonsterSpawnerManager>(true).ActiveSelf);
+            Assert.All(Object.FindObjectOfType<StageSectionGroup>().Sections, x => Assert.Equal(StageSection.SectionStates.Completed, x.State));
+            StageDoor[] doors = Object.FindObjectOfType<StageDoorManager>().StageDoors;
+            Assert.All(doors, door => Assert.True(door.IsLocked));
+
+            TreasureBox box = Object.FindObjectOfType<TreasureBox>();
+            Player.position = box.position;
+            Step(2);
+            Interact();
+            box.GetComponentInChildren<MapObjectAnimator>().AnimationOperateEvent();
+            Assert.All(doors, door => Assert.False(door.IsLocked));
+            CoreTypes[] candidates = GameApp.data.stageReward.CoreCandidates;
+            Assert.Equal(4, candidates.Length);
+
+            ExitState(doors[1].GetComponentInChildren<MapObjectAnimator>(), "Unlock");
+            Player.position = doors[1].position;
+            Step(2);
+            Interact();
+            Assert.Equal(candidates[1], GameApp.data.stageReward.ReservedCoreType);
+            Assert.Null(GameApp.data.stageReward.CoreCandidates);
+            ExitState(doors[1].GetComponentInChildren<MapObjectAnimator>(), "Operate");
+            Assert.Equal(GlobalEventType.COMMAND_MOVE_BONUS_STAGE, events.Last());
+            StageNames doorStage = GameApp.data.stage.CurrentStageName;
+            Assert.Contains(doorStage, AssetManager.GetStageAsset(StageNames.Stage_01_02).Data.DoorStageNames);
+            Assert.Equal(StageNames.Stage_01_03, GameApp.data.stage.NextStageName);
+
+            WaitForPlayer();
+            Assert.Equal(GlobalEventType.STAGE_STARTED, events.Last());
+            Assert.Equal(doorStage, Object.FindObjectOfType<StageSystem>().StageName);
+            Assert.Equal(candidates[1], Object.FindObjectOfType<CoreShowcase>().CoreType);
+        }
+
+        // J12, §6: a new game's first stage; its elevator, at the end of its operate clip, takes the player to the next one.
+        [Fact]
+        public void PrisonElevatorTakesTheNewGameToTheNextStage()
+        {
+            List<GlobalEventType> events = Listen(GlobalEventType.GAME_STARTED, GlobalEventType.STAGE_STARTED, GlobalEventType.COMMAND_MOVE_NEXT_STAGE);
+            LoadGameMain();
+            WaitForPlayer();
+            Assert.Equal(new[] { GlobalEventType.STAGE_STARTED }, events);
+            Elevator elevator = Object.FindObjectOfType<Elevator>();
+
+            Player.position = elevator.position;
+            Step(2);
+            Interact();
+            Assert.True(elevator.IsOperated);
+            ExitState(elevator.GetComponentInChildren<MapObjectAnimator>(), "Operate");
+            Assert.Equal(GlobalEventType.COMMAND_MOVE_NEXT_STAGE, events.Last());
+            Assert.Equal(StageNames.Tutorial_Prison, GameApp.data.stage.PrevStageName);
+            WaitForPlayer();
+            Assert.Equal(StageNames.Tutorial_PrisonWeapon, Object.FindObjectOfType<StageSystem>().StageName);
+            Assert.Equal(GlobalEventType.STAGE_STARTED, events.Last());
+        }
+
+        // L4: the prison's weapon locker hands its weapon over (owned, equipped, the main-weapon deprivation lifted) once.
+        [Fact]
+        public void WeaponLockerHandsOverItsWeapon()
+        {
+            MoveToStage(StageNames.Tutorial_PrisonWeapon);
+            WeaponLocker locker = Object.FindObjectOfType<WeaponLocker>();
+            Player.buffSystem.Insert(BuffNames.MainWeaponDeprivation);
+            Assert.True(Player.buffSystem.ContainsKey(BuffNames.MainWeaponDeprivation));
+
+            Player.position = locker.position;
+            Step(2);
+            Interact();
+            Assert.Equal(WeaponNames.Chainsaw, GameApp.data.weapon.CurrentWeaponName);
+            Assert.False(Player.buffSystem.ContainsKey(BuffNames.MainWeaponDeprivation));
+            ExitState(locker.GetComponentInChildren<MapObjectAnimator>(), "Operate");
+            Assert.Equal(0, locker.gameObject.layer);
+            Assert.False(locker.TryOperate(Player));
+        }
+
+        // J7: the core taken at the showcase (its dialog decided) is the stage's reward: the teleporter and the locked door open.
+        [Fact]
+        public void CoreTakenAtTheShowcaseOpensTheWayOut()
+        {
+            List<GlobalEventType> events = Listen(GlobalEventType.CORE_SHOWCASE_OPERATED);
+            GameApp.data.stageReward.RewardTypes.Add(StageRewardTypes.Core);
+            RestartAfterTheBattle(StageNames.Stage_01_01);
+            CoreShowcase showcase = Object.FindObjectOfType<CoreShowcase>();
+            ExitState(showcase.GetComponentInChildren<MapObjectAnimator>(), "Spawn");
+            Player.position = showcase.position;
+            Step(2);
+
+            Interact();
+            Assert.True(GameOption.IsLockCharacterInput);
+            Step(15);
+            Press(KeyCode.Return);
+            Step(40);
+            Assert.Equal(new[] { GlobalEventType.CORE_SHOWCASE_OPERATED }, events);
+            Assert.Single(GameApp.data.core.Cores);
+            Assert.True(GameApp.data.progress.IsGetReward);
+            Assert.False(GameOption.IsLockCharacterInput);
+            Assert.True(Object.FindObjectOfType<LockedDoor>().IsOperated);
+            Step(60);
+            Assert.False(GameApp.port.GetComponentInChildren<StageTeleport>().IsLocked);
+        }
+
+        // J8: with the RefreshCoreType stat, the talk key redraws the showcase's core type (never the same) that many times.
+        [Fact]
+        public void CoreShowcaseRedrawsItsCoreTypeAsOftenAsTheStatAllows()
+        {
+            SpawnPlayerWith(StatNames.RefreshCoreType, 2);
+            GameApp.data.stageReward.RewardTypes.Add(StageRewardTypes.Core);
+            RestartAfterTheBattle(StageNames.Stage_01_01);
+            CoreShowcase showcase = Object.FindObjectOfType<CoreShowcase>();
+            ExitState(showcase.GetComponentInChildren<MapObjectAnimator>(), "Spawn");
+            Player.position = showcase.position;
+            Step(2);
+
+            for (int count = 1; count >= 0; count--)
+            {
+                CoreTypes before = showcase.CoreType;
+                Talk();
+                Assert.NotEqual(before, showcase.CoreType);
+                Assert.NotEqual(CoreTypes.None, showcase.CoreType);
+                Assert.Equal(count, GamePrefs.GetInt("RefreshCoreTypeCount"));
+                Assert.Equal((int)showcase.CoreType, GamePrefs.GetInt("RefreshCoreTypeResult"));
+            }
+            CoreTypes last = showcase.CoreType;
+            Talk();
+            Assert.Equal(last, showcase.CoreType);
+        }
+
+        // J17: the player breaks the crate: it drops its gem, tells the passives, and stays broken when the stage restarts.
+        [Fact]
+        public void CrateBreaksOnceAndStaysBroken()
+        {
+            List<Transform> broken = Listen<Transform>(GlobalEventType.BREAKABLE_DESTROY);
+            MoveToStage(StageNames.Stage_01_01);
+            BreakableObject crate = Object.FindObjectOfType<BreakableObject>();
+
+            crate.MyVital.Suicide(Player);
+            Assert.Equal(new[] { crate.transform }, broken);
+            Assert.Contains(Object.FindObjectsOfType<DropObject>(), drop => drop.Currency == CurrencyNames.Gem);
+            Assert.False(crate.GetComponent<BoxCollider2D>().enabled);
+            Assert.True(GameApp.data.progress.ContainsUsedObject(crate.MyVital.SID));
+
+            GlobalEvent.Send(GlobalEventType.COMMAND_RESTART_SCENE);
+            Step(1);
+            WaitForPlayer();
+            Assert.False(Object.FindObjectOfType<BreakableObject>(true).ActiveSelf);
+            Assert.Single(broken);
+        }
+
+        // J15: once the stage has started, a character leaving its bounds dies.
+        [Fact]
+        public void LeavingTheStageBoundsKills()
+        {
+            MoveToStage(StageNames.Stage_01_01);
+            Assert.True(Object.FindObjectOfType<StageBoundary>().BoundaryCollider.enabled);
+
+            Player.position = new Vector3(30, 0, 0);
+            Step(2);
+            Assert.True(Player.IsDied);
+        }
+
         // Moves to a stage as the game's stage movers do (COMMAND_MOVE_CUSTOM_STAGE) and waits until the player can play.
         void MoveToStage(StageNames stageName)
         {
             GlobalEvent<int>.Send(GlobalEventType.COMMAND_MOVE_CUSTOM_STAGE, (int)stageName);
+            Step(1);
+            WaitForPlayer();
+        }
+
+        // The stage as the game restarts it after its battle (the save says the battle is over).
+        void RestartAfterTheBattle(StageNames stageName)
+        {
+            MoveToStage(stageName);
+            GameApp.data.progress.OnEndBattle();
+            GlobalEvent.Send(GlobalEventType.COMMAND_RESTART_SCENE);
             Step(1);
             WaitForPlayer();
         }
