@@ -92,5 +92,22 @@ namespace ObmeRix.Tests
             Assert.Equal(90, Player.MyVital.CurrentHealth);
             Assert.Equal(2, damaged.Count);
         }
+    
+        // A support hit: the EnergySteal passive answers a kill with its RecoveryMana hitmark on its owner.
+        [Fact]
+        public void KillWithEnergyStealGivesManaThroughItsSupportHit()
+        {
+            StartStage();
+            Player.passiveSystem.Add(PassiveNames.EnergySteal, 1, 1);
+            MonsterCharacter monster = SpawnMonster(CharacterNames.RedHairRat, 1f);
+            Step(70);
+
+            PlayerAttack();
+            PlayerAttack();
+            Assert.Equal(10, Player.MyVital.CurrentMana);
+            PlayerAttack();
+            Assert.True(monster.IsDied);
+            Assert.Equal(25, Player.MyVital.CurrentMana);
+        }
     }
 }
