@@ -8,7 +8,7 @@ namespace ObmeRix.Tests
     {
         // J6 J22: Rio offers to lower the risk level while it is above its floor; his dialog starts at one level for the
         // price, Right asks for one more, Return pays and lowers it; it refuses when the gems are short, and closes a
-        // second after the last level is gone.
+        // second after the last level is gone (the player moves again once the camera's closing cinematic ends).
         [Fact]
         public void RioLowersTheRiskLevelForItsPrice()
         {
@@ -36,6 +36,7 @@ namespace ObmeRix.Tests
             Assert.Same(dialog, Opened);
             Step(60);
             Assert.Null(Opened);
+            Step(60);
             Assert.False(GameOption.IsLockCharacterInput);
         }
     }
