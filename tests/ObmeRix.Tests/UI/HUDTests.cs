@@ -1,6 +1,8 @@
 using System.Linq;
 using ObmeRix.UI;
 using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
 using Xunit;
 
 namespace ObmeRix.Tests
@@ -28,6 +30,19 @@ namespace ObmeRix.Tests
             Assert.Equal("0", health.ValueText.GetContent());
             Assert.True(flash.enabled);
             Assert.True(flash.GetCurrentAnimatorStateInfo(0).IsName("Damage"));
+        }
+
+        // J46: a stage with a fade duration starts behind a black curtain that clears over that time.
+        [Fact]
+        public void StageStartFadesInFromBlack()
+        {
+            SceneManager.LoadScene(GameApp.GAME_MAIN_SCENE_NAME);
+            Step(5);
+            Image curtain = UICinematicManager.Instance.Fade.CurtainImage.Image;
+            Assert.Equal(Color.black.r, curtain.color.r);
+            Assert.True(curtain.color.a > 0.8f);
+            Step(65);
+            Assert.Equal(0f, curtain.color.a, 2);
         }
 
         // J33: the currencies show when the stage starts and follow every change of the player's wallet.

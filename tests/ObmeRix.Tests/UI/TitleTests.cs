@@ -15,6 +15,25 @@ namespace ObmeRix.Tests
             return Object.FindObjectOfType<HUDTitleScene>().ToggleGroup;
         }
 
+        // J1: the splash fades the two logos in and out, one after the other, then loads the title.
+        [Fact]
+        public void SplashShowsTheLogosThenTheTitle()
+        {
+            SceneManager.LoadScene(GameApp.SPLASH_SCENE_NAME);
+            Step(2);
+            HUDSplashScene splash = Find<HUDSplashScene>();
+            Assert.Equal(0f, splash.Evsavo.Image.color.a);
+            Step(150);
+            Assert.True(splash.Evsavo.Image.color.a > 0.5f);
+            Assert.Equal(0f, splash.ObmeRix.Image.color.a);
+            Step(200);
+            Assert.Equal(0f, splash.Evsavo.Image.color.a);
+            Assert.True(splash.ObmeRix.Image.color.a > 0.5f);
+            Assert.Equal("Splash", SceneManager.GetActiveScene().name);
+            Step(150);
+            Assert.Equal("Title", SceneManager.GetActiveScene().name);
+        }
+
         // J2: the cursor moves round the menu (Up from Play wraps to Quit); Quit ends the game. (Language: Sys/SettingsTests.)
         [Fact]
         public void TitleMenuMovesAndQuits()
