@@ -17,7 +17,9 @@
 //   missing data           null
 // The same path and type give the same object each time. LoadAll<T>(folder) loads every file under
 // the folder (and its subfolders) that loads as T (for engine assets: any file that is not JSON data,
-// e.g. an art file's name, and *.asset.json).
+// e.g. an art file's name, and *.asset.json). A texture cut into sprites (Unity's Multiple sprite mode)
+// is <path>.sprites.json, the list of its sprites' names: LoadAll<Sprite>(path) gives a blank sprite
+// of each name, as Unity gives the texture's sprites.
 //
 // Prefab description (<path>.prefab.json), a GameObject tree:
 //   {
@@ -219,6 +221,11 @@ namespace UnityEngine
         public static Object[] LoadAll(string path, Type systemTypeInstance)
         {
             path = Normalize(path);
+            string sheet = FindFile(path, ".sprites.json");
+            if (sheet != null && systemTypeInstance.IsAssignableFrom(typeof(Sprite)))
+            {
+                return LoadSheet(path, sheet);
+            }
             string prefix = path.Length == 0 ? "" : path.ToLowerInvariant() + "/";
             List<Object> result = new List<Object>();
             HashSet<string> seen = new HashSet<string>();
@@ -232,6 +239,24 @@ namespace UnityEngine
                 if (!IsCandidate(rel, systemTypeInstance)) continue;
                 Object asset = Load(assetPath, systemTypeInstance);
                 if (asset != null) result.Add(asset);
+            }
+            return result.ToArray();
+        }
+
+        // The sprites of a texture cut into sprites, one placeholder each, the same objects each time.
+        static Object[] LoadSheet(string path, string file)
+        {
+            List<Object> result = new List<Object>();
+            foreach (string name in JArray.Parse(File.ReadAllText(file)).Values<string>())
+            {
+                string key = typeof(Sprite).FullName + "|" + path.ToLowerInvariant() + "#" + name;
+                Object sprite;
+                if (!s_Cache.TryGetValue(key, out sprite) || sprite == null)
+                {
+                    sprite = Placeholder(typeof(Sprite), name);
+                    s_Cache[key] = sprite;
+                }
+                result.Add(sprite);
             }
             return result.ToArray();
         }

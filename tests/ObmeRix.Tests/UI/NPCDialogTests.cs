@@ -39,5 +39,33 @@ namespace ObmeRix.Tests
             Step(60);
             Assert.False(GameOption.IsLockCharacterInput);
         }
+
+        // J25: the doctor's dialog pages through the assault levels (those above the highest unlocked one are locked);
+        // Return on an unlocked one sets the difficulty, which the HUD shows.
+        [Fact]
+        public void DoctorSetsTheAssaultLevelAndTheHUDShowsIt()
+        {
+            GameApp.data.stage.MaxDifficulty = 2;
+            Enter("Prefabs/NPC/DoctorInArmory");
+            Interact();
+            DialogDifficulty dialog = Assert.IsType<DialogDifficulty>(Opened);
+            Step(15);
+            Assert.Equal("ASSAULT LEVEL <color=#FFB400>0</color>", dialog.TitleText.GetContent());
+            Assert.True(dialog.SelectedText.ActiveSelf);
+
+            for (int i = 0; i < 3; i++) Press(KeyCode.RightArrow);
+            Assert.Equal("Locked", dialog.LockedPageText.GetContent());
+            Assert.False(dialog.EffectTexts[0].ActiveSelf);
+            Press(KeyCode.Return);
+            Assert.Equal(0, GameApp.data.stage.Difficulty);
+
+            Press(KeyCode.LeftArrow);
+            Press(KeyCode.Return);
+            Assert.Equal(2, GameApp.data.stage.Difficulty);
+            Assert.True(dialog.SelectedText.ActiveSelf);
+            Assert.Equal("ASSAULT LEVEL <color=#F8BF24>2</color>", Find<UIDifficultyText>().Text.GetContent());
+            Press(KeyCode.Escape);
+            Assert.Null(Opened);
+        }
     }
 }

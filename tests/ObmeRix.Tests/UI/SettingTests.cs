@@ -60,12 +60,15 @@ namespace ObmeRix.Tests
             Assert.Equal(0, title.ToggleGroup.SelectedIndex);
         }
 
-        // J12: Return on a command row waits for a key; the next key pressed becomes the command's binding.
+        // J12 J45: Return on a command row waits for a key; the next key pressed becomes the command's binding, and the
+        // row's key glyph follows.
         [Fact]
         public void ControlsPanelRebindsACommandToTheNextKey()
         {
-            OpenSettings(1);
+            DialogSetting dialog = OpenSettings(1);
             Press(KeyCode.Return);
+            UIInputIcon glyph = dialog.InputControl.KeybindsItems[1].InputIcon;
+            Assert.Equal("X", glyph.Image.sprite.name);
             Press(KeyCode.DownArrow);
             Press(KeyCode.Return);
             Assert.True(GameOption.IsChangigInputControl);
@@ -74,6 +77,7 @@ namespace ObmeRix.Tests
             Dictionary<CommandNames, XInputButton> keys = GameApp.data.input.GetInputDeviceControl(InputDevices.KeyBoard);
             Assert.Equal((int)KeyCode.K, keys[CommandNames.Attack].Key);
             Assert.Equal((int)KeyCode.Z, keys[CommandNames.Jump].Key);
+            Assert.Equal("K", glyph.Image.sprite.name);
         }
 
         // J13: Return on Full Screen switches it; the resolution rows set the screen size.
