@@ -1,4 +1,5 @@
 using System.Linq;
+using ObmeRix.Data;
 using ObmeRix.UI;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -43,6 +44,46 @@ namespace ObmeRix.Tests
             Assert.True(curtain.color.a > 0.8f);
             Step(65);
             Assert.Equal(0f, curtain.color.a, 2);
+        }
+
+        // J35: in battle the risk timer counts on from the run's elapsed time; its last seconds show a warning notice,
+        // then the risk level rises: the notice of the new risk trait shows and the level's icon lights.
+        [Fact]
+        public void RiskTimerWarnsThenRaisesTheRiskLevel()
+        {
+            GameApp.data.stage.ElapsedTime = 55f;
+            EnterStage(StageNames.Stage_01_01);
+            OperatePort();
+            UIGameNotice notice = UIGameNotice.Instance;
+            Assert.StartsWith("Risk level rises in ", notice.NoticeText.GetContent());
+            Assert.Equal(0, GameApp.data.stage.RiskLevel);
+
+            Step(300);
+            Assert.Equal(1, GameApp.data.stage.RiskLevel);
+            LevelData trait = GameApp.data.stage.FindCurrentRiskTrait();
+            Assert.Equal(StringGetter.GetRiskTraitName(JsonDataManager.FindRiskTraitDataClone(trait.TID).Name), Find<DangerNotice>().NameText.GetContent());
+            UIDangerLevelIcon[] icons = Find<UIDangerLevelIconGroup>().Icons;
+            Assert.NotEqual(icons[0].ActivedIconImage.Image.sprite, icons[1].ActivedIconImage.Image.sprite);
+        }
+
+        // J32: the sub-weapon slot shows its mana cost, covered while the player's mana can't pay it; recovered mana
+        // uncovers it, and the sub-weapon key spends it and covers the slot again. (The cooldown starts with the
+        // attack's clip, which nothing plays here.)
+        [Fact]
+        public void SubWeaponSlotShowsItsManaCostAndCooldown()
+        {
+            Enter();
+            HUDPlayerAttackItem slot = Object.FindObjectsOfType<HUDPlayerAttack>().Single(h => h.AttackType == PlayerAttackTypes.SubWeapon).Item;
+            int cost = Player.attackSystem.GetAttackEntity(CharacterAttackTypes.SubWeapon).GetManaCost();
+            Assert.True(cost > 0);
+            Assert.Equal(cost.ToString(), slot.ManaCostText.GetContent());
+            Assert.True(slot.CoverImage.ActiveSelf);
+
+            Player.MyVital.mana.Recovery(cost);
+            Assert.False(slot.CoverImage.ActiveSelf);
+            Press(KeyCode.A, 5);
+            Assert.Equal(0, Player.MyVital.CurrentMana);
+            Assert.True(slot.CoverImage.ActiveSelf);
         }
 
         // J33: the currencies show when the stage starts and follow every change of the player's wallet.
