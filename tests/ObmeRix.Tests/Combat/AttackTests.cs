@@ -53,5 +53,22 @@ namespace ObmeRix.Tests
 
             Assert.Equal(30 - damage, monster.MyVital.CurrentHealth);
         }
+    
+
+        // A4: a templar (UseDefence) blocks a weapon hit coming from the side it faces and takes one from behind.
+        [Fact]
+        public void ShieldBlocksAHitFromTheFrontButNotFromBehind()
+        {
+            MonsterCharacter templar = SpawnMonster(CharacterNames.BlackTempler);
+            Player.statSystem.Add(StatNames.CriticalTotalChance, new StatModifier(0f, StatModType.Mult));
+
+            templar.ForceSetFlip(false);
+            PlayerAttack();
+            Assert.Equal(30, templar.MyVital.CurrentHealth);
+
+            templar.ForceSetFlip(true);
+            PlayerAttack();
+            Assert.Equal(20, templar.MyVital.CurrentHealth);
+        }
     }
 }

@@ -54,5 +54,33 @@ namespace ObmeRix.Tests
             Assert.Equal(7f, Player.physicsController.MoveSpeed);
             Assert.False(Player.IsBlockedState(BuffState.NormalAttack));
         }
+    
+
+        // C3 (repetitive), B1, H2: a burn hits its owner with its hitmark (10, a burn) when it is put on and every
+        // second of its 3 s, then it is gone; the damage floats in the burn's colour.
+        [Fact]
+        public void BurnHitsItsOwnerEverySecondUntilItsDurationEnds()
+        {
+            MonsterCharacter monster = SpawnMonster(CharacterNames.RedHairRat);
+            monster.MyVital.health.SetMaxAndCurrentValue(100);
+            List<(SID, int)> removed = new List<(SID, int)>();
+            GlobalCallback<SID, int> onRemoved = (sid, buff) => removed.Add((sid, buff));
+            GlobalEvent<SID, int>.Register(GlobalEventType.MONSTER_CHARACTER_BUFF_REMOVED, onRemoved);
+
+            monster.buffSystem.Insert(BuffNames.IgnitionBurn);
+            List<int> health = new List<int>();
+            for (int second = 0; second < 4; second++)
+            {
+                Step(2);
+                health.Add(monster.MyVital.CurrentHealth);
+                Step(58);
+            }
+            GlobalEvent<SID, int>.Unregister(GlobalEventType.MONSTER_CHARACTER_BUFF_REMOVED, onRemoved);
+
+            Assert.Equal(new[] { 90, 80, 70, 60 }, health);
+            Assert.False(monster.buffSystem.ContainsKey(BuffNames.IgnitionBurn));
+            Assert.Equal((monster.SID, BuffNames.IgnitionBurn.Enum32ToInt()), Assert.Single(removed));
+            Assert.Contains(UnityEngine.Object.FindObjectsOfType<ObmeRix.UI.XFloatyText>(), text => text.Type == FloatyTextTypes.IgnitionDamage);
+        }
     }
 }
