@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using UnityEngine;
 using Xunit;
 
 namespace ObmeRix.Tests
@@ -81,6 +82,37 @@ namespace ObmeRix.Tests
             Assert.False(monster.buffSystem.ContainsKey(BuffNames.IgnitionBurn));
             Assert.Equal((monster.SID, BuffNames.IgnitionBurn.Enum32ToInt()), Assert.Single(removed));
             Assert.Contains(UnityEngine.Object.FindObjectsOfType<ObmeRix.UI.XFloatyText>(), text => text.Type == FloatyTextTypes.IgnitionDamage);
+        }
+    
+
+        // C5: a monster's EliteAttackSpeed has an aura (radius 2): other monsters inside it get EliteMoveSpeed while
+        // they stay there, not its owner, not one farther away; the aura goes with the buff.
+        [Fact]
+        public void BuffAuraGivesItsBuffToMonstersInsideIt()
+        {
+            MonsterCharacter elite = SpawnMonster(CharacterNames.RedHairRat, 3f);
+            MonsterCharacter near = SpawnMonster(CharacterNames.RedHairRat, 4.5f);
+            MonsterCharacter far = SpawnMonster(CharacterNames.RedHairRat, 8f);
+            float speed = near.physicsController.MoveSpeed;
+
+            elite.buffSystem.Insert(BuffNames.EliteAttackSpeed);
+            Step(2);
+            Assert.True(near.buffSystem.ContainsKey(BuffNames.EliteMoveSpeed));
+            Assert.Equal(speed + 4f * 0.2f, near.physicsController.MoveSpeed, 3);
+            Assert.False(elite.buffSystem.ContainsKey(BuffNames.EliteMoveSpeed));
+            Assert.False(far.buffSystem.ContainsKey(BuffNames.EliteMoveSpeed));
+
+            near.position += new Vector3(3f, 0f, 0f);
+            Step(2);
+            Assert.False(near.buffSystem.ContainsKey(BuffNames.EliteMoveSpeed));
+            Assert.Equal(speed, near.physicsController.MoveSpeed, 3);
+
+            near.position -= new Vector3(3f, 0f, 0f);
+            Step(2);
+            Assert.True(near.buffSystem.ContainsKey(BuffNames.EliteMoveSpeed));
+            elite.buffSystem.Remove(BuffNames.EliteAttackSpeed);
+            Step(2);
+            Assert.False(near.buffSystem.ContainsKey(BuffNames.EliteMoveSpeed));
         }
     }
 }
