@@ -37,7 +37,6 @@ namespace ObmeRix.Tests
             Assert.True(hits[1].IsCritical);
             Assert.Contains(Object.FindObjectsOfType<XFloatyText>(), t => t.Type == FloatyTextTypes.CriticalDamage && t.NumberText.GetContent() == "15");
         }
-    
 
         // A1: the target's damage reduction takes its part of the hit, but a hit keeps at least a quarter.
         [Theory]
@@ -53,7 +52,6 @@ namespace ObmeRix.Tests
 
             Assert.Equal(30 - damage, monster.MyVital.CurrentHealth);
         }
-    
 
         // A4: a templar (UseDefence) blocks a weapon hit coming from the side it faces and takes one from behind.
         [Fact]

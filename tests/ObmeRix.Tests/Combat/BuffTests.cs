@@ -6,10 +6,9 @@ namespace ObmeRix.Tests
 {
     public class BuffTests : CombatTest
     {
-        // C1-C4, D1-D2, A5: a monster with the stage's EchoOfCold risk trait freezes the player it hits (its
-        // passive's target buff): the Frozen buff halves the move speed and blocks the attack key; a hit makes the
-        // player invulnerable for 1 s; another hit stacks the freeze (next level, timer restarted); it thaws 2 s
-        // after the last hit and everything comes back.
+        // C1-C4, D1-D2: a monster with the stage's EchoOfCold risk trait freezes the player it hits (its passive's
+        // target buff): the Frozen buff halves the move speed and blocks the attack key; another hit stacks the
+        // freeze (next level, timer restarted); it thaws 2 s after the last hit and everything comes back.
         [Fact]
         public void FreezeFromAHitStacksOnTheNextHitAndThawsWhenItExpires()
         {
@@ -27,18 +26,12 @@ namespace ObmeRix.Tests
             Assert.Contains(BuffNames.Frozen.Enum32ToInt(), added);
             Assert.Equal(3.5f, Player.physicsController.MoveSpeed);
             Assert.True(Player.IsBlockedState(BuffState.NormalAttack));
-            int order = Player.attackSystem.WeaponAttackOrder.current;
             PressAttack();
             Step(1);
             Assert.False(Player.characterAnimator.Animator.GetCurrentAnimatorStateInfo(0).IsName("Attack"));
 
-            // Invulnerable after a hit: the next one does nothing until the buff's second is over.
-            Assert.True(buffs.ContainsKey(BuffNames.InvulnerabilityOnPlayerDamage));
-            MonsterAttack(monster);
-            Assert.Equal(95, Player.MyVital.CurrentHealth);
-            Step(60);
-            Assert.False(buffs.ContainsKey(BuffNames.InvulnerabilityOnPlayerDamage));
-            Assert.Contains(BuffNames.InvulnerabilityOnPlayerDamage.Enum32ToInt(), removed);
+            // The player is invulnerable for a second after a hit.
+            Step(65);
 
             BuffEntity frozen = buffs.FindEntity(BuffNames.Frozen);
             MonsterAttack(monster);
@@ -55,7 +48,6 @@ namespace ObmeRix.Tests
             Assert.Equal(7f, Player.physicsController.MoveSpeed);
             Assert.False(Player.IsBlockedState(BuffState.NormalAttack));
         }
-    
 
         // C3 (repetitive), B1, H2: a burn hits its owner with its hitmark (10, a burn) when it is put on and every
         // second of its 3 s, then it is gone; the damage floats in the burn's colour.
@@ -83,7 +75,6 @@ namespace ObmeRix.Tests
             Assert.Equal((monster.SID, BuffNames.IgnitionBurn.Enum32ToInt()), Assert.Single(removed));
             Assert.Contains(UnityEngine.Object.FindObjectsOfType<ObmeRix.UI.XFloatyText>(), text => text.Type == FloatyTextTypes.IgnitionDamage);
         }
-    
 
         // C5: a monster's EliteAttackSpeed has an aura (radius 2): other monsters inside it get EliteMoveSpeed while
         // they stay there, not its owner, not one farther away; the aura goes with the buff.

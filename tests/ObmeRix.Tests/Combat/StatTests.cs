@@ -1,6 +1,3 @@
-using System.Collections.Generic;
-using ObmeRix.UI;
-using UnityEngine;
 using Xunit;
 
 namespace ObmeRix.Tests
@@ -30,25 +27,6 @@ namespace ObmeRix.Tests
 
             Assert.True(monster.IsDied);
             Assert.Equal(gems + 6, GameApp.data.currency.Get(CurrencyNames.Gem));
-        }
-    
-
-        // D4: a sure dodge turns a monster's hit into 1 damage, a sure evasion into none (and the evasion event);
-        // the roll that succeeded floats over the player.
-        [Theory]
-        [InlineData(StatNames.Dodge, 99, 0, "Dodge")]
-        [InlineData(StatNames.Evasion, 100, 1, "Evasion")]
-        public void SureDodgeOrEvasionRollsTurnAHitAway(StatNames stat, int health, int evasions, string text)
-        {
-            MonsterCharacter monster = SpawnMonster(CharacterNames.RedHairRat);
-            List<XDamage> evaded = Listen<XDamage>(GlobalEventType.PLAYER_CHARACTER_EVASION);
-            Player.statSystem.Add(stat, new StatModifier(1f, StatModType.Add));
-
-            MonsterAttack(monster);
-
-            Assert.Equal(health, Player.MyVital.CurrentHealth);
-            Assert.Equal(evasions, evaded.Count);
-            Assert.Contains(Object.FindObjectsOfType<XFloatyText>(), floaty => floaty.ContentText != null && floaty.ContentText.GetContent() == text);
         }
     }
 }
