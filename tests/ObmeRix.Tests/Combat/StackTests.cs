@@ -28,5 +28,43 @@ namespace ObmeRix.Tests
             Assert.Equal(3, stacked.Count);
             Assert.True(Player.IsBlockedState(BuffState.Face));
         }
+    
+
+        // F2: the Zealous trait's passive adds to the player's Zealous stack on a kill; the stack is saved when the
+        // player leaves the stage and loaded back into the player of the next stage while the trait is owned.
+        [Fact]
+        public void SavedStackFollowsThePlayerToTheNextStageWhileItsTraitIsOwned()
+        {
+            int zealous = TraitNames.Zealous.Enum32ToInt();
+            GameApp.data.trait.Add(CharacterNames.Kill.Enum32ToInt(), zealous);
+            GameApp.data.trait.Upgrade(zealous);
+            GameApp.data.trait.SetTraitInPreset((int)CharacterTraitTypes.Attack, 2, zealous);
+            SpawnMonster(CharacterNames.RedHairRat);
+            PlayerAttack();
+            PlayerAttack();
+            PlayerAttack();
+            Assert.Equal(2, Player.stackSystem.GetStackCount(StackNames.Zealous));
+
+            MoveStage(GlobalEventType.COMMAND_MOVE_NEXT_STAGE);
+            Assert.Equal(StageNames.Tutorial_PrisonWeapon, GameApp.data.stage.CurrentStageName);
+            Assert.Equal(2, Player.stackSystem.GetStackCount(StackNames.Zealous));
+
+            GameApp.data.trait.Remove(zealous);
+            MoveStage(GlobalEventType.COMMAND_MOVE_PREV_STAGE);
+            Assert.Equal(StageNames.Tutorial_Prison, GameApp.data.stage.CurrentStageName);
+            Assert.False(Player.stackSystem.ContainsKey(StackNames.Zealous));
+            Assert.False(GamePrefs.HasKey("Player_Stack_Zealous"));
+        }
+
+        // A way out of the stage, once its battle and reward are over.
+        private static void MoveStage(GlobalEventType command)
+        {
+            GameApp.data.progress.IsBattleEnd = true;
+            GameApp.data.progress.IsGetReward = true;
+            GlobalEvent.Send(command);
+            Step(4);
+            // The stage locks the player's input for its first 2 s.
+            Step(150);
+        }
     }
 }
