@@ -1,3 +1,5 @@
+using ObmeRix.UI;
+using UnityEngine;
 using Xunit;
 
 namespace ObmeRix.Tests
@@ -28,13 +30,33 @@ namespace ObmeRix.Tests
             Blink(monster);
             Assert.InRange(monster.position.x - Player.position.x, -1f, 1f);
 
-            monster.position = Player.position + new UnityEngine.Vector3(6f, 0f, 0f);
+            monster.position = Player.position + new Vector3(6f, 0f, 0f);
             Step(30);
             Blink(monster);
             Assert.Equal(Player.position.x + 6f, monster.position.x, 1);
             Step(300);
             Blink(monster);
             Assert.InRange(monster.position.x - Player.position.x, -1f, 1f);
+        }
+    
+
+        // G5: when its spawn clip ends, a monster with a countdown (AcidTank, 3) shows it over itself and counts it
+        // down a second at a time; when the monster dies, the countdown goes.
+        [Fact]
+        public void CountdownStartsAfterTheSpawnClipAndStopsWhenTheMonsterDies()
+        {
+            MonsterCharacter tank = SpawnMonster(CharacterNames.AcidTank);
+            UICountdown countdown = Object.FindObjectOfType<UICountdown>();
+            Assert.Equal("3", countdown.Text.GetContent());
+            Step(65);
+            Assert.Equal("2", countdown.Text.GetContent());
+
+            Player.statSystem.Add(StatNames.CriticalTotalChance, new StatModifier(0f, StatModType.Mult));
+            PlayerAttack();
+            PlayerAttack();
+            PlayerAttack();
+            Assert.True(tank.IsDied);
+            Assert.False(countdown.gameObject.activeSelf);
         }
     }
 }
