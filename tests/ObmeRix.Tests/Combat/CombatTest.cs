@@ -113,7 +113,8 @@ namespace ObmeRix.Tests
             }
         }
 
-        // Everything sent with the event until the test ends.
+        // Everything sent with the event until the test ends. T is the type the game sends it with: GlobalEvent keeps
+        // one list of callbacks a type, and a list of another arity makes the game's Send throw.
         protected List<T> Listen<T>(GlobalEventType type)
         {
             List<T> received = new List<T>();
@@ -121,16 +122,6 @@ namespace ObmeRix.Tests
             GlobalEvent<T>.Register(type, handler);
             _unregister.Add(() => GlobalEvent<T>.Unregister(type, handler));
             return received;
-        }
-
-        // How many times the event is sent until the test ends.
-        protected Func<int> Count(GlobalEventType type)
-        {
-            int count = 0;
-            GlobalCallback handler = () => count++;
-            GlobalEvent.Register(type, handler);
-            _unregister.Add(() => GlobalEvent.Unregister(type, handler));
-            return () => count;
         }
     }
 }
