@@ -36,6 +36,7 @@ namespace ObmeRix.Tests
             Assert.Same(dialog, Opened);
             Step(60);
             Assert.Null(Opened);
+            Step(70); // Rio's closing camera cinematic (DeactiveProcess) holds the input for its second
             Assert.False(GameOption.IsLockCharacterInput);
         }
     }

@@ -243,5 +243,18 @@ namespace ObmeRix.Tests
             Assert.Equal(1, GameApp.data.stage.RiskLevel);
             Assert.False(GamePrefs.HasKey("DeliveryCookingTier"));
         }
+        // J37: a moving platform goes back and forth between its waypoints and carries the player standing on it.
+        [Fact]
+        public void MovingPlatformCarriesThePlayer()
+        {
+            PlatformController platform = Enter<PlatformController>("Prefabs/MapObjects/MovingPlatform");
+            for (int i = 0; i < 4; i++)
+            {
+                float from = platform.position.x;
+                Step(30);
+                Assert.True(Mathf.Abs(platform.position.x - from) > 0.5f);
+                Assert.InRange(Player.position.x - platform.position.x, -0.1f, 0.1f);
+            }
+        }
     }
 }

@@ -79,8 +79,8 @@ namespace ObmeRix.Tests
             List<GameObject> placed = new List<GameObject>();
             foreach (string prefab in prefabs)
             {
-                GameObject placedObject = UnityEngine.Object.Instantiate(Resources.Load<GameObject>(prefab), stage.transform);
-                placedObject.transform.position = stage.PlayerCharacterSpawnerPositionGroup.transform.GetChild(0).position;
+                Vector3 start = stage.PlayerCharacterSpawnerPositionGroup.transform.GetChild(0).position;
+                GameObject placedObject = UnityEngine.Object.Instantiate(Resources.Load<GameObject>(prefab), start, Quaternion.identity, stage.transform);
                 placed.Add(placedObject);
             }
             // The stage holds the player's input while it starts (the spawn animation, the enter cinematic).
