@@ -127,5 +127,35 @@ namespace ObmeRix.Tests
             Assert.True(GameApp.data.tutorial.CheckCompleted(TutorialNames.GetOffAircraft));
             Assert.False(armstrong.LinkedStageTeleport.IsLocked);
         }
+        // combat1 L3: an NPC with appearance conditions is gone when the player comes while they fail (no affinity
+        // yet), and there once the affinity that meets them is gained.
+        [Fact]
+        public void NPCAppearsWhenItsConditionsAreMet()
+        {
+            Assert.False(Enter<NPC>("Prefabs/NPC/Soldier").gameObject.activeSelf);
+            GameApp.data.affinity.Add(NpcNames.Soliders, 1);
+            Assert.True(Enter<NPC>("Prefabs/NPC/Soldier").gameObject.activeSelf);
+        }
+
+        // combat1 L3: walking into an NPC trigger plays its talk controller's talk (the doctor's first words in the
+        // prison, with the camera's cinematic) and completes its tutorial on closing; walking in again plays nothing.
+        [Fact]
+        public void NPCTriggerPlaysItsTalkOnce()
+        {
+            GameObject talk = Enter("Prefabs/NPC/DoctorInPrisonTalk")[0];
+            NPCTrigger trigger = talk.GetComponentInChildren<NPCTrigger>();
+            MovePlayerTo(trigger);
+            UITalkBox talkBox = UITalkBoxManager.Instance.Talkbox;
+            Assert.True(talkBox.IsOpened);
+            Press(KeyCode.Return);
+            Press(KeyCode.Return);
+            Assert.True(GameApp.data.tutorial.CheckCompleted(TutorialNames.MeetDoctorInPrison));
+            Step(70);
+
+            MovePlayerTo(talk.transform);
+            MovePlayerTo(trigger);
+            Assert.Null(UITalkBoxManager.Instance.Talkbox);
+            Assert.False(GameOption.IsLockCharacterInput);
+        }
     }
 }
