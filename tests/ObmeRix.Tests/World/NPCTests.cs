@@ -157,5 +157,13 @@ namespace ObmeRix.Tests
             Assert.Null(UITalkBoxManager.Instance.Talkbox);
             Assert.False(GameOption.IsLockCharacterInput);
         }
+        // combat1 L2: Honk at the wheel of his car drives the player on to the next stage.
+        [Fact]
+        public void HonkCarDriverDrivesToTheNextStage()
+        {
+            Enter("Prefabs/NPC/HonkCarDriver");
+            Interact();
+            Assert.Equal(StageNames.Tutorial_PrisonWeapon, GameApp.data.stage.CurrentStageName);
+        }
     }
 }
