@@ -30,10 +30,14 @@ namespace ObmeRix.Tests
             StagePort port = GameApp.port;
             Assert.False(port.IsLocked);
 
-            // The port starts the battle: the first wave spawns its two monsters.
+            // The port starts the battle: the first wave spawns its two monsters. (§0: its sensor shows the interaction
+            // bubble while the player stands at it, and drops it once operated.)
             Player.position = port.position;
             Step(2);
+            MapObjectSensor sensor = port.GetComponentInChildren<MapObjectSensor>();
+            Assert.NotNull(sensor.Interaction);
             Interact();
+            Assert.Null(sensor.Interaction);
             Step(60);
             Assert.Equal(GlobalEventType.BATTLE_STARTED, events.Last());
             Assert.True(GameApp.data.progress.IsBattleStart);
