@@ -13,6 +13,20 @@ namespace ObmeRix.Tests
     {
         private readonly List<Action> _unregister = new List<Action>();
 
+        // An exception the engine caught in a game message is printed with its stack.
+        protected Combat2bTest()
+        {
+            Application.LogCallback printStack = (message, stackTrace, type) =>
+            {
+                if (type == LogType.Exception)
+                {
+                    Console.WriteLine(stackTrace);
+                }
+            };
+            Application.logMessageReceived += printStack;
+            _unregister.Add(() => Application.logMessageReceived -= printStack);
+        }
+
         void IDisposable.Dispose()
         {
             foreach (Action unregister in _unregister)
@@ -112,6 +126,16 @@ namespace ObmeRix.Tests
             monster.commandSystem.CurrentCommand.attackDown = true;
             monster.commandSystem.ExecuteCommand();
             PlayClip(monster.characterAnimator, null, ("CallAttackAnimationEvent", 0));
+        }
+
+        // The player's attack key, then the clip of the attack state the code played, whose event hits at the current order.
+        protected static void PlayerAttack()
+        {
+            int order = CharacterManager.playerCharacter.attackSystem.WeaponAttackOrder.current;
+            Input.SetKey(KeyCode.X, true);
+            Step(1);
+            Input.SetKey(KeyCode.X, false);
+            PlayClip(CharacterManager.playerCharacter.characterAnimator, null, ("CallAttackAnimationEvent", order));
         }
 
         // As the character dialog does: buy the trait (add, level up) and decide it (its slot of the preset).
