@@ -197,5 +197,46 @@ namespace ObmeRix.Tests
             StateExit(animator);
             Assert.Equal(new[] { GlobalEventType.PLAYER_CHARACTER_DASH_ANIMATION_START, GlobalEventType.PLAYER_CHARACTER_DASH_ANIMATION_END }, Events);
         }
+    
+        // The sub-weapon's 20 mana under the mana stats: its own consumption rate, then the fixed extra, then the
+        // overall rate; the infinite-mana option lets it fire on empty, and a certain free-use chance spends nothing.
+        [Fact]
+        public void ManaStatsChangeWhatTheSubWeaponCosts()
+        {
+            StartStage();
+            Listen(GlobalEventType.PLAYER_CHARACTER_SUBWEAPON_ANIMATION_START);
+            Player.MyVital.RecoveryMana(100);
+            void Fire(StatNames stat, float value, int manaLeft)
+            {
+                Player.statSystem.Add(stat, new StatModifier(value, StatModType.Add));
+                Press(KeyCode.A);
+                PlayClip(Player.characterAnimator, ("CallSubWeaponAnimationEvent", null));
+                Assert.Equal(manaLeft, Player.MyVital.CurrentMana);
+                Step(190);
+            }
+            Fire(StatNames.SubWeaponManaConsumption, 0.5f, 90);
+            Fire(StatNames.ManaFixedConsumption, 10f, 70);
+            Fire(StatNames.ManaConsumption, 0.5f, 60);
+            Assert.Equal(3, Events.Count);
+
+            Player.MyVital.UseMana(200);
+            Assert.Equal(0, Player.MyVital.CurrentMana);
+            Press(KeyCode.A);
+            Assert.Equal(3, Events.Count);
+            try
+            {
+                GameOption.UseManaInfinity = true;
+                Press(KeyCode.A);
+                Assert.Equal(4, Events.Count);
+            }
+            finally
+            {
+                GameOption.UseManaInfinity = false;
+            }
+
+            Step(190);
+            Player.MyVital.RecoveryMana(50);
+            Fire(StatNames.ManaFreeRate, 1f, 50);
+        }
     }
 }
