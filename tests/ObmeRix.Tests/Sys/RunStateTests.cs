@@ -1,5 +1,7 @@
+using System.Collections.Generic;
 using ObmeRix.Data;
 using ObmeRix.Data.Game;
+using ObmeRix.UI;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
@@ -83,6 +85,7 @@ namespace ObmeRix.Tests
             Step(1);
             StageSystem stage = Object.FindObjectOfType<StageSystem>();
             GameObject gacha = Object.Instantiate(Resources.Load<GameObject>("Prefabs/MapObjects/MapObjectGacha"), stage.transform);
+            gacha.transform.position = stage.PlayerCharacterSpawnerPositionGroup.transform.GetChild(0).position;
             Step(150);
             return gacha.GetComponent<MapObjectGacha>();
         }
@@ -105,6 +108,57 @@ namespace ObmeRix.Tests
             Assert.Equal(sid, gacha.SID);
             Assert.True(GameApp.data.progress.ContainsUsedObject(gacha.SID));
             Assert.Null(gacha.GetSpawnedMapObject());
+        }
+
+        // J8: a paid map object the player can't afford refuses him: a warning over his head, the failure told
+        // to the currency displays, nothing paid or opened.
+        [Fact]
+        public void AShortPurseRefusesAPurchaseWithAWarning()
+        {
+            MapObjectGacha gacha = EnterWithGacha();
+            Player = (PlayerCharacter)CharacterManager.playerCharacter;
+            List<CurrencyNames> failed = new List<CurrencyNames>();
+            Listen(GlobalEventType.CURRENCY_UPDATE_FAILED, failed);
+            GameApp.data.currency.Set(CurrencyNames.Gem, 10);
+
+            Press(KeyCode.E);
+            Step(10);
+
+            Assert.Equal(new[] { CurrencyNames.Gem }, failed);
+            Assert.Equal(10, GameApp.data.currency.Get(CurrencyNames.Gem));
+            Assert.False(gacha.GetSpawnedMapObject().IsOperated);
+            Assert.Contains(Object.FindObjectsOfType<XFloatyText>(), text => text.ContentText.GetContent() == "Not enough currency");
+        }
+
+        // J20: with an Xbox pad in use, the player's death rumbles it for the configured time; not with the
+        // vibration option off.
+        [Fact]
+        public void ThePlayersDeathRumblesTheXboxPad()
+        {
+            StartStage();
+            try
+            {
+                Input.SetJoystickNames("Controller (Xbox One For Windows)");
+                Step(5 * 60 + 1);
+                Input.SetButton("joystick 1 button 0", true);
+                Step(1);
+                Input.SetButton("joystick 1 button 0", false);
+                Assert.Equal(InputDevices.XBoxPad, GameApp.data.input.InputDevice);
+
+                Player.MyVital.Suicide();
+                Assert.Equal(1f, XInputDotNetPure.XInputGamePad.LeftMotor(0));
+                // 0.5 s of game time, slowed down by the death's slow motion.
+                Step(300);
+                Assert.Equal(0f, XInputDotNetPure.XInputGamePad.LeftMotor(0));
+
+                GameApp.data.setting.SetVibration(false);
+                JoystickVibrate.Instance.SetVibration(VibrateTypes.PlayerDie);
+                Assert.Equal(0f, XInputDotNetPure.XInputGamePad.RightMotor(0));
+            }
+            finally
+            {
+                GameOption.RemoveJoystickID(InputDevices.XBoxPad);
+            }
         }
     }
 }

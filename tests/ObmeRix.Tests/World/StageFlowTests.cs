@@ -132,11 +132,7 @@ namespace ObmeRix.Tests
         {
             List<GlobalEventType> events = Listen(GlobalEventType.STAGE_STARTED, GlobalEventType.COMMAND_MOVE_BONUS_STAGE);
             GameApp.data.stageReward.RewardTypes.AddRange(new[] { StageRewardTypes.Currency, StageRewardTypes.Core });
-            MoveToStage(StageNames.Stage_01_02);
-            GameApp.data.progress.OnEndBattle();
-            GlobalEvent.Send(GlobalEventType.COMMAND_RESTART_SCENE);
-            Step(1);
-            WaitForPlayer();
+            RestartAfterTheBattle(StageNames.Stage_01_02);
 
             Assert.Equal(new[] { GlobalEventType.STAGE_STARTED, GlobalEventType.STAGE_STARTED }, events);
             Assert.True(GameApp.port.IsOperated);
@@ -171,6 +167,99 @@ namespace ObmeRix.Tests
             Assert.Equal(GlobalEventType.STAGE_STARTED, events.Last());
             Assert.Equal(doorStage, Object.FindObjectOfType<StageSystem>().StageName);
             Assert.Equal(candidates[1], Object.FindObjectOfType<CoreShowcase>().CoreType);
+        }
+
+        // J12, §6: a new game's first stage; its elevator, at the end of its operate clip, takes the player to the next one.
+        [Fact]
+        public void PrisonElevatorTakesTheNewGameToTheNextStage()
+        {
+            List<GlobalEventType> events = Listen(GlobalEventType.GAME_STARTED, GlobalEventType.STAGE_STARTED, GlobalEventType.COMMAND_MOVE_NEXT_STAGE);
+            LoadGameMain();
+            WaitForPlayer();
+            Assert.Equal(new[] { GlobalEventType.STAGE_STARTED }, events);
+            Elevator elevator = Object.FindObjectOfType<Elevator>();
+
+            Player.position = elevator.position;
+            Step(2);
+            Interact();
+            Assert.True(elevator.IsOperated);
+            ExitState(elevator.GetComponentInChildren<MapObjectAnimator>(), "Operate");
+            Assert.Equal(GlobalEventType.COMMAND_MOVE_NEXT_STAGE, events.Last());
+            Assert.Equal(StageNames.Tutorial_Prison, GameApp.data.stage.PrevStageName);
+            WaitForPlayer();
+            Assert.Equal(StageNames.Tutorial_PrisonWeapon, Object.FindObjectOfType<StageSystem>().StageName);
+            Assert.Equal(GlobalEventType.STAGE_STARTED, events.Last());
+        }
+
+        // L4: the prison's weapon locker hands its weapon over (owned, equipped, the main-weapon deprivation lifted) once.
+        [Fact]
+        public void WeaponLockerHandsOverItsWeapon()
+        {
+            MoveToStage(StageNames.Tutorial_PrisonWeapon);
+            WeaponLocker locker = Object.FindObjectOfType<WeaponLocker>();
+            Player.buffSystem.Insert(BuffNames.MainWeaponDeprivation);
+            Assert.True(Player.buffSystem.ContainsKey(BuffNames.MainWeaponDeprivation));
+
+            Player.position = locker.position;
+            Step(2);
+            Interact();
+            Assert.Equal(WeaponNames.Chainsaw, GameApp.data.weapon.CurrentWeaponName);
+            Assert.False(Player.buffSystem.ContainsKey(BuffNames.MainWeaponDeprivation));
+            ExitState(locker.GetComponentInChildren<MapObjectAnimator>(), "Operate");
+            Assert.Equal(0, locker.gameObject.layer);
+            Assert.False(locker.TryOperate(Player));
+        }
+
+        // J7: the core taken at the showcase (its dialog decided) is the stage's reward: the teleporter and the locked door open.
+        [Fact]
+        public void CoreTakenAtTheShowcaseOpensTheWayOut()
+        {
+            List<GlobalEventType> events = Listen(GlobalEventType.CORE_SHOWCASE_OPERATED);
+            GameApp.data.stageReward.RewardTypes.Add(StageRewardTypes.Core);
+            RestartAfterTheBattle(StageNames.Stage_01_01);
+            CoreShowcase showcase = Object.FindObjectOfType<CoreShowcase>();
+            ExitState(showcase.GetComponentInChildren<MapObjectAnimator>(), "Spawn");
+            Player.position = showcase.position;
+            Step(2);
+
+            Interact();
+            Assert.True(GameOption.IsLockCharacterInput);
+            Step(15);
+            Press(KeyCode.Return);
+            Step(40);
+            Assert.Equal(new[] { GlobalEventType.CORE_SHOWCASE_OPERATED }, events);
+            Assert.Single(GameApp.data.core.Cores);
+            Assert.True(GameApp.data.progress.IsGetReward);
+            Assert.False(GameOption.IsLockCharacterInput);
+            Assert.True(Object.FindObjectOfType<LockedDoor>().IsOperated);
+            Step(60);
+            Assert.False(GameApp.port.GetComponentInChildren<StageTeleport>().IsLocked);
+        }
+
+        // J8: with the RefreshCoreType stat, the talk key redraws the showcase's core type (never the same) that many times.
+        [Fact]
+        public void CoreShowcaseRedrawsItsCoreTypeAsOftenAsTheStatAllows()
+        {
+            SpawnPlayerWith(StatNames.RefreshCoreType, 2);
+            GameApp.data.stageReward.RewardTypes.Add(StageRewardTypes.Core);
+            RestartAfterTheBattle(StageNames.Stage_01_01);
+            CoreShowcase showcase = Object.FindObjectOfType<CoreShowcase>();
+            ExitState(showcase.GetComponentInChildren<MapObjectAnimator>(), "Spawn");
+            Player.position = showcase.position;
+            Step(2);
+
+            for (int count = 1; count >= 0; count--)
+            {
+                CoreTypes before = showcase.CoreType;
+                Talk();
+                Assert.NotEqual(before, showcase.CoreType);
+                Assert.NotEqual(CoreTypes.None, showcase.CoreType);
+                Assert.Equal(count, GamePrefs.GetInt("RefreshCoreTypeCount"));
+                Assert.Equal((int)showcase.CoreType, GamePrefs.GetInt("RefreshCoreTypeResult"));
+            }
+            CoreTypes last = showcase.CoreType;
+            Talk();
+            Assert.Equal(last, showcase.CoreType);
         }
 
         // J17: the player breaks the crate: it drops its gem, tells the passives, and stays broken when the stage restarts.
@@ -210,6 +299,16 @@ namespace ObmeRix.Tests
         void MoveToStage(StageNames stageName)
         {
             GlobalEvent<int>.Send(GlobalEventType.COMMAND_MOVE_CUSTOM_STAGE, (int)stageName);
+            Step(1);
+            WaitForPlayer();
+        }
+
+        // The stage as the game restarts it after its battle (the save says the battle is over).
+        void RestartAfterTheBattle(StageNames stageName)
+        {
+            MoveToStage(stageName);
+            GameApp.data.progress.OnEndBattle();
+            GlobalEvent.Send(GlobalEventType.COMMAND_RESTART_SCENE);
             Step(1);
             WaitForPlayer();
         }
