@@ -123,5 +123,21 @@ namespace ObmeRix.Tests
             Step(1);
             Assert.True(player.characterAnimator.Animator.GetCurrentAnimatorStateInfo(0).IsName("Skill"));
         }
+    
+        // A passive that drops objects: as many as its level gives, where it stands, after its delay.
+        [Fact]
+        public void PassiveDropsItsObjectsByItsLevelAfterTheDelay()
+        {
+            PlayerCharacter player = StartStage();
+            player.passiveSystem.Add(PassiveNames.Cheese, 1, 2);
+
+            GameApp.data.gear.Add(BitConvert.Enum32ToInt(GearNames.RedDrone));
+            Step(20);
+            Assert.DoesNotContain(UnityEngine.Object.FindObjectsOfType<DropObject>(), drop => drop.Type == DropObjectTypes.Cheese);
+            Step(20);
+            DropObject[] cheeses = System.Array.FindAll(UnityEngine.Object.FindObjectsOfType<DropObject>(), drop => drop.Type == DropObjectTypes.Cheese);
+            Assert.Equal(2, cheeses.Length);
+            Assert.All(cheeses, cheese => Assert.InRange(Mathf.Abs(cheese.position.x - player.position.x), 0f, 3f));
+        }
     }
 }
