@@ -50,5 +50,23 @@ namespace ObmeRix.Tests
             Assert.Equal("Player", player.characterRenderer.spriteRenderer.sortingLayerName);
             Assert.Equal("Monster", monster.characterRenderer.spriteRenderer.sortingLayerName);
         }
+    
+        // A buff with a renderer colour tints its owner while it lasts (Frozen: 2 s).
+        [Fact]
+        public void FrozenBuffTintsTheMonsterUntilItEnds()
+        {
+            PlayerCharacter player = StartStage();
+            MonsterCharacter monster = SpawnMonster(CharacterNames.RedHairRat, player.position + new Vector3(2f, 1f, 0f));
+            SpriteRenderer sprite = monster.characterRenderer.spriteRenderer;
+            Assert.Equal(Color.white, sprite.color);
+
+            monster.buffSystem.Insert(BuffNames.Frozen);
+            Assert.Equal(ColorEx.HexToColor("80C0FF"), sprite.color);
+            Step(100);
+            Assert.Equal(ColorEx.HexToColor("80C0FF"), sprite.color);
+            Step(30);
+            Assert.False(monster.buffSystem.ContainsKey(BuffNames.Frozen));
+            Assert.Equal(Color.white, sprite.color);
+        }
     }
 }
