@@ -1,4 +1,5 @@
 using ObmeRix;
+using ObmeRix.Data;
 using ObmeRix.UI;
 using UnityEngine;
 using Xunit;
@@ -9,7 +10,7 @@ namespace ObmeRix.Tests
     public class NPCTests : WorldTest
     {
         // J42: the talk key opens the NPC's talk box (its tutorial line while the tutorial is not done) and holds the
-        // player; the confirm key closes it, which completes the NPC's tutorial (saved, TUTORIAL_COMPLETED) and frees him.
+        // player; the confirm key closes it, which completes the NPC's tutorial (saved, TUTORIAL_COMPLETED) and, after the camera's closing cinematic, frees him.
         [Fact]
         public void TalkingToAnNPCCompletesItsTutorial()
         {
@@ -27,6 +28,8 @@ namespace ObmeRix.Tests
             Assert.False(talkBox.IsOpened);
             Assert.True(GameApp.data.tutorial.CheckCompleted(TutorialNames.MeetAngela));
             Assert.Equal(new[] { TutorialNames.MeetAngela }, completed);
+            Assert.True(GameOption.IsLockCharacterInput);
+            Step(70);
             Assert.False(GameOption.IsLockCharacterInput);
         }
 
@@ -51,6 +54,62 @@ namespace ObmeRix.Tests
             vital.health.SetCurrentValue(vital.MaxHealth);
             Interact();
             Assert.True(UITalkBoxManager.Instance.Talkbox.IsOpened);
+        }
+        // combat1 L1: once met, Haley offers a drone per affinity point (Rare, then Epic, then Legendary), kept for the
+        // stage; buying one ends her shop for the run and shows her own drone.
+        [Fact]
+        public void HaleySellsDronesByAffinity()
+        {
+            GameApp.data.tutorial.Add(TutorialNames.MeetHaley);
+            GameApp.data.affinity.Add(NpcNames.Haley, 2);
+            Gems = 150;
+            Haley haley = Enter<Haley>("Prefabs/NPC/Haley");
+            Step(90);
+            ShopGear[] drones = haley.LinkedShopGearGroup.Gears;
+            Assert.Equal(GradeNames.Rare, JsonDataManager.FindGearDataClone(drones[0].GearName).Grade);
+            Assert.Equal(GradeNames.Epic, JsonDataManager.FindGearDataClone(drones[1].GearName).Grade);
+            Assert.Equal(GearNames.None, drones[2].GearName);
+            Assert.Equal((int)drones[1].GearName, GamePrefs.GetInt("Haley_Drones2"));
+
+            MovePlayerTo(drones[1]);
+            Interact();
+            Assert.True(GameApp.data.gear.ContainsKey(drones[1].GearName));
+            Assert.Equal(50, Gems);
+            Assert.True(GamePrefs.GetBool("Haley_Drones_Purchased"));
+            Assert.True(haley.DefaultDroneRenderer.ActiveSelf);
+        }
+        // J38: the armory locker of a weapon the player lacks is locked: it is bought at its price (owned, unlocked,
+        // offered for equipping); one short of gems is refused. A locker of another character is not there.
+        [Fact]
+        public void ArmoryLockerSellsItsWeapon()
+        {
+            ArmoryLocker locker = Enter<ArmoryLocker>("Prefabs/MapObjects/ArmoryLocker");
+            Assert.True(locker.IsLocked);
+            Gems = 79;
+            Interact();
+            Assert.False(GameApp.data.weapon.ContainsWeapon(WeaponNames.Gun));
+
+            Gems = 100;
+            Step(2);
+            Interact();
+            Assert.True(GameApp.data.weapon.ContainsWeapon(WeaponNames.Gun));
+            Assert.Equal(20, Gems);
+            Assert.False(locker.IsLocked);
+            Assert.Equal("Interaction_Equip", locker.GetComponentInChildren<MapObjectSensor>().InteractionTitle);
+
+            GameApp.data.character.CurrentCharacterTID = (int)CharacterNames.Darcy;
+            Assert.False(Enter<ArmoryLocker>("Prefabs/MapObjects/ArmoryLocker").gameObject.activeSelf);
+        }
+
+        // combat1 L4: the weapon locker gives its weapon and equips it at once, lifting the main-weapon deprivation.
+        [Fact]
+        public void WeaponLockerGivesAndEquipsItsWeapon()
+        {
+            Enter("Prefabs/MapObjects/WeaponLocker");
+            Player.buffSystem.Insert(BuffNames.MainWeaponDeprivation);
+            Interact();
+            Assert.Equal(WeaponNames.Gun, GameApp.data.weapon.CurrentWeaponName);
+            Assert.False(Player.buffSystem.ContainsKey(BuffNames.MainWeaponDeprivation));
         }
     }
 }
