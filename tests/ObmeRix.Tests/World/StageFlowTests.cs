@@ -306,6 +306,26 @@ namespace ObmeRix.Tests
             Assert.False(GameApp.port.GetComponentInChildren<StageTeleport>().IsLocked);
         }
 
+        // §6: the developer's previous-stage command goes back to the stage the current one names as its previous;
+        // going to the title leaves GameMain for the Title scene with the stage move's input lock cleared.
+        [Fact]
+        public void PrevStageAndTitleCommandsLoadTheirScenes()
+        {
+            MoveToStage(StageNames.Stage_01_02);
+            GlobalEvent.Send(GlobalEventType.COMMAND_MOVE_PREV_STAGE);
+            Assert.Equal(StageNames.Stage_01_01, GameApp.data.stage.CurrentStageName);
+            Assert.Equal(StageNames.Stage_01_02, GameApp.data.stage.PrevStageName);
+            WaitForPlayer();
+            Assert.Equal(StageNames.Stage_01_01, Object.FindObjectOfType<StageSystem>().StageName);
+
+            GameOption.LockCharacterInput();
+            GlobalEvent.Send(GlobalEventType.COMMAND_GO_TO_TITLE_SCENE);
+            Step(2);
+            Assert.Equal(GameApp.TITLE_SCENE_NAME, SceneManager.GetActiveScene().name);
+            Assert.Null(Object.FindObjectOfType<StageSystem>());
+            Assert.False(GameOption.IsLockCharacterInput);
+        }
+
         // J17: the player breaks the crate: it drops its gem, tells the passives, and stays broken when the stage restarts.
         [Fact]
         public void CrateBreaksOnceAndStaysBroken()
