@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using UnityEngine;
 using Xunit;
 
 namespace ObmeRix.Tests
@@ -53,6 +54,65 @@ namespace ObmeRix.Tests
             Assert.Contains(BuffNames.Frozen.Enum32ToInt(), removed);
             Assert.Equal(7f, Player.physicsController.MoveSpeed);
             Assert.False(Player.IsBlockedState(BuffState.NormalAttack));
+        }
+    
+
+        // C3 (repetitive), B1, H2: a burn hits its owner with its hitmark (10, a burn) when it is put on and every
+        // second of its 3 s, then it is gone; the damage floats in the burn's colour.
+        [Fact]
+        public void BurnHitsItsOwnerEverySecondUntilItsDurationEnds()
+        {
+            MonsterCharacter monster = SpawnMonster(CharacterNames.RedHairRat);
+            monster.MyVital.health.SetMaxAndCurrentValue(100);
+            List<(SID, int)> removed = new List<(SID, int)>();
+            GlobalCallback<SID, int> onRemoved = (sid, buff) => removed.Add((sid, buff));
+            GlobalEvent<SID, int>.Register(GlobalEventType.MONSTER_CHARACTER_BUFF_REMOVED, onRemoved);
+
+            monster.buffSystem.Insert(BuffNames.IgnitionBurn);
+            List<int> health = new List<int>();
+            for (int second = 0; second < 4; second++)
+            {
+                Step(2);
+                health.Add(monster.MyVital.CurrentHealth);
+                Step(58);
+            }
+            GlobalEvent<SID, int>.Unregister(GlobalEventType.MONSTER_CHARACTER_BUFF_REMOVED, onRemoved);
+
+            Assert.Equal(new[] { 90, 80, 70, 60 }, health);
+            Assert.False(monster.buffSystem.ContainsKey(BuffNames.IgnitionBurn));
+            Assert.Equal((monster.SID, BuffNames.IgnitionBurn.Enum32ToInt()), Assert.Single(removed));
+            Assert.Contains(UnityEngine.Object.FindObjectsOfType<ObmeRix.UI.XFloatyText>(), text => text.Type == FloatyTextTypes.IgnitionDamage);
+        }
+    
+
+        // C5: a monster's EliteAttackSpeed has an aura (radius 2): other monsters inside it get EliteMoveSpeed while
+        // they stay there, not its owner, not one farther away; the aura goes with the buff.
+        [Fact]
+        public void BuffAuraGivesItsBuffToMonstersInsideIt()
+        {
+            MonsterCharacter elite = SpawnMonster(CharacterNames.RedHairRat, 3f);
+            MonsterCharacter near = SpawnMonster(CharacterNames.RedHairRat, 4.5f);
+            MonsterCharacter far = SpawnMonster(CharacterNames.RedHairRat, 8f);
+            float speed = near.physicsController.MoveSpeed;
+
+            elite.buffSystem.Insert(BuffNames.EliteAttackSpeed);
+            Step(2);
+            Assert.True(near.buffSystem.ContainsKey(BuffNames.EliteMoveSpeed));
+            Assert.Equal(speed + 4f * 0.2f, near.physicsController.MoveSpeed, 3);
+            Assert.False(elite.buffSystem.ContainsKey(BuffNames.EliteMoveSpeed));
+            Assert.False(far.buffSystem.ContainsKey(BuffNames.EliteMoveSpeed));
+
+            near.position += new Vector3(3f, 0f, 0f);
+            Step(2);
+            Assert.False(near.buffSystem.ContainsKey(BuffNames.EliteMoveSpeed));
+            Assert.Equal(speed, near.physicsController.MoveSpeed, 3);
+
+            near.position -= new Vector3(3f, 0f, 0f);
+            Step(2);
+            Assert.True(near.buffSystem.ContainsKey(BuffNames.EliteMoveSpeed));
+            elite.buffSystem.Remove(BuffNames.EliteAttackSpeed);
+            Step(2);
+            Assert.False(near.buffSystem.ContainsKey(BuffNames.EliteMoveSpeed));
         }
     }
 }
