@@ -58,5 +58,28 @@ namespace ObmeRix.Tests
             vitals.SuicideAllMonster();
             Assert.True(near.IsDied && elite.IsDied);
         }
+    
+        // A monster looks for a target of its data's type each second in its detect box; walking into the box sets
+        // the player as its target at once (trigger enter), walking out of it drops the target.
+        [Fact]
+        public void MonsterTargetsThePlayerWhoComesIntoItsDetectBoxAndLosesItOutside()
+        {
+            StartStage();
+            MonsterCharacter monster = SpawnMonster(CharacterNames.RedHairRat, 9f);
+            Step(90);
+            Assert.Null(monster.TargetVital);
+
+            Input.SetKey(KeyCode.RightArrow, true);
+            for (int i = 0; i < 60 && monster.TargetVital == null; i++)
+            {
+                Step(1);
+            }
+            Input.SetKey(KeyCode.RightArrow, false);
+            Assert.Same(Player.MyVital, monster.TargetVital);
+            Assert.InRange(monster.position.x - Player.position.x, 5.5f, 6.5f);
+
+            Hold(KeyCode.LeftArrow, 40);
+            Assert.Null(monster.TargetVital);
+        }
     }
 }
