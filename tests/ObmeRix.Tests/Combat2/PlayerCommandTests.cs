@@ -238,5 +238,26 @@ namespace ObmeRix.Tests
             Player.MyVital.RecoveryMana(50);
             Fire(StatNames.ManaFreeRate, 1f, 50);
         }
+    
+        // The skill's 5 s cooldown less half by the rate stat and 1 s by the fixed stat: 1.5 s.
+        [Fact]
+        public void CooldownStatsShortenTheSkillCooldown()
+        {
+            StartStage();
+            Listen(GlobalEventType.PLAYER_CHARACTER_SKILL_ANIMATION_START);
+            Player.statSystem.Add(StatNames.SkillCooldownReduction, new StatModifier(0.5f, StatModType.Add));
+            Player.statSystem.Add(StatNames.FixedSkillCooldownReduction, new StatModifier(1f, StatModType.Add));
+            Player.MyVital.RecoveryMana(100);
+
+            Press(KeyCode.S);
+            PlayClip(Player.characterAnimator, ("CallSkillAnimationEvent", 0));
+            Assert.Equal(1.5f, Player.attackSystem.GetAttackEntity(CharacterAttackTypes.Skill).CooldownTime, 3);
+            Step(80);
+            Press(KeyCode.S);
+            Assert.Single(Events);
+            Step(12);
+            Press(KeyCode.S);
+            Assert.Equal(2, Events.Count);
+        }
     }
 }
