@@ -36,5 +36,28 @@ namespace ObmeRix.Tests
             Assert.Same(monster, Assert.Single(deaths));
             Assert.Equal(1, GameApp.data.result.NumberOfMonsterKilled);
         }
+    
+        // What its behaviour tree asks before attacking: is the target in the attack's attackable box, and within
+        // the attackable angle of the way the monster faces.
+        [Fact]
+        public void AttackableAreaHoldsATargetInItsBoxAndAngleFromTheFacing()
+        {
+            StartStage();
+            MonsterCharacter monster = SpawnMonster(CharacterNames.RedHairRat, 1f);
+            Step(70);
+            monster.commandSystem.CurrentCommand.face = true;
+            monster.commandSystem.ExecuteCommand();
+            Assert.False(monster.FacingRight);
+            Assert.True(monster.attackSystem.CheckTargetInAttackableArea());
+
+            // Turned away from the player, it is out of angle.
+            monster.ForceSetFlip(true);
+            Assert.False(monster.attackSystem.CheckTargetInAttackableArea());
+            monster.ForceSetFlip(false);
+
+            Hold(KeyCode.LeftArrow, 20);
+            Assert.Same(Player.MyVital, monster.TargetVital);
+            Assert.False(monster.attackSystem.CheckTargetInAttackableArea());
+        }
     }
 }
