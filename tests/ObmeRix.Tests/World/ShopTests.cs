@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Linq;
 using ObmeRix;
 using ObmeRix.Data;
@@ -203,6 +204,57 @@ namespace ObmeRix.Tests
             box.GetComponentInChildren<MapObjectAnimator>().AnimationOperateEvent();
             Step(120);
             Assert.Equal(30, Player.MyVital.CurrentHealth);
+        }
+        // J35: with Sophia's affinity the phone booth's second operation (talk key) opens the manhole; calling from
+        // it (interaction) brings Honk's limousine, unlocked when its arrival clip ends, which takes the player to
+        // Honk's car stage.
+        [Fact]
+        public void PhoneBoothCallsTheLimousineOrOpensTheManhole()
+        {
+            GameApp.data.affinity.Add(NpcNames.Sophia, 1);
+            PhoneBooth booth = Enter<PhoneBooth>("Prefabs/MapObjects/PhoneBooth");
+            Talk();
+            Assert.True(booth.ManholeCover.IsOperated);
+
+            Interact();
+            Assert.True(booth.SecondOperation.IsLocked);
+            HonkLimousine limousine = booth.Limousine;
+            Assert.True(limousine.IsLocked);
+            ExitState(limousine.GetComponentInChildren<MapObjectAnimator>(), "Spawn");
+            Assert.False(limousine.IsLocked);
+            MovePlayerTo(limousine);
+            Interact();
+            Assert.Equal(StageNames.HonkCar, GameApp.data.stage.CurrentStageName);
+        }
+        // J29: Uncle Max's delivery shows the dish it picked (by the chapter's tier, kept in GamePrefs) when the player
+        // comes; eating it gives the Cooking_Heal buff, keeps the dish's buffs for the run, may raise the risk
+        // (here always) and forgets the dish.
+        [Fact]
+        public void UncleMaxDeliveryFeedsThePlayer()
+        {
+            Enter("Prefabs/MapObjects/UncleMaxDelivery");
+            Assert.Equal(2, GamePrefs.GetInt("DeliveryCookingTier"));
+            int buff = GamePrefs.GetInt("DeliveryCookingBuff_0");
+            List<int> buffs = Listen<int>(GlobalEventType.PLAYER_CHARACTER_BUFF_ADDED);
+
+            Interact();
+            Assert.Contains((int)BuffNames.Cooking_Heal, buffs);
+            Assert.True(GameApp.data.cooking.Buffs.ContainsKey(buff));
+            Assert.Equal(1, GameApp.data.stage.RiskLevel);
+            Assert.False(GamePrefs.HasKey("DeliveryCookingTier"));
+        }
+        // J37: a moving platform goes back and forth between its waypoints and carries the player standing on it.
+        [Fact]
+        public void MovingPlatformCarriesThePlayer()
+        {
+            PlatformController platform = Enter<PlatformController>("Prefabs/MapObjects/MovingPlatform");
+            for (int i = 0; i < 4; i++)
+            {
+                float from = platform.position.x;
+                Step(30);
+                Assert.True(Mathf.Abs(platform.position.x - from) > 0.5f);
+                Assert.InRange(Player.position.x - platform.position.x, -0.1f, 0.1f);
+            }
         }
     }
 }

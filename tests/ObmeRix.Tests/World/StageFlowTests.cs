@@ -30,10 +30,14 @@ namespace ObmeRix.Tests
             StagePort port = GameApp.port;
             Assert.False(port.IsLocked);
 
-            // The port starts the battle: the first wave spawns its two monsters.
+            // The port starts the battle: the first wave spawns its two monsters. (§0: its sensor shows the interaction
+            // bubble while the player stands at it, and drops it once operated.)
             Player.position = port.position;
             Step(2);
+            MapObjectSensor sensor = port.GetComponentInChildren<MapObjectSensor>();
+            Assert.NotNull(sensor.Interaction);
             Interact();
+            Assert.Null(sensor.Interaction);
             Step(60);
             Assert.Equal(GlobalEventType.BATTLE_STARTED, events.Last());
             Assert.True(GameApp.data.progress.IsBattleStart);
@@ -47,6 +51,8 @@ namespace ObmeRix.Tests
             Assert.Equal(new[] { GlobalEventType.BATTLE_ENDED, GlobalEventType.STAGE_ENDED }, events.Skip(3));
             Assert.True(GameApp.data.progress.IsBattleEnd);
             Assert.True(GameApp.data.stage.CheckClearedStage(StageNames.Stage_01_01));
+            // J14: the HUD's stage timer adds the stage's time to the run's.
+            Assert.True(GameApp.data.statistics.GetGameElaspedTime() > 2f);
             Assert.True(port.IsOperated);
             StageTeleport teleport = port.GetComponentInChildren<StageTeleport>();
             Assert.True(teleport.IsLocked);
@@ -260,6 +266,64 @@ namespace ObmeRix.Tests
             CoreTypes last = showcase.CoreType;
             Talk();
             Assert.Equal(last, showcase.CoreType);
+        }
+
+        // J6, I3, J7: the boss stage starts its battle with the stage (the boss room's cinematic); the boss's death ends
+        // the battle and the stage once; a showcase of each core type follows, and the one taken closes the others and
+        // unlocks the teleporter.
+        [Fact]
+        public void BossDeathEndsTheBossStage()
+        {
+            List<GlobalEventType> events = Listen(GlobalEventType.BATTLE_STARTED, GlobalEventType.BATTLE_ENDED, GlobalEventType.STAGE_ENDED);
+            List<BattleTypes> bossRooms = Listen<BattleTypes>(GlobalEventType.BOSS_ROOM_STARTED);
+            List<SID> bossDeaths = Listen<SID>(GlobalEventType.BOSS_MONSTER_CHARACTER_DIED);
+            MoveToStage(StageNames.Stage_01_Boss);
+            Assert.Empty(events);
+            Step(150);
+            Assert.Equal(new[] { GlobalEventType.BATTLE_STARTED }, events);
+            Assert.Equal(new[] { BattleTypes.Boss }, bossRooms);
+            Assert.False(GameApp.port.IsOperated);
+
+            BossCharacter boss = Object.FindObjectOfType<BossCharacter>();
+            Assert.Same(Player.MyVital, boss.TargetVital);
+            KillAll();
+            Assert.Equal(new[] { boss.SID }, bossDeaths);
+            // The stage system ends the stage on the boss's death, then the boss wave ends the room's battle.
+            Assert.Equal(new[] { GlobalEventType.BATTLE_STARTED, GlobalEventType.STAGE_ENDED, GlobalEventType.BATTLE_ENDED }, events);
+            Assert.True(GameApp.data.stage.CheckClearedStage(StageNames.Stage_01_Boss));
+
+            CoreShowcase[] showcases = Object.FindObjectOfType<StageRewardManager>().CoreShowcases;
+            Assert.Equal(new[] { CoreTypes.Electric, CoreTypes.Ignition, CoreTypes.Frozen, CoreTypes.Toughness }, showcases.Select(x => x.CoreType));
+            ExitState(showcases[2].GetComponentInChildren<MapObjectAnimator>(), "Spawn");
+            Player.position = showcases[2].position;
+            Step(2);
+            Interact();
+            Step(15);
+            Press(KeyCode.Return);
+            Step(90);
+            Assert.Equal(CoreTypes.Frozen, JsonDataManager.FindCoreDataClone(Assert.Single(GameApp.data.core.Cores).Name).Type);
+            Assert.All(showcases, x => Assert.True(x.IsOperated));
+            Assert.False(GameApp.port.GetComponentInChildren<StageTeleport>().IsLocked);
+        }
+
+        // §6: the developer's previous-stage command goes back to the stage the current one names as its previous;
+        // going to the title leaves GameMain for the Title scene with the stage move's input lock cleared.
+        [Fact]
+        public void PrevStageAndTitleCommandsLoadTheirScenes()
+        {
+            MoveToStage(StageNames.Stage_01_02);
+            GlobalEvent.Send(GlobalEventType.COMMAND_MOVE_PREV_STAGE);
+            Assert.Equal(StageNames.Stage_01_01, GameApp.data.stage.CurrentStageName);
+            Assert.Equal(StageNames.Stage_01_02, GameApp.data.stage.PrevStageName);
+            WaitForPlayer();
+            Assert.Equal(StageNames.Stage_01_01, Object.FindObjectOfType<StageSystem>().StageName);
+
+            GameOption.LockCharacterInput();
+            GlobalEvent.Send(GlobalEventType.COMMAND_GO_TO_TITLE_SCENE);
+            Step(2);
+            Assert.Equal(GameApp.TITLE_SCENE_NAME, SceneManager.GetActiveScene().name);
+            Assert.Null(Object.FindObjectOfType<StageSystem>());
+            Assert.False(GameOption.IsLockCharacterInput);
         }
 
         // J17: the player breaks the crate: it drops its gem, tells the passives, and stays broken when the stage restarts.
