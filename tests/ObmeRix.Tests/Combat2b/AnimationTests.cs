@@ -15,7 +15,7 @@ namespace ObmeRix.Tests
             Step(1);
         }
 
-        // A monster's hit plays the player's Damage state: while it plays the player may walk but not jump or attack, and
+        // J46, J47: a monster's hit plays the player's Damage state: while it plays the player may walk but not jump or attack, and
         // the damage blend flashes on its renderer for the colour's duration; once the state is left the player jumps again.
         [Fact]
         public void DamageStateBlocksJumpAndAttackUntilItEndsWhileTheDamageBlendFlashes()
@@ -50,8 +50,8 @@ namespace ObmeRix.Tests
             Assert.Equal("Player", player.characterRenderer.spriteRenderer.sortingLayerName);
             Assert.Equal("Monster", monster.characterRenderer.spriteRenderer.sortingLayerName);
         }
-    
-        // A buff with a renderer colour tints its owner while it lasts (Frozen: 2 s).
+
+        // J47: a buff with a renderer colour tints its owner while it lasts (Frozen: 2 s).
         [Fact]
         public void FrozenBuffTintsTheMonsterUntilItEnds()
         {

@@ -5,10 +5,12 @@ using Xunit;
 
 namespace ObmeRix.Tests
 {
-    // Monsters in the stage (jobs-combat2 G, E, I): spawned by a stage spawner, their life cycle, the risk traits
-    // and elite buffs they get, and the movement patterns their behaviour tree orders.
+    // Monsters in the stage (jobs-combat2 G, I): spawned by a stage spawner, their life cycle, and the movement
+    // patterns their behaviour tree orders.
     public class MonsterTests : Combat2bTest
     {
+        // J43, J42: the group starts its spawner; after the delay and the spawn point's effect the monster is spawned on
+        // the floor, facing the spawner's way, registered and at its data's health; its death completes the spawner.
         [Fact]
         public void StageSpawnerSpawnsItsMonsterAfterTheSpawnEffectAndCompletesWhenItDies()
         {
@@ -44,6 +46,8 @@ namespace ObmeRix.Tests
             Assert.True(group.CheckAllSpawnedCharacterDied());
         }
 
+        // J42, J46: the Dead state despawns the monster into its pool (out of the registries); the next spawn of that
+        // monster reuses it, reset.
         [Fact]
         public void DeadMonsterDespawnsToItsPoolAndComesBackResetOnTheNextSpawn()
         {
@@ -70,8 +74,8 @@ namespace ObmeRix.Tests
             Assert.Same(again, CharacterManager.Instance.Find(again.SID));
             Assert.Contains(again.MyVital, VitalManager.Instance.m_vitals);
         }
-    
-        // Its behaviour tree (the graphs are not in the repo) patrols when the cooldown allows: picks a target on the
+
+        // J49: its behaviour tree (the graphs are not in the repo) patrols when the cooldown allows: picks a target on the
         // floor it stands on, then walks there each frame; on arrival the patrol cools down again.
         [Fact]
         public void MonsterPatrolsToAPointOfItsFloorAndCoolsDownOnArrival()
@@ -102,8 +106,8 @@ namespace ObmeRix.Tests
             patrol.SetPatrolPositionInAir();
             Assert.InRange(patrol.TargetPosition.y, 19.5f, 20f);
         }
-    
-        // Flash: ordered by its behaviour tree, the Flash clip's event moves the monster after the pattern's delay to a
+
+        // J50: flash, ordered by its behaviour tree, the Flash clip's event moves the monster after the pattern's delay to a
         // point of its position group (shuffled: the point's scale gives the facing); leaving the state starts the cooldown.
         [Fact]
         public void FlashClipMovesTheMonsterToAPointOfItsGroupAfterTheDelayThenCoolsDown()

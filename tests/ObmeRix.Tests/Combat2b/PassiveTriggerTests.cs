@@ -11,6 +11,8 @@ namespace ObmeRix.Tests
     // events, and when one fires the entity applies its effects.
     public class PassiveTriggerTests : Combat2bTest
     {
+        // J30-J32: added, the passive registers its receiver (OnCurrencyUpdated); only its currency fires it, giving the
+        // owner its buff; removed, it takes the buff back and hears nothing more.
         [Fact]
         public void PassiveFiresOnItsCurrencyAndItsEffectsLeaveWithIt()
         {
@@ -35,6 +37,7 @@ namespace ObmeRix.Tests
             Assert.False(player.buffSystem.ContainsKey(BuffNames.EnergyBarrier));
         }
 
+        // J31: OnCharacterHealed with the owner's health condition, and UseReverseExecute when it fails.
         [Fact]
         public void HealthConditionFiresAtItsThresholdAndReverseExecuteTakesTheEffectBack()
         {
@@ -60,6 +63,7 @@ namespace ObmeRix.Tests
             { PassiveNames.Adrenaline, () => CharacterManager.playerCharacter.buffSystem.Insert(BuffNames.Invulnerability) },
         };
 
+        // J31: OnGetGear (a gear added) and OnCharacterBuffAdded (a buff added to the player).
         [Theory]
         [MemberData(nameof(Triggers))]
         public void PassiveFiresOnTheGameEventItsTriggerNames(PassiveNames passiveName, Action trigger)
@@ -73,6 +77,7 @@ namespace ObmeRix.Tests
             Assert.True(player.buffSystem.ContainsKey(BuffNames.EnergyBarrier));
         }
 
+        // J31: UseOnce blocks the receiver after its first execution.
         [Fact]
         public void UseOncePassiveFiresOnlyOnce()
         {
@@ -86,6 +91,7 @@ namespace ObmeRix.Tests
             Assert.False(player.buffSystem.ContainsKey(BuffNames.EnergyBarrier));
         }
 
+        // J34: the developer's injector adds its named passive when the player spawns.
         [Fact]
         public void PassiveDeveloperAddsItsPassiveToTheSpawnedPlayer()
         {
@@ -101,7 +107,7 @@ namespace ObmeRix.Tests
             GameApp.data.currency.Add(CurrencyNames.Coin, 5);
             Assert.True(player.buffSystem.ContainsKey(BuffNames.EnergyBarrier));
         }
-    
+
         // J33: the Jolt trait's passive, activated, swaps the Blade's skill for its own hitmark and animation; when another
         // trait takes its slot the passive goes and rolls them back.
         [Fact]
@@ -123,8 +129,8 @@ namespace ObmeRix.Tests
             Step(1);
             Assert.True(player.characterAnimator.Animator.GetCurrentAnimatorStateInfo(0).IsName("Skill"));
         }
-    
-        // A passive that drops objects: as many as its level gives, where it stands, after its delay.
+
+        // J32: a passive that drops objects: as many as its level gives, where it stands, after its delay.
         [Fact]
         public void PassiveDropsItsObjectsByItsLevelAfterTheDelay()
         {
