@@ -57,6 +57,8 @@ namespace ObmeRix.Tests
             // The stage locks the player's input for its first 2 s.
             Step(150);
             Player = (PlayerCharacter)CharacterManager.playerCharacter;
+            // Hits of a known size: Kill's 5 % critical chance off.
+            Player.statSystem.Add(StatNames.CriticalTotalChance, new StatModifier(0f, StatModType.Mult));
             return Player;
         }
 

@@ -109,5 +109,23 @@ namespace ObmeRix.Tests
             Assert.True(monster.IsDied);
             Assert.Equal(25, Player.MyVital.CurrentMana);
         }
+    
+        // The player's hits of one hitmark on a vital add up in one damage number while it shows; a critical hit
+        // gets its own.
+        [Fact]
+        public void RepeatedHitsOfAHitmarkAddUpInOneDamageNumber()
+        {
+            StartStage();
+            MonsterCharacter monster = SpawnMonster(CharacterNames.RedHairRat, 1f);
+            Step(70);
+
+            PlayerAttack();
+            Step(35);
+            PlayerAttack();
+            Step(2);
+            XFloatyText text = Assert.Single(Object.FindObjectsOfType<XFloatyText>());
+            Assert.Equal("20", text.NumberText.GetContent());
+            Assert.Equal(10, monster.MyVital.CurrentHealth);
+        }
     }
 }

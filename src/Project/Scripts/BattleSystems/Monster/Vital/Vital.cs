@@ -282,13 +282,13 @@ namespace ObmeRix
 				return;
 			}
 
-			if (!EnumChecker.IsPlayerWeapon(damageInfo.Weapon))
+			if (!EnumChecker.IsPlayerWeapon(damageInfo.Weapon) && !EnumChecker.IsPlayerCore(damageInfo.Weapon))
 			{
 				SpawnDamageFloatyText(damageInfo);
 				return;
 			}
 
-			if (!EnumChecker.IsPlayerCore(damageInfo.Weapon))
+			if (!EnumChecker.IsPlayerCore(damageInfo.Weapon) && !EnumChecker.IsPlayerWeapon(damageInfo.Weapon))
 			{
 				SpawnDamageFloatyText(damageInfo);
 				return;
