@@ -78,5 +78,16 @@ namespace ObmeRix.Tests
             Assert.Equal(new[] { BattleMissions.LockedDoor }, missions);
             Assert.True(GameOption.IsLockCharacterInput);
         }
+        // combat1 L5: a tutorial sequence started after its delay plays the player's animation through its animation
+        // player (here the equip clip of the armory's first visit).
+        [Fact]
+        public void TutorialPlaysThePlayersAnimation()
+        {
+            Enter("Prefabs/Tutorials/EquipInArmory");
+            Animator animator = Player.characterAnimator.Animator;
+            Assert.False(animator.GetCurrentAnimatorStateInfo(0).IsName("Equip"));
+            Step(200);
+            Assert.True(animator.GetCurrentAnimatorStateInfo(0).IsName("Equip"));
+        }
     }
 }
