@@ -37,7 +37,6 @@ namespace ObmeRix.Tests
             Assert.True(hits[1].IsCritical);
             Assert.Contains(Object.FindObjectsOfType<XFloatyText>(), t => t.Type == FloatyTextTypes.CriticalDamage && t.NumberText.GetContent() == "15");
         }
-    
 
         // A1: the target's damage reduction takes its part of the hit, but a hit keeps at least a quarter.
         [Theory]
@@ -52,6 +51,22 @@ namespace ObmeRix.Tests
             PlayerAttack();
 
             Assert.Equal(30 - damage, monster.MyVital.CurrentHealth);
+        }
+
+        // A4: a templar (UseDefence) blocks a weapon hit coming from the side it faces and takes one from behind.
+        [Fact]
+        public void ShieldBlocksAHitFromTheFrontButNotFromBehind()
+        {
+            MonsterCharacter templar = SpawnMonster(CharacterNames.BlackTempler);
+            Player.statSystem.Add(StatNames.CriticalTotalChance, new StatModifier(0f, StatModType.Mult));
+
+            templar.ForceSetFlip(false);
+            PlayerAttack();
+            Assert.Equal(30, templar.MyVital.CurrentHealth);
+
+            templar.ForceSetFlip(true);
+            PlayerAttack();
+            Assert.Equal(20, templar.MyVital.CurrentHealth);
         }
     }
 }

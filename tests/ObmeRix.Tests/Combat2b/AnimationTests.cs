@@ -15,7 +15,7 @@ namespace ObmeRix.Tests
             Step(1);
         }
 
-        // A monster's hit plays the player's Damage state: while it plays the player may walk but not jump or attack, and
+        // J46, J47: a monster's hit plays the player's Damage state: while it plays the player may walk but not jump or attack, and
         // the damage blend flashes on its renderer for the colour's duration; once the state is left the player jumps again.
         [Fact]
         public void DamageStateBlocksJumpAndAttackUntilItEndsWhileTheDamageBlendFlashes()
@@ -49,6 +49,24 @@ namespace ObmeRix.Tests
             // Each kind draws on its own sorting layer.
             Assert.Equal("Player", player.characterRenderer.spriteRenderer.sortingLayerName);
             Assert.Equal("Monster", monster.characterRenderer.spriteRenderer.sortingLayerName);
+        }
+
+        // J47: a buff with a renderer colour tints its owner while it lasts (Frozen: 2 s).
+        [Fact]
+        public void FrozenBuffTintsTheMonsterUntilItEnds()
+        {
+            PlayerCharacter player = StartStage();
+            MonsterCharacter monster = SpawnMonster(CharacterNames.RedHairRat, player.position + new Vector3(2f, 1f, 0f));
+            SpriteRenderer sprite = monster.characterRenderer.spriteRenderer;
+            Assert.Equal(Color.white, sprite.color);
+
+            monster.buffSystem.Insert(BuffNames.Frozen);
+            Assert.Equal(ColorEx.HexToColor("80C0FF"), sprite.color);
+            Step(100);
+            Assert.Equal(ColorEx.HexToColor("80C0FF"), sprite.color);
+            Step(30);
+            Assert.False(monster.buffSystem.ContainsKey(BuffNames.Frozen));
+            Assert.Equal(Color.white, sprite.color);
         }
     }
 }
