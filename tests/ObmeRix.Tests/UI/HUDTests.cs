@@ -86,6 +86,20 @@ namespace ObmeRix.Tests
             Assert.True(slot.CoverImage.ActiveSelf);
         }
 
+        // J39: the EXP gauge shows the character's level and experience of the run when the HUD comes up.
+        [Fact]
+        public void ExpGaugeShowsTheLevelAndExperience()
+        {
+            GameApp.data.character.Level = 2;
+            GameApp.data.character.ExperiencePoint = 30;
+            Enter();
+            UIProgressBar exp = Find<UCCharacterExpGauge>().ProgressBarEXP;
+            Assert.Equal("LEVEL 2", exp.LevelTextPro.GetContent());
+            Assert.Equal("30", exp.ValueText.GetContent());
+            Assert.Equal(GameApp.data.character.GetMaxEXP(2).ToString(), exp.MaxValueText.GetContent());
+            Assert.Equal(GameApp.data.character.GetEXPRate(), exp.FillAmount, 3);
+        }
+
         // J33: the currencies show when the stage starts and follow every change of the player's wallet.
         [Fact]
         public void CurrencyHUDFollowsTheWallet()

@@ -1,0 +1,53 @@
+using ObmeRix.UI;
+using UnityEngine;
+using Xunit;
+
+namespace ObmeRix.Tests
+{
+    public class AffinityTests : UITest
+    {
+        static int Cubes
+        {
+            get { return GameApp.data.currency.Get(CurrencyNames.Cube); }
+            set { GameApp.data.currency.Set(CurrencyNames.Cube, value); }
+        }
+
+        // J24: in the bar, Armstrong's affinity dialog buys an affinity level by holding the confirm key: the card's bar
+        // fills over a second, then the level is paid in cubes (a character's card unlocks the character); a level the
+        // cubes can't pay fills the bar and is refused.
+        [Fact]
+        public void HoldingConfirmBuysAnAffinityLevel()
+        {
+            GameApp.data.tutorial.Add(TutorialNames.EnterChapter1);
+            Cubes = 8;
+            Enter("Prefabs/NPC/ArmstrongInBar");
+            Interact();
+            DialogAffinity dialog = Assert.IsType<DialogAffinity>(Opened);
+            Step(15);
+            UCAffinityCard darcy = dialog.Cards[0];
+            Assert.Equal(NpcNames.Darcy, darcy.NPCName);
+            Assert.Equal("5", darcy.CardCurrency.Text.GetContent());
+
+            Input.SetKey(KeyCode.Return, true);
+            Step(30);
+            Assert.InRange(darcy.UpgradeProgressBar.FillAmount, 0.3f, 0.7f);
+            Assert.Equal(0, GameApp.data.affinity.FindAffinity(NpcNames.Darcy));
+            Step(35);
+            Input.SetKey(KeyCode.Return, false);
+            Step(15);
+            Assert.Equal(1, GameApp.data.affinity.FindAffinity(NpcNames.Darcy));
+            Assert.Equal(3, Cubes);
+            Assert.True(GameApp.data.character.ConatainsCharacter(CharacterNames.Darcy));
+            Assert.False(darcy.CardCurrency.ActiveSelf);
+
+            Press(KeyCode.DownArrow);
+            Input.SetKey(KeyCode.Return, true);
+            Step(70);
+            Input.SetKey(KeyCode.Return, false);
+            Step(15);
+            Assert.Equal(0, GameApp.data.affinity.FindAffinity(NpcNames.Jenny));
+            Assert.Equal(3, Cubes);
+            Assert.Equal(0f, dialog.Cards[1].UpgradeProgressBar.FillAmount);
+        }
+    }
+}
