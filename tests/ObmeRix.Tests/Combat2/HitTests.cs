@@ -127,5 +127,28 @@ namespace ObmeRix.Tests
             Assert.Equal("20", text.NumberText.GetContent());
             Assert.Equal(10, monster.MyVital.CurrentHealth);
         }
+    
+        // An attack entity keeps the vital it hit as its target until that monster dies; one placed in the stage
+        // with an AttackEntityOwnerSetter (here one kept through the scene load) takes the player as its owner when it spawns.
+        [Fact]
+        public void AttackEntityTargetsTheVitalItHitsUntilItDiesAndAStageEntityIsGivenThePlayer()
+        {
+            GameObject placed = new GameObject("StageAttack");
+            AttackEntity stageAttack = placed.AddComponent<AttackEntity>();
+            placed.AddComponent<AttackEntityOwnerSetter>().AttackEntity = stageAttack;
+            Object.DontDestroyOnLoad(placed);
+            StartStage();
+            Assert.Same(Player, stageAttack.Owner);
+
+            MonsterCharacter monster = SpawnMonster(CharacterNames.RedHairRat, 1f);
+            Step(70);
+            AttackEntity attack = Player.attackSystem.GetAttackEntity(CharacterAttackTypes.Attack, 0);
+            PlayerAttack();
+            Assert.Same(monster.MyVital, attack.GetTargetWithDamageIndex());
+            PlayerAttack();
+            PlayerAttack();
+            Assert.True(monster.IsDied);
+            Assert.Empty(attack.TargetVitals);
+        }
     }
 }
