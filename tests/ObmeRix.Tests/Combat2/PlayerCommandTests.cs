@@ -175,7 +175,7 @@ namespace ObmeRix.Tests
         }
 
         [Fact]
-        public void DashKeyThrustsThePlayerForwardAndResetsTheCombo()
+        public void DashKeyThrustsThePlayerForwardWithItsTrailAndResetsTheCombo()
         {
             StartStage();
             CharacterAnimator animator = Player.characterAnimator;
@@ -187,9 +187,14 @@ namespace ObmeRix.Tests
             Assert.Equal(0, Player.attackSystem.WeaponAttackOrder.current);
             Step(1);
             StateEnter(animator);
+            // The dash FV's trail shows while it lasts.
+            GameObject trail = Player.trailController.Trails[0].Trail.gameObject;
+            Assert.False(trail.activeSelf);
             AnimationEvent(animator, "CallDashAnimationEvent");
             Assert.True(Player.CheckAppliedAnyForceVelocity());
+            Assert.True(trail.activeSelf);
             Step(20);
+            Assert.False(trail.activeSelf);
             // FV_KillDash: 20 units a second for 0.2 s, facing right.
             Assert.InRange(Player.position.x - x, 3.5f, 4.5f);
             Assert.False(Player.CheckAppliedAnyForceVelocity());
