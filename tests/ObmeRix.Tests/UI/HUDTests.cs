@@ -70,7 +70,7 @@ namespace ObmeRix.Tests
         // uncovers it, and the sub-weapon key spends it and covers the slot again. (The cooldown starts with the
         // attack's clip, which nothing plays here.)
         [Fact]
-        public void SubWeaponSlotShowsItsManaCostAndCooldown()
+        public void SubWeaponSlotShowsItsManaCostAndCover()
         {
             Enter();
             HUDPlayerAttackItem slot = Object.FindObjectsOfType<HUDPlayerAttack>().Single(h => h.AttackType == PlayerAttackTypes.SubWeapon).Item;
