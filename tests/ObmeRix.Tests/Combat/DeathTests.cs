@@ -10,6 +10,8 @@ namespace ObmeRix.Tests
         [Fact]
         public void MonsterKilledByThePlayerCountsGivesExpAndDropsGems()
         {
+            // Kill's 5 % critical chance off: the third hit kills.
+            Player.statSystem.Add(StatNames.CriticalTotalChance, new StatModifier(0f, StatModType.Mult));
             MonsterCharacter monster = SpawnMonster(CharacterNames.RedHairRat);
             List<XDamage> kills = Listen<XDamage>(GlobalEventType.PLAYER_CHARACTER_KILL_MONSTER);
             List<MonsterCharacter> died = Listen<MonsterCharacter>(GlobalEventType.MONSTER_CHARACTER_DIED);

@@ -19,6 +19,8 @@ namespace ObmeRix.Tests
             GameApp.data.trait.SetTraitInPreset((int)CharacterTraitTypes.Attack, 4, vampire);
             Assert.True(Player.passiveSystem.ContainsKey(PassiveNames.Vampire));
 
+            // Kill's 5 % critical chance off: the third hit kills.
+            Player.statSystem.Add(StatNames.CriticalTotalChance, new StatModifier(0f, StatModType.Mult));
             MonsterCharacter monster = SpawnMonster(CharacterNames.RedHairRat);
             List<XDamage> kills = Listen<XDamage>(GlobalEventType.PLAYER_CHARACTER_KILL_MONSTER);
             Player.MyVital.health.SetCurrentValue(50);

@@ -39,6 +39,8 @@ namespace ObmeRix.Tests
             GameApp.data.trait.Add(CharacterNames.Kill.Enum32ToInt(), zealous);
             GameApp.data.trait.Upgrade(zealous);
             GameApp.data.trait.SetTraitInPreset((int)CharacterTraitTypes.Attack, 2, zealous);
+            // Kill's 5 % critical chance off: the third hit kills.
+            Player.statSystem.Add(StatNames.CriticalTotalChance, new StatModifier(0f, StatModType.Mult));
             SpawnMonster(CharacterNames.RedHairRat);
             PlayerAttack();
             PlayerAttack();
