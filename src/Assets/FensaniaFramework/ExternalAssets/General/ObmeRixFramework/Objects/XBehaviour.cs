@@ -31,19 +31,51 @@ namespace ObmeRix
             isStarted = false;
 
             // 에디터에서 프리팹을 저장할 때 실행하던 Auto 작업을 대신합니다.
-            try
+            // 저장된 프리팹에는 모든 참조가 이미 채워져 있으므로, 켜져 있는 자식들의 참조를 먼저 채운 다음
+            // (부모의 AutoSetting이 자식을 끄더라도 자식이 제 참조를 잃지 않도록) 설정합니다.
+            XBehaviour[] behaviours = GetComponentsInChildren<XBehaviour>();
+            for (int i = 0; i < behaviours.Length; i++)
             {
-                AutoGetComponents();
-                AutoAddComponents();
-                AutoSetting();
-                AutoNaming();
+                behaviours[i].AutoComponents();
             }
-            catch (Exception e)
+
+            if (AutoComponents())
             {
-                Debug.LogError(string.Format("{0}: {1}", GetHierarchyPath(), e));
+                try
+                {
+                    AutoSetting();
+                    AutoNaming();
+                }
+                catch (Exception e)
+                {
+                    Debug.LogError(string.Format("{0}: {1}", GetHierarchyPath(), e));
+                }
             }
 
             OnInit();
+        }
+
+        private bool _isAutoComponents;
+        private bool _isAutoComponentsFailed;
+
+        // 참조 채우기(AutoGetComponents → AutoAddComponents)는 한 번만 합니다. 성공했는지 돌려줍니다.
+        private bool AutoComponents()
+        {
+            if (!_isAutoComponents)
+            {
+                _isAutoComponents = true;
+                try
+                {
+                    AutoGetComponents();
+                    AutoAddComponents();
+                }
+                catch (Exception e)
+                {
+                    _isAutoComponentsFailed = true;
+                    Debug.LogError(string.Format("{0}: {1}", GetHierarchyPath(), e));
+                }
+            }
+            return !_isAutoComponentsFailed;
         }
 
         private void OnEnable()
