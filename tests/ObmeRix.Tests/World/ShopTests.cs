@@ -139,20 +139,20 @@ namespace ObmeRix.Tests
             Assert.Equal(2, GameApp.data.gear.Find(output).Level);
         }
         // J24: Leda outside swaps a level of one owned core of her input type for a core of her output type of the same
-        // grade, paid once.
+        // grade, paid once. The owned core has no attack method: a weapon core she may give would replace a weapon core.
         [Fact]
         public void LedaOutsideSwapsACoreOfHerInputTypeForOneOfHerOutputType()
         {
             GamePrefs.SetInt("OutsideNPC", (int)NpcNames.Leda);
             GamePrefs.SetInt("Leda_InputCoreType", (int)CoreTypes.Electric);
             GamePrefs.SetInt("Leda_OutputCoreType", (int)CoreTypes.Frozen);
-            GameApp.data.core.Add(CoreNames.ElectricWeapon_A, GradeNames.Rare, 2);
+            GameApp.data.core.Add(CoreNames.ElectricDashAttack, GradeNames.Rare, 2);
             Gems = 100;
             Enter("Prefabs/NPC/NPCOutsideManager");
 
             Interact();
             Assert.Equal(60, Gems);
-            Assert.Equal(1, GameApp.data.core.Find(CoreNames.ElectricWeapon_A).Level);
+            Assert.Equal(1, GameApp.data.core.Find(CoreNames.ElectricDashAttack).Level);
             XCore frozen = Assert.Single(GameApp.data.core.FindCoresByType(CoreTypes.Frozen));
             Assert.Equal((int)GradeNames.Rare, frozen.Grade);
         }
