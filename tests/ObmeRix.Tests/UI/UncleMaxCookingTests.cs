@@ -1,0 +1,39 @@
+using ObmeRix.UI;
+using UnityEngine;
+using Xunit;
+
+namespace ObmeRix.Tests
+{
+    public class UncleMaxCookingTests : UITest
+    {
+        // J23: Uncle Max's dialog offers four tiers of cooking (the first costs 50 gems, each next one 50 more); a tier
+        // above his affinity is refused, one within it is paid in gems and adds its buffs, and he is sold out.
+        [Fact]
+        public void UncleMaxSellsACookingBuffWithinHisAffinity()
+        {
+            GameApp.data.tutorial.Add(TutorialNames.MeetUncleMax);
+            GameApp.data.affinity.Add(NpcNames.UncleMax, 1);
+            Gems = 200;
+            Enter("Prefabs/NPC/UncleMax");
+            Interact();
+            DialogUncleMaxCooking dialog = Assert.IsType<DialogUncleMaxCooking>(Opened);
+            Step(15);
+            Assert.Equal("50", dialog.PriceCurrency.Text.GetContent());
+
+            Press(KeyCode.RightArrow);
+            Press(KeyCode.RightArrow);
+            Assert.Equal("150", dialog.PriceCurrency.Text.GetContent());
+            Press(KeyCode.Return);
+            Assert.Equal(200, Gems);
+            Assert.Equal(0, GameApp.data.cooking.Count);
+
+            Press(KeyCode.LeftArrow);
+            Press(KeyCode.Return);
+            Assert.Equal(100, Gems);
+            Assert.Equal(1, GameApp.data.cooking.GetLevel(BitConvert.Enum32ToInt(BuffNames.Cooking_Heal)));
+            Assert.True(GameApp.data.cooking.IsSoldOut);
+            Step(30);
+            Assert.Null(Opened);
+        }
+    }
+}
