@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using ObmeRix.UI;
 using UnityEngine;
 using Xunit;
@@ -7,7 +8,8 @@ namespace ObmeRix.Tests
     public class UncleMaxCookingTests : UITest
     {
         // J23: Uncle Max's dialog offers four tiers of cooking (the first costs 50 gems, each next one 50 more); a tier
-        // above his affinity is refused, one within it is paid in gems and adds its buffs, and he is sold out.
+        // above his affinity is refused, one within it is paid in gems and adds its buffs, and he is sold out until the
+        // next stage, whose player gets the bought buffs again.
         [Fact]
         public void UncleMaxSellsACookingBuffWithinHisAffinity()
         {
@@ -34,6 +36,12 @@ namespace ObmeRix.Tests
             Assert.True(GameApp.data.cooking.IsSoldOut);
             Step(30);
             Assert.Null(Opened);
+
+            // The cooking lasts the run: the next stage's player gets its buff again, and Uncle Max sells again.
+            List<int> added = Listen<int>(GlobalEventType.PLAYER_CHARACTER_BUFF_ADDED);
+            EnterStage(StageNames.Stage_01_01);
+            Assert.Contains(BitConvert.Enum32ToInt(BuffNames.Cooking_Heal), added);
+            Assert.False(GameApp.data.cooking.IsSoldOut);
         }
     }
 }
