@@ -1,0 +1,65 @@
+using ObmeRix.UI;
+using UnityEngine;
+using Xunit;
+
+namespace ObmeRix.Tests
+{
+    public class CharacterTraitTests : UITest
+    {
+        static TraitNames AttackStep1InPreset
+        {
+            get { return GameApp.data.trait.GetTraitInPreset(CharacterTraitTypes.Attack.Enum32ToInt(), 1).IntToEnum32<TraitNames>(); }
+        }
+
+        static void HoldReturn()
+        {
+            Input.SetKey(KeyCode.Return, true);
+            Step(70);
+            Input.SetKey(KeyCode.Return, false);
+            Step(15);
+        }
+
+        // J20: Jack's trait dialog buys the selected trait by holding the confirm key (paid in gems, it goes into the
+        // preset's slot of its type and step, its card marked); another trait of that slot takes it over, and Return on
+        // the owned one puts it back without paying; a trait the gems can't pay is refused.
+        [Fact]
+        public void HoldingConfirmBuysATraitAndReturnPutsItInThePreset()
+        {
+            GameApp.data.tutorial.Add(TutorialNames.MeetJack);
+            Gems = 25;
+            Enter("Prefabs/NPC/Jack");
+            Interact();
+            DialogCharacterTrait dialog = Assert.IsType<DialogCharacterTrait>(Opened);
+            Step(15);
+            Assert.Equal(TraitNames.SkillAttack, dialog.Information.TraitName);
+            Assert.Equal("10", dialog.Information.Currency.Text.GetContent());
+
+            HoldReturn();
+            Assert.Equal(15, Gems);
+            Assert.Equal(1, GameApp.data.trait.Find(TraitNames.SkillAttack).Level);
+            Assert.Equal(TraitNames.SkillAttack, AttackStep1InPreset);
+            Assert.True(dialog.Cards[1].Decided.ActiveSelf);
+
+            Press(KeyCode.RightArrow);
+            Assert.Equal(TraitNames.AttackSpeed, dialog.Information.TraitName);
+            HoldReturn();
+            Assert.Equal(5, Gems);
+            Assert.Equal(TraitNames.AttackSpeed, AttackStep1InPreset);
+            Assert.False(dialog.Cards[1].Decided.ActiveSelf);
+
+            Press(KeyCode.LeftArrow);
+            Press(KeyCode.Return);
+            Assert.Equal(TraitNames.SkillAttack, AttackStep1InPreset);
+            Assert.Equal(5, Gems);
+
+            Press(KeyCode.RightArrow);
+            Press(KeyCode.RightArrow);
+            Assert.Equal(TraitNames.MeleeWeaponDefense, dialog.Information.TraitName);
+            HoldReturn();
+            Assert.False(GameApp.data.trait.ContainsKey(TraitNames.MeleeWeaponDefense));
+            Assert.Equal(5, Gems);
+            Press(KeyCode.Escape);
+            Assert.Null(Opened);
+        }
+    }
+}
