@@ -21,7 +21,7 @@ namespace ObmeRix.Tests
 
         // J20: Jack's trait dialog buys the selected trait by holding the confirm key (paid in gems, it goes into the
         // preset's slot of its type and step, its card marked); another trait of that slot takes it over, and Return on
-        // the owned one puts it back without paying; a trait the gems can't pay is refused.
+        // the owned one puts it back without paying; a trait the gems can't pay is refused. The bar fills over the hold.
         [Fact]
         public void HoldingConfirmBuysATraitAndReturnPutsItInThePreset()
         {
@@ -34,7 +34,13 @@ namespace ObmeRix.Tests
             Assert.Equal(TraitNames.SkillAttack, dialog.Information.TraitName);
             Assert.Equal("10", dialog.Information.Currency.Text.GetContent());
 
-            HoldReturn();
+            Input.SetKey(KeyCode.Return, true);
+            Step(30);
+            Assert.InRange(dialog.Information.UpgradeProgressBar.FillAmount, 0.3f, 0.7f);
+            Assert.Equal(25, Gems);
+            Step(40);
+            Input.SetKey(KeyCode.Return, false);
+            Step(15);
             Assert.Equal(15, Gems);
             Assert.Equal(1, GameApp.data.trait.Find(TraitNames.SkillAttack).Level);
             Assert.Equal(TraitNames.SkillAttack, AttackStep1InPreset);
