@@ -19,9 +19,9 @@ namespace ObmeRix.Tests
             Step(15);
         }
 
-        // J20: Jack's trait dialog buys the selected trait by holding the confirm key (paid in gems, it goes into the
-        // preset's slot of its type and step, its card marked); another trait of that slot takes it over, and Return on
-        // the owned one puts it back without paying; a trait the gems can't pay is refused. The bar fills over the hold.
+        // J20: Jack's trait dialog buys the selected trait by holding the confirm key (the bar fills over the hold, then it
+        // is paid in gems and goes into the preset's slot of its type and step, its card marked); another trait of that
+        // slot takes it over, and Return on the owned one puts it back without paying; one the gems can't pay is refused.
         [Fact]
         public void HoldingConfirmBuysATraitAndReturnPutsItInThePreset()
         {
