@@ -16,6 +16,11 @@ namespace ObmeRix.Tests
             MapObjectGacha gacha = Enter<MapObjectGacha>("Prefabs/MapObjects/MapObjectGachaWithRisk");
             GearBoxWithRisk box = Assert.IsType<GearBoxWithRisk>(gacha.GetSpawnedMapObject());
             System.Collections.Generic.List<int> added = Listen<int>(GlobalEventType.STAGE_RISK_TRAIT_ADDED);
+            // Owned once the box has spawned, the two traits that would break it or make it solo (each by a coin toss)
+            // can't be the one its danger adds.
+            GameApp.data.stage.RiskLevel = 2;
+            GameApp.data.stage.RiskTraits.Add(new LevelData(RiskTraitNames.BrokenGear.Enum32ToInt(), 1));
+            GameApp.data.stage.RiskTraits.Add(new LevelData(RiskTraitNames.SoloGear.Enum32ToInt(), 1));
             int riskLevel = GameApp.data.stage.RiskLevel;
             Gems = 0;
 
