@@ -1,0 +1,46 @@
+using ObmeRix.UI;
+using UnityEngine;
+using Xunit;
+
+namespace ObmeRix.Tests
+{
+    public class CoreTypeChangerTests : UITest
+    {
+        // J8: a player with two uses of RefreshCoreType rerolls the showcase's core type with the talk key: each use
+        // gives another type (kept in GamePrefs with the uses left) and recolours the light; with none left the key
+        // does nothing, and operating the showcase offers cores of the last type.
+        [Fact]
+        public void TalkKeyRerollsTheShowcaseCoreTypeWhileUsesLast()
+        {
+            SpawnPlayerWith(StatNames.RefreshCoreType, 2f);
+            GameApp.data.stageReward.RewardTypes.Add(StageRewardTypes.Core);
+            EnterStage(StageNames.Stage_01_01);
+            OperatePort();
+            KillWaves(2);
+            CoreShowcase showcase = Find<CoreShowcase>();
+            ExitState(showcase.GetComponentInChildren<MapObjectAnimator>(), "Spawn");
+            Player.position = showcase.position;
+            Step(2);
+
+            for (int uses = 1; uses >= 0; uses--)
+            {
+                CoreTypes before = showcase.CoreType;
+                Talk();
+                Assert.NotEqual(before, showcase.CoreType);
+                Assert.NotEqual(CoreTypes.None, showcase.CoreType);
+                Assert.Equal(uses, GamePrefs.GetInt("RefreshCoreTypeCount"));
+                Assert.Equal((int)showcase.CoreType, GamePrefs.GetInt("RefreshCoreTypeResult"));
+                Assert.Equal(showcase.CoreType.ToEmissionColor(), showcase.PointLight.color);
+            }
+            CoreTypes last = showcase.CoreType;
+            Talk();
+            Assert.Equal(last, showcase.CoreType);
+
+            Interact();
+            DialogSelectCore dialog = Assert.IsType<DialogSelectCore>(Opened);
+            Step(15);
+            Assert.All(dialog.CoreCandidates, card => Assert.Equal(last, ObmeRix.Data.JsonDataManager.FindCoreDataClone(card.CoreName).Type));
+            GamePrefs.RemoveIngameData();
+        }
+    }
+}
