@@ -7,7 +7,7 @@ namespace ObmeRix.Tests
     public class CoreTypeChangerTests : UITest
     {
         // J8: a player with two uses of RefreshCoreType rerolls the showcase's core type with the talk key: each use
-        // gives another type (kept in GamePrefs with the uses left) and recolours the light; with none left the key
+        // gives another type (kept in GamePrefs with the uses left) and recolours the light and the core's animator; with none left the key
         // does nothing, and operating the showcase offers cores of the last type.
         [Fact]
         public void TalkKeyRerollsTheShowcaseCoreTypeWhileUsesLast()
@@ -31,6 +31,7 @@ namespace ObmeRix.Tests
                 Assert.Equal(uses, GamePrefs.GetInt("RefreshCoreTypeCount"));
                 Assert.Equal((int)showcase.CoreType, GamePrefs.GetInt("RefreshCoreTypeResult"));
                 Assert.Equal(showcase.CoreType.ToEmissionColor(), showcase.PointLight.color);
+                Assert.Equal((int)showcase.CoreType, showcase.AcquireCore.xAnimator.m_animator.GetFloat("CoreType"));
             }
             CoreTypes last = showcase.CoreType;
             Talk();
