@@ -34,6 +34,22 @@ namespace ObmeRix.Tests
             Enter("Prefabs/Tutorials/ShowManualDash");
             Assert.Null(Object.FindObjectOfType<UITutorialManual>());
         }
+        // J48: a sign's sensor shows its manual while the player stands by it; the down jump's shows the jump key under
+        // the down arrow. Walking away takes it down.
+        [Fact]
+        public void ManualSignShowsTheDownJumpKeysWhileThePlayerIsNear()
+        {
+            Enter("Prefabs/MapObjects/ManualSign");
+            UITutorialManual manual = Object.FindObjectOfType<UITutorialManual>();
+            Assert.Equal("Down Jump", manual.ManualDesc.GetContent());
+            Assert.Equal("Z", manual.InputIcon.Image.sprite.name);
+            Assert.True(manual.DirectionalInputGroup.gameObject.activeSelf);
+            Assert.Equal("DownArrow", manual.DirectionalInputIcon.Image.sprite.name);
+
+            Player.position += Vector3.right * 10f;
+            Step(200);
+            Assert.Null(Object.FindObjectOfType<UITutorialManual>());
+        }
         // J49: a stage's achievement controller unlocks its achievement on Steam (the stand-in keeps it in the save
         // folder's steam_achievements.txt) and can lock it again; the game's own rule unlocks "all gears" once every
         // gear has been owned.
