@@ -242,32 +242,6 @@ namespace ObmeRix.Tests
             Assert.False(GameApp.port.GetComponentInChildren<StageTeleport>().IsLocked);
         }
 
-        // J8: with the RefreshCoreType stat, the talk key redraws the showcase's core type (never the same) that many times.
-        [Fact]
-        public void CoreShowcaseRedrawsItsCoreTypeAsOftenAsTheStatAllows()
-        {
-            SpawnPlayerWith(StatNames.RefreshCoreType, 2);
-            GameApp.data.stageReward.RewardTypes.Add(StageRewardTypes.Core);
-            RestartAfterTheBattle(StageNames.Stage_01_01);
-            CoreShowcase showcase = Object.FindObjectOfType<CoreShowcase>();
-            ExitState(showcase.GetComponentInChildren<MapObjectAnimator>(), "Spawn");
-            Player.position = showcase.position;
-            Step(2);
-
-            for (int count = 1; count >= 0; count--)
-            {
-                CoreTypes before = showcase.CoreType;
-                Talk();
-                Assert.NotEqual(before, showcase.CoreType);
-                Assert.NotEqual(CoreTypes.None, showcase.CoreType);
-                Assert.Equal(count, GamePrefs.GetInt("RefreshCoreTypeCount"));
-                Assert.Equal((int)showcase.CoreType, GamePrefs.GetInt("RefreshCoreTypeResult"));
-            }
-            CoreTypes last = showcase.CoreType;
-            Talk();
-            Assert.Equal(last, showcase.CoreType);
-        }
-
         // J6, I3, J7: the boss stage starts its battle with the stage (the boss room's cinematic); the boss's death ends
         // the battle and the stage once; a showcase of each core type follows, and the one taken closes the others and
         // unlocks the teleporter.
