@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Text;
+using ObmeRix.ProCamera;
 using ObmeRix.UI;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -16,14 +17,16 @@ namespace ObmeRix.Host
     //   press KEY      KEY (a KeyCode name) down for one frame, then up (one more frame)
     //   hold KEY       KEY down until released
     //   release KEY    KEY up (one frame runs)
-    //   screen         print the active scene, the opened dialog, the player's place and the text of
-    //                  each active Text/TMP (marked '<' when on a toggle that is on: a menu's cursor)
+    //   screen         print the active scene, the opened dialog, the player's place, the camera's place,
+    //                  each live character (place, health), NPC and map object, and the text of each
+    //                  active Text/TMP (marked '<' when on a toggle that is on: a menu's cursor)
     //   quit           stop
     //
     // Blank lines and lines starting with '#' are skipped. At the end of input, or when the game quits
     // (Application.Quit), it exits with 0. Everything the game logs goes to the console; the host adds its
     // own lines: "> command" (the command read), "[Host] scene loaded: X", "[Event] X" (a milestone the
-    // game announces: stage started, player spawned...) and "[Screen] ..." (the screen command).
+    // game announces: stage started, player spawned, the player's attack hitting at its combo order...) and
+    // "[Screen] ..." (the screen command).
     public static class Program
     {
         // The scenes of the build, in order.
@@ -168,6 +171,7 @@ namespace ObmeRix.Host
                 GlobalEventType traced = type;
                 GlobalEvent.Register(traced, () => PrintEvent(traced));
             }
+            GlobalEvent<int>.Register(GlobalEventType.PLAYER_CHARACTER_ATTACK_ANIMATION_EVENT, order => Console.WriteLine("[Event] PLAYER_CHARACTER_ATTACK_ANIMATION_EVENT order " + order));
         }
 
         static void PrintEvent(GlobalEventType type)
@@ -194,6 +198,15 @@ namespace ObmeRix.Host
             sb.AppendLine("[Screen] dialog: " + (opened != null ? opened.DialogName.ToString() : "none"));
             PlayerCharacter player = CharacterManager.playerCharacter;
             if (player != null) sb.AppendLine("[Screen] player: " + player.name + " at " + player.transform.position);
+            if (XMainCamera.Instance != null) sb.AppendLine("[Screen] camera: at " + XMainCamera.Instance.transform.position);
+            foreach (Character character in UnityEngine.Object.FindObjectsOfType<Character>())
+            {
+                if (character.IsDespawned) continue;
+                string health = character.MyVital != null ? ", health " + character.MyVital.CurrentHealth + "/" + character.MyVital.MaxHealth : "";
+                sb.AppendLine("[Screen] character: " + character.name + " at " + character.transform.position + health);
+            }
+            foreach (NPC npc in UnityEngine.Object.FindObjectsOfType<NPC>()) sb.AppendLine("[Screen] npc: " + npc.name + " at " + npc.transform.position);
+            foreach (MapObject mapObject in UnityEngine.Object.FindObjectsOfType<MapObject>()) sb.AppendLine("[Screen] map object: " + mapObject.name + " at " + mapObject.transform.position);
             List<string> texts = new List<string>();
             foreach (UnityEngine.UI.Text text in UnityEngine.Object.FindObjectsOfType<UnityEngine.UI.Text>())
             {

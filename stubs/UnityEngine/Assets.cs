@@ -1,8 +1,8 @@
 // Stands in for Unity's asset types. The game's art and sound are not here: Resources hands out blank
 // placeholders named after their path, which carry only the state the code sets on them.
 //   Sprite, Texture, Texture2D, AudioClip (length, from a JSON description if one exists), Font,
-//   TextAsset (text/bytes of a data file), Shader, RuntimeAnimatorController (parameters and states an
-//   Animator uses, from a JSON description if one exists), AnimatorControllerParameter.
+//   TextAsset (text/bytes of a data file), Shader, RuntimeAnimatorController (parameters, states, clips,
+//   transitions and behaviours an Animator plays, from a JSON description), AnimatorControllerParameter.
 using System;
 using System.Collections.Generic;
 using System.Text;
@@ -112,12 +112,51 @@ namespace UnityEngine
         public bool defaultBool { get { return m_DefaultBool; } set { m_DefaultBool = value; } }
     }
 
-    // A state of an animator controller as the stand-in knows it: its name and clip length.
+    // A state of an animator controller as the stand-in knows it: its name, its clip (length, loop, the
+    // events the clip calls at their times; or one clip per threshold of a float parameter, as a 1D blend
+    // tree picks it when the state is entered), a float parameter that multiplies its speed, and the
+    // transitions that leave it.
     [Serializable]
-    public class AnimatorStateDescription
+    public class AnimatorStateDescription : AnimatorMotionDescription
     {
         public string name = "";
+        public bool loop;
+        public string speedParameter;
+        public string blendParameter;
+        public List<AnimatorMotionDescription> motions = new List<AnimatorMotionDescription>();
+        public List<AnimatorTransitionDescription> transitions = new List<AnimatorTransitionDescription>();
+    }
+
+    [Serializable]
+    public class AnimatorMotionDescription
+    {
+        public float threshold;
         public float length = 1f;
+        public List<AnimationEventDescription> events = new List<AnimationEventDescription>();
+    }
+
+    // A clip's animation event: at `time` seconds the function is called by name, with the argument that
+    // its parameter takes (int, an enum, float or string), on every script of the animator's GameObject.
+    [Serializable]
+    public class AnimationEventDescription
+    {
+        public float time;
+        public string function = "";
+        public int intParameter;
+        public float floatParameter;
+        public string stringParameter = "";
+    }
+
+    // A transition: to a state, when every condition holds ("Trigger" or "Bool", "!Bool", "Float > 0.5",
+    // "Float < 0.5", "Float == 2", "Float != 2") and, with an exit time (0 or more), once the state's
+    // normalized time reaches it. The triggers of its conditions are used up when it fires. Zero duration: no blending.
+    [Serializable]
+    public class AnimatorTransitionDescription
+    {
+        public string to = "";
+        public List<string> conditions = new List<string>();
+        public float exitTime = -1f;
+        public bool canTransitionToSelf;
     }
 
     public class RuntimeAnimatorController : Object
@@ -125,6 +164,10 @@ namespace UnityEngine
         [JsonProperty("parameters")] [SerializeField] internal List<AnimatorControllerParameter> m_Parameters = new List<AnimatorControllerParameter>();
         [JsonProperty("states")] [SerializeField] internal List<AnimatorStateDescription> m_States = new List<AnimatorStateDescription>();
         [JsonProperty("defaultState")] [SerializeField] internal string m_DefaultState = "";
+        // Transitions from Any State, tried before those of the current state.
+        [JsonProperty("anyState")] [SerializeField] internal List<AnimatorTransitionDescription> m_AnyState = new List<AnimatorTransitionDescription>();
+        // The StateMachineBehaviour types (full names) on the layer's state machine: each Animator gets its own.
+        [JsonProperty("behaviours")] [SerializeField] internal List<string> m_Behaviours = new List<string>();
 
         internal AnimatorStateDescription FindState(int hash)
         {

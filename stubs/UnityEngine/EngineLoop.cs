@@ -236,6 +236,7 @@ namespace UnityEngine
             {
                 foreach (Component c in go.m_Components.ToArray())
                 {
+                    if (c is Animator animator) animator.ResetOnDisable();
                     MonoBehaviour mb = c as MonoBehaviour;
                     if (mb == null) continue;
                     StopCoroutines(co => co.m_Owner == mb);

@@ -34,11 +34,11 @@ namespace ObmeRix
         }
 
         /// <summary>
-        /// 다음 순서로 넘어갑니다. 이미 마지막이면 바꾸지 않고 false.
+        /// 다음 순서로 넘어갑니다. 마지막 다음은 처음(min)입니다.
         /// </summary>
         public bool Next()
         {
-            return Set(current + 1);
+            return Set(current >= max ? min : current + 1);
         }
 
         /// <summary>
