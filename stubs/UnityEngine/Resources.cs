@@ -43,6 +43,8 @@
 //     ],
 //     "children": [ { ...the same... } ]
 //   }
+// A child may be another prefab placed in this one (Unity's nested prefab): { "prefab": "Prefabs/NPC/Jack",
+// "name": ..., "position": ..., "active": ... } builds that prefab's tree there, its "$ref"s relative to it.
 // "$ref" paths are relative to the prefab root ("" is the root, "A/B" a grandchild); the field's type
 // decides whether the GameObject or one of its components is meant (or "component" says which).
 // Vectors and colors are arrays ([x, y, z], [r, g, b, a]), objects ({"x": 1}) or "#RRGGBBAA".
@@ -299,6 +301,16 @@ namespace UnityEngine
 
         static GameObject BuildNode(JObject node, Transform parent, string defaultName, List<KeyValuePair<Component, JObject>> pending)
         {
+            string nestedFile = node["prefab"] != null ? FindFile(node.Value<string>("prefab"), ".prefab.json") : null;
+            if (nestedFile != null)
+            {
+                JObject nested = JObject.Parse(File.ReadAllText(nestedFile));
+                foreach (JProperty placed in node.Properties()) if (placed.Name != "prefab") nested[placed.Name] = placed.Value;
+                List<KeyValuePair<Component, JObject>> nestedPending = new List<KeyValuePair<Component, JObject>>();
+                GameObject nestedRoot = BuildNode(nested, parent, NameOf(node.Value<string>("prefab")), nestedPending);
+                foreach (KeyValuePair<Component, JObject> p in nestedPending) FillComponent(p.Key, p.Value, nestedRoot, nestedFile);
+                return nestedRoot;
+            }
             string name = node.Value<string>("name") ?? defaultName;
             bool rect = node.Value<bool?>("rectTransform") ?? false;
             GameObject go = new GameObject(name, rect, true);
