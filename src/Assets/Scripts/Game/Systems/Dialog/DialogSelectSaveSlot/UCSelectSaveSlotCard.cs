@@ -18,6 +18,16 @@ namespace ObmeRix.UI
 
         public void Setup(int index)
         {
+            GameDataManager dataManager = new GameDataManager();
+            if (dataManager.LoadAndSetup(GameDataManager.GetSaveFilePath(index)))
+            {
+                ActivateContents();
+                RefreshContents(dataManager.Data);
+            }
+            else
+            {
+                DeactivateContents();
+            }
         }
 
         private void ActivateContents()
