@@ -28,8 +28,7 @@ namespace ObmeRix.Tests
             Assert.True(box.IsOperated);
             Assert.Equal(riskLevel + 1, GameApp.data.stage.RiskLevel);
             Assert.Single(added);
-            box.GetComponentInChildren<MapObjectAnimator>().AnimationOperateEvent();
-            Step(3);
+            Step(30);
             // Each shown gear draws its icon (GearRenderer).
             string shown = box.Gears[1].GetComponentInChildren<GearRenderer>().Renderers[0].sprite.name;
 

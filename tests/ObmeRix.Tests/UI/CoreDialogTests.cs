@@ -24,7 +24,6 @@ namespace ObmeRix.Tests
             CoreTypes coreType = showcase.CoreType;
             Assert.NotEqual(CoreTypes.None, coreType);
 
-            ExitState(showcase.GetComponentInChildren<MapObjectAnimator>(), "Spawn");
             Player.position = showcase.position;
             Step(2);
             Interact();
@@ -59,7 +58,6 @@ namespace ObmeRix.Tests
             GameApp.data.core.Add(owned, GradeNames.Normal, 1);
             Gems = 200;
             PriceCoreShowcase showcase = Enter<PriceCoreShowcase>("Prefabs/MapObjects/PriceCoreShowcase");
-            ExitState(showcase.GetComponentInChildren<MapObjectAnimator>(), "Spawn");
             Step(2);
             Interact();
             DialogUpgradeCore dialog = Assert.IsType<DialogUpgradeCore>(Opened);

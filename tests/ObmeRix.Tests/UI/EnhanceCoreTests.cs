@@ -18,7 +18,6 @@ namespace ObmeRix.Tests
             EO eo = Enter<EO>("Prefabs/NPC/EO");
             EOCoreShowcase showcase = Assert.Single(eo.CoreShowcases, s => !s.IsLocked);
             CoreTypes coreType = showcase.CoreType;
-            ExitState(showcase.GetComponentInChildren<MapObjectAnimator>(), "Spawn");
             MovePlayerTo(showcase);
             Interact();
             DialogEnhanceCore dialog = Assert.IsType<DialogEnhanceCore>(Opened);

@@ -18,7 +18,6 @@ namespace ObmeRix.Tests
             OperatePort();
             KillWaves(2);
             CoreShowcase showcase = Find<CoreShowcase>();
-            ExitState(showcase.GetComponentInChildren<MapObjectAnimator>(), "Spawn");
             Player.position = showcase.position;
             Step(2);
 

@@ -17,7 +17,6 @@ namespace ObmeRix.Tests
         public void VendingMachineSellsItsGearUntilMaxLevel()
         {
             GearVendingMachine machine = Enter<GearVendingMachine>("Prefabs/MapObjects/GearVendingMachine");
-            MapObjectAnimator animator = machine.GetComponentInChildren<MapObjectAnimator>();
 
              Gems = 29;
             Interact();
@@ -28,7 +27,7 @@ namespace ObmeRix.Tests
             for (int level = 1; level <= 3; level++)
             {
                 Interact();
-                animator.AnimationOperateEvent();
+                Step(60);
                 XGear gear = Assert.Single(GameApp.data.gear.Values);
                 Assert.Equal(GradeNames.Epic, JsonDataManager.FindGearDataClone(gear.TID).Grade);
                 Assert.Equal(level, gear.Level);
@@ -50,8 +49,7 @@ namespace ObmeRix.Tests
             Gems = 60;
             Interact();
             Assert.Equal(10, Gems);
-            box.GetComponentInChildren<MapObjectAnimator>().AnimationOperateEvent();
-            Step(3);
+            Step(30);
             Interact();
 
             XGear gear = Assert.Single(GameApp.data.gear.Values);
@@ -71,7 +69,7 @@ namespace ObmeRix.Tests
             MultishopGearBox box = (MultishopGearBox)gacha.GetSpawnedMapObject();
             Gems = 50;
             Interact();
-            box.GetComponentInChildren<MapObjectAnimator>().AnimationOperateEvent();
+            Step(30);
 
             GamePrefs.Delete("RefreshGearListResult1");
             Talk();
@@ -201,7 +199,6 @@ namespace ObmeRix.Tests
             Interact();
             Assert.Equal(5, Gems);
 
-            box.GetComponentInChildren<MapObjectAnimator>().AnimationOperateEvent();
             Step(120);
             Assert.Equal(30, Player.MyVital.CurrentHealth);
         }
@@ -220,7 +217,7 @@ namespace ObmeRix.Tests
             Assert.True(booth.SecondOperation.IsLocked);
             HonkLimousine limousine = booth.Limousine;
             Assert.True(limousine.IsLocked);
-            ExitState(limousine.GetComponentInChildren<MapObjectAnimator>(), "Spawn");
+            Step(30);
             Assert.False(limousine.IsLocked);
             MovePlayerTo(limousine);
             Interact();

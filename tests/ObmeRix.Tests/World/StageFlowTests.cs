@@ -39,6 +39,7 @@ namespace ObmeRix.Tests
             Interact();
             Assert.Null(sensor.Interaction);
             Step(60);
+            // The port's own clip is not the teleporter's: operating the port leaves the stage where it is.
             Assert.Equal(GlobalEventType.BATTLE_STARTED, events.Last());
             Assert.True(GameApp.data.progress.IsBattleStart);
             Assert.Equal(2, LiveMonsters().Length);
@@ -66,14 +67,16 @@ namespace ObmeRix.Tests
             Step(2);
             Interact();
             Assert.True(box.IsOperated);
-            box.GetComponentInChildren<MapObjectAnimator>().AnimationOperateEvent();
+            Assert.NotEqual(GlobalEventType.TREASUREBOX_OPERATED, events.Last());
+            // The box pays out at its opening clip's event.
+            Step(30);
             Assert.Equal(GlobalEventType.TREASUREBOX_OPERATED, events.Last());
             Assert.True(GameApp.data.progress.IsGetReward);
-            Step(60);
-            Assert.False(teleport.IsLocked);
             // J16: the reward opens the locked door by itself; its collider goes at the end of the opening clip.
             Assert.True(exitDoor.IsOperated);
-            ExitState(exitDoor.GetComponentInChildren<MapObjectAnimator>(), "Operate");
+            Assert.True(exitDoor.GetComponent<BoxCollider2D>().enabled);
+            Step(60);
+            Assert.False(teleport.IsLocked);
             Assert.False(exitDoor.GetComponent<BoxCollider2D>().enabled);
 
             // The teleporter: at the end of its operate clip the game moves to the next stage.
@@ -81,12 +84,13 @@ namespace ObmeRix.Tests
             Step(2);
             Interact();
             Assert.True(GameOption.IsLockCharacterInput);
-            ExitState(port.GetComponentInChildren<MapObjectAnimator>(), "Operate");
-            Assert.Equal(GlobalEventType.COMMAND_MOVE_NEXT_STAGE, events.Last());
+            Step(30);
+            Assert.DoesNotContain(GlobalEventType.COMMAND_MOVE_NEXT_STAGE, events);
+            Step(40);
+            Assert.Equal(new[] { GlobalEventType.COMMAND_MOVE_NEXT_STAGE, GlobalEventType.STAGE_STARTED }, events.Skip(6));
             Assert.Equal(StageNames.Stage_01_02, GameApp.data.stage.CurrentStageName);
             Assert.False(GameApp.data.progress.IsGetReward);
             WaitForPlayer();
-            Assert.Equal(GlobalEventType.STAGE_STARTED, events.Last());
             Assert.Equal(StageNames.Stage_01_02, Object.FindObjectOfType<StageSystem>().StageName);
             Assert.False(GameApp.port.IsOperated);
         }
@@ -152,25 +156,28 @@ namespace ObmeRix.Tests
             Player.position = box.position;
             Step(2);
             Interact();
-            box.GetComponentInChildren<MapObjectAnimator>().AnimationOperateEvent();
+            Step(30);
             Assert.All(doors, door => Assert.False(door.IsLocked));
             CoreTypes[] candidates = GameApp.data.stageReward.CoreCandidates;
             Assert.Equal(4, candidates.Length);
 
-            ExitState(doors[1].GetComponentInChildren<MapObjectAnimator>(), "Unlock");
+            // A door's sensor comes back at the end of its unlock clip; at the end of its operate clip the game moves.
             Player.position = doors[1].position;
             Step(2);
+            Assert.Null(doors[1].GetComponentInChildren<MapObjectSensor>().Interaction);
+            Step(30);
+            Assert.NotNull(doors[1].GetComponentInChildren<MapObjectSensor>().Interaction);
             Interact();
             Assert.Equal(candidates[1], GameApp.data.stageReward.ReservedCoreType);
             Assert.Null(GameApp.data.stageReward.CoreCandidates);
-            ExitState(doors[1].GetComponentInChildren<MapObjectAnimator>(), "Operate");
-            Assert.Equal(GlobalEventType.COMMAND_MOVE_BONUS_STAGE, events.Last());
+            Assert.Equal(2, events.Count);
+            Step(60);
+            Assert.Equal(new[] { GlobalEventType.COMMAND_MOVE_BONUS_STAGE, GlobalEventType.STAGE_STARTED }, events.Skip(2));
             StageNames doorStage = GameApp.data.stage.CurrentStageName;
             Assert.Contains(doorStage, AssetManager.GetStageAsset(StageNames.Stage_01_02).Data.DoorStageNames);
             Assert.Equal(StageNames.Stage_01_03, GameApp.data.stage.NextStageName);
 
             WaitForPlayer();
-            Assert.Equal(GlobalEventType.STAGE_STARTED, events.Last());
             Assert.Equal(doorStage, Object.FindObjectOfType<StageSystem>().StageName);
             Assert.Equal(candidates[1], Object.FindObjectOfType<CoreShowcase>().CoreType);
         }
@@ -189,12 +196,12 @@ namespace ObmeRix.Tests
             Step(2);
             Interact();
             Assert.True(elevator.IsOperated);
-            ExitState(elevator.GetComponentInChildren<MapObjectAnimator>(), "Operate");
-            Assert.Equal(GlobalEventType.COMMAND_MOVE_NEXT_STAGE, events.Last());
+            Assert.Equal(new[] { GlobalEventType.STAGE_STARTED }, events);
+            Step(60);
+            Assert.Equal(new[] { GlobalEventType.STAGE_STARTED, GlobalEventType.COMMAND_MOVE_NEXT_STAGE, GlobalEventType.STAGE_STARTED }, events);
             Assert.Equal(StageNames.Tutorial_Prison, GameApp.data.stage.PrevStageName);
             WaitForPlayer();
             Assert.Equal(StageNames.Tutorial_PrisonWeapon, Object.FindObjectOfType<StageSystem>().StageName);
-            Assert.Equal(GlobalEventType.STAGE_STARTED, events.Last());
         }
 
         // L4: the prison's weapon locker hands its weapon over (owned, equipped, the main-weapon deprivation lifted) once.
@@ -211,7 +218,7 @@ namespace ObmeRix.Tests
             Interact();
             Assert.Equal(WeaponNames.Chainsaw, GameApp.data.weapon.CurrentWeaponName);
             Assert.False(Player.buffSystem.ContainsKey(BuffNames.MainWeaponDeprivation));
-            ExitState(locker.GetComponentInChildren<MapObjectAnimator>(), "Operate");
+            Step(60);
             Assert.Equal(0, locker.gameObject.layer);
             Assert.False(locker.TryOperate(Player));
         }
@@ -222,9 +229,15 @@ namespace ObmeRix.Tests
         {
             List<GlobalEventType> events = Listen(GlobalEventType.CORE_SHOWCASE_OPERATED);
             GameApp.data.stageReward.RewardTypes.Add(StageRewardTypes.Core);
-            RestartAfterTheBattle(StageNames.Stage_01_01);
+            MoveToStage(StageNames.Stage_01_01);
+            Player.position = GameApp.port.position;
+            Step(2);
+            Interact();
+            Step(60);
+            KillAll();
+            KillAll();
+            // The battle's end spawns the showcase; its sensor comes at the end of the spawn clip.
             CoreShowcase showcase = Object.FindObjectOfType<CoreShowcase>();
-            ExitState(showcase.GetComponentInChildren<MapObjectAnimator>(), "Spawn");
             Player.position = showcase.position;
             Step(2);
 
@@ -268,9 +281,9 @@ namespace ObmeRix.Tests
 
             CoreShowcase[] showcases = Object.FindObjectOfType<StageRewardManager>().CoreShowcases;
             Assert.Equal(new[] { CoreTypes.Electric, CoreTypes.Ignition, CoreTypes.Frozen, CoreTypes.Toughness }, showcases.Select(x => x.CoreType));
-            ExitState(showcases[2].GetComponentInChildren<MapObjectAnimator>(), "Spawn");
+            // They come up with their spawn clip, at whose end their sensors are on.
             Player.position = showcases[2].position;
-            Step(2);
+            Step(30);
             Interact();
             Step(15);
             Press(KeyCode.Return);

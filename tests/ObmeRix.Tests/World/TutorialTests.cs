@@ -95,15 +95,20 @@ namespace ObmeRix.Tests
             Assert.True(GameOption.IsLockCharacterInput);
         }
         // combat1 L5: a tutorial sequence started after its delay plays the player's animation through its animation
-        // player (here the equip clip of the armory's first visit).
+        // player (here the equip clip of the armory's first visit), which holds the player until it ends.
         [Fact]
         public void TutorialPlaysThePlayersAnimation()
         {
             Enter("Prefabs/Tutorials/EquipInArmory");
             Animator animator = Player.characterAnimator.Animator;
+            Step(40);
             Assert.False(animator.GetCurrentAnimatorStateInfo(0).IsName("Equip"));
-            Step(200);
+            Step(30);
             Assert.True(animator.GetCurrentAnimatorStateInfo(0).IsName("Equip"));
+            Assert.True(GameOption.IsLockCharacterInput);
+            Step(60);
+            Assert.False(animator.GetCurrentAnimatorStateInfo(0).IsName("Equip"));
+            Assert.False(GameOption.IsLockCharacterInput);
         }
     }
 }

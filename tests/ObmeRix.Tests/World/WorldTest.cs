@@ -117,14 +117,6 @@ namespace ObmeRix.Tests
 
         protected static void Talk() { Press(KeyCode.Space); }
 
-        // What the animator controller's state machine behaviour does when a state of the clip ends.
-        protected static void ExitState(XAnimator animator, string stateName)
-        {
-            animator.m_animator.Play(stateName);
-            Step(1);
-            animator.OnAnimatorStateExit(animator.m_animator, animator.m_animator.GetCurrentAnimatorStateInfo(0), 0);
-        }
-
         protected static int Gems
         {
             get { return GameApp.data.currency.Get(CurrencyNames.Gem); }
