@@ -66,6 +66,7 @@ namespace ObmeRix
             GlobalEvent.Register(GlobalEventType.COMMAND_RESTART_SCENE, OnRestartScene);
             GlobalEvent.Register(GlobalEventType.COMMAND_GO_TO_TITLE_SCENE, OnGoToTitleScene);
             GlobalEvent.Register(GlobalEventType.COMMAND_GO_TO_RESULT_SCENE, OnGoToResultScene);
+            GlobalEvent.Register(GlobalEventType.PLAYER_CHARACTER_DESPAWNED, OnPlayerCharacterDespawned);
         }
 
         private static void UnregisterGlobalEvent()
@@ -77,6 +78,7 @@ namespace ObmeRix
             GlobalEvent.Unregister(GlobalEventType.COMMAND_RESTART_SCENE, OnRestartScene);
             GlobalEvent.Unregister(GlobalEventType.COMMAND_GO_TO_TITLE_SCENE, OnGoToTitleScene);
             GlobalEvent.Unregister(GlobalEventType.COMMAND_GO_TO_RESULT_SCENE, OnGoToResultScene);
+            GlobalEvent.Unregister(GlobalEventType.PLAYER_CHARACTER_DESPAWNED, OnPlayerCharacterDespawned);
         }
 
         private static void OnMoveNextStage()
@@ -134,6 +136,15 @@ namespace ObmeRix
                     dialog.ResetClosedCallback();
                 }
             }
+        }
+
+        /// <summary>
+        /// 마지막 죽음(부활할 수 없는 죽음): PlayerCharacter.OnDie가 인게임 데이터를 지우며 돌아갈 스테이지를 정했습니다.
+        /// 게임 포기처럼 그 스테이지로 GameMain 씬을 다시 불러옵니다.
+        /// </summary>
+        private static void OnPlayerCharacterDespawned()
+        {
+            MoveStage();
         }
 
         #endregion GlobalEvent

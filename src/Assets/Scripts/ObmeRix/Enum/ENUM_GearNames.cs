@@ -21,5 +21,22 @@ namespace ObmeRix
         BrokenBeatMelee,
         BrokenFogFingers,
         BrokenFogGuardian,
+
+        // # ELIXIR
+        HealthElixir,
+        PowerElixir,
+        MasterElixir,
+
+        // # DICE
+        LuckyDice,                  // 주사위 (버프)
+        CursedDice,                 // 주사위 (디버프)
+
+        // # RISK
+        BloodPact,
+        GlassCannon,
+        Overheat,
+
+        // # LIMITATION
+        LimitationBooster,
     }
 }
