@@ -1,0 +1,144 @@
+using System.Linq;
+using ObmeRix.Data;
+using ObmeRix.UI;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+using Object = UnityEngine.Object;
+
+namespace ObmeRix.Tests
+{
+    // Issue 16: the route a new game takes through the stage data (Tutorial_Prison to the hub HankRoom, the bar, the
+    // armory, chapter 1 to its boss, the aircraft and the ending's credits), the NPCs and map objects standing in its
+    // stages, and the final death that sends the player back where the run's removal names.
+    public class RouteTests : WorldTest
+    {
+        // Moves to a stage as the game's stage movers do (COMMAND_MOVE_CUSTOM_STAGE: GameMain reloads) and waits for the player.
+        void EnterStage(StageNames stageName)
+        {
+            GlobalEvent<int>.Send(GlobalEventType.COMMAND_MOVE_CUSTOM_STAGE, (int)stageName);
+            Step(5);
+            for (int i = 0; i < 600 && (Player == null || GameOption.IsLockCharacterInput); i++) Step(1);
+        }
+
+        // The confirm key types the talk box's line out, then closes it.
+        static void CloseTalkBox()
+        {
+            Press(KeyCode.Return);
+            Press(KeyCode.Return);
+        }
+
+        // The player, with the prologue's tutorials done, waits in the prison launcher's line of fire until he dies; his
+        // Dead state despawns him, and the game loads GameMain again at the hub, the stage the run's removal names.
+        [Fact]
+        public void TheFinalDeathReturnsToTheStageTheRunsRemovalNames()
+        {
+            GameApp.data.tutorial.Add(TutorialNames.ElectraOffice);
+            GameApp.data.tutorial.Add(TutorialNames.ReportEscape);
+            GameApp.data.tutorial.Add(TutorialNames.MeetElectra);
+            EnterStage(StageNames.Tutorial_PrisonWeapon);
+            PlayerCharacter player = Player;
+
+            for (int i = 0; i < 3000 && !player.IsDied; i++) Step(1);
+            Assert.True(player.IsDied);
+            for (int i = 0; i < 600 && (Player == null || Player == player); i++) Step(1);
+
+            Assert.Equal(GameApp.GAME_MAIN_SCENE_NAME, SceneManager.GetActiveScene().name);
+            Assert.Equal(StageNames.HankRoom, GameApp.data.stage.CurrentStageName);
+            Assert.Equal(StageNames.HankRoom, Object.FindObjectOfType<StageSystem>().StageName);
+            Assert.Equal(100, Player.MyVital.CurrentHealth);
+        }
+
+        // Tutorial_Esperanza: arriving completes the Electra office; walking on to Electra opens her talk, whose closing
+        // reports the escape, so from now on the run's removal names the hub.
+        [Fact]
+        public void ElectraTakesTheEscapeReportInEsperanza()
+        {
+            EnterStage(StageNames.Tutorial_Esperanza);
+            Assert.True(GameApp.data.tutorial.CheckCompleted(TutorialNames.ElectraOffice));
+
+            Input.SetKey(KeyCode.RightArrow, true);
+            for (int i = 0; i < 300 && UITalkBoxManager.Instance.Talkbox == null; i++) Step(1);
+            Input.SetKey(KeyCode.RightArrow, false);
+            Assert.Equal("Electra", UITalkBoxManager.Instance.Talkbox.Portrait.NameText.GetContent());
+            CloseTalkBox();
+
+            Assert.True(GameApp.data.tutorial.CheckCompleted(TutorialNames.MeetElectra));
+            Assert.True(GameApp.data.tutorial.CheckCompleted(TutorialNames.ReportEscape));
+        }
+
+        // The route's last stage, Ending, rolls the credits (the in-game canvas's credit prefab); once they have
+        // scrolled by, they move the game on to the hub.
+        [Fact]
+        public void TheEndingRollsTheCreditsAndGoesBackToTheHub()
+        {
+            EnterStage(StageNames.Ending);
+            CreditController credits = Object.FindObjectOfType<IngameCanvas>().CreditGroup.GetComponentInChildren<CreditController>();
+            Assert.NotNull(credits);
+
+            for (int i = 0; i < 1200 && GameApp.data.stage.CurrentStageName == StageNames.Ending; i++) Step(1);
+            Assert.Equal(StageNames.HankRoom, GameApp.data.stage.CurrentStageName);
+            Step(5);
+            Assert.Null(Object.FindObjectOfType<CreditController>());
+        }
+
+        // Sophia, in her laboratory, talks as the player comes; her closing fills her shelf with three risk gears, and
+        // one of them is bought at its price.
+        [Fact]
+        public void SophiaFillsHerShelfWithRiskGears()
+        {
+            Gems = 150;
+            EnterStage(StageNames.SophiaLaboratory);
+            Assert.True(UITalkBoxManager.Instance.Talkbox.IsOpened);
+            CloseTalkBox();
+            Step(90);
+
+            ShopGear[] gears = Object.FindObjectOfType<Sophia>().LinkedShopGearGroup.Gears;
+            Assert.All(gears, g => Assert.Equal(GearTypes.Risk, JsonDataManager.FindGearDataClone(g.GearName).Type));
+            Assert.Equal(3, gears.Select(g => g.GearName).Distinct().Count());
+            MovePlayerTo(gears[0]);
+            Interact();
+            Assert.Equal(1, GameApp.data.gear.Find(gears[0].GearName).Level);
+            Assert.Equal(50, Gems);
+        }
+
+        // Randolph outside (the chapter stage's outside-NPC manager brings him once his affinity is bought): his first
+        // talk lays out one elixir per affinity point, a normal, a rare and an epic one.
+        [Fact]
+        public void RandolphOutsideLaysOutAnElixirPerAffinityPoint()
+        {
+            GameApp.data.affinity.Add(NpcNames.Randolph, 3);
+            GamePrefs.SetInt("OutsideNPC", (int)NpcNames.Randolph);
+            EnterStage(StageNames.Stage_01_01);
+            RandolphOutside randolph = Object.FindObjectOfType<RandolphOutside>();
+            MovePlayerTo(randolph);
+            Talk();
+            CloseTalkBox();
+            Step(90);
+
+            GearData[] elixirs = randolph.LinkedShopGearGroup.Gears.Select(g => JsonDataManager.FindGearDataClone(g.GearName)).ToArray();
+            Assert.All(elixirs, g => Assert.Equal(GearTypes.Elixir, g.Type));
+            Assert.Equal(new[] { GradeNames.Normal, GradeNames.Rare, GradeNames.Epic }, elixirs.Select(g => g.Grade));
+        }
+
+        // In the hub, Indi Jones shows his mystery dice once met; rolling it adds a buff gear and a debuff gear.
+        [Fact]
+        public void IndiJonesDiceAddsABuffAndADebuffGear()
+        {
+            EnterStage(StageNames.HankRoom);
+            IndiJones indi = Object.FindObjectOfType<IndiJones>();
+            Assert.False(indi.Dice.ActiveSelf);
+            MovePlayerTo(indi);
+            Talk();
+            CloseTalkBox();
+            Step(70);
+            Assert.True(indi.Dice.ActiveSelf);
+
+            MovePlayerTo(indi.Dice);
+            Interact();
+            Assert.True(indi.Dice.IsOperated);
+            GearTypes[] types = GameApp.data.gear.Keys.Select(k => JsonDataManager.FindGearDataClone(k).Type).ToArray();
+            Assert.Equal(new[] { GearTypes.DiceBuff, GearTypes.DiceDebuff }, types.OrderBy(t => t));
+        }
+    }
+}
