@@ -102,6 +102,20 @@ namespace ObmeRix.Tests
             Assert.Equal(50, Gems);
         }
 
+        // In Stage_01_01, once Sophia's affinity is bought, the phone booth's second operation (the talk key) opens the
+        // manhole, which leads down to Sophia's laboratory.
+        [Fact]
+        public void ThePhoneBoothsManholeLeadsToSophiasLaboratory()
+        {
+            GameApp.data.affinity.Add(NpcNames.Sophia, 1);
+            EnterStage(StageNames.Stage_01_01);
+            MovePlayerTo(Object.FindObjectOfType<PhoneBooth>());
+            Talk();
+
+            for (int i = 0; i < 120 && Object.FindObjectOfType<Sophia>() == null; i++) Step(1);
+            Assert.Equal(StageNames.SophiaLaboratory, Object.FindObjectOfType<StageSystem>().StageName);
+        }
+
         // Randolph outside (the chapter stage's outside-NPC manager brings him once his affinity is bought): his first
         // talk lays out one elixir per affinity point, a normal, a rare and an epic one.
         [Fact]
