@@ -28,6 +28,70 @@ namespace ObmeRix.Tests
             Press(KeyCode.Return);
         }
 
+        // The way on of the stage the player is in (its elevator or the armory's sortie port), operated with the
+        // interaction key; returns the next stage once its player can play.
+        StageNames GoOn()
+        {
+            StageSystem stage = Object.FindObjectOfType<StageSystem>();
+            MapObject way = (MapObject)Object.FindObjectOfType<Elevator>() ?? Object.FindObjectOfType<ArmoryPort>();
+            MovePlayerTo(way);
+            Interact();
+            for (int i = 0; i < 600 && (stage != null || Player == null || GameOption.IsLockCharacterInput); i++) Step(1);
+            return Object.FindObjectOfType<StageSystem>().StageName;
+        }
+
+        // A new game starts in Tutorial_Prison; each stage's way on leads along the stage data through the prologue to
+        // the hub, the bar, the armory and from its sortie port into chapter 1.
+        [Fact]
+        public void ANewGameGoesThroughTheHubIntoChapterOne()
+        {
+            LoadGameMain();
+            for (int i = 0; i < 600 && (Player == null || GameOption.IsLockCharacterInput); i++) Step(1);
+            Assert.Equal(StageNames.Tutorial_Prison, Object.FindObjectOfType<StageSystem>().StageName);
+
+            Assert.Equal(StageNames.Tutorial_PrisonWeapon, GoOn());
+            Assert.Equal(StageNames.Tutorial_Esperanza, GoOn());
+            Assert.Equal(StageNames.HankRoom, GoOn());
+            Assert.Equal(StageNames.JazzBar, GoOn());
+            Assert.Equal(StageNames.Armory, GoOn());
+            Assert.Equal(StageNames.Stage_01_01, GoOn());
+            Assert.True(GameApp.data.tutorial.CheckCompleted(TutorialNames.EnterChapter1));
+        }
+
+        // After chapter 1's boss, taking a core at a reward showcase brings the aircraft down: Armstrong's talk (set up as
+        // the player passed it in the boss's arena) flies the player to the Aircraft (the boss stage leads there), where his talk unlocks the teleporter to the route's last
+        // stage, Ending.
+        [Fact]
+        public void AfterTheBossTheAircraftFliesOnToTheEnding()
+        {
+            EnterStage(StageNames.Stage_01_Boss);
+            BossCharacter boss = Object.FindObjectOfType<BossCharacter>();
+            for (int i = 0; i < 600 && !boss.MyVital.TryDamage(); i++) Step(1);
+            boss.MyVital.Suicide(Player);
+            Step(300);
+            // Where the boss fell the aircraft waits, unseen; then back to a reward showcase.
+            MovePlayerTo(Object.FindObjectOfType<AircraftInStage>());
+            MovePlayerTo(Object.FindObjectOfType<CoreShowcase>());
+            Interact();
+            Step(15);
+            Press(KeyCode.Return);
+            for (int i = 0; i < 600 && UITalkBoxManager.Instance.Talkbox == null; i++) Step(1);
+            Assert.Equal("Armstrong", UITalkBoxManager.Instance.Talkbox.Portrait.NameText.GetContent());
+            CloseTalkBox();
+            for (int i = 0; i < 600 && Object.FindObjectOfType<ArmstrongInAircraft>() == null; i++) Step(1);
+            Assert.Equal(StageNames.Aircraft, GameApp.data.stage.CurrentStageName);
+            for (int i = 0; i < 600 && (Player == null || GameOption.IsLockCharacterInput); i++) Step(1);
+
+            MovePlayerTo(Object.FindObjectOfType<ArmstrongInAircraft>());
+            Talk();
+            CloseTalkBox();
+            Step(70);
+            MovePlayerTo(Object.FindObjectOfType<StageTeleport>());
+            Interact();
+            for (int i = 0; i < 600 && Object.FindObjectOfType<StageSystem>().StageName != StageNames.Ending; i++) Step(1);
+            Assert.Equal(StageNames.Ending, Object.FindObjectOfType<StageSystem>().StageName);
+        }
+
         // The player, with the prologue's tutorials done, waits in the prison launcher's line of fire until he dies; his
         // Dead state despawns him, and the game loads GameMain again at the hub, the stage the run's removal names.
         [Fact]
