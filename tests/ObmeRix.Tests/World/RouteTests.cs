@@ -77,6 +77,8 @@ namespace ObmeRix.Tests
             Press(KeyCode.Return);
             for (int i = 0; i < 600 && UITalkBoxManager.Instance.Talkbox == null; i++) Step(1);
             Assert.Equal("Armstrong", UITalkBoxManager.Instance.Talkbox.Portrait.NameText.GetContent());
+            // (The aircraft moves on when its talk closes after its spawn clip.)
+            Step(60);
             CloseTalkBox();
             for (int i = 0; i < 600 && Object.FindObjectOfType<ArmstrongInAircraft>() == null; i++) Step(1);
             Assert.Equal(StageNames.Aircraft, GameApp.data.stage.CurrentStageName);
@@ -86,7 +88,10 @@ namespace ObmeRix.Tests
             Talk();
             CloseTalkBox();
             Step(70);
+            // The aircraft's port opens at the first press, its teleporter goes at the second.
             MovePlayerTo(Object.FindObjectOfType<StageTeleport>());
+            Interact();
+            Step(120);
             Interact();
             for (int i = 0; i < 600 && Object.FindObjectOfType<StageSystem>().StageName != StageNames.Ending; i++) Step(1);
             Assert.Equal(StageNames.Ending, Object.FindObjectOfType<StageSystem>().StageName);
