@@ -202,17 +202,12 @@ namespace ObmeRix.Tests
             Step(120);
             Assert.Equal(30, Player.MyVital.CurrentHealth);
         }
-        // J35: with Sophia's affinity the phone booth's second operation (talk key) opens the manhole; calling from
-        // it (interaction) brings Honk's limousine, unlocked when its arrival clip ends, which takes the player to
-        // Honk's car stage.
+        // J35: calling from the phone booth (interaction) brings Honk's limousine, unlocked when its arrival clip
+        // ends, which takes the player to Honk's car stage (the manhole, its second operation: RouteTests).
         [Fact]
-        public void PhoneBoothCallsTheLimousineOrOpensTheManhole()
+        public void PhoneBoothCallsTheLimousine()
         {
-            GameApp.data.affinity.Add(NpcNames.Sophia, 1);
             PhoneBooth booth = Enter<PhoneBooth>("Prefabs/MapObjects/PhoneBooth");
-            Talk();
-            Assert.True(booth.ManholeCover.IsOperated);
-
             Interact();
             Assert.True(booth.SecondOperation.IsLocked);
             HonkLimousine limousine = booth.Limousine;

@@ -175,7 +175,7 @@ namespace ObmeRix.Tests
             Assert.Equal(new[] { GlobalEventType.COMMAND_MOVE_BONUS_STAGE, GlobalEventType.STAGE_STARTED }, events.Skip(2));
             StageNames doorStage = GameApp.data.stage.CurrentStageName;
             Assert.Contains(doorStage, AssetManager.GetStageAsset(StageNames.Stage_01_02).Data.DoorStageNames);
-            Assert.Equal(StageNames.Stage_01_03, GameApp.data.stage.NextStageName);
+            Assert.Equal(StageNames.Stage_01_Boss, GameApp.data.stage.NextStageName);
 
             WaitForPlayer();
             Assert.Equal(doorStage, Object.FindObjectOfType<StageSystem>().StageName);
