@@ -10,7 +10,7 @@ namespace ObmeRix
     public class ChaseSystem : XBehaviour
     {
         public Character Owner;
-        public float ChaseDistance = 1.5f;      // 이 거리 안으로 들어오면 추격 완료
+        public float ChaseDistance = 1f;        // 이 거리 안으로 들어오면 추격 완료
         public float ChaseMaxTime = 3f;         // 추격을 포기하는 시간 (0: 제한 없음)
 
         private float _chaseTime;
