@@ -68,7 +68,7 @@ namespace ObmeRix
                 result = false;
             }
 
-            if (!_owner.TargetCharacter.collisionController.IsGrounded)
+            if (result && !_owner.TargetCharacter.collisionController.IsGrounded)
             {
                 result = false;
             }
