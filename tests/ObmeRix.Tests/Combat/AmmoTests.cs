@@ -18,13 +18,13 @@ namespace ObmeRix.Tests
             Object.FindObjectOfType<PlayerCharacterSpawner>().ChangePlayerCharacterWithWeapon();
             Step(5);
             Assert.Equal("Kill_Gun(Clone)", Player.name);
-            PlayClip(Player.characterAnimator, null);
+            StepWhile(120, () => IsPlaying(Player, "Equip"));
             MonsterCharacter monster = SpawnMonster(CharacterNames.RedHairRat, 3f);
             monster.MyVital.health.SetMaxAndCurrentValue(100);
             Player.statSystem.Add(StatNames.CriticalTotalChance, new StatModifier(0f, StatModType.Mult));
             List<int> shots = Listen<int>(GlobalEventType.PLAYER_CHARACTER_ATTACK_ANIMATION_START);
 
-            // GunFire (5) and GunPowerFire (8), the combo staying on its last order.
+            // GunFire (5) and GunPowerFire (8), then the combo starts over.
             for (int shot = 0; shot < 3; shot++)
             {
                 Assert.False(Player.ammoSystem.CheckReloading(CharacterAttackTypes.Attack));
@@ -32,7 +32,7 @@ namespace ObmeRix.Tests
                 Step(20);
             }
             Assert.Equal(3, shots.Count);
-            Assert.Equal(100 - 5 - 8 - 8, monster.MyVital.CurrentHealth);
+            Assert.Equal(100 - 5 - 8 - 5, monster.MyVital.CurrentHealth);
             Assert.True(Player.ammoSystem.CheckReloading(CharacterAttackTypes.Attack));
 
             PressAttack();

@@ -53,7 +53,8 @@ namespace ObmeRix.Tests
             Assert.Equal(30 - damage, monster.MyVital.CurrentHealth);
         }
 
-        // A4: a templar (UseDefence) blocks a weapon hit coming from the side it faces and takes one from behind.
+        // A4: a templar (UseDefence) blocks a weapon hit coming from the side it faces (when it is not attacking: after
+        // its attack it cools down facing the player) and takes one from behind.
         [Fact]
         public void ShieldBlocksAHitFromTheFrontButNotFromBehind()
         {
@@ -61,6 +62,8 @@ namespace ObmeRix.Tests
             Player.statSystem.Add(StatNames.CriticalTotalChance, new StatModifier(0f, StatModType.Mult));
 
             templar.ForceSetFlip(false);
+            MonsterAttack(templar);
+            StepWhile(60, () => IsPlaying(templar, "Attack"));
             PlayerAttack();
             Assert.Equal(30, templar.MyVital.CurrentHealth);
 

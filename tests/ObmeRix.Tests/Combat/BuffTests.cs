@@ -7,8 +7,9 @@ namespace ObmeRix.Tests
     public class BuffTests : CombatTest
     {
         // C1-C4, D1-D2: a monster with the stage's EchoOfCold risk trait freezes the player it hits (its passive's
-        // target buff): the Frozen buff halves the move speed and blocks the attack key; another hit stacks the
-        // freeze (next level, timer restarted); it thaws 2 s after the last hit and everything comes back.
+        // target buff): the Frozen buff halves the move speed and blocks the attack key; its next hit that hurts (the
+        // player is invulnerable for a second after a hit) stacks the freeze (next level, timer restarted); with the
+        // monster gone, it thaws 2 s after the last hit and everything comes back.
         [Fact]
         public void FreezeFromAHitStacksOnTheNextHitAndThawsWhenItExpires()
         {
@@ -16,6 +17,7 @@ namespace ObmeRix.Tests
             MonsterCharacter monster = SpawnMonster(CharacterNames.RedHairRat, -1f);
             List<int> added = Listen<int>(GlobalEventType.PLAYER_CHARACTER_BUFF_ADDED);
             List<int> removed = Listen<int>(GlobalEventType.PLAYER_CHARACTER_BUFF_REMOVED);
+            List<XDamage> hits = Listen<XDamage>(GlobalEventType.PLAYER_CHARACTER_DAMAGED);
             BuffSystem buffs = Player.buffSystem;
             Assert.Equal(7f, Player.physicsController.MoveSpeed);
 
@@ -30,11 +32,9 @@ namespace ObmeRix.Tests
             Step(1);
             Assert.False(Player.characterAnimator.Animator.GetCurrentAnimatorStateInfo(0).IsName("Attack"));
 
-            // The player is invulnerable for a second after a hit.
-            Step(65);
-
             BuffEntity frozen = buffs.FindEntity(BuffNames.Frozen);
-            MonsterAttack(monster);
+            StepWhile(300, () => hits.Count < 2);
+            monster.MyVital.Suicide(Player);
             Assert.Equal(90, Player.MyVital.CurrentHealth);
             Assert.Same(frozen, buffs.FindEntity(BuffNames.Frozen));
             Assert.Equal(2, frozen.Level);

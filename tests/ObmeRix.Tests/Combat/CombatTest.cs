@@ -1,13 +1,11 @@
 using System;
 using System.Collections.Generic;
-using System.Reflection;
 using UnityEngine;
 
 namespace ObmeRix.Tests
 {
     // A fight in the first stage: GameMain loaded as a new game does (the player Kill_Blade spawned by the
-    // stage), monsters spawned next to the player by a stage spawner, and the parts Unity plays that the
-    // engine stand-in does not: the animator controller's states and clips.
+    // stage), monsters spawned next to the player by a stage spawner, acting by their patterns.
     public abstract class CombatTest : GameTest, IDisposable
     {
         private readonly List<Action> _unregister = new List<Action>();
@@ -43,9 +41,9 @@ namespace ObmeRix.Tests
             spawner.Monsters = new[] { name };
             spawner.BlockSpawnVFX = true;
             spawner.StartSpawn();
-            Step(3);
+            StepWhile(10, () => spawner.SpawnedCharacter == null || !IsPlaying(spawner.SpawnedCharacter, "Spawn"));
             MonsterCharacter monster = (MonsterCharacter)spawner.SpawnedCharacter;
-            PlayClip(monster.characterAnimator, "Spawn");
+            StepWhile(60, () => IsPlaying(monster, "Spawn"));
             return monster;
         }
 
@@ -63,54 +61,43 @@ namespace ObmeRix.Tests
             Input.SetKey(KeyCode.X, false);
         }
 
-        // The player's attack: the key, then the attack clip of the state the code played, whose event
-        // hits at the attack order the clip belongs to.
+        // The player's attack: the key (again while the player can't attack: a hit on him stops him a moment), then the
+        // attack clip plays out (its event hits at its order).
         protected static void PlayerAttack()
         {
-            int order = Player.attackSystem.WeaponAttackOrder.current;
-            PressAttack();
-            PlayClip(Player.characterAnimator, null, ("CallAttackAnimationEvent", order));
+            for (int i = 0; i < 30 && !IsPlaying(Player, "Attack"); i++)
+            {
+                PressAttack();
+                Step(1);
+            }
+            StepWhile(60, () => IsPlaying(Player, "Attack"));
         }
 
-        // A monster's attack as its behaviour tree orders it (the graphs are not in the repo), then its clip.
+        // The monster's next attack, as its pattern orders it: its Attack clip plays up to its hit, halfway through.
         protected static void MonsterAttack(MonsterCharacter monster)
         {
-            monster.commandSystem.CurrentCommand.attackDown = true;
-            monster.commandSystem.ExecuteCommand();
-            PlayClip(monster.characterAnimator, null, ("CallAttackAnimationEvent", 0));
+            StepWhile(60, () => IsPlaying(monster, "Attack") && ClipTime(monster) >= 0.5f);
+            StepWhile(300, () => !IsPlaying(monster, "Attack"));
+            StepWhile(60, () => IsPlaying(monster, "Attack") && ClipTime(monster) < 0.5f);
         }
 
-        // Stands in for the animator controller and its clip: the state is entered (the one the code
-        // played, or `state` when a trigger leads there), the clip's events are called by name on the
-        // animator's GameObject as Unity calls them, and the state is left when the clip ends.
-        protected static void PlayClip(CharacterAnimator characterAnimator, string state, params (string Name, object Arg)[] events)
+        // Steps frames while the condition holds, at most that many.
+        protected static void StepWhile(int frames, Func<bool> condition)
         {
-            Animator animator = characterAnimator.Animator;
-            if (state != null)
+            for (int i = 0; i < frames && condition(); i++)
             {
-                animator.Play(state);
+                Step(1);
             }
-            Step(1);
-            AnimatorStateInfo info = animator.GetCurrentAnimatorStateInfo(0);
-            characterAnimator.OnAnimatorStateEnter(animator, info, 0);
-            foreach ((string Name, object Arg) animationEvent in events)
-            {
-                SendAnimationEvent(characterAnimator.gameObject, animationEvent.Name, animationEvent.Arg);
-            }
-            Step(3);
-            characterAnimator.OnAnimatorStateExit(animator, info, 0);
         }
 
-        private static void SendAnimationEvent(GameObject target, string name, object arg)
+        protected static bool IsPlaying(Character character, string state)
         {
-            foreach (MonoBehaviour behaviour in target.GetComponents<MonoBehaviour>())
-            {
-                MethodInfo method = behaviour.GetType().GetMethod(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
-                if (method != null)
-                {
-                    method.Invoke(behaviour, method.GetParameters().Length == 0 ? null : new[] { arg });
-                }
-            }
+            return character.characterAnimator.Animator.GetCurrentAnimatorStateInfo(0).IsName(state);
+        }
+
+        private static float ClipTime(Character character)
+        {
+            return character.characterAnimator.Animator.GetCurrentAnimatorStateInfo(0).normalizedTime;
         }
 
         // Everything sent with the event until the test ends. T is the type the game sends it with: GlobalEvent keeps

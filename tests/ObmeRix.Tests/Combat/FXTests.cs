@@ -19,7 +19,7 @@ namespace ObmeRix.Tests
             Assert.Same(Player.characterRenderer.transform.Find("FX/Damage"), effect.transform.parent);
             Step(4);
             Assert.True(effect.gameObject.activeSelf);
-            Step(12);
+            Step(15);
             Assert.False(effect.gameObject.activeSelf);
         }
     }

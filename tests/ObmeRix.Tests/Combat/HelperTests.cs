@@ -6,39 +6,35 @@ namespace ObmeRix.Tests
 {
     public class HelperTests : CombatTest
     {
-        // A monster's blink as its behaviour tree orders it: the blink command, then the Blink clip (the state its
-        // trigger leads to), whose event blinks.
-        private static void Blink(MonsterCharacter monster)
+        // The monster's next blink, as its pattern orders it (a Blink step before it chases): put dx from the player when
+        // its Blink clip starts, where it stands (from the player) when the clip ends.
+        private static float Blink(MonsterCharacter monster, float dx)
         {
-            monster.commandSystem.CurrentCommand.blink = true;
-            monster.commandSystem.ExecuteCommand();
-            monster.commandSystem.CurrentCommand.blink = false;
-            PlayClip(monster.characterAnimator, "Blink", ("CallBlinkAnimationEvent", null));
+            StepWhile(300, () => !IsPlaying(monster, "Blink"));
+            monster.position = Player.position + new Vector3(dx, 0f, 0f);
+            StepWhile(60, () => IsPlaying(monster, "Blink"));
+            return monster.position.x - Player.position.x;
         }
 
-        // G2: without the Blink stat a monster does not blink; with it and a grounded target it appears next to
-        // the target, and its 5 s cooldown refuses the next blink until it is over.
+        // G2: without the Blink stat a monster (an elite: its pattern blinks before it chases) does not blink; with it
+        // and a grounded target it appears next to the target, and its 5 s cooldown refuses the next blinks until it is over.
         [Fact]
         public void MonsterBlinksToItsTargetThenCoolsDown()
         {
-            MonsterCharacter monster = SpawnMonster(CharacterNames.RedHairRat, 6f);
+            MonsterCharacter monster = SpawnMonster(CharacterNames.RedHairRatElite, 6f);
             monster.SetTargetVital(Player.MyVital);
-            Blink(monster);
-            Assert.Equal(Player.position.x + 6f, monster.position.x, 1);
+            Assert.Equal(6f, Blink(monster, 6f), 1);
 
             monster.statSystem.Add(StatNames.Blink, new StatModifier(1f, StatModType.Add));
-            Blink(monster);
-            Assert.InRange(monster.position.x - Player.position.x, -1f, 1f);
+            Assert.InRange(Blink(monster, 6f), -1f, 1f);
+            float blinked = Time.time;
 
-            monster.position = Player.position + new Vector3(6f, 0f, 0f);
-            Step(30);
-            Blink(monster);
-            Assert.Equal(Player.position.x + 6f, monster.position.x, 1);
-            Step(300);
-            Blink(monster);
-            Assert.InRange(monster.position.x - Player.position.x, -1f, 1f);
+            Assert.Equal(6f, Blink(monster, 6f), 1);
+            for (int i = 0; i < 10 && Blink(monster, 6f) > 1f; i++)
+            {
+            }
+            Assert.InRange(Time.time - blinked, 5f, 8f);
         }
-    
 
         // G5: when its spawn clip ends, a monster with a countdown (AcidTank, 3) shows it over itself and counts it
         // down a second at a time; when the monster dies, the countdown goes.

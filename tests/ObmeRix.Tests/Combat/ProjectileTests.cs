@@ -13,18 +13,20 @@ namespace ObmeRix.Tests
         {
             MonsterCharacter monster = SpawnMonster(CharacterNames.RedHairRat, 4f);
             Player.statSystem.Add(StatNames.CriticalTotalChance, new StatModifier(0f, StatModType.Mult));
+            Player.MyVital.RecoveryMana(50);
 
             Input.SetKey(KeyCode.A, true);
             Step(1);
             Input.SetKey(KeyCode.A, false);
-            PlayClip(Player.characterAnimator, null, ("CallSubWeaponAnimationEvent", null));
+            // The sub weapon clip's event fires it.
+            StepWhile(30, () => Object.FindObjectOfType<Projectile>() == null);
             Projectile projectile = Object.FindObjectOfType<Projectile>();
             float x = projectile.position.x;
-            Step(10);
-
-            Assert.True(projectile.position.x > x + 1f);
             Assert.Equal(30, monster.MyVital.CurrentHealth);
-            Step(20);
+            Step(5);
+
+            Assert.True(projectile.position.x > x + 0.5f);
+            StepWhile(60, () => projectile.gameObject.activeSelf);
             Assert.Equal(15, monster.MyVital.CurrentHealth);
             Assert.False(projectile.gameObject.activeSelf);
         }

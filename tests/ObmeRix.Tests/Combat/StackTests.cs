@@ -5,7 +5,7 @@ namespace ObmeRix.Tests
 {
     public class StackTests : CombatTest
     {
-        // F1: each freeze of an EchoOfCold monster's hit adds to the player's Frozen stack (its first one counts
+        // F1: each freeze of an EchoOfCold monster's hit that hurts adds to the player's Frozen stack (its first one counts
         // twice: the stack entity starts at 1, then the buff adds one); at BuffStackCount (5) the stack puts the
         // full freeze Frozen100 on the player, and at its max the count is reset.
         [Fact]
@@ -14,14 +14,14 @@ namespace ObmeRix.Tests
             AddStageRiskTrait(RiskTraitNames.EchoOfCold);
             MonsterCharacter monster = SpawnMonster(CharacterNames.RedHairRat, -1f);
             List<StackNames> stacked = Listen<StackNames>(GlobalEventType.PLAYER_CHARACTER_STACK_LEVELUP);
+            List<XDamage> hits = Listen<XDamage>(GlobalEventType.PLAYER_CHARACTER_DAMAGED);
 
             List<int> counts = new List<int>();
             for (int hit = 0; hit < 4; hit++)
             {
-                MonsterAttack(monster);
+                StepWhile(300, () => hits.Count == hit);
                 counts.Add(Player.stackSystem.Find(StackNames.Frozen).Count);
                 Assert.Equal(hit == 3, Player.buffSystem.ContainsKey(BuffNames.Frozen100));
-                Step(65);
             }
 
             Assert.Equal(new[] { 2, 3, 4, 0 }, counts);

@@ -23,9 +23,9 @@ namespace ObmeRix.Tests
             PlayerAttack();
             PlayerAttack();
             PlayerAttack();
+            Assert.True(monster.IsDied);
             Step(120);
 
-            Assert.True(monster.IsDied);
             Assert.Equal(gems + 6, GameApp.data.currency.Get(CurrencyNames.Gem));
         }
     }

@@ -1,12 +1,11 @@
 using System;
 using System.Collections.Generic;
-using System.Reflection;
 using UnityEngine;
 
 namespace ObmeRix.Tests
 {
     // The first stage started as a new game starts it, with the player driven by the keyboard (the default key
-    // bindings) and the animator's clips and state machine played by hand, as Unity's would.
+    // bindings), the monsters by their patterns, and the animator controllers playing their clips.
     public abstract class Combat2Test : GameTest, IDisposable
     {
         protected PlayerCharacter Player;
@@ -72,34 +71,30 @@ namespace ObmeRix.Tests
             spawner.Monsters = new[] { name };
             spawner.BlockSpawnVFX = true;
             spawner.StartSpawn();
-            Step(3);
+            StepWhile(10, () => spawner.SpawnedCharacter == null || !IsPlaying(spawner.SpawnedCharacter, "Spawn"));
             MonsterCharacter monster = (MonsterCharacter)spawner.SpawnedCharacter;
-            monster.characterAnimator.Animator.Play("Spawn");
-            PlayClip(monster.characterAnimator);
+            StepWhile(60, () => IsPlaying(monster, "Spawn"));
             return monster;
         }
 
-        // A monster's behaviour tree (its graphs are not in the repo) orders it to face its target and attack; the
-        // animator controller goes to the Attack state on the trigger, whose clip hits.
+        // The monster's next attack, as its pattern orders it (face the target, attack it in the attack's area): its
+        // Attack clip plays up to its hit, halfway through.
         protected static void MonsterAttack(MonsterCharacter monster)
         {
-            monster.commandSystem.CurrentCommand.face = true;
-            monster.commandSystem.CurrentCommand.attackDown = true;
-            monster.commandSystem.ExecuteCommand();
-            if (monster.characterAnimator.Animator.GetBool("Attack"))
-            {
-                monster.characterAnimator.Animator.ResetTrigger("Attack");
-                monster.characterAnimator.Animator.Play("Attack");
-                PlayClip(monster.characterAnimator, ("CallAnimationEvent", AnimationEventTypes.Attack));
-            }
+            StepWhile(60, () => IsPlaying(monster, "Attack") && ClipTime(monster) >= 0.5f);
+            StepWhile(300, () => !IsPlaying(monster, "Attack"));
+            StepWhile(60, () => IsPlaying(monster, "Attack") && ClipTime(monster) < 0.5f);
         }
 
-        // The player's attack key, then the clip of the attack it played, which hits at its order.
+        // The player's attack key (again while he can't attack: a hit stops him a moment), then the attack clip plays
+        // out: it hits at its order.
         protected void PlayerAttack()
         {
-            int order = Player.attackSystem.WeaponAttackOrder.current;
-            Press(KeyCode.X);
-            PlayClip(Player.characterAnimator, ("CallAttackAnimationEvent", order));
+            for (int i = 0; i < 30 && !IsPlaying(Player, "Attack"); i++)
+            {
+                Press(KeyCode.X);
+            }
+            StepWhile(60, () => IsPlaying(Player, "Attack"));
         }
 
         protected static void Press(KeyCode key)
@@ -118,40 +113,24 @@ namespace ObmeRix.Tests
             Step(1);
         }
 
-        // An animation event of a clip: Unity calls the method by name on every script of the animator's object.
-        protected static void AnimationEvent(Component animator, string method, params object[] args)
+        // Steps frames while the condition holds, at most that many.
+        protected static void StepWhile(int frames, Func<bool> condition)
         {
-            foreach (MonoBehaviour script in animator.GetComponents<MonoBehaviour>())
+            for (int i = 0; i < frames && condition(); i++)
             {
-                MethodInfo m = script.GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
-                if (m != null)
-                {
-                    m.Invoke(script, args);
-                }
+                Step(1);
             }
         }
 
-        // A clip of the state the code played: the state is entered, the clip's events are called, and it is left.
-        protected static void PlayClip(CharacterAnimator animator, params (string Name, object Arg)[] events)
+        // The state the character's animator controller plays.
+        protected static bool IsPlaying(Character character, string state)
         {
-            Step(1);
-            StateEnter(animator);
-            foreach ((string Name, object Arg) e in events)
-            {
-                AnimationEvent(animator, e.Name, e.Arg == null ? new object[0] : new[] { e.Arg });
-            }
-            StateExit(animator);
+            return character.characterAnimator.Animator.GetCurrentAnimatorStateInfo(0).IsName(state);
         }
 
-        // The animator controller's state machine behaviour: tells the animator the state it is entering or leaving.
-        protected static void StateEnter(CharacterAnimator animator)
+        protected static float ClipTime(Character character)
         {
-            animator.OnAnimatorStateEnter(animator.Animator, animator.Animator.GetCurrentAnimatorStateInfo(0), 0);
-        }
-
-        protected static void StateExit(CharacterAnimator animator)
-        {
-            animator.OnAnimatorStateExit(animator.Animator, animator.Animator.GetCurrentAnimatorStateInfo(0), 0);
+            return character.characterAnimator.Animator.GetCurrentAnimatorStateInfo(0).normalizedTime;
         }
     }
 }

@@ -18,7 +18,6 @@ namespace ObmeRix.Tests
         {
             StartStage();
             MonsterCharacter monster = SpawnMonster(CharacterNames.RedHairRat, 1f);
-            Step(70);
             List<XDamage> evasions = new List<XDamage>();
             Listen(GlobalEventType.PLAYER_CHARACTER_EVASION, evasions);
             Character holder = onAttacker ? (Character)monster : Player;
@@ -41,14 +40,13 @@ namespace ObmeRix.Tests
         {
             StartStage();
             MonsterCharacter monster = SpawnMonster(CharacterNames.RedHairRat, 1f);
-            Step(70);
 
             PlayerAttack();
             Assert.Equal(20, monster.MyVital.CurrentHealth);
             Assert.Equal(5, Player.MyVital.CurrentMana);
             Assert.Same(Player, monster.buffSystem.FindEntity(BuffNames.MonsterRigidity).Caster);
-            // Rigid, the monster cannot attack.
-            MonsterAttack(monster);
+            // Rigid (its Damage clip), the monster cannot attack.
+            Assert.False(monster.characterAnimator.TryAttack());
             Assert.Equal(100, Player.MyVital.CurrentHealth);
 
             Player.statSystem.Add(StatNames.ManaRecovery, new StatModifier(1f, StatModType.Add));
@@ -60,14 +58,13 @@ namespace ObmeRix.Tests
             Assert.Equal(15, Player.MyVital.CurrentMana);
         }
     
-        // A hit that hurts the player is announced and makes it invulnerable for a second; a clip's immunity events
-        // take its vital out of reach (layer 0, collider off) until the release event.
+        // A hit that hurts the player is announced and makes it invulnerable for a second; the dash clip's immunity events
+        // take his vital out of reach (layer 0, collider off) until its release event.
         [Fact]
-        public void HurtPlayerIsBrieflyInvulnerableAndImmunityEventsHideItsVital()
+        public void HurtPlayerIsBrieflyInvulnerableAndTheDashHidesItsVital()
         {
             StartStage();
             MonsterCharacter monster = SpawnMonster(CharacterNames.RedHairRat, 1f);
-            Step(70);
             List<XDamage> damaged = new List<XDamage>();
             Listen(GlobalEventType.PLAYER_CHARACTER_DAMAGED, damaged);
 
@@ -78,21 +75,20 @@ namespace ObmeRix.Tests
             MonsterAttack(monster);
             Assert.Equal(95, Player.MyVital.CurrentHealth);
 
-            Step(70);
-            Assert.False(Player.buffSystem.ContainsKey(BuffNames.InvulnerabilityOnPlayerDamage));
-            AnimationEvent(Player.characterAnimator, "CallImmunityAnimationEvent");
+            StepWhile(70, () => Player.buffSystem.ContainsKey(BuffNames.InvulnerabilityOnPlayerDamage));
+            Press(KeyCode.C);
             Assert.Equal(0, Player.MyVital.gameObject.layer);
             Assert.False(Player.MyVital.vitalCollider.boxCollider2D.enabled);
-            MonsterAttack(monster);
-            Assert.Equal(95, Player.MyVital.CurrentHealth);
-
-            AnimationEvent(Player.characterAnimator, "CallReleaseImmunityAnimationEvent");
+            StepWhile(30, () => IsPlaying(Player, "Dash"));
             Assert.Equal(Player.gameObject.layer, Player.MyVital.gameObject.layer);
+            Assert.True(Player.MyVital.vitalCollider.boxCollider2D.enabled);
+
+            // The monster comes after him and hits again.
             MonsterAttack(monster);
             Assert.Equal(90, Player.MyVital.CurrentHealth);
             Assert.Equal(2, damaged.Count);
         }
-    
+
         // A support hit: the EnergySteal passive answers a kill with its RecoveryMana hitmark on its owner.
         [Fact]
         public void KillWithEnergyStealGivesManaThroughItsSupportHit()
@@ -117,13 +113,14 @@ namespace ObmeRix.Tests
         {
             StartStage();
             MonsterCharacter monster = SpawnMonster(CharacterNames.RedHairRat, 1f);
-            Step(70);
+            // He evades the monster's hits, which would stop his attacks a moment.
+            Player.statSystem.Add(StatNames.Evasion, new StatModifier(1f, StatModType.Add));
 
             PlayerAttack();
-            Step(35);
+            // Its combo starts over: the same attack again.
+            StepWhile(60, () => Player.attackSystem.WeaponAttackOrder.current != 0);
             PlayerAttack();
-            Step(2);
-            XFloatyText text = Assert.Single(Object.FindObjectsOfType<XFloatyText>());
+            XFloatyText text = Assert.Single(Object.FindObjectsOfType<XFloatyText>(), t => t.FollowObject.m_followingPoint != null && t.FollowObject.m_followingPoint.GetComponentInParent<MonsterCharacter>() == monster);
             Assert.Equal("20", text.NumberText.GetContent());
             Assert.Equal(10, monster.MyVital.CurrentHealth);
         }

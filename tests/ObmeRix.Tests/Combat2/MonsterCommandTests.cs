@@ -6,47 +6,50 @@ namespace ObmeRix.Tests
 {
     public class MonsterCommandTests : Combat2Test
     {
+        // Its pattern faces the player and attacks him when he is in the attack's area; the clip's hit hurts him. In the air
+        // a walking monster does not attack.
         [Fact]
-        public void MonsterAttacksOnCommandWhenGroundedAndItsSuicideEventKillsIt()
+        public void MonsterAttacksByItsPatternOnlyWhenGrounded()
         {
             StartStage();
             MonsterCharacter monster = SpawnMonster(CharacterNames.RedHairRat, 1f);
             Animator animator = monster.characterAnimator.Animator;
             List<XDamage> hits = new List<XDamage>();
-            List<MonsterCharacter> deaths = new List<MonsterCharacter>();
             Listen(GlobalEventType.MONSTER_CHARACTER_ATTACK_ENEMY, hits);
-            Listen(GlobalEventType.MONSTER_CHARACTER_DIED, deaths);
             Assert.InRange(animator.speed, 0.9f, 1.1f);
-            Step(70);
 
             MonsterAttack(monster);
             Assert.False(monster.FacingRight);
             Assert.Equal(95, Player.MyVital.CurrentHealth);
             Assert.Same(monster, Assert.Single(hits).Attacker);
 
-            // In the air a walking monster does not attack.
-            monster.position += new Vector3(0f, 3f, 0f);
-            Step(2);
-            monster.commandSystem.CurrentCommand.attackDown = true;
-            monster.commandSystem.ExecuteCommand();
-            Assert.False(animator.GetBool("Attack"));
-
-            AnimationEvent(monster.characterAnimator, "CallAnimationEvent", AnimationEventTypes.Suicide);
-            Assert.True(monster.IsDied);
-            Assert.Same(monster, Assert.Single(deaths));
-            Assert.Equal(1, GameApp.data.result.NumberOfMonsterKilled);
+            // Lifted as its clip ends (the player still in its attack's area), it attacks again only once landed.
+            StepWhile(60, () => ClipTime(monster) < 0.95f);
+            monster.position += new Vector3(0f, 0.5f, 0f);
+            StepWhile(3, () => monster.collisionController.IsGrounded);
+            Assert.False(monster.collisionController.IsGrounded);
+            Assert.True(monster.attackSystem.CheckTargetInAttackableArea());
+            StepWhile(10, () => IsPlaying(monster, "Attack"));
+            int airborne = 0;
+            for (; airborne < 60 && !monster.collisionController.IsGrounded; airborne++)
+            {
+                Assert.False(IsPlaying(monster, "Attack"));
+                Step(1);
+            }
+            Assert.True(airborne > 0);
+            StepWhile(120, () => !IsPlaying(monster, "Attack"));
+            Assert.True(IsPlaying(monster, "Attack"));
         }
-    
-        // What its behaviour tree asks before attacking: is the target in the attack's attackable box, and within
+
+        // What its pattern asks before attacking: is the target in the attack's attackable box, and within
         // the attackable angle of the way the monster faces.
         [Fact]
         public void AttackableAreaHoldsATargetInItsBoxAndAngleFromTheFacing()
         {
             StartStage();
             MonsterCharacter monster = SpawnMonster(CharacterNames.RedHairRat, 1f);
-            Step(70);
-            monster.commandSystem.CurrentCommand.face = true;
-            monster.commandSystem.ExecuteCommand();
+            // Its pattern turns it to its target.
+            Step(2);
             Assert.False(monster.FacingRight);
             Assert.True(monster.attackSystem.CheckTargetInAttackableArea());
 

@@ -47,33 +47,34 @@ namespace ObmeRix.Tests
         public void AttackKeyRunsTheComboReservesAPressDuringAnAttackAndTheOrderResetsAfterACooldown()
         {
             StartStage();
-            CharacterAnimator animator = Player.characterAnimator;
             Order order = Player.attackSystem.WeaponAttackOrder;
             List<int> starts = new List<int>(), hits = new List<int>();
             Listen(GlobalEventType.PLAYER_CHARACTER_ATTACK_ANIMATION_START, starts);
             Listen(GlobalEventType.PLAYER_CHARACTER_ATTACK_ANIMATION_EVENT, hits);
 
             Press(KeyCode.X);
-            Step(1);
-            StateEnter(animator);
-            AnimationEvent(animator, "CallAttackAnimationEvent", 0);
+            StepWhile(30, () => hits.Count == 0);
             Assert.Equal(1, order.current);
             // A press during the attack is kept and played as soon as the attack ends.
             Press(KeyCode.X);
             Assert.Single(starts);
-            StateExit(animator);
-            Step(1);
+            StepWhile(30, () => starts.Count == 1);
             Assert.Equal(new[] { 0, 1 }, starts);
 
-            PlayClip(animator, ("CallAttackAnimationEvent", 1));
+            StepWhile(30, () => hits.Count == 1);
             Press(KeyCode.X);
-            PlayClip(animator, ("CallAttackAnimationEvent", 2));
+            StepWhile(30, () => hits.Count == 2);
             Assert.Equal(new[] { 0, 1, 2 }, starts);
             Assert.Equal(new[] { 0, 1, 2 }, hits);
-            Assert.Equal(order.max, order.current);
             Assert.Equal(2, order.max);
+            // The last attack's hit brings the combo back to its first order.
+            Assert.Equal(0, order.current);
+            StepWhile(30, () => IsPlaying(Player, "Attack"));
 
-            // Half a second after the last attack the combo starts over.
+            // Half a second after an attack the combo starts over.
+            Press(KeyCode.X);
+            StepWhile(30, () => IsPlaying(Player, "Attack"));
+            Assert.Equal(1, order.current);
             Step(40);
             Assert.Equal(0, order.current);
 
@@ -82,7 +83,7 @@ namespace ObmeRix.Tests
             Press(KeyCode.Z);
             Step(10);
             Press(KeyCode.X);
-            PlayClip(animator, ("CallAirAttackAnimationEvent", 0));
+            StepWhile(30, () => IsPlaying(Player, "AirAttack"));
             Press(KeyCode.X);
             Assert.Single(Events.FindAll(e => e == GlobalEventType.PLAYER_CHARACTER_AIR_ATTACK_ANIMATION_START));
         }
@@ -113,7 +114,8 @@ namespace ObmeRix.Tests
             Assert.False(Player.buffSystem.ContainsKey(BuffNames.PlayerCharge));
 
             // Held past the full charge (1.5 s): the clip's hit is a full-rate charge attack.
-            PlayClip(animator, ("CallChargeAttackAnimationEvent", null));
+            StepWhile(5, () => !IsPlaying(Player, "ChargeAttack"));
+            StepWhile(60, () => IsPlaying(Player, "ChargeAttack"));
             Assert.Equal(new[] { GlobalEventType.PLAYER_CHARACTER_CHARGE_ATTACK_ANIMATION_START }, Events);
             Assert.Equal(1f, chargeAttack.ChargeRate);
         }
@@ -134,11 +136,11 @@ namespace ObmeRix.Tests
 
             Player.MyVital.RecoveryMana(80);
             Press(KeyCode.S);
-            PlayClip(animator, ("CallSkillAnimationEvent", 0));
+            StepWhile(60, () => IsPlaying(Player, "Skill"));
             Assert.Equal(new[] { GlobalEventType.PLAYER_CHARACTER_SKILL_ANIMATION_START, GlobalEventType.PLAYER_CHARACTER_SKILL_ANIMATION_EVENT, GlobalEventType.PLAYER_CHARACTER_SKILL_ANIMATION_END }, Events);
             Assert.Equal(50, Player.MyVital.CurrentMana);
 
-            // Its 5 s cooldown runs from the end of the animation.
+            // Its 5 s cooldown runs from the clip's hit.
             Step(240);
             Press(KeyCode.S);
             Assert.Equal(3, Events.Count);
@@ -146,7 +148,8 @@ namespace ObmeRix.Tests
             Press(KeyCode.S);
             Assert.Equal(GlobalEventType.PLAYER_CHARACTER_SKILL_ANIMATION_START, Events[3]);
             // The mana is spent when the clip's hit comes.
-            PlayClip(animator, ("CallSkillAnimationEvent", 0));
+            Assert.Equal(50, Player.MyVital.CurrentMana);
+            StepWhile(60, () => IsPlaying(Player, "Skill"));
             Assert.Equal(20, Player.MyVital.CurrentMana);
         }
     
@@ -154,7 +157,6 @@ namespace ObmeRix.Tests
         public void SubWeaponKeyFiresForItsManaUntilItsCooldown()
         {
             StartStage();
-            CharacterAnimator animator = Player.characterAnimator;
             AttackEntity subWeapon = Player.attackSystem.GetAttackEntity(CharacterAttackTypes.SubWeapon);
             Listen(GlobalEventType.PLAYER_CHARACTER_SUBWEAPON_ANIMATION_START);
             Player.MyVital.RecoveryMana(50);
@@ -162,7 +164,7 @@ namespace ObmeRix.Tests
             Press(KeyCode.A);
             Assert.Equal(30, Player.MyVital.CurrentMana);
             Assert.Single(Events);
-            PlayClip(animator, ("CallSubWeaponAnimationEvent", null));
+            StepWhile(60, () => IsPlaying(Player, "SubWeapon"));
             Assert.True(subWeapon.IsCooldown);
 
             Press(KeyCode.A);
@@ -178,19 +180,15 @@ namespace ObmeRix.Tests
         public void DashKeyThrustsThePlayerForwardWithItsTrailAndResetsTheCombo()
         {
             StartStage();
-            CharacterAnimator animator = Player.characterAnimator;
             Listen(GlobalEventType.PLAYER_CHARACTER_DASH_ANIMATION_START, GlobalEventType.PLAYER_CHARACTER_DASH_ANIMATION_END);
             Player.attackSystem.WeaponAttackOrder.Set(1);
             float x = Player.position.x;
 
-            Press(KeyCode.C);
-            Assert.Equal(0, Player.attackSystem.WeaponAttackOrder.current);
-            Step(1);
-            StateEnter(animator);
             // The dash FV's trail shows while it lasts.
             GameObject trail = Player.trailController.Trails[0].Trail.gameObject;
             Assert.False(trail.activeSelf);
-            AnimationEvent(animator, "CallDashAnimationEvent");
+            Press(KeyCode.C);
+            Assert.Equal(0, Player.attackSystem.WeaponAttackOrder.current);
             Assert.True(Player.CheckAppliedAnyForceVelocity());
             Assert.True(trail.activeSelf);
             Step(20);
@@ -198,8 +196,7 @@ namespace ObmeRix.Tests
             // FV_KillDash: 20 units a second for 0.2 s, facing right.
             Assert.InRange(Player.position.x - x, 3.5f, 4.5f);
             Assert.False(Player.CheckAppliedAnyForceVelocity());
-            AnimationEvent(animator, "CallDashRollbackAnimationEvent");
-            StateExit(animator);
+            StepWhile(30, () => IsPlaying(Player, "Dash"));
             Assert.Equal(new[] { GlobalEventType.PLAYER_CHARACTER_DASH_ANIMATION_START, GlobalEventType.PLAYER_CHARACTER_DASH_ANIMATION_END }, Events);
         }
     
@@ -215,7 +212,7 @@ namespace ObmeRix.Tests
             {
                 Player.statSystem.Add(stat, new StatModifier(value, StatModType.Add));
                 Press(KeyCode.A);
-                PlayClip(Player.characterAnimator, ("CallSubWeaponAnimationEvent", null));
+                StepWhile(60, () => IsPlaying(Player, "SubWeapon"));
                 Assert.Equal(manaLeft, Player.MyVital.CurrentMana);
                 Step(190);
             }
@@ -255,9 +252,10 @@ namespace ObmeRix.Tests
             Player.MyVital.RecoveryMana(100);
 
             Press(KeyCode.S);
-            PlayClip(Player.characterAnimator, ("CallSkillAnimationEvent", 0));
+            StepWhile(60, () => IsPlaying(Player, "Skill"));
             Assert.Equal(1.5f, Player.attackSystem.GetAttackEntity(CharacterAttackTypes.Skill).CooldownTime, 3);
-            Step(80);
+            // It runs from the clip's hit (0.2 s in).
+            Step(55);
             Press(KeyCode.S);
             Assert.Single(Events);
             Step(12);

@@ -14,18 +14,19 @@ namespace ObmeRix.Tests
         }
 
         // Spawned characters are registered with their vitals; area and world searches find them by type (an elite
-        // counts as a monster), by collider and SID; an invulnerable or despawned one is no longer found.
+        // counts as a monster), by collider and SID; an invulnerable or despawned one is no longer found. (The monsters
+        // stand out of sight of the player, where they stay.)
         [Fact]
         public void SpawnedCharactersAreFoundByAreaTypeColliderAndSidUntilDespawned()
         {
             StartStage();
-            MonsterCharacter near = SpawnMonster(CharacterNames.RedHairRat, 1.5f);
-            MonsterCharacter elite = SpawnMonster(CharacterNames.RedHairRatElite, 3f);
-            MonsterCharacter far = SpawnMonster(CharacterNames.RedHairRat, 8f);
+            MonsterCharacter near = SpawnMonster(CharacterNames.RedHairRat, 9.5f);
+            MonsterCharacter elite = SpawnMonster(CharacterNames.RedHairRatElite, 11f);
+            MonsterCharacter far = SpawnMonster(CharacterNames.RedHairRat, 13.5f);
             Step(30);
             CharacterManager characters = CharacterManager.Instance;
             VitalManager vitals = VitalManager.Instance;
-            Vector3 at = Player.position;
+            Vector3 at = Player.position + new Vector3(8f, 0f, 0f);
 
             Assert.Equal(4, characters.CharacterCount);
             Assert.Equal(3, vitals.GetMonsterVitalCount());
@@ -45,11 +46,9 @@ namespace ObmeRix.Tests
             near.buffSystem.Insert(BuffNames.Invulnerability);
             Found(new Component[] { elite }, characters.FindInArea(at, new Vector2(8f, 3f), CharacterTypes.Monster));
 
-            // Killed and gone: the Dead state despawns it out of both registries.
+            // Killed and gone: its Suicide clip ends in Dead, which despawns it out of both registries.
             far.MyVital.Suicide();
-            far.characterAnimator.Animator.Play("Dead");
-            PlayClip(far.characterAnimator);
-            Step(2);
+            StepWhile(120, () => far.gameObject.activeSelf);
             vitals.Refresh();
             Assert.Equal(3, characters.CharacterCount);
             Assert.Null(characters.Find(far.SID));

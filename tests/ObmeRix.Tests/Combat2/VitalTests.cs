@@ -23,10 +23,7 @@ namespace ObmeRix.Tests
             Assert.Equal(0, Player.MyVital.gameObject.layer);
 
             // The suicide clip ends in the Dead state, which despawns the character.
-            Player.characterAnimator.Animator.Play("Dead");
-            Step(1);
-            StateEnter(Player.characterAnimator);
-            Step(2);
+            StepWhile(600, () => CharacterManager.playerCharacter != null);
             Assert.Null(CharacterManager.playerCharacter);
             Assert.False(Player.gameObject.activeSelf);
             Assert.Equal(GlobalEventType.PLAYER_CHARACTER_DESPAWNED, Events[1]);
@@ -42,7 +39,6 @@ namespace ObmeRix.Tests
         {
             StartStage();
             MonsterCharacter monster = SpawnMonster(CharacterNames.RedHairRat, 1f);
-            Step(70);
             List<XDamage> damaged = new List<XDamage>(), breaked = new List<XDamage>();
             Listen(GlobalEventType.PLAYER_CHARACTER_BARRIER_DAMAGED, damaged);
             Listen(GlobalEventType.PLAYER_CHARACTER_BARRIER_BREAKED, breaked);
@@ -61,7 +57,8 @@ namespace ObmeRix.Tests
             Assert.Equal(100, Player.MyVital.CurrentHealth);
             Assert.Single(damaged);
 
-            // 3 s after the hit the barrier recharges an eighth of its max (1) every 0.25 s.
+            // With the monster gone, 3 s after the hit the barrier recharges an eighth of its max (1) every 0.25 s.
+            monster.MyVital.Suicide(Player);
             Step(175);
             Assert.Equal(3, barrier.Current);
             Step(8);
@@ -69,8 +66,9 @@ namespace ObmeRix.Tests
             Step(60);
             Assert.Equal(8, barrier.Current);
 
-            MonsterAttack(monster);
-            MonsterAttack(monster);
+            // Another monster's hits break it; the rest of the breaking hit falls on the health.
+            monster = SpawnMonster(CharacterNames.RedHairRat, 1f);
+            StepWhile(300, () => breaked.Count == 0);
             Assert.Single(breaked);
             Assert.Equal(0, barrier.Current);
             Assert.False(barrier.IsActiveBarrier);
@@ -130,7 +128,6 @@ namespace ObmeRix.Tests
         {
             StartStage();
             MonsterCharacter monster = SpawnMonster(CharacterNames.RedHairRat, 1f);
-            Step(70);
             MonsterAttack(monster);
             PlayerAttack();
             Assert.Equal(95, Player.MyVital.CurrentHealth);

@@ -7,14 +7,6 @@ namespace ObmeRix.Tests
     // The animator's state tracking that gates the player's actions, and the renderer's colours (jobs-combat2 H).
     public class AnimationTests : Combat2bTest
     {
-        private static void Press(KeyCode key)
-        {
-            Input.SetKey(key, true);
-            Step(1);
-            Input.SetKey(key, false);
-            Step(1);
-        }
-
         // J46, J47: a monster's hit plays the player's Damage state: while it plays the player may walk but not jump or attack, and
         // the damage blend flashes on its renderer for the colour's duration; once the state is left the player jumps again.
         [Fact]
@@ -41,7 +33,7 @@ namespace ObmeRix.Tests
             Assert.False(player.characterAnimator.CheckPlayingAnimation(PlayingAnimationStates.Attack));
             Assert.Equal(Color.clear, material.GetColor("_BlendColor"));
 
-            ExitState(player.characterAnimator, EnterState(player.characterAnimator, "Damage"));
+            StepWhile(30, () => player.characterAnimator.CheckPlayingAnimation(PlayingAnimationStates.Damage));
             Press(KeyCode.Z);
             Step(5);
             Assert.True(player.position.y > groundY + 0.1f);

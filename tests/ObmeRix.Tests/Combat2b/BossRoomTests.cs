@@ -35,18 +35,15 @@ namespace ObmeRix.Tests
         [Fact]
         public void BossBarShowsTheBossHealthFromItsBattleReadyToItsDeath()
         {
-            GlobalEvent<int>.Send(GlobalEventType.COMMAND_MOVE_CUSTOM_STAGE, (int)StageNames.Stage_01_Boss);
-            Step(300);
-            BossCharacter boss = Object.FindObjectOfType<BossCharacter>();
+            BossCharacter boss = EnterBossStage();
             ObmeRix.UI.UIBossHealthBar bar = Object.FindObjectOfType<ObmeRix.UI.UIBossHealthBar>();
             CanvasGroup group = bar.GetComponentInChildren<CanvasGroup>();
+            StepWhile(600, () => !IsPlaying(boss, "BattleReady"));
+            Step(30);
             Assert.Equal(0f, group.alpha);
             boss.MyVital.health.SetCurrentValue(boss.MyVital.MaxHealth / 2);
 
-            Animator animator = boss.characterAnimator.Animator;
-            animator.Play("BattleReady");
-            Step(1);
-            boss.characterAnimator.OnAnimatorStateExit(animator, animator.GetCurrentAnimatorStateInfo(0), 0);
+            StepWhile(120, () => IsPlaying(boss, "BattleReady"));
             Step(60);
             Assert.Equal(1f, group.alpha);
             Assert.Equal(0.5f, bar.ProgressBar.FillAmount, 2);
@@ -56,6 +53,62 @@ namespace ObmeRix.Tests
             boss.MyVital.Suicide(Player);
             Step(600);
             Assert.Equal(0f, group.alpha);
+        }
+
+        // J50: flash: a Flash step in the boss's pattern (given here with the flash's points and timing, as the level
+        // designer sets them) plays the Flash clip, whose event moves the boss after the flash's delay to a point of its
+        // group (shuffled: the point's scale gives the facing); leaving the state starts the cooldown.
+        [Fact]
+        public void FlashClipMovesTheBossToAPointOfItsGroupAfterTheDelayThenCoolsDown()
+        {
+            BossCharacter boss = EnterBossStage();
+            PositionGroup points = new GameObject("FlashPoints").AddComponent<PositionGroup>();
+            Transform point = new GameObject("Point").transform;
+            point.SetParent(points.transform);
+            point.position = new Vector3(-6f, 0f, 0f);
+            point.localScale = new Vector3(-1f, 1f, 1f);
+            points.Points = new[] { point };
+            points.UseShuffle = true;
+            MonsterFlashSystem flash = boss.monsterFlashSystem;
+            flash.PositionGroups = new[] { points };
+            flash.FlashInfos = new[] { new XFlashByPattern { DelayTime = 0.2f, CooldownTime = 3f } };
+            flash.FlashOrder = new Order();
+            boss.characterAnimator.UseFlashAnimation = true;
+            boss.patternSystem.Steps = new[] { PatternStepNames.Flash, PatternStepNames.ChaseGround, PatternStepNames.Face, PatternStepNames.AttackWithCheckArea };
+            Assert.True(flash.TryFlash());
+
+            StepWhile(900, () => !IsPlaying(boss, "Flash"));
+            float x = boss.position.x;
+            Step(6);
+            Assert.Equal(x, boss.position.x, 1);
+            Step(14);
+            Assert.Equal(-6f, boss.position.x, 2);
+            Assert.False(boss.FacingRight);
+
+            StepWhile(60, () => IsPlaying(boss, "Flash"));
+            Assert.False(flash.TryFlash());
+            Step(185);
+            Assert.True(flash.TryFlash());
+        }
+
+        private static BossCharacter EnterBossStage()
+        {
+            GlobalEvent<int>.Send(GlobalEventType.COMMAND_MOVE_CUSTOM_STAGE, (int)StageNames.Stage_01_Boss);
+            StepWhile(20, () => Object.FindObjectOfType<BossCharacter>() == null);
+            return Object.FindObjectOfType<BossCharacter>();
+        }
+
+        private static void StepWhile(int frames, System.Func<bool> condition)
+        {
+            for (int i = 0; i < frames && condition(); i++)
+            {
+                Step(1);
+            }
+        }
+
+        private static bool IsPlaying(Character character, string state)
+        {
+            return character.characterAnimator.Animator.GetCurrentAnimatorStateInfo(0).IsName(state);
         }
     }
 }

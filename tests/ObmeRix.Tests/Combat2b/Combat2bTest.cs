@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Reflection;
 using ObmeRix;
 using ObmeRix.Data;
 using UnityEngine;
@@ -8,7 +7,7 @@ using UnityEngine;
 namespace ObmeRix.Tests
 {
     // The first stage started as a new game starts it, monsters put there by a stage spawner as a wave would, and
-    // what the engine stand-in leaves to Unity's animator controller (entering and leaving a state) done by hand.
+    // the animator controllers playing their clips.
     public abstract class Combat2bTest : GameTest, IDisposable
     {
         private readonly List<Action> _unregister = new List<Action>();
@@ -57,85 +56,63 @@ namespace ObmeRix.Tests
             return spawner;
         }
 
-        // The group starts it; the monster is returned once spawned and its spawn clip played.
+        // The group starts it; the monster is returned once spawned and its spawn clip has played out.
         protected static MonsterCharacter SpawnMonster(CharacterNames name, Vector3 at, CharacterNames[] elites = null)
         {
             CharacterSpawnerInStage spawner = PlaceSpawner(at, new[] { name }, elites);
             spawner.GetComponentInParent<MonsterSpawnerGroup>().Spawn(0f);
-            for (int i = 0; i < 120 && spawner.SpawnedCharacter == null; i++)
-            {
-                Step(1);
-            }
+            StepWhile(120, () => spawner.SpawnedCharacter == null);
             MonsterCharacter monster = (MonsterCharacter)spawner.SpawnedCharacter;
-            // Its spawn clip plays out.
-            ExitState(monster.characterAnimator, EnterState(monster.characterAnimator, "Spawn"));
-            Step(1);
+            StepWhile(10, () => !IsPlaying(monster, "Spawn"));
+            StepWhile(60, () => IsPlaying(monster, "Spawn"));
             return monster;
         }
 
-        // Unity's state machine entering (and leaving) the state, as the StateMachineBehaviour forwards it.
-        protected static AnimatorStateInfo EnterState(CharacterAnimator characterAnimator, string state)
+        // Steps frames while the condition holds, at most that many.
+        protected static void StepWhile(int frames, Func<bool> condition)
         {
-            Animator animator = characterAnimator.Animator;
-            animator.Play(state);
-            Step(1);
-            AnimatorStateInfo info = animator.GetCurrentAnimatorStateInfo(0);
-            characterAnimator.OnAnimatorStateEnter(animator, info, 0);
-            return info;
-        }
-
-        protected static void ExitState(CharacterAnimator characterAnimator, AnimatorStateInfo info)
-        {
-            characterAnimator.OnAnimatorStateExit(characterAnimator.Animator, info, 0);
-        }
-
-        // A clip's animation event: Unity calls the method of that name on the animator's GameObject.
-        protected static void CallAnimationEvent(CharacterAnimator characterAnimator, string name, object arg = null)
-        {
-            foreach (MonoBehaviour behaviour in characterAnimator.GetComponents<MonoBehaviour>())
+            for (int i = 0; i < frames && condition(); i++)
             {
-                MethodInfo method = behaviour.GetType().GetMethod(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
-                if (method != null)
-                {
-                    method.Invoke(behaviour, method.GetParameters().Length == 0 ? null : new[] { arg });
-                }
+                Step(1);
             }
         }
 
-        // A clip of the state the code played (or `state`): entered, its events called, left.
-        protected static void PlayClip(CharacterAnimator characterAnimator, string state, params (string Name, object Arg)[] events)
+        protected static bool IsPlaying(Character character, string state)
         {
-            if (state != null)
-            {
-                characterAnimator.Animator.Play(state);
-            }
+            return character.characterAnimator.Animator.GetCurrentAnimatorStateInfo(0).IsName(state);
+        }
+
+        // A key down for one frame (the game reads it in Update), then up.
+        protected static void Press(KeyCode key)
+        {
+            Input.SetKey(key, true);
             Step(1);
-            AnimatorStateInfo info = characterAnimator.Animator.GetCurrentAnimatorStateInfo(0);
-            characterAnimator.OnAnimatorStateEnter(characterAnimator.Animator, info, 0);
-            foreach ((string Name, object Arg) animationEvent in events)
-            {
-                CallAnimationEvent(characterAnimator, animationEvent.Name, animationEvent.Arg);
-            }
-            ExitState(characterAnimator, info);
+            Input.SetKey(key, false);
             Step(1);
         }
 
-        // A monster's attack as its behaviour tree orders it, then its clip.
+        // The monster's next attack, as its pattern orders it: its Attack clip plays up to its hit, halfway through.
         protected static void MonsterAttack(MonsterCharacter monster)
         {
-            monster.commandSystem.CurrentCommand.attackDown = true;
-            monster.commandSystem.ExecuteCommand();
-            PlayClip(monster.characterAnimator, null, ("CallAttackAnimationEvent", 0));
+            StepWhile(60, () => IsPlaying(monster, "Attack") && ClipTime(monster) >= 0.5f);
+            StepWhile(300, () => !IsPlaying(monster, "Attack"));
+            StepWhile(60, () => IsPlaying(monster, "Attack") && ClipTime(monster) < 0.5f);
         }
 
-        // The player's attack key, then the clip of the attack state the code played, whose event hits at the current order.
+        private static float ClipTime(Character character)
+        {
+            return character.characterAnimator.Animator.GetCurrentAnimatorStateInfo(0).normalizedTime;
+        }
+
+        // The player's attack key (again while the player can't attack: a hit on him stops him a moment); the attack clip
+        // plays out (its event hits at the current order).
         protected static void PlayerAttack()
         {
-            int order = CharacterManager.playerCharacter.attackSystem.WeaponAttackOrder.current;
-            Input.SetKey(KeyCode.X, true);
-            Step(1);
-            Input.SetKey(KeyCode.X, false);
-            PlayClip(CharacterManager.playerCharacter.characterAnimator, null, ("CallAttackAnimationEvent", order));
+            for (int i = 0; i < 30 && !IsPlaying(CharacterManager.playerCharacter, "Attack"); i++)
+            {
+                Press(KeyCode.X);
+            }
+            StepWhile(60, () => IsPlaying(CharacterManager.playerCharacter, "Attack"));
         }
 
         // As the character dialog does: buy the trait (add, level up) and decide it (its slot of the preset).

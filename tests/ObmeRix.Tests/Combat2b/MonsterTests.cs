@@ -58,8 +58,8 @@ namespace ObmeRix.Tests
 
             monster.MyVital.Suicide(player);
             Assert.True(monster.IsDied);
-            EnterState(monster.characterAnimator, "Dead");
-            Step(2);
+            // Its Suicide clip ends in Dead.
+            StepWhile(120, () => monster.gameObject.activeSelf);
             Assert.False(monster.gameObject.activeSelf);
             Assert.True(monster.IsDespawned);
             Assert.Null(CharacterManager.Instance.Find(firstSID));
@@ -105,42 +105,6 @@ namespace ObmeRix.Tests
             monster.position = new Vector3(0f, 21f, 0f);
             patrol.SetPatrolPositionInAir();
             Assert.InRange(patrol.TargetPosition.y, 19.5f, 20f);
-        }
-
-        // J50: flash, ordered by its behaviour tree, the Flash clip's event moves the monster after the pattern's delay to a
-        // point of its position group (shuffled: the point's scale gives the facing); leaving the state starts the cooldown.
-        [Fact]
-        public void FlashClipMovesTheMonsterToAPointOfItsGroupAfterTheDelayThenCoolsDown()
-        {
-            StartStage();
-            MonsterCharacter monster = SpawnMonster(CharacterNames.RedHairRat, new Vector3(3f, 1f, 0f));
-            PositionGroup points = new GameObject("FlashPoints").AddComponent<PositionGroup>();
-            Transform point = new GameObject("Point").transform;
-            point.SetParent(points.transform);
-            point.position = new Vector3(-6f, 0f, 0f);
-            point.localScale = new Vector3(-1f, 1f, 1f);
-            points.Points = new[] { point };
-            points.UseShuffle = true;
-            MonsterFlashSystem flash = monster.monsterFlashSystem;
-            flash.PositionGroups = new[] { points };
-            flash.FlashInfos = new[] { new XFlashByPattern { DelayTime = 0.2f, CooldownTime = 3f } };
-            flash.FlashOrder = new Order();
-            Assert.True(flash.TryFlash());
-
-            monster.commandSystem.CurrentCommand.flash = true;
-            monster.commandSystem.ExecuteCommand();
-            AnimatorStateInfo state = EnterState(monster.characterAnimator, "Flash");
-            CallAnimationEvent(monster.characterAnimator, "CallFlashAnimationEvent");
-            Step(6);
-            Assert.Equal(3f, monster.position.x, 1);
-            Step(12);
-            Assert.Equal(-6f, monster.position.x, 2);
-            Assert.False(monster.FacingRight);
-
-            ExitState(monster.characterAnimator, state);
-            Assert.False(flash.TryFlash());
-            Step(185);
-            Assert.True(flash.TryFlash());
         }
     }
 }

@@ -114,20 +114,23 @@ namespace ObmeRix.Tests
         public void TraitPassiveSwapsTheSkillAndItsAnimationUntilItIsRemoved()
         {
             PlayerCharacter player = StartStage();
-            Assert.Equal(HitmarkNames.BladeSkill, player.attackSystem.GetAttackEntity(CharacterAttackTypes.Skill).HitmarkName);
+            StepWhile(200, () => GameOption.IsLockCharacterInput);
+            player.MyVital.RecoveryMana(100);
+            AttackEntity skill = player.attackSystem.GetAttackEntity(CharacterAttackTypes.Skill);
+            Assert.Equal(HitmarkNames.BladeSkill, skill.HitmarkName);
 
             BuyAndDecideTrait(TraitNames.Jolt);
             Assert.Equal(HitmarkNames.Jolt, player.attackSystem.GetAttackEntity(CharacterAttackTypes.Skill).HitmarkName);
-            player.characterAnimator.AnimationSkill();
-            Step(1);
-            Assert.True(player.characterAnimator.Animator.GetCurrentAnimatorStateInfo(0).IsName("Jolt"));
+            Press(KeyCode.S);
+            Assert.True(IsPlaying(player, "Jolt"));
 
             BuyAndDecideTrait(TraitNames.Ruthless);
             Assert.False(player.passiveSystem.ContainsKey(PassiveNames.Jolt));
             Assert.Equal(HitmarkNames.BladeSkill, player.attackSystem.GetAttackEntity(CharacterAttackTypes.Skill).HitmarkName);
-            player.characterAnimator.AnimationSkill();
-            Step(1);
-            Assert.True(player.characterAnimator.Animator.GetCurrentAnimatorStateInfo(0).IsName("Skill"));
+            // Once the skill has cooled down.
+            StepWhile(600, () => IsPlaying(player, "Jolt") || player.attackSystem.GetAttackEntity(CharacterAttackTypes.Skill).IsCooldown);
+            Press(KeyCode.S);
+            Assert.True(IsPlaying(player, "Skill"));
         }
 
         // J32: a passive that drops objects: as many as its level gives, where it stands, after its delay.

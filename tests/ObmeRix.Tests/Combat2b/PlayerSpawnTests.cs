@@ -24,9 +24,8 @@ namespace ObmeRix.Tests
             player.MyVital.health.SetCurrentValue(3);
             MonsterAttack(monster);
             Assert.True(player.IsDied);
-            EnterState(player.characterAnimator, "Dead");
-            // The death slows time down (x0.2): the spawner brings the player back 0.1 s of game time later.
-            Step(60);
+            // The Die clip ends in Dead, which despawns him; the spawner brings him back 0.1 s of game time later.
+            StepWhile(600, () => spawned() == 0);
 
             Assert.Equal(0, GameApp.data.resurrection.Current);
             Assert.Equal(1, spawned());
@@ -38,13 +37,13 @@ namespace ObmeRix.Tests
             Assert.Equal(player.MyVital.health.Max, player.MyVital.health.Current);
 
             // The spawn clip's end makes its vital hittable again.
-            PlayClip(player.characterAnimator, "Spawn");
+            StepWhile(120, () => player.characterAnimator.CheckPlayingAnimation(PlayingAnimationStates.Spawn));
             player.MyVital.health.SetCurrentValue(3);
-            Step(90);
-            MonsterAttack(monster);
+            // Once his resurrection's invulnerability is over, the monster's next hit kills him.
+            StepWhile(600, () => !player.IsDied);
             Assert.True(player.IsDied);
-            EnterState(player.characterAnimator, "Dead");
-            Step(12);
+            StepWhile(600, () => despawned() == 0);
+            Step(2);
             Assert.Equal(1, spawned());
             Assert.Equal(1, despawned());
             Assert.Null(CharacterManager.playerCharacter);

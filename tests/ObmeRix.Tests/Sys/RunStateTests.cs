@@ -11,16 +11,13 @@ namespace ObmeRix.Tests
     // The run's state in the save: wiped when the player dies, kept by a resurrection, resumed from the save.
     public class RunStateTests : Combat2Test
     {
-        // The player is killed where he stands; his Dead state despawns him (as VitalTests pins).
+        // The player is killed where he stands; his Suicide clip ends in Dead, which despawns him (as VitalTests pins).
         private void KillAndDespawnPlayer()
         {
             Player.MyVital.Suicide();
             Step(2);
             Assert.True(Player.IsDied);
-            Player.characterAnimator.Animator.Play("Dead");
-            Step(1);
-            StateEnter(Player.characterAnimator);
-            Step(2);
+            StepWhile(600, () => Player.gameObject.activeSelf);
         }
 
         // J4: a death without resurrection wipes the run (run currencies, cores, in-run PlayerPrefs), keeps the
