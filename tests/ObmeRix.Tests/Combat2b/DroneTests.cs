@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using ObmeRix;
 using UnityEngine;
 using Xunit;
@@ -33,6 +34,28 @@ namespace ObmeRix.Tests
             Step(2);
             Assert.Null(player.droneSystem.MyDrone);
             Assert.False(drone.gameObject.activeSelf);
+        }
+
+        // The sub machine gun drone finds the monster near the player (its detect circle) and its pattern attacks it: the
+        // Attack clip's event hits it (2) again and again.
+        [Fact]
+        public void GunDroneShootsTheMonsterNearThePlayer()
+        {
+            GameApp.data.drone.Add(CharacterNames.SubMachineGunDrone);
+            GameApp.data.drone.Select(CharacterNames.SubMachineGunDrone);
+            PlayerCharacter player = StartStage();
+            Step(150);
+            DroneCharacter drone = player.droneSystem.MyDrone;
+            List<XDamage> hits = Listen<XDamage>(GlobalEventType.MONSTER_CHARACTER_DAMAGED);
+
+            MonsterCharacter monster = SpawnMonster(CharacterNames.RedHairRat, player.position + new Vector3(2f, 1f, 0f));
+            monster.MyVital.health.SetMaxAndCurrentValue(100);
+            StepWhile(120, () => hits.Count < 3);
+
+            Assert.Same(monster.MyVital, drone.TargetVital);
+            Assert.Equal(3, hits.Count);
+            Assert.All(hits, hit => Assert.Same(drone, hit.Attacker));
+            Assert.Equal(94, monster.MyVital.CurrentHealth);
         }
     }
 }
