@@ -22,10 +22,8 @@ namespace ObmeRix.Tests
             Assert.False(Player.MyVital.vitalCollider.boxCollider2D.enabled);
             Assert.Equal(0, Player.MyVital.gameObject.layer);
 
-            // The suicide clip ends in the Dead state, which despawns the character.
-            StepWhile(600, () => CharacterManager.playerCharacter != null);
-            Assert.Null(CharacterManager.playerCharacter);
-            Assert.False(Player.gameObject.activeSelf);
+            // The suicide clip ends in the Dead state, which despawns the character (the game then goes on: RouteTests).
+            StepWhile(600, () => Events.Count < 2);
             Assert.Equal(GlobalEventType.PLAYER_CHARACTER_DESPAWNED, Events[1]);
         }
     

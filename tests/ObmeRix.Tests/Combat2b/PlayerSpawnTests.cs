@@ -43,10 +43,8 @@ namespace ObmeRix.Tests
             StepWhile(600, () => !player.IsDied);
             Assert.True(player.IsDied);
             StepWhile(600, () => despawned() == 0);
-            Step(2);
             Assert.Equal(1, spawned());
             Assert.Equal(1, despawned());
-            Assert.Null(CharacterManager.playerCharacter);
         }
 
         // J44: the armory's weapon change: the player is despawned and the <Character>_<Weapon> prefab spawned where it stood,
