@@ -67,6 +67,34 @@ namespace ObmeRix.Tests
             EngineLoop.Step(frames);
         }
 
+        // Steps frames while the condition holds, at most that many.
+        protected static void StepWhile(int frames, Func<bool> condition)
+        {
+            for (int i = 0; i < frames && condition(); i++)
+            {
+                Step(1);
+            }
+        }
+
+        // The state the character's animator controller plays, and how far its clip is (normalized).
+        protected static bool IsPlaying(Character character, string state)
+        {
+            return character.characterAnimator.Animator.GetCurrentAnimatorStateInfo(0).IsName(state);
+        }
+
+        protected static float ClipTime(Character character)
+        {
+            return character.characterAnimator.Animator.GetCurrentAnimatorStateInfo(0).normalizedTime;
+        }
+
+        // The monster's next attack, as its pattern orders it: its Attack clip plays up to its hit, halfway through.
+        protected static void MonsterAttack(MonsterCharacter monster)
+        {
+            StepWhile(60, () => IsPlaying(monster, "Attack") && ClipTime(monster) >= 0.5f);
+            StepWhile(300, () => !IsPlaying(monster, "Attack"));
+            StepWhile(60, () => IsPlaying(monster, "Attack") && ClipTime(monster) < 0.5f);
+        }
+
         // Loads the GameMain scene, as a new game does: the current stage is put in the scene and started.
         protected static void LoadGameMain()
         {

@@ -73,33 +73,6 @@ namespace ObmeRix.Tests
             StepWhile(60, () => IsPlaying(Player, "Attack"));
         }
 
-        // The monster's next attack, as its pattern orders it: its Attack clip plays up to its hit, halfway through.
-        protected static void MonsterAttack(MonsterCharacter monster)
-        {
-            StepWhile(60, () => IsPlaying(monster, "Attack") && ClipTime(monster) >= 0.5f);
-            StepWhile(300, () => !IsPlaying(monster, "Attack"));
-            StepWhile(60, () => IsPlaying(monster, "Attack") && ClipTime(monster) < 0.5f);
-        }
-
-        // Steps frames while the condition holds, at most that many.
-        protected static void StepWhile(int frames, Func<bool> condition)
-        {
-            for (int i = 0; i < frames && condition(); i++)
-            {
-                Step(1);
-            }
-        }
-
-        protected static bool IsPlaying(Character character, string state)
-        {
-            return character.characterAnimator.Animator.GetCurrentAnimatorStateInfo(0).IsName(state);
-        }
-
-        private static float ClipTime(Character character)
-        {
-            return character.characterAnimator.Animator.GetCurrentAnimatorStateInfo(0).normalizedTime;
-        }
-
         // Everything sent with the event until the test ends. T is the type the game sends it with: GlobalEvent keeps
         // one list of callbacks a type, and a list of another arity makes the game's Send throw.
         protected List<T> Listen<T>(GlobalEventType type)

@@ -77,15 +77,6 @@ namespace ObmeRix.Tests
             return monster;
         }
 
-        // The monster's next attack, as its pattern orders it (face the target, attack it in the attack's area): its
-        // Attack clip plays up to its hit, halfway through.
-        protected static void MonsterAttack(MonsterCharacter monster)
-        {
-            StepWhile(60, () => IsPlaying(monster, "Attack") && ClipTime(monster) >= 0.5f);
-            StepWhile(300, () => !IsPlaying(monster, "Attack"));
-            StepWhile(60, () => IsPlaying(monster, "Attack") && ClipTime(monster) < 0.5f);
-        }
-
         // The player's attack key (again while he can't attack: a hit stops him a moment), then the attack clip plays
         // out: it hits at its order.
         protected void PlayerAttack()
@@ -113,24 +104,5 @@ namespace ObmeRix.Tests
             Step(1);
         }
 
-        // Steps frames while the condition holds, at most that many.
-        protected static void StepWhile(int frames, Func<bool> condition)
-        {
-            for (int i = 0; i < frames && condition(); i++)
-            {
-                Step(1);
-            }
-        }
-
-        // The state the character's animator controller plays.
-        protected static bool IsPlaying(Character character, string state)
-        {
-            return character.characterAnimator.Animator.GetCurrentAnimatorStateInfo(0).IsName(state);
-        }
-
-        protected static float ClipTime(Character character)
-        {
-            return character.characterAnimator.Animator.GetCurrentAnimatorStateInfo(0).normalizedTime;
-        }
     }
 }

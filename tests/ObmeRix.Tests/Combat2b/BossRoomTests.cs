@@ -97,18 +97,5 @@ namespace ObmeRix.Tests
             StepWhile(20, () => Object.FindObjectOfType<BossCharacter>() == null);
             return Object.FindObjectOfType<BossCharacter>();
         }
-
-        private static void StepWhile(int frames, System.Func<bool> condition)
-        {
-            for (int i = 0; i < frames && condition(); i++)
-            {
-                Step(1);
-            }
-        }
-
-        private static bool IsPlaying(Character character, string state)
-        {
-            return character.characterAnimator.Animator.GetCurrentAnimatorStateInfo(0).IsName(state);
-        }
     }
 }

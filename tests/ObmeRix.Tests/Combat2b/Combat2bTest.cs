@@ -68,20 +68,6 @@ namespace ObmeRix.Tests
             return monster;
         }
 
-        // Steps frames while the condition holds, at most that many.
-        protected static void StepWhile(int frames, Func<bool> condition)
-        {
-            for (int i = 0; i < frames && condition(); i++)
-            {
-                Step(1);
-            }
-        }
-
-        protected static bool IsPlaying(Character character, string state)
-        {
-            return character.characterAnimator.Animator.GetCurrentAnimatorStateInfo(0).IsName(state);
-        }
-
         // A key down for one frame (the game reads it in Update), then up.
         protected static void Press(KeyCode key)
         {
@@ -89,19 +75,6 @@ namespace ObmeRix.Tests
             Step(1);
             Input.SetKey(key, false);
             Step(1);
-        }
-
-        // The monster's next attack, as its pattern orders it: its Attack clip plays up to its hit, halfway through.
-        protected static void MonsterAttack(MonsterCharacter monster)
-        {
-            StepWhile(60, () => IsPlaying(monster, "Attack") && ClipTime(monster) >= 0.5f);
-            StepWhile(300, () => !IsPlaying(monster, "Attack"));
-            StepWhile(60, () => IsPlaying(monster, "Attack") && ClipTime(monster) < 0.5f);
-        }
-
-        private static float ClipTime(Character character)
-        {
-            return character.characterAnimator.Animator.GetCurrentAnimatorStateInfo(0).normalizedTime;
         }
 
         // The player's attack key (again while the player can't attack: a hit on him stops him a moment); the attack clip
