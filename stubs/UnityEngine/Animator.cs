@@ -244,22 +244,10 @@ namespace UnityEngine
             for (int i = 0; i < m_Layers.Count; i++)
             {
                 LayerState state = m_Layers[i];
-                if (!HasStates)
-                {
-                    if (state.PendingName != null && (state.PendingName != state.Name || !float.IsNegativeInfinity(state.PendingNormalizedTime)))
-                    {
-                        state.Name = state.PendingName;
-                        state.Time = float.IsNegativeInfinity(state.PendingNormalizedTime) ? 0f : state.PendingNormalizedTime;
-                    }
-                    else if (state.PendingName == null) state.Time += deltaTime * m_Speed;
-                    state.PendingName = null;
-                    state.PendingNormalizedTime = float.NegativeInfinity;
-                    continue;
-                }
                 if (!state.Entered)
                 {
                     state.Entered = true;
-                    ChangeState(state, i, state.Name, 0f, false);
+                    if (HasStates) ChangeState(state, i, state.Name, 0f, false);
                 }
                 if (state.PendingName != null)
                 {
@@ -273,10 +261,10 @@ namespace UnityEngine
                     }
                     continue;
                 }
-                if (state.State == null) continue;
                 float from = state.Time;
-                float multiplier = string.IsNullOrEmpty(state.State.speedParameter) ? 1f : GetFloat(state.State.speedParameter);
+                float multiplier = state.State == null || string.IsNullOrEmpty(state.State.speedParameter) ? 1f : GetFloat(state.State.speedParameter);
                 state.Time += deltaTime * m_Speed * multiplier;
+                if (state.State == null) continue;
                 if (!SendEvents(state, from, state.Time)) continue;
                 AnimatorTransitionDescription transition = FindTransition(state);
                 if (transition == null) continue;
@@ -317,7 +305,7 @@ namespace UnityEngine
             if (m_StateMachineBehaviours == null)
             {
                 m_StateMachineBehaviours = new List<StateMachineBehaviour>();
-                foreach (string typeName in m_Controller.m_Behaviours)
+                foreach (string typeName in m_Controller != null ? m_Controller.m_Behaviours : new List<string>())
                 {
                     Type type = null;
                     foreach (Assembly assembly in AppDomain.CurrentDomain.GetAssemblies())
