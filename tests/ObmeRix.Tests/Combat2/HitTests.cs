@@ -83,8 +83,8 @@ namespace ObmeRix.Tests
             Assert.Equal(Player.gameObject.layer, Player.MyVital.gameObject.layer);
             Assert.True(Player.MyVital.vitalCollider.boxCollider2D.enabled);
 
-            // The monster comes after him and hits again.
-            MonsterAttack(monster);
+            // The monster comes after him and hits again (an attack may miss him while he is still moving away).
+            StepWhile(600, () => damaged.Count < 2);
             Assert.Equal(90, Player.MyVital.CurrentHealth);
             Assert.Equal(2, damaged.Count);
         }
