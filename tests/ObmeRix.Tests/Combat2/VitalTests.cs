@@ -74,7 +74,7 @@ namespace ObmeRix.Tests
         }
     
         // A lethal hit on a monster with the Revive buff is cancelled: the buff goes, it is cleansed, made
-        // invulnerable and plays its revive. With DeathDefiance it is left at 1 HP and UndyingRage makes it immune.
+        // invulnerable and plays its revive. With DeathDefiance it is left at 1 HP and UndyingRage makes it immune for a while.
         [Fact]
         public void ReviveAndDeathDefianceCancelALethalHit()
         {
@@ -100,6 +100,10 @@ namespace ObmeRix.Tests
             PlayerAttack();
             Assert.Equal(1, monster.MyVital.CurrentHealth);
             Assert.False(monster.IsDied);
+            // The rage lasts its time; then a hit kills (the defiance is used up).
+            Step(200);
+            PlayerAttack();
+            Assert.True(monster.IsDied);
         }
     
         // GameMain reloads with the stage; a component put in the stage before it starts, as its designer would.

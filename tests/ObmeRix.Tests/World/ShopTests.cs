@@ -219,7 +219,7 @@ namespace ObmeRix.Tests
             Assert.Equal(StageNames.HonkCar, GameApp.data.stage.CurrentStageName);
         }
         // J29: Uncle Max's delivery shows the dish it picked (by the chapter's tier, kept in GamePrefs) when the player
-        // comes; eating it gives the Cooking_Heal buff, keeps the dish's buffs for the run, may raise the risk
+        // comes; eating it heals (the Cooking_Heal buff), keeps the dish's buffs for the run, may raise the risk
         // (here always) and forgets the dish.
         [Fact]
         public void UncleMaxDeliveryFeedsThePlayer()
@@ -228,9 +228,12 @@ namespace ObmeRix.Tests
             Assert.Equal(2, GamePrefs.GetInt("DeliveryCookingTier"));
             int buff = GamePrefs.GetInt("DeliveryCookingBuff_0");
             List<int> buffs = Listen<int>(GlobalEventType.PLAYER_CHARACTER_BUFF_ADDED);
+            Player.MyVital.health.SetCurrentValue(40);
 
             Interact();
             Assert.Contains((int)BuffNames.Cooking_Heal, buffs);
+            Step(5);
+            Assert.True(Player.MyVital.CurrentHealth > 40);
             Assert.True(GameApp.data.cooking.Buffs.ContainsKey(buff));
             Assert.Equal(1, GameApp.data.stage.RiskLevel);
             Assert.False(GamePrefs.HasKey("DeliveryCookingTier"));
