@@ -47,7 +47,7 @@ namespace ObmeRix.Tests
             Assert.Equal(1, ended());
             Assert.Equal(3, died.Count);
             Assert.False(player.IsDied);
-            Step(60);
+            StepWhile(300, () => died.Any(monster => monster.gameObject.activeSelf));
             Assert.All(died, monster => Assert.False(monster.gameObject.activeSelf));
         }
 

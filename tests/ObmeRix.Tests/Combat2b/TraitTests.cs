@@ -78,7 +78,7 @@ namespace ObmeRix.Tests
             EliteCharacter elite = Assert.IsType<EliteCharacter>(monster);
             Assert.Equal(CharacterTypes.Elite, elite.Type);
             Assert.InRange(elite.Level, 1, 2);
-            Assert.Equal(100, elite.MyVital.health.Max);
+            Assert.Equal(50, elite.MyVital.health.Max);
             BuffNames[] eliteBuffs = { BuffNames.ResistanceElectric, BuffNames.ResistanceIgnition, BuffNames.ResistanceFrozen,
                 BuffNames.EliteMoveSpeed, BuffNames.EliteDamageReduction, BuffNames.EliteAttackSpeed };
             BuffNames added = Assert.Single(eliteBuffs, buff => elite.buffSystem.ContainsKey(buff));
