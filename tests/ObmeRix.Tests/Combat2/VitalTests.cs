@@ -106,6 +106,25 @@ namespace ObmeRix.Tests
             Assert.True(monster.IsDied);
         }
     
+        // A monster whose next clip (here a defence) is still asked for when the lethal hit lands dies all the same: its
+        // Die clip ends in Dead, which despawns it (no other clip takes over from Die).
+        [Fact]
+        public void AMonsterKilledWithAClipPendingStillDiesAndDespawns()
+        {
+            StartStage();
+            MonsterCharacter monster = SpawnMonster(CharacterNames.RedHairRat, 1f);
+            Step(70);
+            monster.MyVital.health.SetCurrentValue(1);
+            for (int i = 0; i < 60 && !monster.IsDied; i++)
+            {
+                monster.characterAnimator.AnimationDefence();
+                Press(KeyCode.X);
+            }
+            Assert.True(monster.IsDied);
+            StepWhile(300, () => monster.gameObject.activeSelf);
+            Assert.False(monster.gameObject.activeSelf);
+        }
+
         // GameMain reloads with the stage; a component put in the stage before it starts, as its designer would.
         void MoveToStage(StageNames stage, System.Type placed = null)
         {
