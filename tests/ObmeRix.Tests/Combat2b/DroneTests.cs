@@ -13,11 +13,7 @@ namespace ObmeRix.Tests
         [Fact]
         public void SelectedDroneSpawnsWithThePlayerFollowsItAndGoesWhenDeselected()
         {
-            GameApp.data.drone.Add(CharacterNames.Bit);
-            GameApp.data.drone.Select(CharacterNames.Bit);
-            PlayerCharacter player = StartStage();
-            Step(150);
-
+            PlayerCharacter player = StartStageWithDrone(CharacterNames.Bit);
             DroneCharacter drone = player.droneSystem.MyDrone;
             Assert.NotNull(drone);
             Assert.Same(player, drone.Owner);
@@ -41,10 +37,7 @@ namespace ObmeRix.Tests
         [Fact]
         public void GunDroneShootsTheMonsterNearThePlayer()
         {
-            GameApp.data.drone.Add(CharacterNames.SubMachineGunDrone);
-            GameApp.data.drone.Select(CharacterNames.SubMachineGunDrone);
-            PlayerCharacter player = StartStage();
-            Step(150);
+            PlayerCharacter player = StartStageWithDrone(CharacterNames.SubMachineGunDrone);
             DroneCharacter drone = player.droneSystem.MyDrone;
             List<XDamage> hits = Listen<XDamage>(GlobalEventType.MONSTER_CHARACTER_DAMAGED);
 
@@ -56,6 +49,16 @@ namespace ObmeRix.Tests
             Assert.Equal(3, hits.Count);
             Assert.All(hits, hit => Assert.Same(drone, hit.Attacker));
             Assert.Equal(94, monster.MyVital.CurrentHealth);
+        }
+
+        // The drone bought and selected, then the stage started with the player (and his drone) in it.
+        private static PlayerCharacter StartStageWithDrone(CharacterNames drone)
+        {
+            GameApp.data.drone.Add(drone);
+            GameApp.data.drone.Select(drone);
+            PlayerCharacter player = StartStage();
+            Step(150);
+            return player;
         }
     }
 }
