@@ -51,6 +51,36 @@ namespace ObmeRix.Tests
             Assert.Equal(94, monster.MyVital.CurrentHealth);
         }
 
+        // The red drone attacks too: its pattern hits the monster near the player with its NormalAttack (3).
+        [Fact]
+        public void RedDroneHitsTheMonsterNearThePlayer()
+        {
+            PlayerCharacter player = StartStageWithDrone(CharacterNames.RedDrone);
+            DroneCharacter drone = player.droneSystem.MyDrone;
+            List<XDamage> hits = Listen<XDamage>(GlobalEventType.MONSTER_CHARACTER_DAMAGED);
+
+            MonsterCharacter monster = SpawnMonster(CharacterNames.RedHairRat, player.position + new Vector3(2f, 1f, 0f));
+            monster.MyVital.health.SetMaxAndCurrentValue(100);
+            StepWhile(180, () => hits.Count < 2);
+
+            Assert.Equal(2, hits.Count);
+            Assert.All(hits, hit => Assert.Same(drone, hit.Attacker));
+            Assert.Equal(94, monster.MyVital.CurrentHealth);
+        }
+
+        // The medic drone's target is the player: its pattern heals him (5) when he is hurt, then waits out its cooldown.
+        [Fact]
+        public void MedicDroneHealsThePlayer()
+        {
+            PlayerCharacter player = StartStageWithDrone(CharacterNames.MedicDrone);
+            player.MyVital.health.SetCurrentValue(50);
+            int before = player.MyVital.CurrentHealth;
+            StepWhile(330, () => player.MyVital.CurrentHealth == before);
+
+            Assert.Same(player.MyVital, player.droneSystem.MyDrone.TargetVital);
+            Assert.Equal(55, player.MyVital.CurrentHealth);
+        }
+
         // The drone bought and selected, then the stage started with the player (and his drone) in it.
         private static PlayerCharacter StartStageWithDrone(CharacterNames drone)
         {
