@@ -1,3 +1,4 @@
+using System.Linq;
 using ObmeRix.UI;
 using UnityEngine;
 using Xunit;
@@ -47,6 +48,33 @@ namespace ObmeRix.Tests
             Press(KeyCode.Escape);
             Assert.Null(Opened);
             Assert.False(GameOption.IsLockCharacterInput);
+        }
+
+        // With the Gun, Hank in Stage_01_01 offers three of the Gun's enhances, each named and at its first level's price
+        // (50 gems); a wallet of 40 can't pay one: Return refuses it (the price turns red) and the gems stay.
+        [Fact]
+        public void HankOutsideOffersTheGunsEnhancesAndRefusesAnUnpaidOne()
+        {
+            GameApp.data.weapon.AddWeapon(WeaponNames.Gun);
+            GameApp.data.weapon.SetWeaponExceptChangeScene(WeaponNames.Gun);
+            Gems = 40;
+            EnterStage(StageNames.Stage_01_01);
+            MovePlayerTo(Find<HankOutside>());
+            Talk();
+            Press(KeyCode.Space, 2);
+            Press(KeyCode.Space, 30);
+            DialogSelectWeaponEnhance dialog = Assert.IsType<DialogSelectWeaponEnhance>(Opened);
+            Step(15);
+            Assert.Equal(new[] { "Gun Charge Attack 1", "Gun Normal Attack 1", "Gun Skill Attack 1" },
+                dialog.WeaponEnhanceCandidates.Select(card => card.WeaponEnhanceNameText.GetContent()).OrderBy(name => name));
+            Assert.All(dialog.WeaponEnhanceCandidates, card => Assert.Equal("50", card.Currency.Text.GetContent()));
+
+            Press(KeyCode.Return);
+            Assert.Empty(GameApp.data.enhance.Enhances);
+            Assert.Equal(40, Gems);
+            Assert.Equal(Color.red, dialog.WeaponEnhanceCandidates[0].Currency.Text.Text.color);
+            Press(KeyCode.Escape);
+            Assert.Null(Opened);
         }
 
         // J18 (armory): before the first run's enhance, Hank's dialog offers the held weapon's enhances with one card
