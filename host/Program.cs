@@ -18,7 +18,7 @@ namespace ObmeRix.Host
     //   hold KEY       KEY down until released
     //   release KEY    KEY up (one frame runs)
     //   screen         print the active scene, the opened dialog, the player's place, the camera's place,
-    //                  each live character (place, health), NPC and map object, and the text of each
+    //                  each live character (place, health, buffs with their stacks), NPC and map object, and the text of each
     //                  active Text/TMP (marked '<' when on a toggle that is on: a menu's cursor)
     //   quit           stop
     //
@@ -203,7 +203,9 @@ namespace ObmeRix.Host
             {
                 if (character.IsDespawned) continue;
                 string health = character.MyVital != null ? ", health " + character.MyVital.CurrentHealth + "/" + character.MyVital.MaxHealth : "";
-                sb.AppendLine("[Screen] character: " + character.name + " at " + character.transform.position + health);
+                List<string> buffs = new List<string>();
+                if (character.buffSystem != null) foreach (BuffEntity buff in character.buffSystem.Entities.Values) buffs.Add(buff.BuffName + " x" + buff.Level);
+                sb.AppendLine("[Screen] character: " + character.name + " at " + character.transform.position + health + (buffs.Count > 0 ? ", buffs " + string.Join(" ", buffs) : ""));
             }
             foreach (NPC npc in UnityEngine.Object.FindObjectsOfType<NPC>()) sb.AppendLine("[Screen] npc: " + npc.name + " at " + npc.transform.position);
             foreach (MapObject mapObject in UnityEngine.Object.FindObjectsOfType<MapObject>()) sb.AppendLine("[Screen] map object: " + mapObject.name + " at " + mapObject.transform.position);

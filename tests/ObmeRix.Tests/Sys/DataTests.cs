@@ -95,5 +95,19 @@ namespace ObmeRix.Tests
             Assert.Empty(Object.FindObjectsOfType<XVisualEffect>());
             Assert.NotNull(ResourcesManager.SpawnVFX(effect, Vector3.zero, true));
         }
+
+        // Issue 22: every Electric, Ignition and Frozen core (and every Duo of them) names a passive, each with a row.
+        [Fact]
+        public void EveryStatusCoreNamesPassivesThatHaveARow()
+        {
+            foreach (CoreTypes type in new[] { CoreTypes.Electric, CoreTypes.Ignition, CoreTypes.Frozen, CoreTypes.Duo })
+            {
+                foreach (CoreData core in JsonDataManager.FindCoreDataCloneWithType(type))
+                {
+                    Assert.NotEqual(PassiveNames.None, core.Passives[0]);
+                    Assert.All(core.Passives, passive => Assert.Equal(passive, JsonDataManager.FindPassiveDataClone(passive).Name));
+                }
+            }
+        }
     }
 }

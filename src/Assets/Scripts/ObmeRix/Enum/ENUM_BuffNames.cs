@@ -58,5 +58,20 @@ namespace ObmeRix
         StageDifficultyEliteAttackDamage,   // 정예 몹 공격력
         StageDifficultyBossAttackDamage,    // 보스 몹 공격력
         StageDifficultyMaxHealth,           // 최대 체력
+
+        // # GEAR
+        BrokenBeatBullets,
+        BrokenBeatMelee,
+        BrokenFogFingers,
+        BrokenFogGuardian,
+        HealthElixir,
+        PowerElixir,
+        MasterElixir,
+        LuckyDice,
+        CursedDice,
+        BloodPact,
+        GlassCannon,
+        Overheat,
+        LimitationBooster,
     }
 }
