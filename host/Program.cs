@@ -18,8 +18,8 @@ namespace ObmeRix.Host
     //   hold KEY       KEY down until released
     //   release KEY    KEY up (one frame runs)
     //   screen         print the active scene, the opened dialog, the player's place, the camera's place,
-    //                  each live character (place, health, buffs with their stacks), NPC and map object, and the text of each
-    //                  active Text/TMP (marked '<' when on a toggle that is on: a menu's cursor)
+    //                  each live character (place, health, buffs with their stacks), NPC and map object,
+    //                  and the text of each active Text/TMP (marked '<' when on a toggle that is on: a menu's cursor)
     //   quit           stop
     //
     // Blank lines and lines starting with '#' are skipped. At the end of input, or when the game quits
