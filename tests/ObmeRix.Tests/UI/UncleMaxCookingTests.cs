@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using ObmeRix.UI;
 using UnityEngine;
 using Xunit;
@@ -42,6 +43,27 @@ namespace ObmeRix.Tests
             EnterStage(StageNames.Stage_01_01);
             Assert.Contains(BitConvert.Enum32ToInt(BuffNames.Cooking_Heal), added);
             Assert.False(GameApp.data.cooking.IsSoldOut);
+        }
+
+        // Issue 23: the dialog's first view shows its own first dish, the one that a move away and back shows again
+        // (not a dish of the details' editor set-up), and no string of it is missing.
+        [Fact]
+        public void TheFirstViewShowsTheDialogsOwnDish()
+        {
+            GameApp.data.tutorial.Add(TutorialNames.MeetUncleMax);
+            Enter("Prefabs/NPC/UncleMax");
+            using (LogCapture log = new LogCapture())
+            {
+                Interact();
+                DialogUncleMaxCooking dialog = Assert.IsType<DialogUncleMaxCooking>(Opened);
+                Step(15);
+                string[] firstView = dialog.Detail.GetComponentsInChildren<UCBaseText>().Select(t => t.GetContent()).ToArray();
+
+                Press(KeyCode.RightArrow);
+                Press(KeyCode.LeftArrow);
+                Assert.Equal(dialog.Detail.GetComponentsInChildren<UCBaseText>().Select(t => t.GetContent()), firstView);
+                Assert.Empty(log.Errors);
+            }
         }
     }
 }

@@ -33,12 +33,36 @@ namespace ObmeRix
             // 에디터에서 프리팹을 저장할 때 실행하던 Auto 작업을 대신합니다.
             // 저장된 프리팹에는 모든 참조가 이미 채워져 있으므로, 켜져 있는 자식들의 참조를 먼저 채운 다음
             // (부모의 AutoSetting이 자식을 끄더라도 자식이 제 참조를 잃지 않도록) 설정합니다.
+            // 설정(AutoSetting → AutoNaming)도 저장된 프리팹처럼 어떤 OnInit보다 먼저 끝냅니다: 부모의 OnInit이 끈 자식은
+            // 나중에 켜질 때에야 Awake를 받으므로, 그때 설정하면 그사이 게임이 채운 값을 에디터 작업이 덮어씁니다.
             XBehaviour[] behaviours = GetComponentsInChildren<XBehaviour>();
             for (int i = 0; i < behaviours.Length; i++)
             {
                 behaviours[i].AutoComponents();
             }
 
+            AutoSettings();
+            for (int i = 0; i < behaviours.Length; i++)
+            {
+                behaviours[i].AutoSettings();
+            }
+
+            OnInit();
+        }
+
+        private bool _isAutoComponents;
+        private bool _isAutoComponentsFailed;
+        private bool _isAutoSettings;
+
+        // 설정(AutoSetting → AutoNaming)은 참조 채우기가 성공한 경우에 한 번만 합니다.
+        private void AutoSettings()
+        {
+            if (_isAutoSettings)
+            {
+                return;
+            }
+
+            _isAutoSettings = true;
             if (AutoComponents())
             {
                 try
@@ -51,12 +75,7 @@ namespace ObmeRix
                     Debug.LogError(string.Format("{0}: {1}", GetHierarchyPath(), e));
                 }
             }
-
-            OnInit();
         }
-
-        private bool _isAutoComponents;
-        private bool _isAutoComponentsFailed;
 
         // 참조 채우기(AutoGetComponents → AutoAddComponents)는 한 번만 합니다. 성공했는지 돌려줍니다.
         private bool AutoComponents()
