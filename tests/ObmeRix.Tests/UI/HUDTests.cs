@@ -33,6 +33,21 @@ namespace ObmeRix.Tests
             Assert.True(flash.GetCurrentAnimatorStateInfo(0).IsName("Damage"));
         }
 
+        // Issue 23: the Aircraft starts with one of the loading tips on screen, its title and text from its strings; the
+        // hub starts with none.
+        [Fact]
+        public void TheAircraftStartsWithALoadingTip()
+        {
+            EnterStage(StageNames.HankRoom);
+            Assert.Empty(Object.FindObjectsOfType<LoadingTip>());
+
+            EnterStage(StageNames.Aircraft);
+            LoadingTip tip = Assert.Single(Object.FindObjectsOfType<LoadingTip>());
+            Assert.Equal(JsonDataManager.FindStringClone("Loading_Title" + tip.Index), tip.TipTitleText.GetContent());
+            Assert.Equal(JsonDataManager.FindStringClone("Loading_Description" + tip.Index), tip.TipDescText.GetContent());
+            Assert.NotEmpty(tip.TipDescText.GetContent());
+        }
+
         // J46: a stage with a fade duration starts behind a black curtain that clears over that time.
         [Fact]
         public void StageStartFadesInFromBlack()
