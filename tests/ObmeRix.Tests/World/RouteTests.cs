@@ -1,5 +1,6 @@
 using System.Linq;
 using ObmeRix.Data;
+using ObmeRix.Data.Game;
 using ObmeRix.UI;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -9,8 +10,8 @@ using Object = UnityEngine.Object;
 namespace ObmeRix.Tests
 {
     // Issue 16: the route a new game takes through the stage data (Tutorial_Prison to the hub HankRoom, the bar, the
-    // armory, chapter 1 to its boss, the aircraft and the ending's credits), the NPCs and map objects standing in its
-    // stages, and the final death that sends the player back where the run's removal names.
+    // armory, chapter 1 to its boss, the aircraft, the final boss and the ending's credits), the NPCs and map objects
+    // standing in its stages, and the final death that sends the player back where the run's removal names.
     public class RouteTests : WorldTest
     {
         // Moves to a stage as the game's stage movers do (COMMAND_MOVE_CUSTOM_STAGE: GameMain reloads) and waits for the player.
@@ -59,10 +60,10 @@ namespace ObmeRix.Tests
         }
 
         // After chapter 1's boss, taking a core at a reward showcase brings the aircraft down: Armstrong's talk (set up as
-        // the player passed it in the boss's arena) flies the player to the Aircraft (the boss stage leads there), where his talk unlocks the teleporter to the route's last
-        // stage, Ending.
+        // the player passed it in the boss's arena) flies the player to the Aircraft (the boss stage leads there), where his talk unlocks the teleporter to the final
+        // boss, Stage_04_FinalBoss.
         [Fact]
-        public void AfterTheBossTheAircraftFliesOnToTheEnding()
+        public void AfterTheBossTheAircraftFliesOnToTheFinalBoss()
         {
             EnterStage(StageNames.Stage_01_Boss);
             BossCharacter boss = Object.FindObjectOfType<BossCharacter>();
@@ -93,8 +94,43 @@ namespace ObmeRix.Tests
             Interact();
             Step(120);
             Interact();
+            for (int i = 0; i < 600 && Object.FindObjectOfType<StageSystem>().StageName != StageNames.Stage_04_FinalBoss; i++) Step(1);
+            Assert.Equal(StageNames.Stage_04_FinalBoss, Object.FindObjectOfType<StageSystem>().StageName);
+        }
+
+        // Issue 23: the final boss's battle starts as the player comes; once his attacks have brought the boss down, the
+        // game is cleared: the run's data is removed (its gems, its time), the clear time is kept and the next assault
+        // level opens; the credits of Ending roll and the game goes on to the hub.
+        [Fact]
+        public void WinningTheFinalBossClearsTheGame()
+        {
+            GameApp.data.tutorial.Add(TutorialNames.ElectraOffice);
+            GameApp.data.tutorial.Add(TutorialNames.ReportEscape);
+            GameApp.data.tutorial.Add(TutorialNames.MeetElectra);
+            Gems = 50;
+            EnterStage(StageNames.Stage_04_FinalBoss);
+            BossCharacter boss = Object.FindObjectOfType<BossCharacter>();
+            for (int i = 0; i < 200 && !boss.IsDied; i++)
+            {
+                Press(KeyCode.X);
+                Step(8);
+            }
+            Assert.True(boss.IsDied);
+            Assert.Equal(50, Gems);
+
             for (int i = 0; i < 600 && Object.FindObjectOfType<StageSystem>().StageName != StageNames.Ending; i++) Step(1);
             Assert.Equal(StageNames.Ending, Object.FindObjectOfType<StageSystem>().StageName);
+            Assert.Equal(0, Gems);
+            Assert.Equal(0f, GameApp.data.statistics.GetGameElaspedTime());
+            GameClearStatistic clear = Assert.Single(GameApp.data.statistics.GameClearTimes);
+            Assert.Equal(GameDefine.DEFAULT_LAST_STAGE, clear.ClearStageTID);
+            Assert.Equal(0, clear.Difficulty);
+            Assert.True(clear.ClearTime > 0f);
+            Assert.True(GameApp.data.stage.CheckClearedStage(GameDefine.DEFAULT_LAST_STAGE));
+            Assert.Equal(1, GameApp.data.stage.GetMaxDifficulty());
+
+            for (int i = 0; i < 1200 && GameApp.data.stage.CurrentStageName == StageNames.Ending; i++) Step(1);
+            Assert.Equal(StageNames.HankRoom, GameApp.data.stage.CurrentStageName);
         }
 
         // The player, with the prologue's tutorials done, waits in the prison launcher's line of fire until he dies; his
