@@ -72,7 +72,8 @@ namespace ObmeRix
                 }
                 catch (Exception e)
                 {
-                    Debug.LogError(string.Format("{0}: {1}", GetHierarchyPath(), e));
+                    // 에디터 작업을 할 수 없는 객체(실행 중에야 데이터가 주어지는 범용 프리팹)는 유니티에서도 그 작업을 거치지 않았으므로 경고만 남깁니다.
+                    Debug.LogWarning(string.Format("{0}: {1}", GetHierarchyPath(), e.Message));
                 }
             }
         }
@@ -91,7 +92,8 @@ namespace ObmeRix
                 catch (Exception e)
                 {
                     _isAutoComponentsFailed = true;
-                    Debug.LogError(string.Format("{0}: {1}", GetHierarchyPath(), e));
+                    // 에디터 작업을 할 수 없는 객체(실행 중에야 데이터가 주어지는 범용 프리팹)는 유니티에서도 그 작업을 거치지 않았으므로 경고만 남깁니다.
+                    Debug.LogWarning(string.Format("{0}: {1}", GetHierarchyPath(), e.Message));
                 }
             }
             return !_isAutoComponentsFailed;
