@@ -125,6 +125,39 @@ namespace ObmeRix.Tests
             Assert.False(monster.gameObject.activeSelf);
         }
 
+        // A monster behind the player hits him to 0 while X is down and his attack clip plays (his command keeps the key's
+        // hold time once he is dead): his Die clip still ends in Dead, which despawns him, and GameMain reloads at the
+        // stage the run's removal names.
+        [Fact]
+        public void APlayerKilledDuringHisAttackStillDespawnsAndTheGameGoesOn()
+        {
+            StartStage();
+            PlayerCharacter player = Player;
+            MonsterCharacter monster = SpawnMonster(CharacterNames.RedHairRat, -1f);
+            Listen(GlobalEventType.PLAYER_CHARACTER_DESPAWNED);
+            player.MyVital.health.SetCurrentValue(3);
+
+            // X goes down just before the monster's clip hits.
+            StepWhile(300, () => !IsPlaying(monster, "Attack") || ClipTime(monster) < 0.4f);
+            Input.SetKey(KeyCode.X, true);
+            bool attacking = false;
+            for (int i = 0; i < 60 && !player.IsDied; i++)
+            {
+                attacking = IsPlaying(player, "Attack");
+                Step(1);
+            }
+            Input.SetKey(KeyCode.X, false);
+            Assert.True(player.IsDied);
+            Assert.True(attacking);
+
+            StepWhile(600, () => Events.Count == 0);
+            Assert.Equal(new[] { GlobalEventType.PLAYER_CHARACTER_DESPAWNED }, Events);
+            StepWhile(600, () => CharacterManager.playerCharacter == null || CharacterManager.playerCharacter == player);
+            Assert.Equal(GameApp.GAME_MAIN_SCENE_NAME, UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
+            Assert.Equal(StageNames.Tutorial_Prison, Object.FindObjectOfType<StageSystem>().StageName);
+            Assert.Equal(100, CharacterManager.playerCharacter.MyVital.CurrentHealth);
+        }
+
         // GameMain reloads with the stage; a component put in the stage before it starts, as its designer would.
         void MoveToStage(StageNames stage, System.Type placed = null)
         {
