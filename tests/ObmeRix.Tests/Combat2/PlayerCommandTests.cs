@@ -120,6 +120,30 @@ namespace ObmeRix.Tests
             Assert.Equal(1f, chargeAttack.ChargeRate);
         }
     
+        // The Blade's charge attack clip fires the charge-max attack (its projectile) only from a full charge; the
+        // projectile flies on to a monster out of the blade's reach (and out of its sight) and hurts it.
+        [Fact]
+        public void AFullChargeFiresTheBladesProjectileAndAShortOneDoesNot()
+        {
+            StartStage();
+            MonsterCharacter monster = SpawnMonster(CharacterNames.RedHairRat, 7f);
+            int health = monster.MyVital.CurrentHealth;
+            Listen(GlobalEventType.PLAYER_CHARACTER_CHARGE_ATTACK_ANIMATION_START);
+
+            // Let go past the least charge (0.5 s) and before the full one (1.5 s): the charge attack alone.
+            Hold(KeyCode.X, 40);
+            StepWhile(60, () => !IsPlaying(Player, "Idle"));
+            Assert.Single(Events);
+            Assert.Empty(Object.FindObjectsOfType<Projectile>());
+            Assert.Equal(health, monster.MyVital.CurrentHealth);
+
+            Hold(KeyCode.X, 100);
+            StepWhile(10, () => Object.FindObjectsOfType<Projectile>().Length == 0);
+            Assert.Equal("Proj_BladeChargeMaxFire", Object.FindObjectsOfType<Projectile>()[0].Name.ToString());
+            StepWhile(60, () => monster.MyVital.CurrentHealth == health);
+            Assert.Equal(health - 20, monster.MyVital.CurrentHealth);
+        }
+
         [Fact]
         public void SkillKeyCastsTheSkillForItsManaThenItCoolsDown()
         {
