@@ -58,6 +58,34 @@ namespace ObmeRix.Tests
             Assert.Equal(15, Player.MyVital.CurrentMana);
         }
     
+        // The Chainsaw's hits give mana as the Blade's do (5 each): six of them pay for its skill (30), which the S key casts.
+        [Fact]
+        public void ChainsawHitsGiveManaThatPaysForTheSkill()
+        {
+            GameApp.data.weapon.AddWeapon(WeaponNames.Chainsaw);
+            GameApp.data.weapon.SetWeaponExceptChangeScene(WeaponNames.Chainsaw);
+            StartStage();
+            Assert.Equal("Kill_Chainsaw(Clone)", Player.name);
+            MonsterCharacter monster = SpawnMonster(CharacterNames.RedHairRat, 1f);
+            monster.MyVital.health.SetMaxAndCurrentValue(100);
+
+            PlayerAttack();
+            Assert.Equal(5, Player.MyVital.CurrentMana);
+            for (int i = 0; i < 5; i++)
+            {
+                PlayerAttack();
+            }
+            Assert.Equal(30, Player.MyVital.CurrentMana);
+
+            for (int i = 0; i < 30 && !IsPlaying(Player, "Skill"); i++)
+            {
+                Press(KeyCode.S);
+            }
+            Assert.True(IsPlaying(Player, "Skill"));
+            StepWhile(60, () => IsPlaying(Player, "Skill"));
+            Assert.Equal(0, Player.MyVital.CurrentMana);
+        }
+
         // A hit that hurts the player is announced and makes it invulnerable for a second; the dash clip's immunity events
         // take his vital out of reach (layer 0, collider off) until its release event.
         [Fact]
