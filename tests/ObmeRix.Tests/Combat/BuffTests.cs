@@ -7,9 +7,9 @@ namespace ObmeRix.Tests
     public class BuffTests : CombatTest
     {
         // C1-C4, D1-D2: a monster with the stage's EchoOfCold risk trait freezes the player it hits (its passive's
-        // target buff): the Frozen buff halves the move speed and blocks the attack key; its next hit that hurts (the
-        // player is invulnerable for a second after a hit) stacks the freeze (next level, timer restarted); with the
-        // monster gone, it thaws 2 s after the last hit and everything comes back.
+        // target buff): the Frozen buff halves the move speed and blocks nothing (he still moves, the attack key still
+        // attacks); its next hit that hurts (the player is invulnerable for a second after a hit) stacks the freeze (next
+        // level, timer restarted); with the monster gone, it thaws 2 s after the last hit and the speed comes back.
         [Fact]
         public void FreezeFromAHitStacksOnTheNextHitAndThawsWhenItExpires()
         {
@@ -27,10 +27,10 @@ namespace ObmeRix.Tests
             Assert.Equal(1, buffs.FindEntity(BuffNames.Frozen).Level);
             Assert.Contains(BuffNames.Frozen.Enum32ToInt(), added);
             Assert.Equal(3.5f, Player.physicsController.MoveSpeed);
-            Assert.True(Player.IsBlockedState(BuffState.NormalAttack));
-            PressAttack();
-            Step(1);
-            Assert.False(Player.characterAnimator.Animator.GetCurrentAnimatorStateInfo(0).IsName("Attack"));
+            Assert.False(Player.IsBlockedState(BuffState.Move));
+            List<int> attacks = Listen<int>(GlobalEventType.PLAYER_CHARACTER_ATTACK_ANIMATION_START);
+            PlayerAttack();
+            Assert.Single(attacks);
 
             BuffEntity frozen = buffs.FindEntity(BuffNames.Frozen);
             StepWhile(300, () => hits.Count < 2);

@@ -7,7 +7,7 @@ namespace ObmeRix.Tests
     {
         // F1: each freeze of an EchoOfCold monster's hit that hurts adds to the player's Frozen stack (its first one counts
         // twice: the stack entity starts at 1, then the buff adds one); at BuffStackCount (5) the stack puts the
-        // full freeze Frozen100 on the player, and at its max the count is reset.
+        // full freeze Frozen100 on the player, which stops him (a Frozen alone only slows), and at its max the count is reset.
         [Fact]
         public void FreezesFillTheFrozenStackWhichFreezesThePlayerSolid()
         {
@@ -22,6 +22,7 @@ namespace ObmeRix.Tests
                 StepWhile(300, () => hits.Count == hit);
                 counts.Add(Player.stackSystem.Find(StackNames.Frozen).Count);
                 Assert.Equal(hit == 3, Player.buffSystem.ContainsKey(BuffNames.Frozen100));
+                Assert.Equal(hit == 3, Player.IsBlockedState(BuffState.Move));
             }
 
             Assert.Equal(new[] { 2, 3, 4, 0 }, counts);
