@@ -58,5 +58,35 @@ namespace ObmeRix
         StageDifficultyEliteAttackDamage,   // 정예 몹 공격력
         StageDifficultyBossAttackDamage,    // 보스 몹 공격력
         StageDifficultyMaxHealth,           // 최대 체력
+
+        // # TRAIT
+        TraitNormalAttack,                  // 특성 일반 공격력
+        TraitSkillAttack,                   // 특성 스킬 공격력
+        TraitAttackSpeed,                   // 특성 공격 속도
+        TraitRuthless,                      // 특성 무자비
+        TraitSnatch,                        // 특성 보석 획득
+        TraitPenetration,                   // 특성 보호막 관통
+        TraitFinishing,                     // 특성 마무리 일격
+        TraitAcceleration,                  // 특성 이동 속도
+        TraitMeleeWeaponDefense,            // 특성 근거리 방어
+        TraitBoostingHealth,                // 특성 체력 상승
+        TraitRangeWeaponDefense,            // 특성 원거리 방어
+        TraitResurrection,                  // 특성 부활 체력
+        TraitBattleStance,                  // 특성 추가 대시
+        TraitPredator,                      // 특성 포식자
+        TraitHumility,                      // 특성 겸손
+        TraitVitality,                      // 특성 회복량
+        TraitConcentration,                 // 특성 집중
+        TraitCoreTypeChanger,               // 특성 코어 속성 변경
+        TraitDeception,                     // 특성 기만
+        TraitJackInTheBox,                  // 특성 깜짝 상자
+        TraitCoreUpgrade,                   // 특성 코어 업그레이드
+        TraitGearUpgrade,                   // 특성 기어 업그레이드
+        TraitLegendaryGuardian,             // 특성 코어 갱신
+        TraitEnergyBoosting,                // 특성 에너지 부스팅
+        TraitSubWeaponUpgrade,              // 특성 보조 무기 업그레이드
+        TraitLegendaryHunter,               // 특성 전설의 사냥꾼
+        TraitCoreHacking,                   // 특성 코어 해킹
+        TraitBoxHacking,                    // 특성 박스 해킹
     }
 }
