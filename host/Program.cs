@@ -18,8 +18,8 @@ namespace ObmeRix.Host
     //   hold KEY       KEY down until released
     //   release KEY    KEY up (one frame runs)
     //   screen         print the active scene, the opened dialog, the player's place, the camera's place,
-    //                  each live character (place, health), NPC and map object, and the text of each
-    //                  active Text/TMP (marked '<' when on a toggle that is on: a menu's cursor)
+    //                  each live character (place, health), NPC and map object (a core showcase: its core's type),
+    //                  and the text of each active Text/TMP (marked '<' when on a toggle that is on: a menu's cursor)
     //   quit           stop
     //
     // Blank lines and lines starting with '#' are skipped. At the end of input, or when the game quits
@@ -206,7 +206,13 @@ namespace ObmeRix.Host
                 sb.AppendLine("[Screen] character: " + character.name + " at " + character.transform.position + health);
             }
             foreach (NPC npc in UnityEngine.Object.FindObjectsOfType<NPC>()) sb.AppendLine("[Screen] npc: " + npc.name + " at " + npc.transform.position);
-            foreach (MapObject mapObject in UnityEngine.Object.FindObjectsOfType<MapObject>()) sb.AppendLine("[Screen] map object: " + mapObject.name + " at " + mapObject.transform.position);
+            foreach (MapObject mapObject in UnityEngine.Object.FindObjectsOfType<MapObject>())
+            {
+                // A core showcase shows the type of the core it offers (its light's colour, the core's animation).
+                CoreShowcase showcase = mapObject as CoreShowcase;
+                string core = showcase != null && showcase.CoreType != CoreTypes.None ? ", core " + showcase.CoreType : "";
+                sb.AppendLine("[Screen] map object: " + mapObject.name + " at " + mapObject.transform.position + core);
+            }
             List<string> texts = new List<string>();
             foreach (UnityEngine.UI.Text text in UnityEngine.Object.FindObjectsOfType<UnityEngine.UI.Text>())
             {

@@ -2,6 +2,7 @@ using System;
 using System.Collections;
 using System.IO;
 using System.Reflection;
+using ObmeRix.Data;
 using ObmeRix.Host;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -100,6 +101,18 @@ namespace ObmeRix.Tests
         {
             SceneManager.LoadScene(GameApp.GAME_MAIN_SCENE_NAME);
             Step(3);
+        }
+
+        // As the character dialog does: buy the trait (add, level up) and decide it (its slot of the preset).
+        protected static void BuyAndDecideTrait(TraitNames traitName)
+        {
+            CharacterTraitData data = JsonDataManager.FindCharacterTraitDataClone(traitName);
+            if (!GameApp.data.trait.ContainsKey(traitName))
+            {
+                GameApp.data.trait.Add(BitConvert.Enum32ToInt(GameApp.data.character.CurrentCharacterName), traitName);
+            }
+            GameApp.data.trait.Upgrade(traitName);
+            GameApp.data.trait.SetTraitInPreset(data.Type.Enum32ToInt(), data.Step, data.TID);
         }
     }
 }

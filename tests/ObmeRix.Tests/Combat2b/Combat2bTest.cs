@@ -88,18 +88,6 @@ namespace ObmeRix.Tests
             StepWhile(60, () => IsPlaying(CharacterManager.playerCharacter, "Attack"));
         }
 
-        // As the character dialog does: buy the trait (add, level up) and decide it (its slot of the preset).
-        protected static void BuyAndDecideTrait(TraitNames traitName)
-        {
-            CharacterTraitData data = JsonDataManager.FindCharacterTraitDataClone(traitName);
-            if (!GameApp.data.trait.ContainsKey(traitName))
-            {
-                GameApp.data.trait.Add(BitConvert.Enum32ToInt(GameApp.data.character.CurrentCharacterName), traitName);
-            }
-            GameApp.data.trait.Upgrade(traitName);
-            GameApp.data.trait.SetTraitInPreset(data.Type.Enum32ToInt(), data.Step, data.TID);
-        }
-
         protected List<T> Listen<T>(GlobalEventType type)
         {
             List<T> sent = new List<T>();

@@ -67,5 +67,27 @@ namespace ObmeRix.Tests
             Press(KeyCode.Escape);
             Assert.Null(Opened);
         }
+
+        // Issue 22: a bought trait's buff reaches the player at once (the preset's new trait, TraitSystem): Boosting Health
+        // (Defense, step 1) raises his max health by 20, on the HUD too.
+        [Fact]
+        public void BoughtBoostingHealthRaisesThePlayersMaxHealth()
+        {
+            GameApp.data.tutorial.Add(TutorialNames.MeetJack);
+            Gems = 10;
+            Enter("Prefabs/NPC/Jack");
+            Assert.Equal(100, Player.MyVital.health.Max);
+            Interact();
+            DialogCharacterTrait dialog = Assert.IsType<DialogCharacterTrait>(Opened);
+            Step(15);
+            for (int i = 0; i < 3; i++) Press(KeyCode.RightArrow);
+            Assert.Equal(TraitNames.BoostingHealth, dialog.Information.TraitName);
+
+            HoldReturn();
+            Assert.Equal(0, Gems);
+            Assert.True(Player.buffSystem.ContainsKey(BuffNames.TraitBoostingHealth));
+            Assert.Equal(120, Player.MyVital.health.Max);
+            Assert.Equal("120", Find<HUDPlayerHealthProgressBar>().MaxValueText.GetContent());
+        }
     }
 }

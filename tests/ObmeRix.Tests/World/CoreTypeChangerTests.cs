@@ -42,5 +42,39 @@ namespace ObmeRix.Tests
             Assert.All(dialog.CoreCandidates, card => Assert.Equal(last, ObmeRix.Data.JsonDataManager.FindCoreDataClone(card.CoreName).Type));
             GamePrefs.RemoveIngameData();
         }
+
+        // Issue 22: the CoreTypeChanger and LegendaryGuardian traits (bought, in the preset) give their RefreshCoreType and
+        // RefreshCoreList uses: at the battle's core showcase the talk key rerolls the core type once, and the core dialog
+        // it opens offers the reroll of its cards (R) once.
+        [Fact]
+        public void CoreTypeChangerAndLegendaryGuardianTraitsRerollTheShowcaseTypeAndTheCoreCards()
+        {
+            BuyAndDecideTrait(TraitNames.CoreTypeChanger);
+            BuyAndDecideTrait(TraitNames.LegendaryGuardian);
+            GameApp.data.stageReward.RewardTypes.Add(StageRewardTypes.Core);
+            EnterStage(StageNames.Stage_01_01);
+            OperatePort();
+            KillWaves(2);
+            CoreShowcase showcase = Find<CoreShowcase>();
+            Player.position = showcase.position;
+            Step(2);
+
+            CoreTypes before = showcase.CoreType;
+            Talk();
+            Assert.NotEqual(before, showcase.CoreType);
+            CoreTypes changed = showcase.CoreType;
+            Talk();
+            Assert.Equal(changed, showcase.CoreType);
+
+            Interact();
+            DialogSelectCore dialog = Assert.IsType<DialogSelectCore>(Opened);
+            Step(15);
+            Assert.True(dialog.RestockText.ActiveSelf);
+            Press(KeyCode.R);
+            Assert.Equal(0, GamePrefs.GetInt("RerollCoreCandidates"));
+            Assert.False(dialog.RestockText.ActiveSelf);
+            Assert.All(dialog.CoreCandidates, card => Assert.Equal(changed, ObmeRix.Data.JsonDataManager.FindCoreDataClone(card.CoreName).Type));
+            GamePrefs.RemoveIngameData();
+        }
     }
 }
