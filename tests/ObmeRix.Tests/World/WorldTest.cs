@@ -122,5 +122,11 @@ namespace ObmeRix.Tests
             get { return GameApp.data.currency.Get(CurrencyNames.Gem); }
             set { GameApp.data.currency.Set(CurrencyNames.Gem, value); }
         }
+
+        protected static int Chips
+        {
+            get { return GameApp.data.currency.Get(CurrencyNames.Chip); }
+            set { GameApp.data.currency.Set(CurrencyNames.Chip, value); }
+        }
     }
 }
