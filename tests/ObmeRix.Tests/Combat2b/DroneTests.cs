@@ -32,38 +32,23 @@ namespace ObmeRix.Tests
             Assert.False(drone.gameObject.activeSelf);
         }
 
-        // The sub machine gun drone finds the monster near the player (its detect circle) and its pattern attacks it: the
-        // Attack clip's event hits it (2) again and again.
-        [Fact]
-        public void GunDroneShootsTheMonsterNearThePlayer()
+        // The attack drones (the sub machine gun drone, 2 a hit; the red drone, 3) find the monster near the player (their
+        // detect circle) and their pattern attacks it: the Attack clip's event hits it again and again.
+        [Theory]
+        [InlineData(CharacterNames.SubMachineGunDrone, 3)]
+        [InlineData(CharacterNames.RedDrone, 2)]
+        public void AttackDroneShootsTheMonsterNearThePlayer(CharacterNames droneName, int hitCount)
         {
-            PlayerCharacter player = StartStageWithDrone(CharacterNames.SubMachineGunDrone);
+            PlayerCharacter player = StartStageWithDrone(droneName);
             DroneCharacter drone = player.droneSystem.MyDrone;
             List<XDamage> hits = Listen<XDamage>(GlobalEventType.MONSTER_CHARACTER_DAMAGED);
 
             MonsterCharacter monster = SpawnMonster(CharacterNames.RedHairRat, player.position + new Vector3(2f, 1f, 0f));
             monster.MyVital.health.SetMaxAndCurrentValue(100);
-            StepWhile(120, () => hits.Count < 3);
+            StepWhile(180, () => hits.Count < hitCount);
 
             Assert.Same(monster.MyVital, drone.TargetVital);
-            Assert.Equal(3, hits.Count);
-            Assert.All(hits, hit => Assert.Same(drone, hit.Attacker));
-            Assert.Equal(94, monster.MyVital.CurrentHealth);
-        }
-
-        // The red drone attacks too: its pattern hits the monster near the player with its NormalAttack (3).
-        [Fact]
-        public void RedDroneHitsTheMonsterNearThePlayer()
-        {
-            PlayerCharacter player = StartStageWithDrone(CharacterNames.RedDrone);
-            DroneCharacter drone = player.droneSystem.MyDrone;
-            List<XDamage> hits = Listen<XDamage>(GlobalEventType.MONSTER_CHARACTER_DAMAGED);
-
-            MonsterCharacter monster = SpawnMonster(CharacterNames.RedHairRat, player.position + new Vector3(2f, 1f, 0f));
-            monster.MyVital.health.SetMaxAndCurrentValue(100);
-            StepWhile(180, () => hits.Count < 2);
-
-            Assert.Equal(2, hits.Count);
+            Assert.Equal(hitCount, hits.Count);
             Assert.All(hits, hit => Assert.Same(drone, hit.Attacker));
             Assert.Equal(94, monster.MyVital.CurrentHealth);
         }

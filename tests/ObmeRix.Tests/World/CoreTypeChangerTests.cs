@@ -13,13 +13,7 @@ namespace ObmeRix.Tests
         public void TalkKeyRerollsTheShowcaseCoreTypeWhileUsesLast()
         {
             SpawnPlayerWith(StatNames.RefreshCoreType, 2f);
-            GameApp.data.stageReward.RewardTypes.Add(StageRewardTypes.Core);
-            EnterStage(StageNames.Stage_01_01);
-            OperatePort();
-            KillWaves(2);
-            CoreShowcase showcase = Find<CoreShowcase>();
-            Player.position = showcase.position;
-            Step(2);
+            CoreShowcase showcase = WinStageAtTheCoreShowcase();
 
             for (int uses = 1; uses >= 0; uses--)
             {
@@ -51,13 +45,7 @@ namespace ObmeRix.Tests
         {
             BuyAndDecideTrait(TraitNames.CoreTypeChanger);
             BuyAndDecideTrait(TraitNames.LegendaryGuardian);
-            GameApp.data.stageReward.RewardTypes.Add(StageRewardTypes.Core);
-            EnterStage(StageNames.Stage_01_01);
-            OperatePort();
-            KillWaves(2);
-            CoreShowcase showcase = Find<CoreShowcase>();
-            Player.position = showcase.position;
-            Step(2);
+            CoreShowcase showcase = WinStageAtTheCoreShowcase();
 
             CoreTypes before = showcase.CoreType;
             Talk();
@@ -75,6 +63,19 @@ namespace ObmeRix.Tests
             Assert.False(dialog.RestockText.ActiveSelf);
             Assert.All(dialog.CoreCandidates, card => Assert.Equal(changed, ObmeRix.Data.JsonDataManager.FindCoreDataClone(card.CoreName).Type));
             GamePrefs.RemoveIngameData();
+        }
+
+        // Stage_01_01's battle won with a core reward; the player stands at its showcase.
+        CoreShowcase WinStageAtTheCoreShowcase()
+        {
+            GameApp.data.stageReward.RewardTypes.Add(StageRewardTypes.Core);
+            EnterStage(StageNames.Stage_01_01);
+            OperatePort();
+            KillWaves(2);
+            CoreShowcase showcase = Find<CoreShowcase>();
+            Player.position = showcase.position;
+            Step(2);
+            return showcase;
         }
     }
 }
