@@ -1,3 +1,5 @@
+using System.Collections.Generic;
+using System.Linq;
 using ObmeRix;
 using UnityEngine;
 using Xunit;
@@ -89,6 +91,20 @@ namespace ObmeRix.Tests
             Assert.False(flash.TryFlash());
             Step(185);
             Assert.True(flash.TryFlash());
+        }
+
+        // Ratmotan comes to the player standing at the arena's start and hits him with his attack and, while that one
+        // cools down, with his dash attack (his attack clip's second order).
+        [Fact]
+        public void BossHitsThePlayerWithHisAttackAndHisDashAttack()
+        {
+            List<XDamage> hits = Listen<XDamage>(GlobalEventType.PLAYER_CHARACTER_DAMAGED);
+            EnterBossStage();
+
+            StepWhile(1800, () => !hits.Any(hit => hit.HitmarkName == HitmarkNames.RatmotanDashAttack));
+            Assert.Contains(hits, hit => hit.HitmarkName == HitmarkNames.RatmotanAttack);
+            Assert.Contains(hits, hit => hit.HitmarkName == HitmarkNames.RatmotanDashAttack);
+            Assert.True(Player.MyVital.CurrentHealth < Player.MyVital.MaxHealth);
         }
 
         private static BossCharacter EnterBossStage()

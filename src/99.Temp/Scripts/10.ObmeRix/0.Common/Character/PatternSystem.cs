@@ -206,7 +206,7 @@ namespace ObmeRix
                     return ExecuteCommand() ? StepResults.Wait : StepResults.Retry;
 
                 case PatternStepNames.AttackWithCheckArea:
-                    if (Owner.attackSystem == null || Owner.attackSystem.CheckTargetInAttackableArea() == false)
+                    if (Owner.attackSystem == null || SelectAttackInArea() == false)
                     {
                         return StepResults.Next;
                     }
@@ -223,6 +223,42 @@ namespace ObmeRix
 
             Log.Error("실행할 수 없는 패턴 단계입니다. {0}, {1}", step, this.GetHierarchyPath());
             return StepResults.Next;
+        }
+
+        /// <summary>
+        /// 대상이 공격 가능 영역 안에 있는 공격 중 재사용 대기 중이 아닌 첫 공격을 현재 공격 순서로 정합니다.
+        /// (모두 대기 중이면 영역 안의 첫 공격) 영역 안에 든 공격이 없으면 false.
+        /// </summary>
+        private bool SelectAttackInArea()
+        {
+            AttackSystem attackSystem = Owner.attackSystem;
+            int orderInArea = -1;
+            for (int order = attackSystem.WeaponAttackOrder.min; order <= attackSystem.WeaponAttackOrder.max; order++)
+            {
+                if (attackSystem.CheckTargetInAttackableArea(order) == false)
+                {
+                    continue;
+                }
+
+                if (attackSystem.CheckAttackCooldown(order) == false)
+                {
+                    orderInArea = order;
+                    break;
+                }
+
+                if (orderInArea < 0)
+                {
+                    orderInArea = order;
+                }
+            }
+
+            if (orderInArea < 0)
+            {
+                return false;
+            }
+
+            attackSystem.SetCurrentAttackOrder(orderInArea);
+            return true;
         }
 
         private bool ExecuteCommand()
