@@ -51,6 +51,56 @@ namespace ObmeRix.Tests
             Assert.All(died, monster => Assert.False(monster.gameObject.activeSelf));
         }
 
+        // Issue 21: a room of Stage_01_02 whose first wave is a shooter (room A an acid tank, room B a templar): the port
+        // starts the battle, the shooter comes out and its projectile hurts the player standing at the port.
+        [Theory]
+        [InlineData(StageNames.Stage01_02_A, CharacterNames.AcidTank, HitmarkNames.AcidTankFireProjectile)]
+        [InlineData(StageNames.Stage01_02_B, CharacterNames.BlackTempler, HitmarkNames.BlackTemplerFireProjectile)]
+        public void RoomShooterShotHurtsThePlayer(StageNames room, CharacterNames shooter, HitmarkNames shot)
+        {
+            PlayerCharacter player = StartRoomBattle(room);
+            List<XDamage> hits = Listen<XDamage>(GlobalEventType.PLAYER_CHARACTER_DAMAGED);
+            StepWhile(300, () => !Monsters().Any(m => m.Name == shooter));
+            Assert.Contains(Monsters(), m => m.Name == shooter);
+
+            StepWhile(900, () => !hits.Any(hit => hit.HitmarkName == shot));
+            Assert.Contains(hits, hit => hit.HitmarkName == shot);
+            Assert.True(player.MyVital.CurrentHealth < player.MyVital.MaxHealth);
+        }
+
+        // Issue 21: room C's wave holds a Whiplanter beside the elite: once the player's sword has hurt the elite, the
+        // Whiplanter's shrine heals it back while the Whiplanter lives.
+        [Fact]
+        public void RoomWhiplanterShrineHealsTheHurtElite()
+        {
+            StartRoomBattle(StageNames.Stage01_02_C);
+            StepWhile(300, () => Monsters().Length < 2);
+            MonsterCharacter elite = Monsters().Single(m => m.Name == CharacterNames.RedHairRatElite);
+            Assert.Contains(Monsters(), m => m.Name == CharacterNames.Whiplanter);
+
+            for (int i = 0; i < 60 && elite.MyVital.CurrentHealth == elite.MyVital.MaxHealth; i++)
+            {
+                PlayerAttack();
+            }
+            int hurt = elite.MyVital.CurrentHealth;
+            Assert.True(hurt < elite.MyVital.MaxHealth);
+            StepWhile(120, () => elite.MyVital.CurrentHealth <= hurt);
+            Assert.True(elite.MyVital.CurrentHealth > hurt);
+        }
+
+        // A room entered as the route enters it; the player walks to its port and operates it (the battle starts).
+        private PlayerCharacter StartRoomBattle(StageNames room)
+        {
+            GameApp.data.stage.MoveCustomStage((int)room);
+            PlayerCharacter player = StartStage();
+            StepWhile(600, () => GameOption.IsLockCharacterInput);
+            Input.SetKey(KeyCode.RightArrow, true);
+            StepWhile(300, () => player.position.x < GameApp.port.position.x);
+            Input.SetKey(KeyCode.RightArrow, false);
+            Press(KeyCode.E);
+            return player;
+        }
+
         // The live monsters of the stage.
         private static MonsterCharacter[] Monsters()
         {

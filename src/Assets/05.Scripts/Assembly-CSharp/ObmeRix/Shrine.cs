@@ -99,6 +99,10 @@ namespace ObmeRix
             if (AutoHealOnStart)
             {
                 GlobalEvent.Register(GlobalEventType.PLAYER_CHARACTER_SPAWNED, StartHealNearbyAllies);
+                if (CharacterManager.playerCharacter != null)
+                {
+                    StartHealNearbyAllies();
+                }
             }
 
             GlobalEvent<MonsterCharacter>.Register(GlobalEventType.MONSTER_CHARACTER_DIED, OnMonsterCharacterDied);
