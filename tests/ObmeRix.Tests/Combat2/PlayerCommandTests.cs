@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 using Xunit;
 using ObmeRix.UI;
@@ -125,10 +126,8 @@ namespace ObmeRix.Tests
         [Fact]
         public void AFullChargeFiresTheBladesProjectileAndAShortOneDoesNot()
         {
-            StartStage();
-            MonsterCharacter monster = SpawnMonster(CharacterNames.RedHairRat, 7f);
+            MonsterCharacter monster = StartStageWithAFarMonster();
             int health = monster.MyVital.CurrentHealth;
-            Listen(GlobalEventType.PLAYER_CHARACTER_CHARGE_ATTACK_ANIMATION_START);
 
             // Let go past the least charge (0.5 s) and before the full one (1.5 s): the charge attack alone.
             Hold(KeyCode.X, 40);
@@ -142,6 +141,42 @@ namespace ObmeRix.Tests
             Assert.Equal("Proj_BladeChargeMaxFire", Object.FindObjectsOfType<Projectile>()[0].Name.ToString());
             StepWhile(60, () => monster.MyVital.CurrentHealth == health);
             Assert.Equal(health - 20, monster.MyVital.CurrentHealth);
+        }
+
+        // The Gun shares the charge attack clip: a charge fires Proj_GunChargeFire, a full one Proj_GunChargeMaxFire
+        // as well, and they hurt the far monster.
+        [Fact]
+        public void TheGunsChargeAndFullChargeFireTheirProjectiles()
+        {
+            GameApp.data.weapon.AddWeapon(WeaponNames.Gun);
+            GameApp.data.weapon.SetWeaponExceptChangeScene(WeaponNames.Gun);
+            MonsterCharacter monster = StartStageWithAFarMonster();
+            Assert.Equal("Kill_Gun(Clone)", Player.name);
+            monster.MyVital.health.SetMaxAndCurrentValue(100);
+
+            Hold(KeyCode.X, 40);
+            StepWhile(10, () => Object.FindObjectsOfType<Projectile>().Length == 0);
+            Assert.Equal(new[] { "Proj_GunChargeFire" }, Object.FindObjectsOfType<Projectile>().Select(p => p.Name.ToString()));
+            StepWhile(60, () => monster.MyVital.CurrentHealth == 100);
+            // A part of its 10 by the charge's rate.
+            int health = monster.MyVital.CurrentHealth;
+            Assert.InRange(health, 91, 99);
+            StepWhile(60, () => !IsPlaying(Player, "Idle"));
+
+            Hold(KeyCode.X, 100);
+            StepWhile(10, () => Object.FindObjectsOfType<Projectile>().Length == 0);
+            Assert.Equal(new[] { "Proj_GunChargeFire", "Proj_GunChargeMaxFire" }, Object.FindObjectsOfType<Projectile>().Select(p => p.Name.ToString()).OrderBy(n => n));
+            StepWhile(60, () => monster.MyVital.CurrentHealth > health - 10 - 20);
+            Assert.Equal(health - 10 - 20, monster.MyVital.CurrentHealth);
+        }
+
+        // The stage started with the weapon held, a rat 7 m ahead (out of the melee's reach), charge attacks listened to.
+        MonsterCharacter StartStageWithAFarMonster()
+        {
+            StartStage();
+            MonsterCharacter monster = SpawnMonster(CharacterNames.RedHairRat, 7f);
+            Listen(GlobalEventType.PLAYER_CHARACTER_CHARGE_ATTACK_ANIMATION_START);
+            return monster;
         }
 
         [Fact]
