@@ -37,5 +37,17 @@ namespace ObmeRix.Tests
             GameApp.data.gear.Add(GearNames.CursedDice, 10);
             Assert.Equal(115, Player.MyVital.MaxHealth);
         }
+
+        // Issue 22: a Toughness core the game adds gives its buff: StrengthenStamina +20 max health (100 -> 120), and
+        // its buff grows with the core's level: taken again, level 2, +30 (-> 130).
+        [Fact]
+        public void ATakenToughnessCoreRaisesItsStat()
+        {
+            GameApp.data.core.Add(CoreNames.StrengthenStamina, GradeNames.Normal, 1);
+            Assert.Equal(120, Player.MyVital.MaxHealth);
+
+            GameApp.data.core.Add(CoreNames.StrengthenStamina, GradeNames.Normal, 1);
+            Assert.Equal(130, Player.MyVital.MaxHealth);
+        }
     }
 }

@@ -102,5 +102,11 @@ namespace ObmeRix
         TraitLegendaryHunter,               // 특성 전설의 사냥꾼
         TraitCoreHacking,                   // 특성 코어 해킹
         TraitBoxHacking,                    // 특성 박스 해킹
+        // # CORE
+        CoreQuickHealing,
+        CoreHealing,
+        CoreStrengthenStamina,
+        CoreCompoundReinforcement,
+        CoreEnergyReinforcement,
     }
 }
