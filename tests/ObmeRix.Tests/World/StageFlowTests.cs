@@ -346,6 +346,53 @@ namespace ObmeRix.Tests
             Assert.True(Player.IsDied);
         }
 
+        // Issue 27: walls hold the player on the stage's ground at both ends: in Stage_01_02 from the entrance's west end
+        // to past Randolph's gears, in Stage_01_Boss out to the risk gear box's west gear, which he takes there once the
+        // box is open.
+        [Fact]
+        public void WalkingToAStagesEndsKeepsThePlayerOnItsGround()
+        {
+            RestartAfterTheBattle(StageNames.Stage_01_02);
+            Assert.InRange(WalkToTheEnd(KeyCode.LeftArrow), -20f, -19f);
+            Assert.InRange(WalkToTheEnd(KeyCode.RightArrow), 47f, 48f);
+
+            RestartAfterTheBattle(StageNames.Stage_01_Boss);
+            Assert.InRange(WalkToTheEnd(KeyCode.RightArrow), 23f, 24f);
+            Assert.InRange(WalkToTheEnd(KeyCode.LeftArrow), -24f, -23f);
+            GearBoxWithRisk box = Object.FindObjectOfType<GearBoxWithRisk>();
+            WalkWhile(KeyCode.RightArrow, () => Player.position.x < box.position.x);
+            Interact();
+            Step(30);
+            WalkWhile(KeyCode.LeftArrow, () => Player.position.x > box.Gears[0].position.x);
+            Interact();
+            Assert.True(box.Gears[0].IsOperated);
+            Assert.Single(GameApp.data.gear.Values);
+        }
+
+        static void WalkWhile(KeyCode arrow, System.Func<bool> condition)
+        {
+            Input.SetKey(arrow, true);
+            StepWhile(120, condition);
+            Input.SetKey(arrow, false);
+        }
+
+        // Holds the arrow until the player stops; he stands on the ground there.
+        float WalkToTheEnd(KeyCode arrow)
+        {
+            Input.SetKey(arrow, true);
+            float x = float.NaN;
+            for (int i = 0; i < 100 && x != Player.position.x; i++)
+            {
+                x = Player.position.x;
+                Step(10);
+            }
+            Input.SetKey(arrow, false);
+            Step(30);
+            Assert.True(Player.collisionController.IsGrounded);
+            Assert.Equal(0f, Player.position.y, 2);
+            return Player.position.x;
+        }
+
         // Moves to a stage as the game's stage movers do (COMMAND_MOVE_CUSTOM_STAGE) and waits until the player can play.
         void MoveToStage(StageNames stageName)
         {
