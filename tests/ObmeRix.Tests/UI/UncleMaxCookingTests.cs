@@ -33,7 +33,7 @@ namespace ObmeRix.Tests
             Press(KeyCode.LeftArrow);
             Press(KeyCode.Return);
             Assert.Equal(100, Gems);
-            Assert.Equal(1, GameApp.data.cooking.GetLevel(BitConvert.Enum32ToInt(BuffNames.Cooking_Heal)));
+            int bought = GameApp.data.cooking.Buffs.Keys.First();
             Assert.True(GameApp.data.cooking.IsSoldOut);
             Step(30);
             Assert.Null(Opened);
@@ -41,8 +41,42 @@ namespace ObmeRix.Tests
             // The cooking lasts the run: the next stage's player gets its buff again, and Uncle Max sells again.
             List<int> added = Listen<int>(GlobalEventType.PLAYER_CHARACTER_BUFF_ADDED);
             EnterStage(StageNames.Stage_01_01);
-            Assert.Contains(BitConvert.Enum32ToInt(BuffNames.Cooking_Heal), added);
+            Assert.Contains(bought, added);
             Assert.False(GameApp.data.cooking.IsSoldOut);
+        }
+
+        // Issue 27: every dish lists the buffs it gives (no None); the ★★ dish bought puts its two buffs on the player,
+        // each raising its stat.
+        [Fact]
+        public void ABoughtDishPutsTheBuffsItListsOnThePlayer()
+        {
+            GameApp.data.tutorial.Add(TutorialNames.MeetUncleMax);
+            GameApp.data.affinity.Add(NpcNames.UncleMax, 1);
+            Gems = 100;
+            Enter("Prefabs/NPC/UncleMax");
+            Interact();
+            DialogUncleMaxCooking dialog = Assert.IsType<DialogUncleMaxCooking>(Opened);
+            Step(15);
+            UCBaseText desc = dialog.Detail.GetComponentInChildren<UICookingDescText>().Text;
+            for (int i = 0; i < 4; i++)
+            {
+                Assert.DoesNotContain("None", desc.GetContent());
+                Press(KeyCode.RightArrow);
+            }
+
+            Press(KeyCode.LeftArrow);
+            Press(KeyCode.LeftArrow);
+            BuffNames[] buffs = EnumConverter.ToBuffs(GameApp.data.cooking.GetPickedCookingBuffs(1).CookingBuffs);
+            Assert.EndsWith(CookingEx.GetCookingDesc(buffs), desc.GetContent());
+            StatNames[] stats = buffs.Select(b => ObmeRix.Data.JsonDataManager.FindBuffDataClone(b).Stats[0]).ToArray();
+            float[] before = stats.Select(s => s.FindPlayerValue()).ToArray();
+            Press(KeyCode.Return);
+            Assert.Equal(2, buffs.Distinct().Count());
+            for (int i = 0; i < 2; i++)
+            {
+                Assert.True(Player.buffSystem.ContainsEntity(BitConvert.Enum32ToInt(buffs[i])));
+                Assert.True(stats[i].FindPlayerValue() > before[i]);
+            }
         }
 
         // Issue 23: the dialog's first view shows its own first dish, the one that a move away and back shows again

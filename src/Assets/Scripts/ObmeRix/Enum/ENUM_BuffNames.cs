@@ -108,5 +108,12 @@ namespace ObmeRix
         CoreStrengthenStamina,
         CoreCompoundReinforcement,
         CoreEnergyReinforcement,
+        // # COOKING
+        Cooking_MaxHealth,
+        Cooking_MaxMana,
+        Cooking_AttackDamage,
+        Cooking_CriticalDamage,
+        Cooking_CriticalChance,
+        Cooking_HealPower,
     }
 }
