@@ -369,6 +369,43 @@ namespace ObmeRix.Tests
             Assert.Single(GameApp.data.gear.Values);
         }
 
+        // Issue 26: a room behind Stage_01_02's doors won and its core taken, its teleporter leads to MeetingPlace (the
+        // run's gem shops), whose elevator goes on to the stage the run was going to, Stage_01_Boss.
+        [Fact]
+        public void ARoomsTeleporterLeadsToMeetingPlaceWhoseElevatorGoesOnToTheBoss()
+        {
+            GameApp.data.stageReward.RewardTypes.Add(StageRewardTypes.Core);
+            MoveToStage(StageNames.Stage01_02_A);
+            Player.position = GameApp.port.position;
+            Step(2);
+            Interact();
+            Step(60);
+            KillAll();
+            KillAll();
+            Player.position = Object.FindObjectOfType<CoreShowcase>().position;
+            Step(2);
+            Interact();
+            Step(15);
+            Press(KeyCode.Return);
+            Step(120);
+
+            Player.position = GameApp.port.position;
+            Step(2);
+            Interact();
+            StepWhile(600, () => GameApp.data.stage.CurrentStageName != StageNames.MeetingPlace);
+            WaitForPlayer();
+            Assert.Equal(StageNames.MeetingPlace, Object.FindObjectOfType<StageSystem>().StageName);
+            Assert.NotNull(Object.FindObjectOfType<UncleMax>());
+            Assert.NotNull(Object.FindObjectOfType<TradingMachine>());
+
+            Player.position = Object.FindObjectOfType<Elevator>().position;
+            Step(2);
+            Interact();
+            StepWhile(600, () => GameApp.data.stage.CurrentStageName != StageNames.Stage_01_Boss);
+            WaitForPlayer();
+            Assert.Equal(StageNames.Stage_01_Boss, Object.FindObjectOfType<StageSystem>().StageName);
+        }
+
         static void WalkWhile(KeyCode arrow, System.Func<bool> condition)
         {
             Input.SetKey(arrow, true);
