@@ -29,9 +29,9 @@ namespace ObmeRix.Tests
             Assert.Equal(1, GameApp.data.result.NumberOfMonsterKilled);
             Assert.Equal(exp + 3, GameApp.data.character.ExperiencePoint);
 
-            // RedHairRat drops 3 gems of 1.
+            // RedHairRat drops 10 gems of 1.
             Step(120);
-            Assert.Equal(gems + 3, GameApp.data.currency.Get(CurrencyNames.Gem));
+            Assert.Equal(gems + 10, GameApp.data.currency.Get(CurrencyNames.Gem));
         }
     }
 }

@@ -5,7 +5,7 @@ namespace ObmeRix.Tests
     public class StatTests : CombatTest
     {
         // C6, D1, D2: at difficulty 12 a spawned monster gets the difficulty buffs: max health -10 % a level
-        // above 10 (30 -> 24) and +10 % gems a level (capped at level 10: 3 gems -> 6).
+        // above 10 (30 -> 24) and +10 % gems a level (capped at level 10: 10 gems -> 20).
         [Fact]
         public void DifficultyBuffsLowerASpawnedMonstersMaxHealthAndRaiseItsGems()
         {
@@ -26,7 +26,7 @@ namespace ObmeRix.Tests
             Assert.True(monster.IsDied);
             Step(120);
 
-            Assert.Equal(gems + 6, GameApp.data.currency.Get(CurrencyNames.Gem));
+            Assert.Equal(gems + 20, GameApp.data.currency.Get(CurrencyNames.Gem));
         }
     }
 }

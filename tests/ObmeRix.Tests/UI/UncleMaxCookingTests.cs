@@ -8,7 +8,7 @@ namespace ObmeRix.Tests
 {
     public class UncleMaxCookingTests : UITest
     {
-        // J23: Uncle Max's dialog offers four tiers of cooking (the first costs 50 gems, each next one 50 more); a tier
+        // J23: Uncle Max's dialog offers four tiers of cooking (the first costs 10 gems, each next one 10 more); a tier
         // above his affinity is refused, one within it is paid in gems and adds its buffs, and he is sold out until the
         // next stage, whose player gets the bought buffs again.
         [Fact]
@@ -21,18 +21,18 @@ namespace ObmeRix.Tests
             Interact();
             DialogUncleMaxCooking dialog = Assert.IsType<DialogUncleMaxCooking>(Opened);
             Step(15);
-            Assert.Equal("50", dialog.PriceCurrency.Text.GetContent());
+            Assert.Equal("10", dialog.PriceCurrency.Text.GetContent());
 
             Press(KeyCode.RightArrow);
             Press(KeyCode.RightArrow);
-            Assert.Equal("150", dialog.PriceCurrency.Text.GetContent());
+            Assert.Equal("30", dialog.PriceCurrency.Text.GetContent());
             Press(KeyCode.Return);
             Assert.Equal(200, Gems);
             Assert.Equal(0, GameApp.data.cooking.Count);
 
             Press(KeyCode.LeftArrow);
             Press(KeyCode.Return);
-            Assert.Equal(100, Gems);
+            Assert.Equal(180, Gems);
             int bought = GameApp.data.cooking.Buffs.Keys.First();
             Assert.True(GameApp.data.cooking.IsSoldOut);
             Step(30);

@@ -62,7 +62,7 @@ namespace ObmeRix.Tests
         {
             GameApp.data.tutorial.Add(TutorialNames.MeetHaley);
             GameApp.data.affinity.Add(NpcNames.Haley, 2);
-            Gems = 150;
+            Chips = 150;
             Haley haley = Enter<Haley>("Prefabs/NPC/Haley");
             Step(90);
             ShopGear[] drones = haley.LinkedShopGearGroup.Gears;
@@ -74,26 +74,26 @@ namespace ObmeRix.Tests
             MovePlayerTo(drones[1]);
             Interact();
             Assert.True(GameApp.data.gear.ContainsKey(drones[1].GearName));
-            Assert.Equal(50, Gems);
+            Assert.Equal(135, Chips);
             Assert.True(GamePrefs.GetBool("Haley_Drones_Purchased"));
             Assert.True(haley.DefaultDroneRenderer.ActiveSelf);
         }
         // J38: the armory locker of a weapon the player lacks is locked: it is bought at its price (owned, unlocked,
-        // offered for equipping); one short of gems is refused. A locker of another character is not there.
+        // offered for equipping); one short of coins is refused. A locker of another character is not there.
         [Fact]
         public void ArmoryLockerSellsItsWeapon()
         {
             ArmoryLocker locker = Enter<ArmoryLocker>("Prefabs/MapObjects/ArmoryLocker");
             Assert.True(locker.IsLocked);
-            Gems = 79;
+            GameApp.data.currency.Set(CurrencyNames.Coin, 19);
             Interact();
             Assert.False(GameApp.data.weapon.ContainsWeapon(WeaponNames.Gun));
 
-            Gems = 100;
+            GameApp.data.currency.Set(CurrencyNames.Coin, 100);
             Step(2);
             Interact();
             Assert.True(GameApp.data.weapon.ContainsWeapon(WeaponNames.Gun));
-            Assert.Equal(20, Gems);
+            Assert.Equal(80, GameApp.data.currency.Get(CurrencyNames.Coin));
             Assert.False(locker.IsLocked);
             Assert.Equal("Interaction_Equip", locker.GetComponentInChildren<MapObjectSensor>().InteractionTitle);
 

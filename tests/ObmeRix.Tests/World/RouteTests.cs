@@ -240,11 +240,11 @@ namespace ObmeRix.Tests
             Assert.Equal(new[] { GradeNames.Normal, GradeNames.Rare, GradeNames.Epic }, elixirs.Select(g => g.Grade));
         }
 
-        // In the hub, Indi Jones shows his mystery dice once met; rolling it adds a buff gear and a debuff gear.
+        // In MeetingPlace, Indi Jones shows his mystery dice once met; rolling it adds a buff gear and a debuff gear.
         [Fact]
         public void IndiJonesDiceAddsABuffAndADebuffGear()
         {
-            EnterStage(StageNames.HankRoom);
+            EnterStage(StageNames.MeetingPlace);
             IndiJones indi = Object.FindObjectOfType<IndiJones>();
             Assert.False(indi.Dice.ActiveSelf);
             MovePlayerTo(indi);

@@ -18,7 +18,7 @@ namespace ObmeRix.Tests
         {
             GearVendingMachine machine = Enter<GearVendingMachine>("Prefabs/MapObjects/GearVendingMachine");
 
-             Gems = 29;
+             Gems = 9;
             Interact();
             Assert.False(machine.IsOperated);
             Assert.Equal(0, GameApp.data.gear.Count);
@@ -31,11 +31,11 @@ namespace ObmeRix.Tests
                 XGear gear = Assert.Single(GameApp.data.gear.Values);
                 Assert.Equal(GradeNames.Epic, JsonDataManager.FindGearDataClone(gear.TID).Grade);
                 Assert.Equal(level, gear.Level);
-                Assert.Equal(100 - 30 * level, Gems);
+                Assert.Equal(100 - 10 * level, Gems);
             }
             Assert.True(machine.IsLocked);
             Interact();
-            Assert.Equal(10, Gems);
+            Assert.Equal(70, Gems);
         }
         // J20: the gacha puts a multishop gear box in the section when the stage starts (its pick kept in GamePrefs);
         // the paid box shows three gears of one grade; taking one adds it, retires the others and uses the gacha up.
@@ -48,7 +48,7 @@ namespace ObmeRix.Tests
 
             Gems = 60;
             Interact();
-            Assert.Equal(10, Gems);
+            Assert.Equal(30, Gems);
             Step(30);
             Interact();
 
@@ -197,7 +197,7 @@ namespace ObmeRix.Tests
             Player.MyVital.health.SetCurrentValue(10);
             Gems = 25;
             Interact();
-            Assert.Equal(5, Gems);
+            Assert.Equal(20, Gems);
 
             Step(120);
             Assert.Equal(30, Player.MyVital.CurrentHealth);
