@@ -28,5 +28,25 @@ namespace ObmeRix.Tests
 
             Assert.Equal(gems + 20, GameApp.data.currency.Get(CurrencyNames.Gem));
         }
+
+        // Issue 26: at assault level 1 an elite carries the level's coin buff; killed by the player it drops its row's
+        // coins (2) and the buff's one more, which fly to the player and are kept (the run's end keeps coins).
+        [Fact]
+        public void AtAssaultLevelOneAnEliteDropsItsCoinsAndTheLevelsCoin()
+        {
+            GameApp.data.stage.SetDifficulty(1);
+            MonsterCharacter elite = SpawnMonster(CharacterNames.RedHairRatElite);
+            int coins = GameApp.data.currency.Get(CurrencyNames.Coin);
+            Assert.Equal(1, elite.buffSystem.FindEntity(BuffNames.StageDifficultyAmountOfCoinDropped).Level);
+
+            for (int i = 0; i < 20 && !elite.IsDied; i++)
+            {
+                PlayerAttack();
+            }
+            Assert.True(elite.IsDied);
+            Step(120);
+
+            Assert.Equal(coins + 3, GameApp.data.currency.Get(CurrencyNames.Coin));
+        }
     }
 }

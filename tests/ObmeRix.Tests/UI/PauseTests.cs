@@ -35,5 +35,26 @@ namespace ObmeRix.Tests
             Assert.Null(Opened);
             Assert.Equal(1f, Time.timeScale);
         }
+
+        // Give Up, the pause menu's fifth item, ends the run: the run's data goes (its gems; the coins are kept) and
+        // GameMain loads again at the stage that the removal names, the hub once the prologue is done.
+        [Fact]
+        public void GiveUpEndsTheRunAtTheHub()
+        {
+            GameApp.data.tutorial.Add(TutorialNames.ElectraOffice);
+            GameApp.data.tutorial.Add(TutorialNames.ReportEscape);
+            GameApp.data.tutorial.Add(TutorialNames.MeetElectra);
+            EnterStage(StageNames.Stage_01_02);
+            GameApp.data.currency.Set(CurrencyNames.Gem, 40);
+            GameApp.data.currency.Set(CurrencyNames.Coin, 7);
+
+            Press(KeyCode.Escape);
+            for (int i = 0; i < 4; i++) Press(KeyCode.DownArrow);
+            Press(KeyCode.Return);
+            for (int i = 0; i < 600 && Find<StageSystem>()?.StageName != StageNames.HankRoom; i++) Step(1);
+            Assert.Equal(StageNames.HankRoom, Find<StageSystem>().StageName);
+            Assert.Equal(0, GameApp.data.currency.Get(CurrencyNames.Gem));
+            Assert.Equal(7, GameApp.data.currency.Get(CurrencyNames.Coin));
+        }
     }
 }

@@ -74,7 +74,7 @@ namespace ObmeRix.Tests
             MovePlayerTo(drones[1]);
             Interact();
             Assert.True(GameApp.data.gear.ContainsKey(drones[1].GearName));
-            Assert.Equal(135, Chips);
+            Assert.Equal(140, Chips);
             Assert.True(GamePrefs.GetBool("Haley_Drones_Purchased"));
             Assert.True(haley.DefaultDroneRenderer.ActiveSelf);
         }
