@@ -36,12 +36,12 @@ namespace ObmeRix.Tests
             Press(KeyCode.UpArrow);
             Press(KeyCode.Return);
             Press(KeyCode.Return);
-            Assert.Equal(15, Gems);
+            Assert.Equal(19, Gems);
             Assert.Equal(2, Cubes);
-            Assert.Equal("15", dialog.PlayerCurrencies[0].Text.GetContent());
+            Assert.Equal("19", dialog.PlayerCurrencies[0].Text.GetContent());
             Press(KeyCode.DownArrow);
             Press(KeyCode.Return);
-            Assert.Equal(19, Gems);
+            Assert.Equal(21, Gems);
             Assert.Equal(1, Cubes);
 
             Press(KeyCode.Escape);
