@@ -228,16 +228,8 @@ namespace ObmeRix.Tests
         public void CoreTakenAtTheShowcaseOpensTheWayOut()
         {
             List<GlobalEventType> events = Listen(GlobalEventType.CORE_SHOWCASE_OPERATED);
-            GameApp.data.stageReward.RewardTypes.Add(StageRewardTypes.Core);
-            MoveToStage(StageNames.Stage_01_01);
-            Player.position = GameApp.port.position;
-            Step(2);
-            Interact();
-            Step(60);
-            KillAll();
-            KillAll();
             // The battle's end spawns the showcase; its sensor comes at the end of the spawn clip.
-            CoreShowcase showcase = Object.FindObjectOfType<CoreShowcase>();
+            CoreShowcase showcase = WinTheBattleOfACoreStage(StageNames.Stage_01_01);
             Player.position = showcase.position;
             Step(2);
 
@@ -374,15 +366,8 @@ namespace ObmeRix.Tests
         [Fact]
         public void ARoomsTeleporterLeadsToMeetingPlaceWhoseElevatorGoesOnToTheBoss()
         {
-            GameApp.data.stageReward.RewardTypes.Add(StageRewardTypes.Core);
-            MoveToStage(StageNames.Stage01_02_A);
-            Player.position = GameApp.port.position;
-            Step(2);
-            Interact();
-            Step(60);
-            KillAll();
-            KillAll();
-            Player.position = Object.FindObjectOfType<CoreShowcase>().position;
+            CoreShowcase showcase = WinTheBattleOfACoreStage(StageNames.Stage01_02_A);
+            Player.position = showcase.position;
             Step(2);
             Interact();
             Step(15);
@@ -461,6 +446,21 @@ namespace ObmeRix.Tests
         static MonsterCharacter[] LiveMonsters()
         {
             return Object.FindObjectsOfType<MonsterCharacter>().Where(m => !m.IsDied).ToArray();
+        }
+
+        // A stage whose reward is a core: the player starts its battle at the port and kills its two waves; returns the
+        // reward's showcase.
+        CoreShowcase WinTheBattleOfACoreStage(StageNames stageName)
+        {
+            GameApp.data.stageReward.RewardTypes.Add(StageRewardTypes.Core);
+            MoveToStage(stageName);
+            Player.position = GameApp.port.position;
+            Step(2);
+            Interact();
+            Step(60);
+            KillAll();
+            KillAll();
+            return Object.FindObjectOfType<CoreShowcase>();
         }
 
         // The player kills every live monster (with the greatest damage, once each can be hurt), then the next wave spawns.
