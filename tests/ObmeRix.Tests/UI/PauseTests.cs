@@ -41,9 +41,7 @@ namespace ObmeRix.Tests
         [Fact]
         public void GiveUpEndsTheRunAtTheHub()
         {
-            GameApp.data.tutorial.Add(TutorialNames.ElectraOffice);
-            GameApp.data.tutorial.Add(TutorialNames.ReportEscape);
-            GameApp.data.tutorial.Add(TutorialNames.MeetElectra);
+            CompleteThePrologue();
             EnterStage(StageNames.Stage_01_02);
             GameApp.data.currency.Set(CurrencyNames.Gem, 40);
             GameApp.data.currency.Set(CurrencyNames.Coin, 7);

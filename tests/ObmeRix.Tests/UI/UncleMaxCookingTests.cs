@@ -14,13 +14,7 @@ namespace ObmeRix.Tests
         [Fact]
         public void UncleMaxSellsACookingBuffWithinHisAffinity()
         {
-            GameApp.data.tutorial.Add(TutorialNames.MeetUncleMax);
-            GameApp.data.affinity.Add(NpcNames.UncleMax, 1);
-            Gems = 200;
-            Enter("Prefabs/NPC/UncleMax");
-            Interact();
-            DialogUncleMaxCooking dialog = Assert.IsType<DialogUncleMaxCooking>(Opened);
-            Step(15);
+            DialogUncleMaxCooking dialog = OpenUncleMaxsDialog(200);
             Assert.Equal("10", dialog.PriceCurrency.Text.GetContent());
 
             Press(KeyCode.RightArrow);
@@ -50,13 +44,7 @@ namespace ObmeRix.Tests
         [Fact]
         public void ABoughtDishPutsTheBuffsItListsOnThePlayer()
         {
-            GameApp.data.tutorial.Add(TutorialNames.MeetUncleMax);
-            GameApp.data.affinity.Add(NpcNames.UncleMax, 1);
-            Gems = 100;
-            Enter("Prefabs/NPC/UncleMax");
-            Interact();
-            DialogUncleMaxCooking dialog = Assert.IsType<DialogUncleMaxCooking>(Opened);
-            Step(15);
+            DialogUncleMaxCooking dialog = OpenUncleMaxsDialog(100);
             UCBaseText desc = dialog.Detail.GetComponentInChildren<UICookingDescText>().Text;
             for (int i = 0; i < 4; i++)
             {
@@ -98,6 +86,19 @@ namespace ObmeRix.Tests
                 Assert.Equal(dialog.Detail.GetComponentsInChildren<UCBaseText>().Select(t => t.GetContent()), firstView);
                 Assert.Empty(log.Errors);
             }
+        }
+
+        // Uncle Max, met and at affinity 1, beside the player with that many gems: E opens his cooking dialog.
+        DialogUncleMaxCooking OpenUncleMaxsDialog(int gems)
+        {
+            GameApp.data.tutorial.Add(TutorialNames.MeetUncleMax);
+            GameApp.data.affinity.Add(NpcNames.UncleMax, 1);
+            Gems = gems;
+            Enter("Prefabs/NPC/UncleMax");
+            Interact();
+            DialogUncleMaxCooking dialog = Assert.IsType<DialogUncleMaxCooking>(Opened);
+            Step(15);
+            return dialog;
         }
     }
 }

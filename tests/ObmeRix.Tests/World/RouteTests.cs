@@ -104,9 +104,7 @@ namespace ObmeRix.Tests
         [Fact]
         public void WinningTheFinalBossClearsTheGame()
         {
-            GameApp.data.tutorial.Add(TutorialNames.ElectraOffice);
-            GameApp.data.tutorial.Add(TutorialNames.ReportEscape);
-            GameApp.data.tutorial.Add(TutorialNames.MeetElectra);
+            CompleteThePrologue();
             Gems = 50;
             EnterStage(StageNames.Stage_04_FinalBoss);
             BossCharacter boss = Object.FindObjectOfType<BossCharacter>();
@@ -138,9 +136,7 @@ namespace ObmeRix.Tests
         [Fact]
         public void TheFinalDeathReturnsToTheStageTheRunsRemovalNames()
         {
-            GameApp.data.tutorial.Add(TutorialNames.ElectraOffice);
-            GameApp.data.tutorial.Add(TutorialNames.ReportEscape);
-            GameApp.data.tutorial.Add(TutorialNames.MeetElectra);
+            CompleteThePrologue();
             EnterStage(StageNames.Tutorial_PrisonWeapon);
             PlayerCharacter player = Player;
 

@@ -117,6 +117,14 @@ namespace ObmeRix.Tests
 
         protected static void Talk() { Press(KeyCode.Space); }
 
+        // The prologue's tutorials done, as after Tutorial_Esperanza: the run's removal then names the hub.
+        protected static void CompleteThePrologue()
+        {
+            GameApp.data.tutorial.Add(TutorialNames.ElectraOffice);
+            GameApp.data.tutorial.Add(TutorialNames.ReportEscape);
+            GameApp.data.tutorial.Add(TutorialNames.MeetElectra);
+        }
+
         protected static int Gems
         {
             get { return GameApp.data.currency.Get(CurrencyNames.Gem); }
