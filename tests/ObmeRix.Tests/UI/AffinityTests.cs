@@ -1,3 +1,4 @@
+using System.Linq;
 using ObmeRix.UI;
 using UnityEngine;
 using Xunit;
@@ -48,6 +49,26 @@ namespace ObmeRix.Tests
             Assert.Equal(0, GameApp.data.affinity.FindAffinity(NpcNames.Jenny));
             Assert.Equal(3, Cubes);
             Assert.Equal(0f, dialog.Cards[1].UpgradeProgressBar.FillAmount);
+        }
+
+        // Each card's description says what its affinity gives and its value line how a point adds to it: neither repeats
+        // the NPC's name, and no two NPCs' descriptions are the same.
+        [Fact]
+        public void EachAffinityCardSaysWhatItGives()
+        {
+            GameApp.data.tutorial.Add(TutorialNames.EnterChapter1);
+            Enter("Prefabs/NPC/ArmstrongInBar");
+            Interact();
+            DialogAffinity dialog = Assert.IsType<DialogAffinity>(Opened);
+            Step(15);
+
+            foreach (UCAffinityCard card in dialog.Cards)
+            {
+                string name = card.Portrait.NameText.GetContent();
+                Assert.DoesNotContain(card.DescText.GetContent(), new[] { name, "", null });
+                Assert.DoesNotContain(card.ValueText.GetContent(), new[] { name, "", null });
+            }
+            Assert.Equal(13, dialog.Cards.Select(card => card.DescText.GetContent()).Distinct().Count());
         }
     }
 }

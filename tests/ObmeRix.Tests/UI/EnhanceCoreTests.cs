@@ -37,14 +37,14 @@ namespace ObmeRix.Tests
         }
 
         // J17 (EO outside): EO, the outside-NPC manager's NPC for the run, offers the owned weapon core and enhanced
-        // cores, the first that enhances it; its price is refused while the gems are short, then paid, and the
+        // cores, the first that enhances it; its price is refused while the coins are short, then paid, and the
         // enhanced core takes the weapon core's place at its grade and level; the dialog stays open until Escape.
         [Fact]
         public void EOOutsideEnhancesTheWeaponCoreForItsPrice()
         {
             GamePrefs.SetInt("OutsideNPC", (int)NpcNames.EO);
             GameApp.data.core.Add(CoreNames.ElectricWeapon_A, GradeNames.Rare, 2);
-            Gems = 99;
+            Coins = 9;
             Enter("Prefabs/NPC/NPCOutsideManager");
             Interact();
             DialogEnhanceCore dialog = Assert.IsType<DialogEnhanceCore>(Opened);
@@ -52,17 +52,17 @@ namespace ObmeRix.Tests
             Assert.Equal(new[] { CoreNames.ElectricWeapon_A, CoreNames.ElectricWeapon_Enhanced_A2 }, dialog.CoreNames.Take(2));
 
             Press(KeyCode.RightArrow);
-            Assert.Equal("100", dialog.Cards[1].CurrencyPrice.Text.GetContent());
+            Assert.Equal("10", dialog.Cards[1].CurrencyPrice.Text.GetContent());
             Press(KeyCode.Return);
             Assert.True(GameApp.data.core.ContainsKey(CoreNames.ElectricWeapon_A));
-            Assert.Equal(99, Gems);
-            Gems = 150;
+            Assert.Equal(9, Coins);
+            Coins = 15;
             Press(KeyCode.Return);
             Assert.False(GameApp.data.core.ContainsKey(CoreNames.ElectricWeapon_A));
             XCore core = GameApp.data.core.Find(CoreNames.ElectricWeapon_Enhanced_A2);
             Assert.Equal((int)GradeNames.Rare, core.Grade);
             Assert.Equal(2, core.Level);
-            Assert.Equal(50, Gems);
+            Assert.Equal(5, Coins);
             Assert.Same(dialog, Opened);
             Press(KeyCode.Escape);
             Assert.Null(Opened);

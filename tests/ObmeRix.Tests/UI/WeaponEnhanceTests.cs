@@ -15,15 +15,15 @@ namespace ObmeRix.Tests
         }
 
         // J18 (in a stage): Hank offers three enhances of the held weapon, the owned one first, and keeps the offer for
-        // the stage; Return on a card pays its next level's price in gems and adds that level: the card's level icon and
-        // price move on, the wallet shows the rest; a level the gems can't pay is refused (the price turns red).
+        // the stage; Return on a card pays its next level's price in coins and adds that level: the card's level icon and
+        // price move on, the wallet shows the rest; a level the coins can't pay is refused (the price turns red).
         [Fact]
         public void HankOutsideSellsTheNextLevelOfAnEnhance()
         {
             GameApp.data.tutorial.Add(TutorialNames.WeaponEnhance);
             HoldChainsaw();
             GameApp.data.enhance.Add((int)EnhanceNames.Riptide);
-            Gems = 150;
+            Coins = 15;
             Enter("Prefabs/NPC/HankOutside");
             Interact();
             DialogSelectWeaponEnhance dialog = Assert.IsType<DialogSelectWeaponEnhance>(Opened);
@@ -32,18 +32,18 @@ namespace ObmeRix.Tests
             Assert.Equal(EnhanceNames.Riptide, dialog.Candidates[0]);
             Assert.Equal(dialog.Candidates, GameApp.data.enhance.GetHankEnhanceListInStage());
             UCWeaponEnhanceCandidateCard card = dialog.WeaponEnhanceCandidates[0];
-            Assert.Equal("100", card.Currency.Text.GetContent());
+            Assert.Equal("10", card.Currency.Text.GetContent());
 
             Press(KeyCode.Return);
             Assert.Equal(2, GameApp.data.enhance.GetLevel(EnhanceNames.Riptide));
-            Assert.Equal(50, Gems);
-            Assert.Equal("50", dialog.MyCurrency.Text.GetContent());
-            Assert.Equal("150", card.Currency.Text.GetContent());
+            Assert.Equal(5, Coins);
+            Assert.Equal("5", dialog.MyCurrency.Text.GetContent());
+            Assert.Equal("15", card.Currency.Text.GetContent());
             Assert.Equal("<color=#FFB400>Lv.2</color>", card.EnhanceIcons[0].LevelText.GetContent());
 
             Press(KeyCode.Return);
             Assert.Equal(2, GameApp.data.enhance.GetLevel(EnhanceNames.Riptide));
-            Assert.Equal(50, Gems);
+            Assert.Equal(5, Coins);
             Assert.Equal(Color.red, card.Currency.Text.Text.color);
             Press(KeyCode.Escape);
             Assert.Null(Opened);
@@ -51,13 +51,13 @@ namespace ObmeRix.Tests
         }
 
         // With the Gun, Hank in Stage_01_01 offers three of the Gun's enhances, each named and at its first level's price
-        // (50 gems); a wallet of 40 can't pay one: Return refuses it (the price turns red) and the gems stay.
+        // (5 coins); a wallet of 4 can't pay one: Return refuses it (the price turns red) and the coins stay.
         [Fact]
         public void HankOutsideOffersTheGunsEnhancesAndRefusesAnUnpaidOne()
         {
             GameApp.data.weapon.AddWeapon(WeaponNames.Gun);
             GameApp.data.weapon.SetWeaponExceptChangeScene(WeaponNames.Gun);
-            Gems = 40;
+            Coins = 4;
             EnterStage(StageNames.Stage_01_01);
             MovePlayerTo(Find<HankOutside>());
             Talk();
@@ -67,11 +67,11 @@ namespace ObmeRix.Tests
             Step(15);
             Assert.Equal(new[] { "Gun Charge Attack 1", "Gun Normal Attack 1", "Gun Skill Attack 1" },
                 dialog.WeaponEnhanceCandidates.Select(card => card.WeaponEnhanceNameText.GetContent()).OrderBy(name => name));
-            Assert.All(dialog.WeaponEnhanceCandidates, card => Assert.Equal("50", card.Currency.Text.GetContent()));
+            Assert.All(dialog.WeaponEnhanceCandidates, card => Assert.Equal("5", card.Currency.Text.GetContent()));
 
             Press(KeyCode.Return);
             Assert.Empty(GameApp.data.enhance.Enhances);
-            Assert.Equal(40, Gems);
+            Assert.Equal(4, Coins);
             Assert.Equal(Color.red, dialog.WeaponEnhanceCandidates[0].Currency.Text.Text.color);
             Press(KeyCode.Escape);
             Assert.Null(Opened);
@@ -86,7 +86,7 @@ namespace ObmeRix.Tests
             GameApp.data.tutorial.Add(TutorialNames.EnterChapter1);
             GameApp.data.affinity.Add(NpcNames.Hank, 1);
             HoldChainsaw();
-            Gems = 120;
+            Coins = 12;
             HankInArmory hank = Enter<HankInArmory>("Prefabs/NPC/HankInArmory");
             Interact();
             DialogStartWeaponEnhance dialog = Assert.IsType<DialogStartWeaponEnhance>(Opened);
@@ -95,7 +95,7 @@ namespace ObmeRix.Tests
             UCWeaponEnhanceCandidateCard first = dialog.WeaponEnhanceCandidates[0];
             UCWeaponEnhanceCandidateCard second = dialog.WeaponEnhanceCandidates[1];
             Assert.False(first.LockedGroup.activeSelf);
-            Assert.Equal("100", first.Currency.Text.GetContent());
+            Assert.Equal("10", first.Currency.Text.GetContent());
             Assert.True(second.LockedGroup.activeSelf);
             Assert.Equal("Needs Hank's affinity <color=#FF0000>2</color>", second.LockedText.GetContent());
 
@@ -105,7 +105,7 @@ namespace ObmeRix.Tests
             Press(KeyCode.LeftArrow);
             Press(KeyCode.Return);
             Assert.Equal(new[] { (int)dialog.Candidates[0] }, GameApp.data.enhance.Enhances);
-            Assert.Equal(20, Gems);
+            Assert.Equal(2, Coins);
             Step(70);
             Assert.Null(Opened);
             Assert.False(GameOption.IsLockCharacterInput);

@@ -184,11 +184,12 @@ namespace ObmeRix.Tests
         }
 
         // Sophia, in her laboratory, talks as the player comes; her closing fills her shelf with three risk gears, and
-        // one of them is bought at its price.
+        // one of them is bought at its price in coins, less her discount for each affinity point past the first.
         [Fact]
         public void SophiaFillsHerShelfWithRiskGears()
         {
-            Gems = 150;
+            GameApp.data.affinity.Add(NpcNames.Sophia, 2);
+            Coins = 15;
             EnterStage(StageNames.SophiaLaboratory);
             Assert.True(UITalkBoxManager.Instance.Talkbox.IsOpened);
             CloseTalkBox();
@@ -200,7 +201,32 @@ namespace ObmeRix.Tests
             MovePlayerTo(gears[0]);
             Interact();
             Assert.Equal(1, GameApp.data.gear.Find(gears[0].GearName).Level);
-            Assert.Equal(50, Gems);
+            Assert.Equal(7, Coins);
+        }
+
+        // Honk, in his car, fills his shelf as his greeting closes; a gear is paid in coins less 15 % for each affinity
+        // point, and his restock (E at him) costs 5 coins more each time: the one the coins can't pay is refused.
+        [Fact]
+        public void HonkSellsHisGearsForCoinsAndRaisesHisRestock()
+        {
+            GameApp.data.affinity.Add(NpcNames.Honk, 2);
+            Coins = 20;
+            EnterStage(StageNames.HonkCar);
+            CloseTalkBox();
+            Step(90);
+
+            Honk honk = Object.FindObjectOfType<Honk>();
+            ShopGear gear = honk.LinkedShopGearGroup.Gears[0];
+            MovePlayerTo(gear);
+            Interact();
+            Assert.Equal(1, GameApp.data.gear.Find(gear.GearName).Level);
+            Assert.Equal(13, Coins);
+            MovePlayerTo(honk);
+            Interact();
+            Assert.Equal(8, Coins);
+            Step(100);
+            Interact();
+            Assert.Equal(8, Coins);
         }
 
         // In Stage_01_01, once Sophia's affinity is bought, the phone booth's second operation (the talk key) opens the
@@ -218,7 +244,7 @@ namespace ObmeRix.Tests
         }
 
         // Randolph outside (the chapter stage's outside-NPC manager brings him once his affinity is bought): his first
-        // talk lays out one elixir per affinity point, a normal, a rare and an epic one.
+        // talk lays out one elixir per affinity point, a normal, a rare and an epic one, each paid in chips.
         [Fact]
         public void RandolphOutsideLaysOutAnElixirPerAffinityPoint()
         {
@@ -234,6 +260,18 @@ namespace ObmeRix.Tests
             GearData[] elixirs = randolph.LinkedShopGearGroup.Gears.Select(g => JsonDataManager.FindGearDataClone(g.GearName)).ToArray();
             Assert.All(elixirs, g => Assert.Equal(GearTypes.Elixir, g.Type));
             Assert.Equal(new[] { GradeNames.Normal, GradeNames.Rare, GradeNames.Epic }, elixirs.Select(g => g.Grade));
+
+            // An elixir is paid in chips; the next one, a chip short, is refused.
+            Chips = 11;
+            ShopGear[] gears = randolph.LinkedShopGearGroup.Gears;
+            MovePlayerTo(gears[0]);
+            Interact();
+            Assert.Equal(5, Chips);
+            Assert.True(GameApp.data.gear.ContainsKey(gears[0].GearName));
+            MovePlayerTo(gears[1]);
+            Interact();
+            Assert.Equal(5, Chips);
+            Assert.False(GameApp.data.gear.ContainsKey(gears[1].GearName));
         }
 
         // In MeetingPlace, Indi Jones shows his mystery dice once met; rolling it adds a buff gear and a debuff gear.

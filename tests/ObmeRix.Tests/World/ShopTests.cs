@@ -91,7 +91,7 @@ namespace ObmeRix.Tests
         {
             GameApp.data.tutorial.Add(TutorialNames.MeetDjango);
             GameApp.data.affinity.Add(NpcNames.Django, 2);
-            Gems = 250;
+            Coins = 25;
             Django django = Enter<Django>("Prefabs/NPC/Django");
             Step(90);
             ShopGear[] gears = django.LinkedShopGearGroup.Gears;
@@ -103,11 +103,11 @@ namespace ObmeRix.Tests
             MovePlayerTo(gears[1]);
             Interact();
             Assert.Equal(1, GameApp.data.gear.Find(gears[1].GearName).Level);
-            Assert.Equal(150, Gems);
+            Assert.Equal(15, Coins);
             MovePlayerTo(gears[2]);
             Interact();
             Assert.Equal(1, GameApp.data.gear.Count);
-            Assert.Equal(150, Gems);
+            Assert.Equal(15, Coins);
         }
         // J23: Django outside (the NPC the stage's outside-NPC manager keeps for the run) trades one owned gear of his
         // grade, never the one he gives, for his gear, at his price; without another gear of that grade he refuses.
@@ -116,7 +116,7 @@ namespace ObmeRix.Tests
         {
             GameApp.data.tutorial.Add(TutorialNames.MeetDjango);
             GamePrefs.SetInt("OutsideNPC", (int)NpcNames.Django);
-            Gems = 100;
+            Coins = 10;
             DjangoOutside django = Enter("Prefabs/NPC/NPCOutsideManager")[0].GetComponentInChildren<DjangoOutside>();
             Assert.Equal(GradeNames.Epic, django.InputGradeName);
             GearNames output = django.OutputGearName;
@@ -126,13 +126,13 @@ namespace ObmeRix.Tests
             GameApp.data.gear.Add(output);
             Step(2);
             Interact();
-            Assert.Equal(100, Gems);
+            Assert.Equal(10, Coins);
             Assert.Equal(1, GameApp.data.gear.Find(output).Level);
 
             GameApp.data.gear.Add(input);
             Step(2);
             Interact();
-            Assert.Equal(70, Gems);
+            Assert.Equal(7, Coins);
             Assert.False(GameApp.data.gear.ContainsKey(input));
             Assert.Equal(2, GameApp.data.gear.Find(output).Level);
         }
@@ -145,11 +145,11 @@ namespace ObmeRix.Tests
             GamePrefs.SetInt("Leda_InputCoreType", (int)CoreTypes.Electric);
             GamePrefs.SetInt("Leda_OutputCoreType", (int)CoreTypes.Frozen);
             GameApp.data.core.Add(CoreNames.ElectricDashAttack, GradeNames.Rare, 2);
-            Gems = 100;
+            Coins = 10;
             Enter("Prefabs/NPC/NPCOutsideManager");
 
             Interact();
-            Assert.Equal(60, Gems);
+            Assert.Equal(6, Coins);
             Assert.Equal(1, GameApp.data.core.Find(CoreNames.ElectricDashAttack).Level);
             XCore frozen = Assert.Single(GameApp.data.core.FindCoresByType(CoreTypes.Frozen));
             Assert.Equal((int)GradeNames.Rare, frozen.Grade);

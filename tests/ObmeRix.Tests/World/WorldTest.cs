@@ -131,6 +131,12 @@ namespace ObmeRix.Tests
             set { GameApp.data.currency.Set(CurrencyNames.Gem, value); }
         }
 
+        protected static int Coins
+        {
+            get { return GameApp.data.currency.Get(CurrencyNames.Coin); }
+            set { GameApp.data.currency.Set(CurrencyNames.Coin, value); }
+        }
+
         protected static int Chips
         {
             get { return GameApp.data.currency.Get(CurrencyNames.Chip); }
