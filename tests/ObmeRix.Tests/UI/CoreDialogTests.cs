@@ -56,7 +56,7 @@ namespace ObmeRix.Tests
         {
             CoreNames owned = BitConvert.IntToEnum32<CoreNames>(JsonDataManager.FindCoreTIDCloneWithType(CoreTypes.Electric)[0]);
             GameApp.data.core.Add(owned, GradeNames.Normal, 1);
-            Gems = 200;
+            Gems = 20;
             PriceCoreShowcase showcase = Enter<PriceCoreShowcase>("Prefabs/MapObjects/PriceCoreShowcase");
             Step(2);
             Interact();
@@ -64,16 +64,16 @@ namespace ObmeRix.Tests
             Step(15);
             UCUpgradeCoreCandidateCard card = dialog.CoreCandidates[0];
             Assert.Equal(owned, card.CoreName);
-            Assert.Equal("100", card.Currency.Text.GetContent());
+            Assert.Equal("10", card.Currency.Text.GetContent());
 
             Press(KeyCode.Return);
             Assert.Equal(2, GameApp.data.core.Find(owned).Level);
-            Assert.Equal(100, Gems);
-            Assert.Equal("150", card.Currency.Text.GetContent());
+            Assert.Equal(10, Gems);
+            Assert.Equal("15", card.Currency.Text.GetContent());
             Press(KeyCode.Return, 1);
             Assert.True(card.FailedImage.ActiveSelf);
             Assert.Equal(2, GameApp.data.core.Find(owned).Level);
-            Assert.Equal(100, Gems);
+            Assert.Equal(10, Gems);
 
             Press(KeyCode.Escape);
             Assert.Null(Opened);

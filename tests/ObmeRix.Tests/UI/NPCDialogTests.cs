@@ -13,24 +13,24 @@ namespace ObmeRix.Tests
         public void RioLowersTheRiskLevelForItsPrice()
         {
             GameApp.data.stage.RiskLevel = 3;
-            Gems = 500;
+            Gems = 50;
             Enter("Prefabs/NPC/Rio");
             Interact();
             DialogRiskLevel dialog = Assert.IsType<DialogRiskLevel>(Opened);
             Step(15);
-            Assert.Equal("200", dialog.PriceCurrency.Text.GetContent());
+            Assert.Equal("20", dialog.PriceCurrency.Text.GetContent());
 
             Press(KeyCode.RightArrow);
-            Assert.Equal("400", dialog.PriceCurrency.Text.GetContent());
+            Assert.Equal("40", dialog.PriceCurrency.Text.GetContent());
             Press(KeyCode.Return);
             Assert.Equal(1, GameApp.data.stage.RiskLevel);
-            Assert.Equal(100, Gems);
+            Assert.Equal(10, Gems);
             Assert.Equal("ui_risk_icon_active", dialog.RiskIcons[0].ActivedIconImage.Image.sprite.name);
             Assert.Equal("ui_risk_icon_deactive", dialog.RiskIcons[1].ActivedIconImage.Image.sprite.name);
 
             Press(KeyCode.Return);
             Assert.Equal(1, GameApp.data.stage.RiskLevel);
-            Gems = 200;
+            Gems = 20;
             Press(KeyCode.Return);
             Assert.Equal(0, GameApp.data.stage.RiskLevel);
             Assert.Same(dialog, Opened);

@@ -7,14 +7,14 @@ namespace ObmeRix.Tests
     public class WeaponPassiveTests : UITest
     {
         // J19: the armory locker of the weapon in hand opens the weapon passive dialog, which equips the selected
-        // passive on open; Down and Return equip another; Right then Return buys its next level for gems (the card shows
-        // it); a level past the passive's last, or one the gems can't pay, is refused. Escape closes it and frees the player.
+        // passive on open; Down and Return equip another; Right then Return buys its next level for coins (the card shows
+        // it); a level past the passive's last, or one the coins can't pay, is refused. Escape closes it and frees the player.
         [Fact]
         public void ArmoryLockerEquipsAndUpgradesTheWeaponPassive()
         {
             GameApp.data.weapon.AddWeapon(WeaponNames.Gun);
             GameApp.data.weapon.SetWeapon(WeaponNames.Gun);
-            Gems = 250;
+            Coins = 25;
             Enter("Prefabs/MapObjects/ArmoryLocker");
             Interact();
             DialogSelectWeaponPassive dialog = Assert.IsType<DialogSelectWeaponPassive>(Opened);
@@ -28,13 +28,13 @@ namespace ObmeRix.Tests
             Press(KeyCode.RightArrow);
             Press(KeyCode.Return);
             Assert.Equal(2, GameApp.data.weapon.GetWeaponPassiveLevel(WeaponNames.Gun, WeaponPassiveNames.CalmShooting));
-            Assert.Equal(150, Gems);
-            Assert.Equal("150", dialog.Currency.Text.GetContent());
+            Assert.Equal(15, Coins);
+            Assert.Equal("15", dialog.Currency.Text.GetContent());
             Press(KeyCode.Return);
             Assert.Equal(3, GameApp.data.weapon.GetWeaponPassiveLevel(WeaponNames.Gun, WeaponPassiveNames.CalmShooting));
             Press(KeyCode.Return);
             Assert.Equal(3, GameApp.data.weapon.GetWeaponPassiveLevel(WeaponNames.Gun, WeaponPassiveNames.CalmShooting));
-            Assert.Equal(50, Gems);
+            Assert.Equal(5, Coins);
             UCWeaponPassiveCandidateCard calm = dialog.WeaponPassiveCandidates[1];
             Assert.Equal("Calm Shooting <color=#FFB400>Lv.3</color>", calm.NameText.GetContent());
             Assert.Equal("<color=#FFB400>Lv.Max</color>", calm.PriceButton.PriceText.GetContent());
@@ -42,7 +42,7 @@ namespace ObmeRix.Tests
             Press(KeyCode.DownArrow);
             Press(KeyCode.Return);
             Assert.Equal(1, GameApp.data.weapon.GetWeaponPassiveLevel(WeaponNames.Gun, WeaponPassiveNames.Chasing));
-            Assert.Equal(50, Gems);
+            Assert.Equal(5, Coins);
 
             Press(KeyCode.Escape);
             Assert.Null(Opened);

@@ -261,13 +261,16 @@ namespace ObmeRix.Tests
             Assert.All(elixirs, g => Assert.Equal(GearTypes.Elixir, g.Type));
             Assert.Equal(new[] { GradeNames.Normal, GradeNames.Rare, GradeNames.Epic }, elixirs.Select(g => g.Grade));
 
-            // An elixir is paid in chips; the next one, a chip short, is refused.
+            // An elixir is paid in chips, and his gear tells him of the purchase (his shelf stays closed when the stage
+            // loads again); the next one, a chip short, is refused.
             Chips = 11;
             ShopGear[] gears = randolph.LinkedShopGearGroup.Gears;
             MovePlayerTo(gears[0]);
+            Assert.False(GamePrefs.GetBool("Randolph_Elixires_Purchased"));
             Interact();
             Assert.Equal(5, Chips);
             Assert.True(GameApp.data.gear.ContainsKey(gears[0].GearName));
+            Assert.True(GamePrefs.GetBool("Randolph_Elixires_Purchased"));
             MovePlayerTo(gears[1]);
             Interact();
             Assert.Equal(5, Chips);
