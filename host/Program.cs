@@ -19,7 +19,7 @@ namespace ObmeRix.Host
     //   release KEY    KEY up (one frame runs)
     //   screen         print the active scene, the opened dialog, the player's place, the camera's place,
     //                  each live character (place, health, buffs with their stacks), NPC and map object (a core
-    //                  showcase: its core's type),
+    //                  showcase: its core's type), the HUD's risk level (its lit icons),
     //                  and the text of each active Text/TMP (marked '<' when on a toggle that is on: a menu's cursor)
     //   quit           stop
     //
@@ -215,6 +215,13 @@ namespace ObmeRix.Host
                 CoreShowcase showcase = mapObject as CoreShowcase;
                 string core = showcase != null && showcase.CoreType != CoreTypes.None ? ", core " + showcase.CoreType : "";
                 sb.AppendLine("[Screen] map object: " + mapObject.name + " at " + mapObject.transform.position + core);
+            }
+            // The HUD's risk level is drawn, not written: its icons that show the active (or locked) sprite.
+            foreach (UIDangerLevelIconGroup risk in UnityEngine.Object.FindObjectsOfType<UIDangerLevelIconGroup>())
+            {
+                int level = 0;
+                foreach (UIDangerLevelIcon icon in risk.Icons) if (icon.ActivedIconImage.Image.sprite == icon.ActiveIconSprite || icon.ActivedIconImage.Image.sprite == icon.LockedIconSprite) level++;
+                sb.AppendLine("[Screen] HUD risk level: " + level + " of " + risk.Icons.Length + " icons lit");
             }
             List<string> texts = new List<string>();
             foreach (UnityEngine.UI.Text text in UnityEngine.Object.FindObjectsOfType<UnityEngine.UI.Text>())
