@@ -69,6 +69,9 @@ namespace ObmeRix.Tests
                 Assert.DoesNotContain(card.ValueText.GetContent(), new[] { name, "", null });
             }
             Assert.Equal(13, dialog.Cards.Select(card => card.DescText.GetContent()).Distinct().Count());
+            // Rio's card states the discount a point that his prefab sets.
+            UCAffinityCard rio = dialog.Cards.Single(card => card.NPCName == NpcNames.Rio);
+            Assert.StartsWith(Resources.Load<GameObject>("Prefabs/NPC/Rio").GetComponent<Rio>().DiscountPrice + " ", rio.ValueText.GetContent());
         }
     }
 }

@@ -16,14 +16,6 @@ namespace ObmeRix.Tests
             Step(wait);
         }
 
-        // Moves to a stage as the stage movers do (COMMAND_MOVE_CUSTOM_STAGE: GameMain reloads) and waits for the player.
-        protected void EnterStage(StageNames stageName)
-        {
-            GlobalEvent<int>.Send(GlobalEventType.COMMAND_MOVE_CUSTOM_STAGE, (int)stageName);
-            Step(5);
-            for (int i = 0; i < 600 && (Player == null || GameOption.IsLockCharacterInput); i++) Step(1);
-        }
-
         // The player operates the stage's port, which starts the battle.
         protected void OperatePort()
         {

@@ -15,7 +15,8 @@ namespace ObmeRix.Tests
             GameApp.data.weapon.AddWeapon(WeaponNames.Gun);
             GameApp.data.weapon.SetWeapon(WeaponNames.Gun);
             Coins = 25;
-            Enter("Prefabs/MapObjects/ArmoryLocker");
+            EnterStage(StageNames.Armory);
+            MovePlayerTo(Find<ArmoryLocker>());
             Interact();
             DialogSelectWeaponPassive dialog = Assert.IsType<DialogSelectWeaponPassive>(Opened);
             Assert.Equal(WeaponPassiveNames.BrutalShooting, GameApp.data.weapon.CurrentWeaponPassiveName);

@@ -83,7 +83,9 @@ namespace ObmeRix.Tests
         [Fact]
         public void ArmoryLockerSellsItsWeapon()
         {
-            ArmoryLocker locker = Enter<ArmoryLocker>("Prefabs/MapObjects/ArmoryLocker");
+            EnterStage(StageNames.Armory);
+            ArmoryLocker locker = Object.FindObjectOfType<ArmoryLocker>();
+            MovePlayerTo(locker);
             Assert.True(locker.IsLocked);
             GameApp.data.currency.Set(CurrencyNames.Coin, 19);
             Interact();
@@ -98,7 +100,26 @@ namespace ObmeRix.Tests
             Assert.Equal("Interaction_Equip", locker.GetComponentInChildren<MapObjectSensor>().InteractionTitle);
 
             GameApp.data.character.CurrentCharacterTID = (int)CharacterNames.Darcy;
-            Assert.False(Enter<ArmoryLocker>("Prefabs/MapObjects/ArmoryLocker").gameObject.activeSelf);
+            EnterStage(StageNames.Armory);
+            Assert.False(Object.FindObjectOfType<StageSystem>().transform.Find("ArmoryLocker").gameObject.activeSelf);
+        }
+
+        // Issue 36: the Armory's locker of an owned weapon equips it, and the Armory's spawner puts the player back as the
+        // character holding it (the Equip clip) where he stood, before any stage change.
+        [Fact]
+        public void ArmoryLockerEquipsItsWeaponOnThePlayer()
+        {
+            GameApp.data.weapon.AddWeapon(WeaponNames.Gun);
+            EnterStage(StageNames.Armory);
+            Assert.Equal("Kill_Blade(Clone)", Player.name);
+            MovePlayerTo(Object.FindObjectOfType<ArmoryLocker>());
+            Interact();
+            Step(5);
+            Assert.Equal(WeaponNames.Gun, GameApp.data.weapon.CurrentWeaponName);
+            Assert.Equal("Kill_Gun(Clone)", Player.name);
+            Assert.True(IsPlaying(Player, "Equip"));
+            Assert.Equal(4f, Player.position.x, 1);
+            Assert.Single(Object.FindObjectsOfType<PlayerCharacter>());
         }
 
         // combat1 L4: the weapon locker gives its weapon and equips it at once, lifting the main-weapon deprivation.

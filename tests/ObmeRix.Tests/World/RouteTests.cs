@@ -14,14 +14,6 @@ namespace ObmeRix.Tests
     // standing in its stages, and the final death that sends the player back where the run's removal names.
     public class RouteTests : WorldTest
     {
-        // Moves to a stage as the game's stage movers do (COMMAND_MOVE_CUSTOM_STAGE: GameMain reloads) and waits for the player.
-        void EnterStage(StageNames stageName)
-        {
-            GlobalEvent<int>.Send(GlobalEventType.COMMAND_MOVE_CUSTOM_STAGE, (int)stageName);
-            Step(5);
-            for (int i = 0; i < 600 && (Player == null || GameOption.IsLockCharacterInput); i++) Step(1);
-        }
-
         // The confirm key types the talk box's line out, then closes it.
         static void CloseTalkBox()
         {

@@ -96,6 +96,14 @@ namespace ObmeRix.Tests
             return Enter(prefab)[0].GetComponent<T>();
         }
 
+        // Moves to a stage as the stage movers do (COMMAND_MOVE_CUSTOM_STAGE: GameMain reloads) and waits for the player.
+        protected void EnterStage(StageNames stageName)
+        {
+            GlobalEvent<int>.Send(GlobalEventType.COMMAND_MOVE_CUSTOM_STAGE, (int)stageName);
+            Step(5);
+            for (int i = 0; i < 600 && (Player == null || GameOption.IsLockCharacterInput); i++) Step(1);
+        }
+
         // A key down for one frame (the game reads it in Update), then up.
         protected static void Press(KeyCode key)
         {
