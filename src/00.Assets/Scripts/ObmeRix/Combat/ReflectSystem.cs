@@ -99,7 +99,7 @@ namespace ObmeRix
             reflectDamageInfo.SetAttacker(Owner);
             reflectDamageInfo.SetTarget(damageInfo.Attacker.MyVital);
 
-            if (damageInfo.Attacker.MyVital.TryDamage(damageInfo))
+            if (damageInfo.Attacker.MyVital.TryDamage(reflectDamageInfo))
             {
                 damageInfo.Attacker.MyVital.DoDamage(reflectDamageInfo);
             }
