@@ -252,7 +252,7 @@ namespace ObmeRix
                 }
                 else
                 {
-                    ResetBlendColor();
+                    SetBlendColor(Color.clear);
                 }
 
                 elapsedTime += interval;
