@@ -477,21 +477,13 @@ namespace ObmeRix
 
         private static bool CheckIncompatible(CoreNames[] coreNames)
         {
-            CoreData data = null;
             for (int i = 0; i < coreNames.Length; i++)
             {
                 if (coreNames[i] != CoreNames.None)
                 {
-                    data = JsonDataManager.FindCoreDataClone(coreNames[i]);
-                    for (int j = 0; j < data.Incompatible.Length; j++)
+                    if (GameApp.data.core.ContainsKey(coreNames[i]))
                     {
-                        if (data.Incompatible[j] != CoreNames.None)
-                        {
-                            if (GameApp.data.core.ContainsKey(data.Incompatible[j]))
-                            {
-                                return true;
-                            }
-                        }
+                        return true;
                     }
                 }
             }
