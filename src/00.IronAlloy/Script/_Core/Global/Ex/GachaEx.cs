@@ -35,7 +35,7 @@ namespace ObmeRix
                 normalValue = Mathf.Max(normalValue - addEpicRate, 0f);
                 if (ValueTypeEx.IsZero(normalValue))
                 {
-                    normalSubValue = addEpicRate - normalValue;
+                    normalSubValue = addEpicRate - gachaData.Normal;
                 }
 
                 if (normalSubValue > 0)
@@ -170,7 +170,7 @@ namespace ObmeRix
                 }
             }
 
-            riskValue += legendaryValue;
+            riskValue = gachaData.Risk + legendaryValue;
             if (riskValue > ranValue)
             {
                 if (GameApp.data.gear.ContainsAllGearsWithGrade(GradeNames.Risk))
