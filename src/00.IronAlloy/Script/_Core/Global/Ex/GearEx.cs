@@ -74,6 +74,8 @@ namespace ObmeRix
                         ret.AddRange(buffValues);
                     }
                 }
+
+                break;
             }
 
             for (int i = 0; i < gearData.Passives.Length; i++)
@@ -88,6 +90,8 @@ namespace ObmeRix
                         ret.AddRange(passiveValues);
                     }
                 }
+
+                break;
             }
 
             if (gearData.Grade == GradeNames.Active)
