@@ -670,7 +670,7 @@ namespace ObmeRix.UI
 
 		protected virtual System.Collections.IEnumerator ProcessIncreaseProgressBar(float targetFillAmount)
 		{
-			float value = targetFillAmount;
+			float value = SliderValue.value;
 			while (SliderValue.value < targetFillAmount)
 			{
 				yield return _waitFrame;
