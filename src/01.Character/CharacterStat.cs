@@ -107,7 +107,7 @@ namespace ObmeRix
 						additionalValue += (mod.Value);
 						break;
 					case StatModType.Mult:
-						additionalValue*= (mod.Value);
+						additionalValue = (_BaseValue + additionalValue) * mod.Value - _BaseValue;
 						break;
 					case StatModType.Use:
 						additionalValue= 1;
