@@ -326,7 +326,9 @@ namespace ObmeRix
                         }
                         else
                         {
-                            AddStackCount(stackName, 1, count, Owner);
+                            StackEntity stackEntity = Find(stackName);
+                            stackEntity.SetAttacker(Owner);
+                            stackEntity.SetCount(count);
                         }
                     }
                     else
