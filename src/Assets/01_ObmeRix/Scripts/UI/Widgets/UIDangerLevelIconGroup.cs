@@ -48,9 +48,9 @@ namespace ObmeRix.UI {
         }
 
         private void StartBlinkRiskLevelIcon(int riskLevel) {
-            if (Icons.Length > riskLevel) {
-                if (Icons[riskLevel] != null) {
-                    Icons[riskLevel].StartIconEffect();
+            if (riskLevel > 0 && Icons.Length >= riskLevel) {
+                if (Icons[riskLevel - 1] != null) {
+                    Icons[riskLevel - 1].StartIconEffect();
                 }
             }
         }
