@@ -434,6 +434,8 @@ namespace ObmeRix.UI
         /// </summary>
         private void RefreshTraitInput()
         {
+            InputGroup.gameObject.SetActive(false);
+
             if (DataTrait.UnlockCharacterLevel > GameApp.data.character.Level)
             {
                 // 캐릭터 레벨 부족
