@@ -24,6 +24,7 @@ namespace ObmeRix
             ShuffleDeck();
 
             int cnt = spawners.Length;
+            int remaining = SpawnCount;
             for (int i = 0; i < cnt; i++)
             {
                 int pick = deck.Get(i);
@@ -36,13 +37,13 @@ namespace ObmeRix
                 {
                     spawners[pick].StartSpawn();
 
-                    if (SpawnCount > 0)
+                    if (remaining > 1)
                     {
-                        SpawnCount -= 1;
+                        remaining -= 1;
                     }
                     else
                     {
-                        SpawnCount = 0;
+                        remaining = 0;
                         break;
                     }
                 }
