@@ -400,6 +400,7 @@ namespace ObmeRix
                 {
                     if (NearbyAllies.Contains(OutAllies[i]))
                     {
+                        RemoveLine(OutAllies[i]);
                         NearbyAllies.Remove(OutAllies[i]);
                     }
                 }
