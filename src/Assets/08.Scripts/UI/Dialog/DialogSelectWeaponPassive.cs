@@ -205,7 +205,10 @@ namespace ObmeRix.UI
                     }
                 }
 
-                WeaponPassiveCandidates[i].Refresh(WeaponName, m_weaponData.WeaponPassives[i]);
+                if (m_weaponData != null && i < m_weaponData.WeaponPassives.Length)
+                {
+                    WeaponPassiveCandidates[i].Refresh(WeaponName, m_weaponData.WeaponPassives[i]);
+                }
             }
         }
 
