@@ -205,18 +205,24 @@ namespace ObmeRix
                 yield return new WaitForEndOfFrame();
             }
 
-            TriggerCollider.enabled = true;
+            if (!m_IsLocked)
+            {
+                TriggerCollider.enabled = true;
+            }
         }
 
         #endregion Blink
 
         #region Lock | Unlock
 
+        private bool m_IsLocked;
+
         /// <summary>
         /// TriggerCollider를 비활성화하여, Trigger Event를 일어나지 않도록 합니다
         /// </summary>
         public void Lock()
         {
+            m_IsLocked = true;
             if (TriggerCollider != null)
             {
                 TriggerCollider.enabled = false;
@@ -228,6 +234,7 @@ namespace ObmeRix
         /// </summary>
         public void Unlock()
         {
+            m_IsLocked = false;
             if (TriggerCollider != null)
             {
                 TriggerCollider.enabled = true;
