@@ -250,8 +250,11 @@ namespace ObmeRix
 
             OnApply();
 
-            SpawnAttackVFX(position);
-            PlayAttackSFX();
+            if (DataHitmark.HitType != AttackHitTypes.Collision)
+            {
+                SpawnAttackVFX(position);
+                PlayAttackSFX();
+            }
 
             return true;
         }
@@ -326,7 +329,7 @@ namespace ObmeRix
                     Log.Error("영역공격의 영역이 설정되지 않았습니다. {0}, {1}", DataHitmark.Name.ToLogString(), this.GetHierarchyPath());
                 }
 
-                m_radius = DataHitmark.CircleRadius * areaExtension * areaExtension;
+                m_radius = DataHitmark.CircleRadius * areaExtension;
 
                 vitals = VitalManager.Instance.FindInArea(position + m_offset, m_radius, DamageLayer);
             }
