@@ -120,7 +120,7 @@ namespace ObmeRix
             var result = new XGacha()
             {
                 Probabilities = Probabilities,
-                Candidates = Candidates,
+                Candidates = Candidates == null ? null : (float[])Candidates.Clone(),
                 m_maxProbability = m_maxProbability,
                 m_pickedIndex = m_pickedIndex
             };
