@@ -169,6 +169,11 @@ namespace ObmeRix
 
         private void OnCharacterBuffRemoved(SID sid, int buffTID)
         {
+            if (Owner.SID != sid)
+            {
+                return;
+            }
+
             BuffNames buffName = BitConvert.IntToEnum32<BuffNames>(buffTID);
             if (_dataStack.Buff == buffName)
             {
@@ -354,12 +359,12 @@ namespace ObmeRix
 
         public bool CheckRemoveCount()
         {
-            if (_dataStack.RemoveCount == 0)
+            if (RemoveCount == 0)
             {
                 return false;
             }
 
-            return Count >= _dataStack.RemoveCount;
+            return Count >= RemoveCount;
         }
 
         public bool CheckMaxCount()
