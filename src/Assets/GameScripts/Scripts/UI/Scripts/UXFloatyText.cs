@@ -34,7 +34,7 @@ namespace ObmeRix.UI
             this.CriticalIcon = this.FindComponent<UCBaseImage>("Rect/#Number/CriticalIcon");
 
             this.ContentBackground = transform.FindComponent<UITextBackground>("Rect/#Content");
-            this.ContentText = transform.FindComponent<UCBaseText>("Rect/#Number/ContentText");
+            this.ContentText = transform.FindComponent<UCBaseText>("Rect/#Content/ContentText");
         }
 
         public void Move()
