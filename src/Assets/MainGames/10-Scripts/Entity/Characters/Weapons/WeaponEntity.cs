@@ -543,6 +543,7 @@ namespace ObmeRix
 
             AddAttackEntity(ChargeAttack);
             AddAttackEntity(ChargeSwapAttack);
+            AddAttackEntity(ChargeMinAttack);
             AddAttackEntity(ChargeMaxAttack);
 
             AddAttackEntity(ChangedChargeAttack);
