@@ -405,6 +405,7 @@ namespace ObmeRix.UI
             {
                 blinkTweener = TweenEx.FadeInOutWithLoop(Text, duration, loopCount).OnComplete(() =>
                 {
+                    blinkTweener = null;
                     Text.color = new Color(Text.color.r, Text.color.g, Text.color.b, 1.0f);
                 });
             }
@@ -412,6 +413,7 @@ namespace ObmeRix.UI
             {
                 blinkTweener = TweenEx.FadeInOutWithLoop(TextPro, duration, loopCount).OnComplete(() =>
                 {
+                    blinkTweener = null;
                     TextPro.color = new Color(TextPro.color.r, TextPro.color.g, TextPro.color.b, 1.0f);
                 });
             }
