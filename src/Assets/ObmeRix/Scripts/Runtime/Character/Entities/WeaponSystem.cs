@@ -61,7 +61,12 @@ namespace ObmeRix
             {
                 return GameObjectEx.CreateGameObject(weaponName.ToString(), transform).AddComponent<WeaponEntity>();
             }
-            return parent.GetComponent<WeaponEntity>();
+            var entity = parent.GetComponent<WeaponEntity>();
+            if (entity == null)
+            {
+                entity = parent.gameObject.AddComponent<WeaponEntity>();
+            }
+            return entity;
         }
 
 
