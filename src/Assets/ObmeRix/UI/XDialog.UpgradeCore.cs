@@ -391,6 +391,10 @@ namespace ObmeRix.UI
 		protected override void Restock()
 		{
 			_pickedCores = CoreEx.PickUpgradeCoreCandidateTIDs(CoreType);
+			for (int i = 0; i < 3; ++i)
+			{
+				RegisterPickedCore(i + 1, _pickedCores.Length > i ? _pickedCores[i] : 0);
+			}
 			_rerollCount--;
 
 			RegisterRerollCount(_rerollCount);
