@@ -69,12 +69,12 @@ namespace ObmeRix
 
         public static int PassiveToWeapon(this int weaponPassiveTID)
         {
-            return weaponPassiveTID % 100;
+            return weaponPassiveTID / 100;
         }
 
         public static int EnhanceToWeapon(this int weaponEnhnaceTID)
         {
-            return weaponEnhnaceTID % 100;
+            return weaponEnhnaceTID / 1000;
         }
 
         public static CharacterNames EliteToMonster(this CharacterNames characterName)
