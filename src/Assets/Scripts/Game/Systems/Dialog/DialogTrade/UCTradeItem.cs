@@ -17,12 +17,18 @@ namespace ObmeRix.UI
 
         public void Setup(TradeItem item)
         {
+            if (item == null)
+            {
+                return;
+            }
+
             if (InputCurrency != null)
             {
                 InputCurrency.Name = item.Input;
                 InputCurrency.Value = item.InputCount;
                 InputCurrency.RefreshText();
 
+                InputCurrencyName = item.Input;
                 m_inputCurrencyCount = item.InputCount;
 
                 RefreshInputCurrency();
@@ -34,6 +40,7 @@ namespace ObmeRix.UI
                 OutputCurrency.Value = item.OutputCount;
                 OutputCurrency.RefreshText();
 
+                OutputCurrencyName = item.Output;
                 m_outputCurrencyCount = item.OutputCount;
             }
         }
