@@ -168,7 +168,7 @@ namespace ObmeRix
                             Replace(buffName, grade, level);
                             return;
                         }
-                        LevelUp(buffName);
+                        LevelUp(buffName, caster);
                         return;
                     }
                     Add(buffName, grade, level, caster);
@@ -184,7 +184,7 @@ namespace ObmeRix
                     return;
                 }
 
-                LevelUp(buffName);
+                LevelUp(buffName, caster);
                 return;
             }
             Add(buffName, grade, level, caster);
@@ -324,17 +324,23 @@ namespace ObmeRix
                 Log.Error("{0}, 이미 추가된 버프 독립체를 추가하려합니다.", buffData.Name.ToLogString());
             }
 
+            // 버프 영역 생성
+            SpawnBuffArea(buffData, level);
+
             // 버프 지속시간 상태 추가
             AddState(buffTID, buffData.Duration);
 
             // 스택 추가
-            AddStack(buffData, grade, level, Owner);
+            AddStack(buffData, grade, level, caster);
 
             // 버프 면역
             AddImmuneBuffs(buffData.ImmuneBuffs);
 
             // 히트마크 면역
             AddImmuneHitmarks(buffData.ImmuneHitmarks);
+
+            // 힘가속도 면역
+            AddImmuneForceVelocitys(buffData.ImmuneFVs);
 
             // 상태 문구 생성
             SpawnFloatyText(buffData);
@@ -357,7 +363,12 @@ namespace ObmeRix
 
         private void LevelUp(BuffNames buffName)
         {
-            LevelUp(buffName.Enum32ToInt());
+            LevelUp(buffName.Enum32ToInt(), Owner);
+        }
+
+        private void LevelUp(BuffNames buffName, Character caster)
+        {
+            LevelUp(buffName.Enum32ToInt(), caster);
         }
 
         // LevelUp 가능 여부
@@ -400,7 +411,7 @@ namespace ObmeRix
             return true;
         }
 
-        private void LevelUp(int buffTID)
+        private void LevelUp(int buffTID, Character caster)
         {
             // 버프 데이터 가져오기 실패
             BuffData buffData = JsonDataManager.FindBuffDataClone(buffTID);
@@ -419,7 +430,7 @@ namespace ObmeRix
             }
 
             // 스택 추가
-            AddStack(buffData, buffEntity.Grade, buffEntity.Level + 1, Owner);
+            AddStack(buffData, buffEntity.Grade, buffEntity.Level + 1, caster);
 
             // 상태 문구 생성
             SpawnFloatyText(buffData);
@@ -493,6 +504,7 @@ namespace ObmeRix
                 {
                     RemoveImmuneBuffs(buffEntity.ImmuneBuffs);
                     RemoveImmuneHitmarks(buffEntity.ImmuneHitmarks);
+                    RemoveImmuneForceVelocitys(buffEntity.ImmuneFVs);
 
                     buffEntity.Deactivated();
                     buffEntity.Despawn();
