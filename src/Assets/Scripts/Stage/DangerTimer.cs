@@ -109,6 +109,7 @@ namespace ObmeRix
             StopTimer();
 
             LoadDangerLevelData();
+            SetupTimeToNextLevel();
 
             if (CheckStartTimer())
             {
@@ -304,6 +305,7 @@ namespace ObmeRix
 
             // 데이터 갱신합니다.
             LoadDangerLevelData();
+            SetupTimeToNextLevel();
         }
 
         /// <summary>
