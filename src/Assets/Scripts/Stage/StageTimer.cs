@@ -44,6 +44,7 @@ namespace ObmeRix
             {
                 if (TryAutomaticallyMoveNextScene())
                 {
+                    SetStageStartTime();
                     StartTimerToNextScene();
                 }
                 else
