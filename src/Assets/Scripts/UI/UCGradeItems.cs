@@ -630,6 +630,7 @@ namespace ObmeRix.UI
                 m_blinkTweener.onComplete = () =>
                 {
                     Image.color = new Color(Image.color.r, Image.color.g, Image.color.b, completedAlpha);
+                    m_blinkTweener = null;
                 };
             }
         }
