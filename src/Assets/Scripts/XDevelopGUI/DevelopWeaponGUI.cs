@@ -139,7 +139,7 @@ namespace ObmeRix.Develop
             }
             else
             {
-                selectedWeaponPassiveIndex = (GameApp.data.weapon.CurrentWeaponPassiveTID % 10) - 1;
+                selectedWeaponPassiveIndex = GameApp.data.weapon.CurrentWeaponPassiveTID % 10;
             }
 
             GlobalEvent.Send(GlobalEventType.COMMAND_RESTART_SCENE);
