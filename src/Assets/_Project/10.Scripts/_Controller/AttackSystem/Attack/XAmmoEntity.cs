@@ -329,7 +329,7 @@ namespace ObmeRix {
 
             // 탄환의 개수가 무한대일 경우.
             if (loadedAmmo >= 999) {
-                return false;
+                return true;
             }
 
             return true;
@@ -382,6 +382,7 @@ namespace ObmeRix {
             yield return new WaitForSeconds(duration);
 
             ReloadAtOnce();
+            _isReloading = false;
 
             _reloadCoroutine = null;
         }
