@@ -205,6 +205,7 @@ namespace ObmeRix
                 var spawnedCharacter = ResourcesManager.SpawnPrefab<Character>(prefabName, position);
                 if (spawnedCharacter != null)
                 {
+                    SetSpawnPosition(spawnedCharacter);
                     bool spawnFacingRight = GetSpawnFacingRight();
                     spawnedCharacter.ForceSetFlip(spawnFacingRight);
                     CoroutineNextFrame(() =>
