@@ -188,6 +188,7 @@ namespace ObmeRix
                 _spawnedCharacter = ResourcesManager.SpawnPrefab<Character>(prefabName, position);
                 if (_spawnedCharacter != null)
                 {
+                    SetSpawnPosition();
                     bool spawnFacingRight = GetSpawnFacingRight();
                     _spawnedCharacter.ForceSetFlip(spawnFacingRight);
                     CoroutineNextFrame(() =>
