@@ -80,6 +80,11 @@ namespace ObmeRix
                             yield return new WaitForSeconds(AttackInterval);
                         }
                     }
+
+                    if (AttackInterval <= 0f || Controllers.Count == 0)
+                    {
+                        yield return null;
+                    }
                 }
             }
             else
