@@ -81,6 +81,11 @@ namespace ObmeRix
                             yield return new WaitForSeconds(FireInterval);
                         }
                     }
+
+                    if (Controllers.Count == 0 || FireInterval <= 0f)
+                    {
+                        yield return null;
+                    }
                 }
             }
             else
