@@ -206,7 +206,7 @@ namespace ObmeRix
 
 		private bool ContainsAllGearsWithGrade(GradeNames gradeName)
         {
-			return !GameApp.data.gear.ContainsAllGearsWithGrade(gradeName);
+			return new GearDeck { GearType = GearTypes.Gear, GradeName = gradeName }.PickCandidateName() == GearNames.None;
 		}
 
 		private GradeNames PickGrade()
