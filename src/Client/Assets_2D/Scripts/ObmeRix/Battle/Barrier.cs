@@ -116,10 +116,9 @@ namespace ObmeRix {
         }
 
         public override void OnDamage(XDamage damageInfo) {
+            StopRegeneration();
             if (TryRegeneration()) {
                 StartRegeneration();
-            } else {
-                StopRegeneration();
             }
             PlayHitAnimationVFX();
         }
