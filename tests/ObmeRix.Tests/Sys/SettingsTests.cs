@@ -47,9 +47,8 @@ namespace ObmeRix.Tests
             Assert.Equal(720, Screen.height);
             Assert.False(Screen.fullScreen);
             Assert.False(GameOption.IsBorderless);
-            // V-sync is not kept: every start turns it on.
-            Assert.True(GameOption.IsVSync);
-            Assert.Equal(1, QualitySettings.vSyncCount);
+            Assert.False(GameOption.IsVSync);
+            Assert.Equal(0, QualitySettings.vSyncCount);
 
             GameOption.ResetDisplayValues();
             GameApp.Initialize();

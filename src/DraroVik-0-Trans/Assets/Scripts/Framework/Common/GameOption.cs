@@ -86,7 +86,7 @@ namespace ObmeRix
         /// </summary>
         private static void InitializeDisplay()
         {
-            IsVSync = true;
+            IsVSync = (GamePrefs.GetInt("BladeAssault_IsVSync", 1) == 1);
             if (GamePrefs.HasKey("BladeAssault_IsFullScreen"))
             {
                 IsFullScreen = (GamePrefs.GetInt("BladeAssault_IsFullScreen", 0) == 1);
