@@ -291,6 +291,7 @@ namespace ObmeRix
         public virtual void Despawn()
         {
             CharacterManager.Instance.Remove(this);
+            UnregisterVitalEventListener();
             ResourcesManager.Despawn(gameObject, Time.deltaTime);
         }
 
