@@ -115,11 +115,16 @@ namespace ObmeRix.Tests
         {
             GameDataInput input = GameApp.data.input;
             input.InputKeyboard.Remove(CommandNames.Jump);
+            input.InputKeyboard.Remove(CommandNames.Parrying);
+            input.InputKeyboard.Remove(CommandNames.Submit2);
             GameApp.ChangeScene(GameApp.TITLE_SCENE_NAME);
             Step(2);
 
             Assert.Equal((int)KeyCode.Z, input.InputKeyboard[CommandNames.Jump].Key);
             Assert.True(Press(KeyCode.Z).jumpDown);
+            Assert.Equal((int)KeyCode.LeftShift, input.InputKeyboard[CommandNames.Parrying].Key);
+            Assert.True(Press(KeyCode.LeftShift).parrying);
+            Assert.Equal((int)KeyCode.Return, input.InputKeyboard[CommandNames.Submit2].Key);
         }
 
         // A pad found by the 5 s scan is attached; its button makes it the input device, a key makes the keyboard it again.

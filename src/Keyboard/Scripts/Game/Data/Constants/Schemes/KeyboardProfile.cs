@@ -58,13 +58,16 @@ namespace ObmeRix.Data.Game
             AddInput(ref dictionary, CommandNames.Attack, new XInputButton(KeyCode.X));
             AddInput(ref dictionary, CommandNames.Skill, new XInputButton(KeyCode.S));
             AddInput(ref dictionary, CommandNames.Submit, new XInputButton(KeyCode.Space));
+            AddInput(ref dictionary, CommandNames.Submit2, new XInputButton(KeyCode.Return));
             AddInput(ref dictionary, CommandNames.Cancel, new XInputButton(KeyCode.Escape));
+            AddInput(ref dictionary, CommandNames.Cancel2, new XInputButton(KeyCode.Escape));
             AddInput(ref dictionary, CommandNames.SubWeapon, new XInputButton(KeyCode.A));
             AddInput(ref dictionary, CommandNames.ActiveGear, new XInputButton(KeyCode.F));
             AddInput(ref dictionary, CommandNames.PrevPage, new XInputButton(KeyCode.Q));
             AddInput(ref dictionary, CommandNames.ActiveCore, new XInputButton(KeyCode.V));
             AddInput(ref dictionary, CommandNames.NextPage, new XInputButton(KeyCode.W));
             AddInput(ref dictionary, CommandNames.Reload, new XInputButton(KeyCode.R));
+            AddInput(ref dictionary, CommandNames.Parrying, new XInputButton(KeyCode.LeftShift));
             AddInput(ref dictionary, CommandNames.Interaction, new XInputButton(KeyCode.E));
             AddInput(ref dictionary, CommandNames.Talk, new XInputButton(KeyCode.Space));
             AddInput(ref dictionary, CommandNames.Pause, new XInputButton(KeyCode.Escape));
