@@ -251,5 +251,25 @@ namespace ObmeRix.Tests
                 Assert.InRange(Player.position.x - platform.position.x, -0.1f, 0.1f);
             }
         }
+
+        // Stage_01_02's moving platform stands where the stage places it ([35, 1.5]) from the stage's first frame
+        // (it waits 0.5 s before its first move), then goes between its waypoints from there (4 to the right).
+        [Fact]
+        public void StagePlatformStandsWhereTheStagePlacesItFromTheStart()
+        {
+            GlobalEvent<int>.Send(GlobalEventType.COMMAND_MOVE_CUSTOM_STAGE, (int)StageNames.Stage_01_02);
+            PlatformController platform = null;
+            for (int i = 0; i < 60 && platform == null; i++)
+            {
+                Step(1);
+                platform = Object.FindObjectOfType<PlatformController>();
+            }
+            for (int i = 0; i < 90; i++)
+            {
+                Assert.InRange(platform.position.x, 35f, 39f);
+                Assert.Equal(1.5f, platform.position.y, 3);
+                Step(1);
+            }
+        }
     }
 }

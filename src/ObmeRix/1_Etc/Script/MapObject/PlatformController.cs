@@ -103,7 +103,7 @@ namespace ObmeRix
                 m_globalWaypoints[i] = LocalWaypoints[i] + transform.position;
             }
 
-            transform.localPosition = LocalWaypoints[0];
+            transform.position = m_globalWaypoints[0];
         }
 
         protected override void OnInit()
