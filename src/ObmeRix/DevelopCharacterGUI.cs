@@ -295,7 +295,7 @@ namespace ObmeRix.Develop {
         /// 모든 캐릭터 특성 삭제
         /// </summary>
         private void ClearCharacterTrait() {
-            for (int i = 0; i < GameApp.data.trait.Count; i++) {
+            for (int i = GameApp.data.trait.Count - 1; i >= 0; i--) {
                 int key = GameApp.data.trait.Keys[i];
                 GameApp.data.trait.Remove(key);
             }
