@@ -147,6 +147,8 @@ namespace ObmeRix
 				spawnedCharacter.buffSystem.RemoveOnResurrection();
 			}
 
+			_isResurrection = false;
+
 			ApplyEasyMode(spawnedCharacter);
 
 			GlobalEvent.Send(GlobalEventType.PLAYER_CHARACTER_SPAWNED);
