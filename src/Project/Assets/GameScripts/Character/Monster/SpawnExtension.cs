@@ -64,13 +64,13 @@ namespace ObmeRix
 			RaycastHit2D m_HitToUp = Physics2D.Raycast(m_Position, Vector2.up, randomAreaSize.y * 0.5f, PhysicsObstacleMask);
 			if (m_HitToUp.collider != null)
 			{
-				m_MinY = m_HitToUp.point.y - (collider2D.size.y * 0.5f) - collider2D.offset.y;
+				m_MaxY = m_HitToUp.point.y - (collider2D.size.y * 0.5f) - collider2D.offset.y;
 			}
 
 			RaycastHit2D m_HitToDown = Physics2D.Raycast(m_Position, Vector2.down, randomAreaSize.y * 0.5f, PhysicsObstacleMask);
 			if (m_HitToDown.collider != null)
 			{
-				m_MaxY = m_HitToDown.point.y + (collider2D.size.y * 0.5f) - collider2D.offset.y;
+				m_MinY = m_HitToDown.point.y + (collider2D.size.y * 0.5f) - collider2D.offset.y;
 			}
 
 			m_Position.x = RandomEx.Range(m_MinX, m_MaxX);
