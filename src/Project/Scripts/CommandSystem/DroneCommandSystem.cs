@@ -30,6 +30,7 @@ namespace ObmeRix
 
 			if (base.ExecuteCommand())
 			{
+				ExecuteMove();
 				ExecuteAttack();
 			}
 
