@@ -69,6 +69,8 @@ namespace ObmeRix
 
         private IEnumerator ProcessMove()
         {
+            yield return null;
+
             for (int i = 0; i < Waypoints.Length; i++)
             {
                 if (Waypoints[i] == null)
