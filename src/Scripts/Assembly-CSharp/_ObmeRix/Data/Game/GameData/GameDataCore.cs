@@ -166,7 +166,10 @@ namespace ObmeRix.Data.Game
             CoreData data = JsonDataManager.FindCoreDataClone(tid);
             if (data.CoreAttackMethod == CoreAttackMethods.Weapon)
             {
-                RemoveAttackOrSkill();
+                if (PlayerAttacks.TryGetValue(CoreAttackMethods.Weapon, out int weaponTid) && weaponTid == tid)
+                {
+                    RemoveAttackOrSkill();
+                }
             }
             else
             {
@@ -189,6 +192,10 @@ namespace ObmeRix.Data.Game
             if (PlayerAttacks.ContainsKey(data.CoreAttackMethod))
             {
                 PlayerAttacks.Remove(data.CoreAttackMethod);
+            }
+            if (data.IsBarrier && PlayerAttacks.TryGetValue(CoreAttackMethods.Barrier, out int barrierTid) && barrierTid == data.TID)
+            {
+                PlayerAttacks.Remove(CoreAttackMethods.Barrier);
             }
         }
 
