@@ -13,9 +13,9 @@ namespace ObmeRix.Tests
             Assert.Equal(expected.OrderBy(c => c.GetInstanceID()), found.OrderBy(c => c.GetInstanceID()));
         }
 
-        // Spawned characters are registered with their vitals; area and world searches find them by type (an elite
-        // counts as a monster), by collider and SID; an invulnerable or despawned one is no longer found. (The monsters
-        // stand out of sight of the player, where they stay.)
+        // Spawned characters (the player, his Bit and the three monsters) are registered with their vitals; area and
+        // world searches find them by type (an elite counts as a monster), by collider and SID; an invulnerable or
+        // despawned one is no longer found. (The monsters stand out of sight of the player, where they stay.)
         [Fact]
         public void SpawnedCharactersAreFoundByAreaTypeColliderAndSidUntilDespawned()
         {
@@ -28,7 +28,7 @@ namespace ObmeRix.Tests
             VitalManager vitals = VitalManager.Instance;
             Vector3 at = Player.position + new Vector3(8f, 0f, 0f);
 
-            Assert.Equal(4, characters.CharacterCount);
+            Assert.Equal(5, characters.CharacterCount);
             Assert.Equal(3, vitals.GetMonsterVitalCount());
             Found(new Component[] { near, elite }, characters.FindInArea(at, new Vector2(8f, 3f), CharacterTypes.Monster));
             Found(new Component[] { elite }, characters.FindInArea(at, new Vector2(8f, 3f), CharacterTypes.Elite));
@@ -50,7 +50,7 @@ namespace ObmeRix.Tests
             far.MyVital.Suicide();
             StepWhile(120, () => far.gameObject.activeSelf);
             vitals.Refresh();
-            Assert.Equal(3, characters.CharacterCount);
+            Assert.Equal(4, characters.CharacterCount);
             Assert.Null(characters.Find(far.SID));
             Assert.Equal(2, vitals.GetMonsterVitalCount());
 

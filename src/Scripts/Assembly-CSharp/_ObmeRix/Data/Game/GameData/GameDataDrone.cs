@@ -188,6 +188,7 @@ namespace ObmeRix.Data.Game
             var droneTID = BitConvert.Enum32ToInt(CharacterNames.Bit);
             XDrone my = new XDrone(droneTID, 1);
             drone.MyDrones.Add(droneTID, my);
+            drone.CurrentDrone = droneTID;
 
             return drone;
         }
