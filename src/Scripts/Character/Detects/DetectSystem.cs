@@ -197,6 +197,10 @@ namespace ObmeRix
             {
                 Owner.ResetTargetVital();
                 StopDetect();
+                if (CheckActive())
+                {
+                    StartDetect();
+                }
             }
         }
 
