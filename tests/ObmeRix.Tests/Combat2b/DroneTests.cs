@@ -53,6 +53,28 @@ namespace ObmeRix.Tests
             Assert.Equal(94, monster.MyVital.CurrentHealth);
         }
 
+        // A target that falls out of the drone's detect circle (the player walks away from it) is dropped, and the drone
+        // looks again: it finds the monster still near the player and shoots it.
+        [Fact]
+        public void DroneTurnsToTheMonsterStillNearWhenItsTargetFallsBehind()
+        {
+            PlayerCharacter player = StartStageWithDrone(CharacterNames.RedDrone);
+            DroneCharacter drone = player.droneSystem.MyDrone;
+            MonsterCharacter ahead = SpawnMonster(CharacterNames.RedHairRat, player.position + new Vector3(3f, 1f, 0f));
+            MonsterCharacter behind = SpawnMonster(CharacterNames.RedHairRat, player.position + new Vector3(-4f, 1f, 0f));
+            ahead.MyVital.health.SetMaxAndCurrentValue(100);
+            behind.MyVital.health.SetMaxAndCurrentValue(100);
+            Assert.Same(behind.MyVital, drone.TargetVital);
+
+            Input.SetKey(KeyCode.RightArrow, true);
+            StepWhile(120, () => drone.TargetVital == behind.MyVital);
+            Input.SetKey(KeyCode.RightArrow, false);
+            StepWhile(120, () => ahead.MyVital.CurrentHealth == 100);
+
+            Assert.Same(ahead.MyVital, drone.TargetVital);
+            Assert.Equal(94, ahead.MyVital.CurrentHealth);
+        }
+
         // The medic drone's target is the player: its pattern heals him (5) when he is hurt, then waits out its cooldown.
         [Fact]
         public void MedicDroneHealsThePlayer()

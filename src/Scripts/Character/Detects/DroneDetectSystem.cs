@@ -257,7 +257,7 @@ namespace ObmeRix
             if (Owner.TargetVital == targetCharacter.MyVital)
             {
                 ResetTarget();
-                StopDetect();
+                StartDetect();
             }
         }
 
