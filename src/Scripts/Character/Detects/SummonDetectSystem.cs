@@ -146,6 +146,11 @@ namespace ObmeRix
                     }
                 }
 
+                if (relatedVitals.Count == 0)
+                {
+                    return;
+                }
+
                 relatedVitals.SortByDistance(position);
                 Owner.SetTargetVital(relatedVitals[0]);
             }
