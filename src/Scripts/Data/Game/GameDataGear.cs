@@ -41,7 +41,7 @@ namespace ObmeRix.Data.Game
 				{
 					return MyGears.Keys.ToArray();
 				}
-				return new int[1];
+				return new int[0];
 			}
 		}
 
