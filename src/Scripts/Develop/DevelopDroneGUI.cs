@@ -96,10 +96,10 @@ namespace ObmeRix.Develop {
                     for (int i = 0; i < droneWeaponDatas.Length; i++) {
                         var name = StringGetter.GetWeaponName(droneWeaponDatas[i].TID);
                         var desc = StringGetter.GetWeaponDesc(droneWeaponDatas[i].TID);
-                        if (GameApp.data.drone.ContainsKey(droneWeaponDatas[i].TID) == true) {
+                        if (GameApp.data.droneWeapon.ContainsKey(droneWeaponDatas[i].TID) == true) {
                             GUILayout.BeginHorizontal();
                             {
-                                var drone = GameApp.data.drone.Find(droneWeaponDatas[i].TID);
+                                var drone = GameApp.data.droneWeapon.Find(droneWeaponDatas[i].TID);
 
                                 GUILayout.Label(string.Format("<b>{0}</b>, <color=yellow>Lv.{1}</color>", name, drone.Level));
 
