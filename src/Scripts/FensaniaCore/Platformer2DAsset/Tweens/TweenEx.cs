@@ -264,9 +264,10 @@ namespace ObmeRix
             }
             else if (type == Types.UIPunchPositionOnFailure)
             {
+                Vector3 origin = target.localPosition;
                 tween = target.DOPunchPosition(UIPunchPositionOnFailure.Direction * UIPunchPositionOnFailure.Force,
                     UIPunchPositionOnFailure.Duration, UIPunchPositionOnFailure.Vibrato);
-                tween.onComplete = () => { target.localPosition = Vector3.zero; };
+                tween.onComplete = () => { target.localPosition = origin; };
             }
             return tween;
         }
@@ -288,9 +289,10 @@ namespace ObmeRix
             }
             else if (type == Types.UIPunchPositionOnFailure)
             {
+                Vector3 origin = target.localPosition;
                 tween = target.DOPunchPosition(UIPunchPositionOnFailure.Direction * UIPunchPositionOnFailure.Force,
                     UIPunchPositionOnFailure.Duration, UIPunchPositionOnFailure.Vibrato);
-                tween.onComplete = () => { target.localPosition = Vector3.zero; };
+                tween.onComplete = () => { target.localPosition = origin; };
             }
             return tween;
         }
