@@ -117,32 +117,32 @@ namespace ObmeRix
                         case ProjectileNames.Proj_ElectricDischargeDashAnother:
                             {
                                 // 스탯 : 전자 연쇄 번개 발사체 횟수 증가
-                                additionalTimes = Owner.statSystem.FindValueToInt(StatNames.ElectricChainLightingTimes);
+                                additionalTimes += Owner.statSystem.FindValueToInt(StatNames.ElectricChainLightingTimes);
                             }
                             break;
 
                         case ProjectileNames.Proj_ElectricBullet:
                             {
                                 // 스탯 : 전기 총알 발사체 발사 횟수 증가
-                                additionalTimes = Owner.statSystem.FindValueToInt(StatNames.ElectricBulletTimes);
+                                additionalTimes += Owner.statSystem.FindValueToInt(StatNames.ElectricBulletTimes);
                             }
                             break;
                         case ProjectileNames.Proj_IgnitionFlameCannon:
                             {
                                 // 스탯 : 점화 화염포 발사 횟수 증가
-                                additionalTimes = Owner.statSystem.FindValueToInt(StatNames.IgnitionFlameCannonTimes);
+                                additionalTimes += Owner.statSystem.FindValueToInt(StatNames.IgnitionFlameCannonTimes);
                             }
                             break;
                         case ProjectileNames.Proj_ColdBomb:
                             {
                                 // 스탯 : 냉기 폭탄 발사 횟수 증가
-                                additionalTimes = Owner.statSystem.FindValueToInt(StatNames.FrozenColdBombTimes);
+                                additionalTimes += Owner.statSystem.FindValueToInt(StatNames.FrozenColdBombTimes);
                             }
                             break;
                         case ProjectileNames.Proj_IgnitionGuidedFlameMissileSkill:
                             {
                                 // 스탯 : 점화 유도화염 미사일 스킬 발사 횟수 증가
-                                additionalTimes = Owner.statSystem.FindValueToInt(StatNames.IgnitionGuidedFlameMissileSkillTimes);
+                                additionalTimes += Owner.statSystem.FindValueToInt(StatNames.IgnitionGuidedFlameMissileSkillTimes);
                             }
                             break;
                     }
@@ -322,6 +322,7 @@ namespace ObmeRix
             base.Apply();
 
             UpdateChainProjectiles();
+            UpdateFacingRightAtLaunch();
 
             if (_projectileData.DetectType != DetectTypes.None)
             {
@@ -597,11 +598,11 @@ namespace ObmeRix
             {
                 if (_facingRightAtLaunch)
                 {
-                    return new Vector3(_projectileData.DetectAreaOffset.x, _projectileData.DetectAreaOffset.y);
+                    return position + new Vector3(_projectileData.DetectAreaOffset.x, _projectileData.DetectAreaOffset.y);
                 }
                 else
                 {
-                    return new Vector3(-_projectileData.DetectAreaOffset.x, _projectileData.DetectAreaOffset.y);
+                    return position + new Vector3(-_projectileData.DetectAreaOffset.x, _projectileData.DetectAreaOffset.y);
                 }
             }
             else
@@ -800,6 +801,7 @@ namespace ObmeRix
 
         private void UpdateDirectionWithRaycastMotion()
         {
+            SetDirectionToTarget(Vector3.zero);
             if (TargetVital == null)
             {
                 return;
@@ -839,6 +841,7 @@ namespace ObmeRix
 
         private void UpdateDirectionWithLinearToTargetMotion()
         {
+            SetDirectionToTarget(Vector3.zero);
             Vector3 target;
             float degree = 0f;
             for (int i = 0; i < TargetVitals.Count; i++)
@@ -1146,25 +1149,6 @@ namespace ObmeRix
                         return false;
                     }
                 }
-
-                // 탄약을 소모하는 공격인 경우, 충전 후 발사 가능하면 발사한다.
-                if (Owner.ammoSystem != null)
-                {
-                    if (DataHitmark.UseAmmo)
-                    {
-                        CharacterAttackTypes attackType = GetAttackType();
-                        if (Owner.ammoSystem.TryUseFireWithAmmo(attackType))
-                        {
-                            Owner.ammoSystem.UseAmmo(attackType);
-                            Owner.ammoSystem.SetCountUCAmmo(attackType);
-                        }
-                        else
-                        {
-                            // 사격 실패
-                            return false;
-                        }
-                    }
-                }
             }
 
             switch (_motionType)
@@ -1195,6 +1179,25 @@ namespace ObmeRix
                 if (TargetVitals.Count <= index)
                 {
                     return false;
+                }
+            }
+
+            // 탄약을 소모하는 공격인 경우, 충전 후 발사 가능하면 발사한다.
+            if (Owner != null && Owner.ammoSystem != null)
+            {
+                if (DataHitmark.UseAmmo)
+                {
+                    CharacterAttackTypes attackType = GetAttackType();
+                    if (Owner.ammoSystem.TryUseFireWithAmmo(attackType))
+                    {
+                        Owner.ammoSystem.UseAmmo(attackType);
+                        Owner.ammoSystem.SetCountUCAmmo(attackType);
+                    }
+                    else
+                    {
+                        // 사격 실패
+                        return false;
+                    }
                 }
             }
 
