@@ -76,6 +76,7 @@ namespace ObmeRix
         private bool _isMoving;
         private bool _isDespawned = true;
         private bool _useDetect = true;
+        private bool _isDurationResultApplied;
 
         private readonly List<Vital> _hitTargets = new List<Vital>();
         private readonly List<UnityAction<Projectile>> _despawnEvents = new List<UnityAction<Projectile>>();
@@ -192,14 +193,21 @@ namespace ObmeRix
                 return;
             }
 
+            if (_isDurationResultApplied)
+            {
+                return;
+            }
+
             if (Duration > 0f && _elapsedTime >= Duration)
             {
+                _isDurationResultApplied = true;
                 ApplyResult(DurationResult);
                 return;
             }
 
             if (MaxDistance > 0f && _moveDistance >= MaxDistance && _motionType != ProjectileMotionTypes.Raycast)
             {
+                _isDurationResultApplied = true;
                 ApplyResult(DurationResult);
             }
         }
@@ -242,6 +250,7 @@ namespace ObmeRix
             _delayTime = 0f;
             _isMoving = false;
             _useDetect = true;
+            _isDurationResultApplied = false;
             _homingTarget = null;
             _chainProjectile = null;
             _velocity = Vector3.zero;
@@ -326,6 +335,7 @@ namespace ObmeRix
             _throughCount = 0;
             _moveDistance = 0f;
             _elapsedTime = 0f;
+            _isDurationResultApplied = false;
             _hitTargets.Clear();
 
             InitializeAttackEntity(Attack);
