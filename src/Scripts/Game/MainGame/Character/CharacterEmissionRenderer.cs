@@ -62,6 +62,8 @@ namespace ObmeRix
 				}
 			}
 
+			StopEmissionDuration();
+			StopEmissionRepetitive();
 			dataColor = colorData;
 			StartEmissionColorTimer();
 		}
@@ -186,7 +188,7 @@ namespace ObmeRix
 				}
 				else
 				{
-					ResetEmissionColor();
+					this.SetEmissionColor(Color.clear);
 				}
 
 				elapsedTime += interval;
