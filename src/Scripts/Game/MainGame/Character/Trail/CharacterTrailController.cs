@@ -86,7 +86,7 @@ namespace ObmeRix
 			{
 				for (int i = 0; i < Trails.Length; i++)
 				{
-					if (Trails[i].enabled)
+					if (Trails[i].enabled && Trails[i].Trail != null && Trails[i].Trail.gameObject.activeSelf)
 					{
 						StartXCoroutine(ProcessBlink(Trails[i], duration));
 					}
