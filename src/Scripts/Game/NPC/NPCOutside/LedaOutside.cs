@@ -19,6 +19,10 @@ namespace ObmeRix
 
         private UI.UIExchangeCore _details;
 
+        private bool _hasOffer;
+        private XCore _offeredInputCore;
+        private CoreNames _offeredOutputName;
+
         public void OnSpawn()
         {
             LoadCores();
@@ -62,6 +66,9 @@ namespace ObmeRix
                     XCore inputCore = _inputMyCores[RandomEx.Range(0, _inputMyCores.Length)];
                     CoreNames outputCoreName = _outputCoreNames[RandomEx.Range(0, _outputCoreNames.Length)];
                     _details.Setup(inputCore.Name, outputCoreName);
+                    _offeredInputCore = inputCore;
+                    _offeredOutputName = outputCoreName;
+                    _hasOffer = true;
                 }
             }
         }
@@ -139,8 +146,8 @@ namespace ObmeRix
 
         private void Exchange()
         {
-            XCore inputCore = _inputMyCores[RandomEx.Range(0, _inputMyCores.Length)];
-            CoreNames addCoreName = _outputCoreNames[RandomEx.Range(0, _outputCoreNames.Length)];
+            XCore inputCore = _hasOffer ? _offeredInputCore : _inputMyCores[RandomEx.Range(0, _inputMyCores.Length)];
+            CoreNames addCoreName = _hasOffer ? _offeredOutputName : _outputCoreNames[RandomEx.Range(0, _outputCoreNames.Length)];
             GradeNames grade = inputCore.Grade.IntToEnum32<GradeNames>();
 
             GameApp.data.core.Add(addCoreName, grade, 1);
