@@ -966,7 +966,7 @@ namespace ObmeRix
             {
                 AddPlayingAnimation(PlayingAnimationStates.Attack);
             }
-            RemoveAnimationBuff(CharacterAttackTypes.Attack);
+            AddAnimationBuff(CharacterAttackTypes.Attack);
         }
 
         protected virtual void OnAnimatorAttackStateExit()
