@@ -136,6 +136,9 @@ namespace ObmeRix {
                 AppearCinematicWithTalkBox.Cinematic.OnStartCallback += StartWave;
                 AppearCinematicWithTalkBox.Cinematic.OnEndCallback += OpenTalkBoxOnBossSpawned;
                 AppearCinematicWithTalkBox.StartCinematic();
+            } else {
+                StartWave();
+                OpenTalkBoxOnBossSpawned();
             }
         }
 
@@ -151,6 +154,10 @@ namespace ObmeRix {
                 CinematicWithoutTalkBox.Cinematic.OnEndCallback += StartedBattle;
                 CinematicWithoutTalkBox.Cinematic.OnEndCallback += ActivateSection;
                 CinematicWithoutTalkBox.StartCinematic();
+            } else {
+                StartWave();
+                StartedBattle();
+                ActivateSection();
             }
         }
     }
