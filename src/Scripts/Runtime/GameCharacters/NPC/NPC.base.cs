@@ -111,6 +111,7 @@ namespace ObmeRix
                 return;
             }
 
+            GameOption.UnlockCharacterInput();
             Log.Error("다이얼로그를 열 수 없습니다. DialogName: {0}", DialogName);
         }
 
