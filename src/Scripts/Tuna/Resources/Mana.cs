@@ -22,7 +22,7 @@ namespace ObmeRix
 
         public override void ResetValue(bool resetCurrent = false)
         {
-            base.ResetValue();
+            base.ResetValue(resetCurrent);
 
             if (maxValue != 0)
             {
