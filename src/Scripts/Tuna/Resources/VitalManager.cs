@@ -231,7 +231,7 @@ namespace ObmeRix
 
             for (int i = 0; i < m_vitals.Count; i++)
             {
-                if (m_vitals[i].Owner == null)
+                if (m_vitals[i] == null || m_vitals[i].Owner == null)
                 {
                     continue;
                 }
@@ -260,6 +260,11 @@ namespace ObmeRix
             {
                 for (int i = 0; i < m_vitals.Count; i++)
                 {
+                    if (m_vitals[i] == null)
+                    {
+                        continue;
+                    }
+
                     if (m_vitals[i].IsEliteVital)
                     {
                         count++;
