@@ -17,7 +17,7 @@ namespace ObmeRix
 				return null;
 			}
 			List<float> list = new List<float>();
-			for (int i = 0; i < riskTraitData.Buffs.Length && riskTraitData.Buffs[i] != 0; i++)
+			if (riskTraitData.Buffs.Length > 0 && riskTraitData.Buffs[0] != 0)
 			{
 				float[] array = GetBuffValues(riskTraitData, level);
 				if (array != null && array.Length != 0)
@@ -25,7 +25,7 @@ namespace ObmeRix
 					list.AddRange(array);
 				}
 			}
-			for (int j = 0; j < riskTraitData.Passives.Length && riskTraitData.Passives[j] != 0; j++)
+			if (riskTraitData.Passives.Length > 0 && riskTraitData.Passives[0] != 0)
 			{
 				float[] array2 = GetPassiveValues(riskTraitData, level);
 				if (array2 != null && array2.Length != 0)
