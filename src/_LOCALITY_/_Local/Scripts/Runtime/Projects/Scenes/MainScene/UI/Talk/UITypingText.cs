@@ -66,6 +66,7 @@ namespace ObmeRix.UI
         /// </summary>
         public void Close()
         {
+            StopTyping();
             ResetText();
             ResetFullText();
             ResetBackgroundSize();
