@@ -244,6 +244,7 @@ namespace ObmeRix
         {
             LogInfo("맵오브젝트를 삭제한다. ");
             OnDespawn();
+            _isSpawned = false;
 
             SetActive(false);
         }
@@ -251,6 +252,8 @@ namespace ObmeRix
         {
             DespawnOperateVFX();
             DespawnSpawnSFX();
+            DespawnOperateSFX();
+            DespawnOperatedVFX();
         }
         public virtual void Lock()
         {
@@ -526,6 +529,10 @@ namespace ObmeRix
 
                 OnOpenDialog();
             }
+            else
+            {
+                GameOption.UnlockCharacterInput();
+            }
         }
         protected virtual void OnOpenDialog() { }
         protected virtual void OnClosedDialog()
@@ -590,6 +597,7 @@ namespace ObmeRix
             if (_isOperated)
             {
                 _isOperated = false;
+                DespawnOperateSFX();
 
                 gameObject.layer = 14;
                 if (_animator != null)
