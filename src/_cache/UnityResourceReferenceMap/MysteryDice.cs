@@ -128,6 +128,11 @@ namespace ObmeRix {
             GamePrefs.SetInt("DiceDebuff", _debuffDiceGearTID);
             GamePrefs.SetInt("DiceBuffLevel", _buffDiceGearLevel);
             GamePrefs.SetInt("DiceDebuffLevel", _debuffDiceGearLevel);
+
+            if (details != null) {
+                DespawnDiceDetails();
+                SpawnDiceDetails();
+            }
         }
         private void LoadDices() {
             if (GamePrefs.HasKey("DiceBuff")) {
