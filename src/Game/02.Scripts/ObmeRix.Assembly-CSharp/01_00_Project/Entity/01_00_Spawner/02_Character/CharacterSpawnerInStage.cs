@@ -187,6 +187,7 @@ namespace ObmeRix
                 _spawnedCharacter = ResourcesManager.SpawnPrefab<Character>(spawnName, position);
                 if (_spawnedCharacter != null)
                 {
+                    SetSpawnPosition();
                     bool isFacingRight = GetSpawnFacingRight();
                     _spawnedCharacter.ForceSetFlip(isFacingRight);
 
