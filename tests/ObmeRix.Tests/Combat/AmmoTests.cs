@@ -7,7 +7,7 @@ namespace ObmeRix.Tests
 {
     public class AmmoTests : CombatTest
     {
-        // B7: with the gun (the armory's weapon change respawns the player as Kill_Gun) each shot takes one of its
+        // With the gun (the armory's weapon change respawns the player as Kill_Gun) each shot takes one of its
         // 3 loaded ammos; the last one starts the 1 s reload, during which the attack key fires nothing; then
         // "Reload" floats and the gun fires again.
         [Fact]

@@ -8,7 +8,7 @@ namespace ObmeRix.Tests
 {
     public class AttackTests : CombatTest
     {
-        // A1, A3, B1, H: the attack key, the clip's hit event, the Blade's area attack entity, XDamage, the
+        // The attack key, the clip's hit event, the Blade's area attack entity, XDamage, the
         // monster's Vital; a critical hit multiplies the damage by 1 + the critical damage stat.
         [Fact]
         public void PlayerAttackHitLowersMonsterHealthAndACriticalHitMultipliesIt()
@@ -38,7 +38,7 @@ namespace ObmeRix.Tests
             Assert.Contains(Object.FindObjectsOfType<XFloatyText>(), t => t.Type == FloatyTextTypes.CriticalDamage && t.NumberText.GetContent() == "15");
         }
 
-        // A1: the target's damage reduction takes its part of the hit, but a hit keeps at least a quarter.
+        // The target's damage reduction takes its part of the hit, but a hit keeps at least a quarter.
         [Theory]
         [InlineData(0.2f, 8)]
         [InlineData(0.9f, 2)]
@@ -53,7 +53,7 @@ namespace ObmeRix.Tests
             Assert.Equal(30 - damage, monster.MyVital.CurrentHealth);
         }
 
-        // A4: a templar (UseDefence) blocks a weapon hit coming from the side it faces (when it is not attacking: after
+        // A templar (UseDefence) blocks a weapon hit coming from the side it faces (when it is not attacking: after
         // its attack it cools down facing the player) and takes one from behind.
         [Fact]
         public void ShieldBlocksAHitFromTheFrontButNotFromBehind()

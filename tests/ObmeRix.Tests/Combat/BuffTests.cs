@@ -6,7 +6,7 @@ namespace ObmeRix.Tests
 {
     public class BuffTests : CombatTest
     {
-        // C1-C4, D1-D2: a monster with the stage's EchoOfCold risk trait freezes the player it hits (its passive's
+        // A monster with the stage's EchoOfCold risk trait freezes the player it hits (its passive's
         // target buff): the Frozen buff halves the move speed and blocks nothing (he still moves, the attack key still
         // attacks); its next hit that hurts (the player is invulnerable for a second after a hit) stacks the freeze (next
         // level, timer restarted); with the monster gone, it thaws 2 s after the last hit and the speed comes back.
@@ -49,7 +49,7 @@ namespace ObmeRix.Tests
             Assert.False(Player.IsBlockedState(BuffState.NormalAttack));
         }
 
-        // C3 (repetitive), B1, H2: a burn hits its owner with its hitmark (10, a burn) when it is put on and every
+        // A burn (repetitive) hits its owner with its hitmark (10, a burn) when it is put on and every
         // second of its 3 s, then it is gone; the damage floats in the burn's colour.
         [Fact]
         public void BurnHitsItsOwnerEverySecondUntilItsDurationEnds()
@@ -76,7 +76,7 @@ namespace ObmeRix.Tests
             Assert.Contains(UnityEngine.Object.FindObjectsOfType<ObmeRix.UI.XFloatyText>(), text => text.Type == FloatyTextTypes.IgnitionDamage);
         }
 
-        // C5: a monster's EliteAttackSpeed has an aura (radius 2): other monsters inside it get EliteMoveSpeed while
+        // A monster's EliteAttackSpeed has an aura (radius 2): other monsters inside it get EliteMoveSpeed while
         // they stay there, not its owner, not one farther away; the aura goes with the buff.
         [Fact]
         public void BuffAuraGivesItsBuffToMonstersInsideIt()

@@ -4,7 +4,7 @@ namespace ObmeRix.Tests
 {
     public class CoreGearTests : CombatTest
     {
-        // Issue 22: a core the game adds (as the core dialog's Return does) gives the player its passive. The weapon
+        // A core the game adds (as the core dialog's Return does) gives the player its passive. The weapon
         // core's hits put its type's status on the monster; the skill core's passive waits for skill hits; the
         // enhanced core keeps the base passive and adds its own, so a hit puts the status on twice.
         [Fact]
@@ -26,7 +26,7 @@ namespace ObmeRix.Tests
             Assert.Equal(3, monster.buffSystem.FindEntity(BuffNames.ElectricShock).Level);
         }
 
-        // Issue 22: a gear the game adds gives its buff and the buff its stat: HealthElixir +20 % max health
+        // A gear the game adds gives its buff and the buff its stat: HealthElixir +20 % max health
         // (100 -> 120); the dice's buff grows with its level: CursedDice at level 10, -5 % (-> 115).
         [Fact]
         public void AGearsBuffChangesItsStat()
@@ -38,7 +38,7 @@ namespace ObmeRix.Tests
             Assert.Equal(115, Player.MyVital.MaxHealth);
         }
 
-        // Issue 22: a Toughness core the game adds gives its buff: StrengthenStamina +20 max health (100 -> 120), and
+        // A Toughness core the game adds gives its buff: StrengthenStamina +20 max health (100 -> 120), and
         // its buff grows with the core's level: taken again, level 2, +30 (-> 130).
         [Fact]
         public void ATakenToughnessCoreRaisesItsStat()

@@ -5,7 +5,7 @@ namespace ObmeRix.Tests
 {
     public class DeathTests : CombatTest
     {
-        // A6: the player's third hit kills the monster: kill credit and died events, the kill counter,
+        // The player's third hit kills the monster: kill credit and died events, the kill counter,
         // the monster's exp, and its gems, which fly to the player and are gained.
         [Fact]
         public void MonsterKilledByThePlayerCountsGivesExpAndDropsGems()

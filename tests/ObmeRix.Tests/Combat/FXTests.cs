@@ -6,7 +6,7 @@ namespace ObmeRix.Tests
 {
     public class FXTests : CombatTest
     {
-        // H1: a hit on the player spawns its Damage effect (the renderer's CharacterVFX), which follows the player
+        // A hit on the player spawns its Damage effect (the renderer's CharacterVFX), which follows the player
         // and despawns after its duration.
         [Fact]
         public void AHitSpawnsThePlayersDamageEffect()

@@ -16,7 +16,7 @@ namespace ObmeRix.Tests
             return monster.position.x - Player.position.x;
         }
 
-        // G2: without the Blink stat a monster (an elite: its pattern blinks before it chases) does not blink; with it
+        // Without the Blink stat a monster (an elite: its pattern blinks before it chases) does not blink; with it
         // and a grounded target it appears next to the target, and its 5 s cooldown refuses the next blinks until it is over.
         [Fact]
         public void MonsterBlinksToItsTargetThenCoolsDown()
@@ -36,7 +36,7 @@ namespace ObmeRix.Tests
             Assert.InRange(Time.time - blinked, 5f, 8f);
         }
 
-        // G5: when its spawn clip ends, a monster with a countdown (AcidTank, 3) shows it over itself and counts it
+        // When its spawn clip ends, a monster with a countdown (AcidTank, 3) shows it over itself and counts it
         // down a second at a time; when the monster dies, the countdown goes.
         [Fact]
         public void CountdownStartsAfterTheSpawnClipAndStopsWhenTheMonsterDies()

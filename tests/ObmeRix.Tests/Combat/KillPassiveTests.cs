@@ -8,7 +8,7 @@ namespace ObmeRix.Tests
 {
     public class KillPassiveTests : CombatTest
     {
-        // E1, E2, A6, H2: the Vampire trait set in the preset gives the player its passive, which heals the
+        // The Vampire trait set in the preset gives the player its passive, which heals the
         // player when a hit of the player kills a monster.
         [Fact]
         public void KillTriggersTheVampireTraitPassive()
@@ -34,7 +34,7 @@ namespace ObmeRix.Tests
             Assert.True(monster.IsDied);
             Assert.Single(kills);
             Assert.Equal(55, Player.MyVital.CurrentHealth);
-            // H2: the passive's name floats over the player.
+            // The passive's name floats over the player.
             Assert.Contains(Object.FindObjectsOfType<XFloatyText>(), text => text.ContentText != null && text.ContentText.GetContent() == "Vampire");
         }
     }

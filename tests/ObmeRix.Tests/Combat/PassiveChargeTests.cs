@@ -4,7 +4,7 @@ namespace ObmeRix.Tests
 {
     public class PassiveChargeTests : CombatTest
     {
-        // E4: the Absorb trait's passive charges for 1 s from its activation; a normal hit while it is charged adds
+        // The Absorb trait's passive charges for 1 s from its activation; a normal hit while it is charged adds
         // its own hit (5) on the target and starts the charge again, a hit while it charges adds nothing.
         [Fact]
         public void ChargedPassiveAddsItsHitOnceThenRecharges()

@@ -5,7 +5,7 @@ namespace ObmeRix.Tests
 {
     public class ProjectileTests : CombatTest
     {
-        // B5 and the projectile: the sub weapon key (A) plays the sub weapon clip, whose event fires Kill's sub
+        // The sub weapon key (A) plays the sub weapon clip, whose event fires Kill's sub
         // weapon; its projectile flies the way the player faces, hits the first monster it meets with its own
         // hitmark (15) and, going through no one, is despawned there; facing left, it flies left (its data's mirrored angle).
         [Theory]

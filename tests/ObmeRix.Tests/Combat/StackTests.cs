@@ -5,7 +5,7 @@ namespace ObmeRix.Tests
 {
     public class StackTests : CombatTest
     {
-        // F1: each freeze of an EchoOfCold monster's hit that hurts adds to the player's Frozen stack (its first one counts
+        // Each freeze of an EchoOfCold monster's hit that hurts adds to the player's Frozen stack (its first one counts
         // twice: the stack entity starts at 1, then the buff adds one); at BuffStackCount (5) the stack puts the
         // full freeze Frozen100 on the player, which stops him (a Frozen alone only slows), and at its max the count is reset.
         [Fact]
@@ -31,7 +31,7 @@ namespace ObmeRix.Tests
         }
     
 
-        // F2: the Zealous trait's passive adds to the player's Zealous stack on a kill; the stack is saved when the
+        // The Zealous trait's passive adds to the player's Zealous stack on a kill; the stack is saved when the
         // player leaves the stage and loaded back into the player of the next stage while the trait is owned.
         [Fact]
         public void SavedStackFollowsThePlayerToTheNextStageWhileItsTraitIsOwned()

@@ -4,7 +4,7 @@ namespace ObmeRix.Tests
 {
     public class StatTests : CombatTest
     {
-        // C6, D1, D2: at difficulty 12 a spawned monster gets the difficulty buffs: max health -10 % a level
+        // At difficulty 12 a spawned monster gets the difficulty buffs: max health -10 % a level
         // above 10 (30 -> 24) and +10 % gems a level (capped at level 10: 10 gems -> 20).
         [Fact]
         public void DifficultyBuffsLowerASpawnedMonstersMaxHealthAndRaiseItsGems()
@@ -29,7 +29,7 @@ namespace ObmeRix.Tests
             Assert.Equal(gems + 20, GameApp.data.currency.Get(CurrencyNames.Gem));
         }
 
-        // Issue 26: at assault level 1 an elite carries the level's coin buff; killed by the player it drops its row's
+        // At assault level 1 an elite carries the level's coin buff; killed by the player it drops its row's
         // coins (2) and the buff's one more, which fly to the player and are kept (the run's end keeps coins).
         [Fact]
         public void AtAssaultLevelOneAnEliteDropsItsCoinsAndTheLevelsCoin()

@@ -7,7 +7,7 @@ namespace ObmeRix.Tests
     // The animator's state tracking that gates the player's actions, and the renderer's colours (jobs-combat2 H).
     public class AnimationTests : Combat2bTest
     {
-        // J46, J47: a monster's hit plays the player's Damage state: while it plays the player may walk but not jump or attack, and
+        // A monster's hit plays the player's Damage state: while it plays the player may walk but not jump or attack, and
         // the damage blend flashes on its renderer for the colour's duration; once the state is left the player jumps again.
         [Fact]
         public void DamageStateBlocksJumpAndAttackUntilItEndsWhileTheDamageBlendFlashes()
@@ -43,7 +43,7 @@ namespace ObmeRix.Tests
             Assert.Equal("Monster", monster.characterRenderer.spriteRenderer.sortingLayerName);
         }
 
-        // J47: a buff with a renderer colour tints its owner while it lasts (Frozen: 2 s).
+        // A buff with a renderer colour tints its owner while it lasts (Frozen: 2 s).
         [Fact]
         public void FrozenBuffTintsTheMonsterUntilItEnds()
         {

@@ -6,7 +6,7 @@ using Xunit;
 
 namespace ObmeRix.Tests
 {
-    // J51: the boss room (XBossRoom) of the boss stage.
+    // The boss room (XBossRoom) of the boss stage.
     public class BossRoomTests : WorldTest
     {
         // The boss's death turns the camera black and white and slows the game down, both for their real-time spans.
@@ -32,7 +32,7 @@ namespace ObmeRix.Tests
             Assert.Equal(1f, Time.timeScale);
         }
 
-        // J30: the HUD's boss bar stays hidden until the boss's battle-ready clip ends, then shows its name and what is
+        // The HUD's boss bar stays hidden until the boss's battle-ready clip ends, then shows its name and what is
         // left of its health, and fades out at its death.
         [Fact]
         public void BossBarShowsTheBossHealthFromItsBattleReadyToItsDeath()
@@ -57,7 +57,7 @@ namespace ObmeRix.Tests
             Assert.Equal(0f, group.alpha);
         }
 
-        // J50: flash: a Flash step in the boss's pattern (given here with the flash's points and timing, as the level
+        // Flash: a Flash step in the boss's pattern (given here with the flash's points and timing, as the level
         // designer sets them) plays the Flash clip, whose event moves the boss after the flash's delay to a point of its
         // group (shuffled: the point's scale gives the facing); leaving the state starts the cooldown.
         [Fact]

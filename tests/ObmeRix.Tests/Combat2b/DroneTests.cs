@@ -5,7 +5,7 @@ using Xunit;
 
 namespace ObmeRix.Tests
 {
-    // J45: the player's drone.
+    // The player's drone.
     public class DroneTests : Combat2bTest
     {
         // The selected drone comes with the player (its DroneSystem spawns it) and follows the player's drone point;

@@ -6,7 +6,7 @@ using Xunit;
 
 namespace ObmeRix.Tests
 {
-    // A room's battle as the player lives it (issue 15).
+    // A room's battle as the player lives it.
     public class FightTests : Combat2bTest
     {
         // Stage_01_01: the player walks to the port and operates it; the room's waves spawn their monsters, which find
@@ -51,7 +51,7 @@ namespace ObmeRix.Tests
             Assert.All(died, monster => Assert.False(monster.gameObject.activeSelf));
         }
 
-        // Issue 21: a room of Stage_01_02 whose first wave is a shooter (room A an acid tank, room B a templar): the port
+        // A room of Stage_01_02 whose first wave is a shooter (room A an acid tank, room B a templar): the port
         // starts the battle, the shooter comes out and its projectile hurts the player standing at the port.
         [Theory]
         [InlineData(StageNames.Stage01_02_A, CharacterNames.AcidTank, HitmarkNames.AcidTankFireProjectile)]
@@ -68,7 +68,7 @@ namespace ObmeRix.Tests
             Assert.True(player.MyVital.CurrentHealth < player.MyVital.MaxHealth);
         }
 
-        // Issue 21: room C's wave holds a Whiplanter beside the elite: once the player's sword has hurt the elite, the
+        // Room C's wave holds a Whiplanter beside the elite: once the player's sword has hurt the elite, the
         // Whiplanter's shrine heals it back while the Whiplanter lives.
         [Fact]
         public void RoomWhiplanterShrineHealsTheHurtElite()

@@ -9,7 +9,7 @@ namespace ObmeRix.Tests
     // patterns their behaviour tree orders.
     public class MonsterTests : Combat2bTest
     {
-        // J43, J42: the group starts its spawner; after the delay and the spawn point's effect the monster is spawned on
+        // The group starts its spawner; after the delay and the spawn point's effect the monster is spawned on
         // the floor, facing the spawner's way, registered and at its data's health; its death completes the spawner.
         [Fact]
         public void StageSpawnerSpawnsItsMonsterAfterTheSpawnEffectAndCompletesWhenItDies()
@@ -46,7 +46,7 @@ namespace ObmeRix.Tests
             Assert.True(group.CheckAllSpawnedCharacterDied());
         }
 
-        // J42, J46: the Dead state despawns the monster into its pool (out of the registries); the next spawn of that
+        // The Dead state despawns the monster into its pool (out of the registries); the next spawn of that
         // monster reuses it, reset.
         [Fact]
         public void DeadMonsterDespawnsToItsPoolAndComesBackResetOnTheNextSpawn()
@@ -75,7 +75,7 @@ namespace ObmeRix.Tests
             Assert.Contains(again.MyVital, VitalManager.Instance.m_vitals);
         }
 
-        // J49: its behaviour tree (the graphs are not in the repo) patrols when the cooldown allows: picks a target on the
+        // Its behaviour tree (the graphs are not in the repo) patrols when the cooldown allows: picks a target on the
         // floor it stands on, then walks there each frame; on arrival the patrol cools down again.
         [Fact]
         public void MonsterPatrolsToAPointOfItsFloorAndCoolsDownOnArrival()

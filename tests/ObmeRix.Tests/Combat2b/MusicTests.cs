@@ -6,7 +6,7 @@ using Xunit;
 
 namespace ObmeRix.Tests
 {
-    // J54: the stage's music player (AudioBGMPlayer) as the stage drives it.
+    // The stage's music player (AudioBGMPlayer) as the stage drives it.
     public class MusicTests : WorldTest
     {
         // The stage music fades in; the battle's start fades it out and fades the battle music in; the battle's end

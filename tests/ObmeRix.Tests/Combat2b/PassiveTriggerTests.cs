@@ -11,7 +11,7 @@ namespace ObmeRix.Tests
     // events, and when one fires the entity applies its effects.
     public class PassiveTriggerTests : Combat2bTest
     {
-        // J30-J32: added, the passive registers its receiver (OnCurrencyUpdated); only its currency fires it, giving the
+        // Added, the passive registers its receiver (OnCurrencyUpdated); only its currency fires it, giving the
         // owner its buff; removed, it takes the buff back and hears nothing more.
         [Fact]
         public void PassiveFiresOnItsCurrencyAndItsEffectsLeaveWithIt()
@@ -37,7 +37,7 @@ namespace ObmeRix.Tests
             Assert.False(player.buffSystem.ContainsKey(BuffNames.EnergyBarrier));
         }
 
-        // J31: OnCharacterHealed with the owner's health condition, and UseReverseExecute when it fails.
+        // OnCharacterHealed with the owner's health condition, and UseReverseExecute when it fails.
         [Fact]
         public void HealthConditionFiresAtItsThresholdAndReverseExecuteTakesTheEffectBack()
         {
@@ -63,7 +63,7 @@ namespace ObmeRix.Tests
             { PassiveNames.Adrenaline, () => CharacterManager.playerCharacter.buffSystem.Insert(BuffNames.Invulnerability) },
         };
 
-        // J31: OnGetGear (a gear added) and OnCharacterBuffAdded (a buff added to the player).
+        // OnGetGear (a gear added) and OnCharacterBuffAdded (a buff added to the player).
         [Theory]
         [MemberData(nameof(Triggers))]
         public void PassiveFiresOnTheGameEventItsTriggerNames(PassiveNames passiveName, Action trigger)
@@ -77,7 +77,7 @@ namespace ObmeRix.Tests
             Assert.True(player.buffSystem.ContainsKey(BuffNames.EnergyBarrier));
         }
 
-        // J31: UseOnce blocks the receiver after its first execution.
+        // UseOnce blocks the receiver after its first execution.
         [Fact]
         public void UseOncePassiveFiresOnlyOnce()
         {
@@ -91,7 +91,7 @@ namespace ObmeRix.Tests
             Assert.False(player.buffSystem.ContainsKey(BuffNames.EnergyBarrier));
         }
 
-        // J34: the developer's injector adds its named passive when the player spawns.
+        // The developer's injector adds its named passive when the player spawns.
         [Fact]
         public void PassiveDeveloperAddsItsPassiveToTheSpawnedPlayer()
         {
@@ -108,7 +108,7 @@ namespace ObmeRix.Tests
             Assert.True(player.buffSystem.ContainsKey(BuffNames.EnergyBarrier));
         }
 
-        // J33: the Jolt trait's passive, activated, swaps the Blade's skill for its own hitmark and animation; when another
+        // The Jolt trait's passive, activated, swaps the Blade's skill for its own hitmark and animation; when another
         // trait takes its slot the passive goes and rolls them back.
         [Fact]
         public void TraitPassiveSwapsTheSkillAndItsAnimationUntilItIsRemoved()
@@ -133,7 +133,7 @@ namespace ObmeRix.Tests
             Assert.True(IsPlaying(player, "Skill"));
         }
 
-        // J32: a passive that drops objects: as many as its level gives, where it stands, after its delay.
+        // A passive that drops objects: as many as its level gives, where it stands, after its delay.
         [Fact]
         public void PassiveDropsItsObjectsByItsLevelAfterTheDelay()
         {

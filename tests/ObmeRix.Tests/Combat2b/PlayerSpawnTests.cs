@@ -4,10 +4,10 @@ using Xunit;
 
 namespace ObmeRix.Tests
 {
-    // The player's spawn, resurrection and character change (jobs-combat2 G, J44).
+    // The player's spawn, resurrection and character change.
     public class PlayerSpawnTests : Combat2bTest
     {
-        // J44, J46: the Dead state despawns the player; with a resurrection left the spawner brings it back where it died.
+        // The Dead state despawns the player; with a resurrection left the spawner brings it back where it died.
         [Fact]
         public void KilledPlayerWithAResurrectionLeftComesBackWhereItDiedThenTheNextDeathIsFinal()
         {
@@ -47,7 +47,7 @@ namespace ObmeRix.Tests
             Assert.Equal(1, despawned());
         }
 
-        // J44: the armory's weapon change: the player is despawned and the <Character>_<Weapon> prefab spawned where it stood,
+        // The armory's weapon change: the player is despawned and the <Character>_<Weapon> prefab spawned where it stood,
         // playing Equip; what the old body held (a picked-up passive) is gone, its traits' passives come back.
         [Fact]
         public void WeaponChangeRespawnsThePlayerInPlaceWithItsTraitPassivesOnly()

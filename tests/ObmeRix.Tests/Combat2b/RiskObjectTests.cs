@@ -5,7 +5,7 @@ using Xunit;
 
 namespace ObmeRix.Tests
 {
-    // J38: the risk gear box, put in the stage by a risk map-object gacha.
+    // The risk gear box, put in the stage by a risk map-object gacha.
     public class RiskObjectTests : WorldTest
     {
         // Opening it costs no gems but raises the stage's danger (with a new danger trait); it shows three gears of its

@@ -8,7 +8,7 @@ namespace ObmeRix.Tests
     // Traits, risk traits, elites and risk objects (jobs-combat2 E).
     public class TraitTests : Combat2bTest
     {
-        // J35: the preset's traits are given at the spawn (TraitSystem.Initialize); another trait in a slot swaps the old
+        // The preset's traits are given at the spawn (TraitSystem.Initialize); another trait in a slot swaps the old
         // one's passives and buffs for its own; all traits at max level earn the achievement.
         [Fact]
         public void PresetTraitsGiveTheSpawnedPlayerTheirPassivesAndASwapReplacesThem()
@@ -45,7 +45,7 @@ namespace ObmeRix.Tests
             GameApp.data.stage.DangerLevelUp(levels, BitConvert.Enum32ToInt(riskTraitName));
         }
 
-        // J36: the stage's danger traits for monsters reach a spawned monster (MonsterRiskTrait): every stat trait, one
+        // The stage's danger traits for monsters reach a spawned monster (MonsterRiskTrait): every stat trait, one
         // skill trait only.
         [Fact]
         public void StageRiskTraitsGiveASpawnedMonsterTheirStatBuffsAndOnlyOneSkill()
@@ -65,7 +65,7 @@ namespace ObmeRix.Tests
             Assert.True(deathDefiance != enrage);
         }
 
-        // J37, J43: with EliteInstructor the stage spawner picks its elite; the elite's level comes from the risk level's
+        // With EliteInstructor the stage spawner picks its elite; the elite's level comes from the risk level's
         // range and one of its six buffs is added at RiskLevel + 1.
         [Fact]
         public void EliteInstructorMakesTheSpawnerPickAnEliteWithOneEliteBuffAtTheRiskLevel()
@@ -85,7 +85,7 @@ namespace ObmeRix.Tests
             Assert.Equal(4, elite.buffSystem.FindEntity(added).Level);
         }
 
-        // J31, J36: the Enrage risk trait's passive listens to monsters being hit: once its monster is hit below half health it
+        // The Enrage risk trait's passive listens to monsters being hit: once its monster is hit below half health it
         // enrages (attack speed), once only.
         [Fact]
         public void EnragedMonsterGainsAttackSpeedWhenHitBelowHalfHealth()

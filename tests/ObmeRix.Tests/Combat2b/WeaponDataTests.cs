@@ -10,7 +10,7 @@ namespace ObmeRix.Tests
     // The weapon inventory and the enhance offers (jobs-combat2 J).
     public class WeaponDataTests : Combat2bTest
     {
-        // J56: a weapon joins the inventory with its weapon passives; Hank offers the enhances of the current weapon:
+        // A weapon joins the inventory with its weapon passives; Hank offers the enhances of the current weapon:
         // those the player has, then others of the weapon that are not blocked nor incompatible with what is had.
         // The rules are read on rows of the test's own: TopBlade blocked, ChainGrinder incompatible with Riptide.
         [Fact]

@@ -9,7 +9,7 @@ namespace ObmeRix.Tests
 {
     public class DataTests : GameTest
     {
-        // Issue 7: a finder hands out a clone; changing it leaves the table as it was. A missing row is logged
+        // A finder hands out a clone; changing it leaves the table as it was. A missing row is logged
         // and answered with an empty row (None is not looked up).
         [Fact]
         public void FindersHandOutClonesThatLeaveTheTableAsItWas()
@@ -33,7 +33,7 @@ namespace ObmeRix.Tests
             Assert.NotEqual(0, weapon.SkillManaCost);
             Assert.Equal(firstGear, JsonDataManager.GetAllGearDataClone()[0].Name);
             Assert.Equal("Lv.2 > Lv.3", StringGetter.GetLevelNext(2));
-            // K4: trait rows parse their list columns ("Passive_", "Buff_") at load.
+            // Trait rows parse their list columns ("Passive_", "Buff_") at load.
             Assert.Equal(new[] { PassiveNames.Evasion }, JsonDataManager.FindCharacterTraitDataClone(TraitNames.Evasion).Passives);
             Assert.Equal(new[] { BuffNames.DeathDefiance }, JsonDataManager.FindRiskTraitDataClone(RiskTraitNames.DeathDefiance).Buffs);
 
@@ -81,7 +81,7 @@ namespace ObmeRix.Tests
             }
         }
 
-        // K5: no more than 30 of one effect at once: the spawn past the cap despawns them all instead.
+        // No more than 30 of one effect at once: the spawn past the cap despawns them all instead.
         [Fact]
         public void SpawnedEffectsAreCappedPerPrefab()
         {
@@ -96,7 +96,7 @@ namespace ObmeRix.Tests
             Assert.NotNull(ResourcesManager.SpawnVFX(effect, Vector3.zero, true));
         }
 
-        // Issue 22: every Electric, Ignition and Frozen core (and every Duo of them) names a passive, each with a row.
+        // Every Electric, Ignition and Frozen core (and every Duo of them) names a passive, each with a row.
         [Fact]
         public void EveryStatusCoreNamesPassivesThatHaveARow()
         {

@@ -5,7 +5,7 @@ using Xunit;
 
 namespace ObmeRix.Tests
 {
-    // Issue 5's rules that the jobs rest on, through the first commit's callers.
+    // The rules that the jobs rest on, through the first commit's callers.
     public class FrameworkTests : GameTest
     {
         [Fact]

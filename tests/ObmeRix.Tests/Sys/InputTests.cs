@@ -63,7 +63,7 @@ namespace ObmeRix.Tests
             Assert.True(Press(KeyCode.Z).jumpDown);
         }
 
-        // Issue 5: InputKeyboard registers INPUT_KEYBINDS_INITIALIZED in XBehaviour's RegisterGlobalEvent.
+        // InputKeyboard registers INPUT_KEYBINDS_INITIALIZED in XBehaviour's RegisterGlobalEvent.
         [Fact]
         public void AGlobalEventHandlerIsCalledWhileEnabledAndNotAfterDisable()
         {
@@ -90,7 +90,7 @@ namespace ObmeRix.Tests
             Assert.True(Press(KeyCode.J).jumpDown);
         }
 
-        // J18: a new key for a command (the settings' key bindings list catches it): the command that had the key
+        // A new key for a command (the settings' key bindings list catches it): the command that had the key
         // gets the old one; reserved keys and commands are refused; the bindings are saved.
         [Fact]
         public void RebindingAKeySwapsBindingsAndRefusesReservedOnes()
@@ -109,7 +109,7 @@ namespace ObmeRix.Tests
             Assert.Equal((int)KeyCode.Z, GameApp.data.input.InputKeyboard[CommandNames.Attack].Key);
         }
 
-        // J19: a device fills in the bindings a save lacks when the input system starts.
+        // A device fills in the bindings a save lacks when the input system starts.
         [Fact]
         public void TheKeyboardFillsInBindingsTheSaveLacks()
         {

@@ -9,7 +9,7 @@ namespace ObmeRix.Tests
     // What the run adds to the player's progress: levels, Steam achievements, the run's time.
     public class ProgressTests : Combat2bTest
     {
-        // K1: a monster's exp past the level's maximum (100, then 50 more a level) levels the character up and gives
+        // A monster's exp past the level's maximum (100, then 50 more a level) levels the character up and gives
         // a trait point; the rest is kept toward the next level.
         [Fact]
         public void AKillPastTheExpMaximumLevelsTheCharacterUp()
@@ -29,7 +29,7 @@ namespace ObmeRix.Tests
             Assert.Equal(150, character.GetMaxEXP(2));
         }
 
-        // J9, J10, J11: owning every core of a type, every enhance of a weapon at levels 1 and 5, every NPC's
+        // Owning every core of a type, every enhance of a weapon at levels 1 and 5, every NPC's
         // affinity at its maximum unlocks the Steam achievement, kept by Steam (here its file) after the last one.
         [Fact]
         public void CompletingACollectionUnlocksItsSteamAchievement()
@@ -80,7 +80,7 @@ namespace ObmeRix.Tests
             }
         }
 
-        // K3: the HUD's stage timer adds a battle stage's time to the run's time when the stage ends.
+        // The HUD's stage timer adds a battle stage's time to the run's time when the stage ends.
         [Fact]
         public void TheStageTimerAddsABattleStagesTimeToTheRun()
         {

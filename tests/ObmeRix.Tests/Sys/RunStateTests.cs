@@ -20,7 +20,7 @@ namespace ObmeRix.Tests
             StepWhile(600, () => Player.gameObject.activeSelf);
         }
 
-        // J4: a death without resurrection wipes the run (run currencies, cores, in-run PlayerPrefs), keeps the
+        // A death without resurrection wipes the run (run currencies, cores, in-run PlayerPrefs), keeps the
         // rest (coins, traits), notes the first death and saves.
         [Fact]
         public void DeathWipesTheRunAndSavesIt()
@@ -46,7 +46,7 @@ namespace ObmeRix.Tests
             Assert.Equal(5, saved.Data.currency.Get(CurrencyNames.Coin));
         }
 
-        // J7: with the Resurrection trait a new run has one resurrection: the death keeps the run, the despawned
+        // With the Resurrection trait a new run has one resurrection: the death keeps the run, the despawned
         // player comes back in the same stage, and the next death wipes the run.
         [Fact]
         public void TheResurrectionTraitBringsThePlayerBackOnce()
@@ -87,7 +87,7 @@ namespace ObmeRix.Tests
             return gacha.GetComponent<MapObjectGacha>();
         }
 
-        // J5: the stage's start is saved, and an object used in the run (kept by its SID) stays used when the game
+        // The stage's start is saved, and an object used in the run (kept by its SID) stays used when the game
         // starts again from the save: the same object in the reloaded stage has the same SID and spawns no box.
         [Fact]
         public void AUsedObjectStaysUsedWhenTheRunResumes()
@@ -107,7 +107,7 @@ namespace ObmeRix.Tests
             Assert.Null(gacha.GetSpawnedMapObject());
         }
 
-        // J8: a paid map object the player can't afford refuses him: a warning over his head, the failure told
+        // A paid map object the player can't afford refuses him: a warning over his head, the failure told
         // to the currency displays, nothing paid or opened.
         [Fact]
         public void AShortPurseRefusesAPurchaseWithAWarning()
@@ -127,7 +127,7 @@ namespace ObmeRix.Tests
             Assert.Contains(Object.FindObjectsOfType<XFloatyText>(), text => text.ContentText.GetContent() == "Not enough currency");
         }
 
-        // J20: with an Xbox pad in use, the player's death rumbles it for the configured time; not with the
+        // With an Xbox pad in use, the player's death rumbles it for the configured time; not with the
         // vibration option off.
         [Fact]
         public void ThePlayersDeathRumblesTheXboxPad()

@@ -8,7 +8,7 @@ namespace ObmeRix.Tests
 {
     public class SaveDataTests : GameTest
     {
-        // Issue 7: a saved game with cores, weapon passives and affinity loads back equal (at the game's start).
+        // A saved game with cores, weapon passives and affinity loads back equal (at the game's start).
         [Fact]
         public void SavedGameWithCoresWeaponPassivesAndAffinityLoadsBackEqual()
         {

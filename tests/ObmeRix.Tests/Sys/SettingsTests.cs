@@ -14,7 +14,7 @@ namespace ObmeRix.Tests
             return item;
         }
 
-        // J14: easy mode puts its buff on the player at once and on every player spawned after; off takes it away.
+        // Easy mode puts its buff on the player at once and on every player spawned after; off takes it away.
         [Fact]
         public void EasyModeBuffsThePlayerNowAndAfterRespawn()
         {
@@ -31,7 +31,7 @@ namespace ObmeRix.Tests
             Assert.False(CharacterManager.playerCharacter.buffSystem.ContainsKey(BuffNames.EasyMode));
         }
 
-        // J15: the display settings kept in PlayerPrefs are applied again at the next start (GameOption.Initialize).
+        // The display settings kept in PlayerPrefs are applied again at the next start (GameOption.Initialize).
         [Fact]
         public void DisplaySettingsAreRestoredAtTheNextStart()
         {

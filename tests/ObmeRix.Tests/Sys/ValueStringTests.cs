@@ -24,7 +24,7 @@ namespace ObmeRix.Tests
             return values == null ? 0 : values.Length;
         }
 
-        // Issue 33: each value row of String.json, formatted through the StringGetter method the game calls with the values
+        // Each value row of String.json, formatted through the StringGetter method the game calls with the values
         // of its item (every item of each table, at level 1; the Selected rows with the next level's too), shows them.
         [Fact]
         public void EveryValueRowShowsItsItemsValues()

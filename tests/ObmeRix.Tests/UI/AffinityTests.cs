@@ -13,7 +13,7 @@ namespace ObmeRix.Tests
             set { GameApp.data.currency.Set(CurrencyNames.Cube, value); }
         }
 
-        // J24: in the bar, Armstrong's affinity dialog buys an affinity level by holding the confirm key: the card's bar
+        // In the bar, Armstrong's affinity dialog buys an affinity level by holding the confirm key: the card's bar
         // fills over a second, then the level is paid in cubes (a character's card unlocks the character); a level the
         // cubes can't pay fills the bar and is refused.
         [Fact]

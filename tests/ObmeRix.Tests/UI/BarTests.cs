@@ -11,7 +11,7 @@ namespace ObmeRix.Tests
             return CanvasManager.Get(CanvasOrderNames.IngameVFX).GetComponentsInChildren<UIProgressBar>();
         }
 
-        // J31: a monster's first hit puts its health bar over it (on the IngameVFX canvas, following its HUD point),
+        // A monster's first hit puts its health bar over it (on the IngameVFX canvas, following its HUD point),
         // showing what is left; its death gives the bar back to the pool.
         [Fact]
         public void HitMonsterShowsItsHealthBarUntilItDies()

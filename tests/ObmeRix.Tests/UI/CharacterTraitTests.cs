@@ -19,7 +19,7 @@ namespace ObmeRix.Tests
             Step(15);
         }
 
-        // J20: Jack's trait dialog buys the selected trait by holding the confirm key (the bar fills over the hold, then it
+        // Jack's trait dialog buys the selected trait by holding the confirm key (the bar fills over the hold, then it
         // is paid in chips, which the run's clear and the final death keep, and goes into the preset's slot of its type and
         // step, its card marked); another trait of that slot takes it over, and Return on the owned one puts it back without
         // paying; one the chips can't pay is refused.
@@ -69,7 +69,7 @@ namespace ObmeRix.Tests
             Assert.Null(Opened);
         }
 
-        // Issue 22: a bought trait's buff reaches the player at once (the preset's new trait, TraitSystem): Boosting Health
+        // A bought trait's buff reaches the player at once (the preset's new trait, TraitSystem): Boosting Health
         // (Defense, step 1) raises his max health by 20, on the HUD too.
         [Fact]
         public void BoughtBoostingHealthRaisesThePlayersMaxHealth()

@@ -10,7 +10,7 @@ namespace ObmeRix.Tests
 {
     public class CoreDialogTests : UITest
     {
-        // J15 J42: after the battle the stage's core showcase offers a core type; operating it plays that type's
+        // After the battle the stage's core showcase offers a core type; operating it plays that type's
         // transition and opens three cores of the type; Right and Return take the second at level 1, and the dialog
         // closes half a second later, which ends the showcase.
         [Fact]
@@ -49,7 +49,7 @@ namespace ObmeRix.Tests
             Assert.Equal(CoreTypes.None, showcase.CoreType);
         }
 
-        // J16: the price showcase of a core type the player owns offers his cores of that type; Return buys a level for
+        // The price showcase of a core type the player owns offers his cores of that type; Return buys a level for
         // the price, which rises with each purchase; a purchase he can't pay is refused.
         [Fact]
         public void PriceShowcaseSellsLevelsOfAnOwnedCore()

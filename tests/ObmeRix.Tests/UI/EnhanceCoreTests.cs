@@ -8,7 +8,7 @@ namespace ObmeRix.Tests
 {
     public class EnhanceCoreTests : UITest
     {
-        // J17 (EO's showcase): with EO's affinity, EO in the bar unlocks the showcase of a weapon core type she picks;
+        // EO's showcase: with EO's affinity, EO in the bar unlocks the showcase of a weapon core type she picks;
         // operating it opens the enhance dialog, free, with that type's three weapon cores; Right and Return take the
         // second at level 1, the dialog closes by itself and every showcase is done.
         [Fact]
@@ -36,7 +36,7 @@ namespace ObmeRix.Tests
             Assert.Equal(CoreTypes.None, showcase.CoreType);
         }
 
-        // J17 (EO outside): EO, the outside-NPC manager's NPC for the run, offers the owned weapon core and enhanced
+        // EO outside: EO, the outside-NPC manager's NPC for the run, offers the owned weapon core and enhanced
         // cores, the first that enhances it; its price is refused while the coins are short, then paid, and the
         // enhanced core takes the weapon core's place at its grade and level; the dialog stays open until Escape.
         [Fact]

@@ -11,7 +11,7 @@ namespace ObmeRix.Tests
             return image.Image.enabled ? image.Image.sprite.name : null;
         }
 
-        // J27: at the run's end (COMMAND_GO_TO_RESULT_SCENE in GameMain) the result dialog shows the run's weapon, its
+        // At the run's end (COMMAND_GO_TO_RESULT_SCENE in GameMain) the result dialog shows the run's weapon, its
         // first enhance and its passive (an enhance slot it lacks stays off), and the core of each attack slot in its
         // grade's frame (an empty slot keeps its blank icon in the normal frame).
         [Fact]

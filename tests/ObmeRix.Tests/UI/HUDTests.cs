@@ -10,7 +10,7 @@ namespace ObmeRix.Tests
 {
     public class HUDTests : UITest
     {
-        // J29 J36: the HUD bars bind to the spawned player's health and mana; falling out of the world empties the
+        // The HUD bars bind to the spawned player's health and mana; falling out of the world empties the
         // health bar, and the screen flashes.
         [Fact]
         public void HealthBarFollowsThePlayerAndTheScreenFlashesOnDeath()
@@ -33,7 +33,7 @@ namespace ObmeRix.Tests
             Assert.True(flash.GetCurrentAnimatorStateInfo(0).IsName("Damage"));
         }
 
-        // Issue 23: the Aircraft starts with one of the loading tips on screen, its title and text from its strings; the
+        // The Aircraft starts with one of the loading tips on screen, its title and text from its strings; the
         // hub starts with none.
         [Fact]
         public void TheAircraftStartsWithALoadingTip()
@@ -48,7 +48,7 @@ namespace ObmeRix.Tests
             Assert.NotEmpty(tip.TipDescText.GetContent());
         }
 
-        // J46: a stage with a fade duration starts behind a black curtain that clears over that time.
+        // A stage with a fade duration starts behind a black curtain that clears over that time.
         [Fact]
         public void StageStartFadesInFromBlack()
         {
@@ -61,7 +61,7 @@ namespace ObmeRix.Tests
             Assert.Equal(0f, curtain.color.a, 2);
         }
 
-        // J35: in battle the risk timer counts on from the run's elapsed time; its last seconds show a warning notice,
+        // In battle the risk timer counts on from the run's elapsed time; its last seconds show a warning notice,
         // then the risk level rises: the notice of the new risk trait shows and the level's icon lights.
         [Fact]
         public void RiskTimerWarnsThenRaisesTheRiskLevel()
@@ -81,7 +81,7 @@ namespace ObmeRix.Tests
             Assert.NotEqual(icons[0].ActivedIconImage.Image.sprite, icons[1].ActivedIconImage.Image.sprite);
         }
 
-        // J32: the sub-weapon slot shows its mana cost, covered while the player's mana can't pay it; recovered mana
+        // The sub-weapon slot shows its mana cost, covered while the player's mana can't pay it; recovered mana
         // uncovers it, and the sub-weapon key spends it and covers the slot again. (The cooldown starts with the
         // attack's clip, which nothing plays here.)
         [Fact]
@@ -101,7 +101,7 @@ namespace ObmeRix.Tests
             Assert.True(slot.CoverImage.ActiveSelf);
         }
 
-        // J39: the EXP gauge shows the character's level and experience of the run when the HUD comes up.
+        // The EXP gauge shows the character's level and experience of the run when the HUD comes up.
         [Fact]
         public void ExpGaugeShowsTheLevelAndExperience()
         {
@@ -115,7 +115,7 @@ namespace ObmeRix.Tests
             Assert.Equal(GameApp.data.character.GetEXPRate(), exp.FillAmount, 3);
         }
 
-        // J33: the currencies show when the stage starts and follow every change of the player's wallet.
+        // The currencies show when the stage starts and follow every change of the player's wallet.
         [Fact]
         public void CurrencyHUDFollowsTheWallet()
         {
@@ -137,7 +137,7 @@ namespace ObmeRix.Tests
             return Find<HUDMission>().GetComponentsInChildren<UCMissionText>().Select(m => m.Text.GetContent()).ToArray();
         }
 
-        // J34: the stage's name shows when it starts, with the mission to operate its port; operating it ticks that
+        // The stage's name shows when it starts, with the mission to operate its port; operating it ticks that
         // mission off (gone a second later) and shows the battle's; the last monster's death ends that one too.
         [Fact]
         public void StageNameAndMissionsShow()

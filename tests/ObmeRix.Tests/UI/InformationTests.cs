@@ -7,7 +7,7 @@ namespace ObmeRix.Tests
 {
     public class InformationTests : UITest
     {
-        // J28 J7: Tab opens the information screen with the player's health and mana and an item per owned core;
+        // Tab opens the information screen with the player's health and mana and an item per owned core;
         // Return enters the cores, whose first one is selected and described; Escape goes back; Tab closes it.
         [Fact]
         public void TabShowsThePlayersStatsAndDescribesACore()

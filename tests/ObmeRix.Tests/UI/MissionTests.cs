@@ -6,7 +6,7 @@ namespace ObmeRix.Tests
 {
     public class MissionTests : UITest
     {
-        // J50: a map object's operate event has its mission sender fail the stage's mission: the HUD's line of it turns
+        // A map object's operate event has its mission sender fail the stage's mission: the HUD's line of it turns
         // red, then gray, and goes a second later; the mission's receiver runs its failure callback (the input held).
         [Fact]
         public void MissionSenderFailsTheHUDsMission()

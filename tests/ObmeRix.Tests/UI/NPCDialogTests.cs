@@ -6,7 +6,7 @@ namespace ObmeRix.Tests
 {
     public class NPCDialogTests : UITest
     {
-        // J6 J22: Rio offers to lower the risk level while it is above its floor; his dialog starts at one level for the
+        // Rio offers to lower the risk level while it is above its floor; his dialog starts at one level for the
         // price, Right asks for one more, Return pays and lowers it; it refuses when the gems are short, and closes a
         // second after the last level is gone (the player moves again once the camera's closing cinematic ends).
         [Fact]
@@ -40,7 +40,7 @@ namespace ObmeRix.Tests
             Assert.False(GameOption.IsLockCharacterInput);
         }
 
-        // J25: the doctor's dialog pages through the assault levels (those above the highest unlocked one are locked);
+        // The doctor's dialog pages through the assault levels (those above the highest unlocked one are locked);
         // Return on an unlocked one sets the difficulty, which the HUD shows.
         [Fact]
         public void DoctorSetsTheAssaultLevelAndTheHUDShowsIt()

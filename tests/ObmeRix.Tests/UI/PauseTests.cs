@@ -7,7 +7,7 @@ namespace ObmeRix.Tests
 {
     public class PauseTests : UITest
     {
-        // J7 J8 J10: Escape opens the pause menu (game time stops); its Settings panel turns the music down with Left,
+        // Escape opens the pause menu (game time stops); its Settings panel turns the music down with Left,
         // and the stage's playing music follows at once; Escape closes the menu and time runs again.
         [Fact]
         public void PauseSettingsTurnTheStageMusicDown()

@@ -6,7 +6,7 @@ namespace ObmeRix.Tests
 {
     public class ResearcherTests : UITest
     {
-        // J26: the researcher's dialog types its two lines one after the other (Return shows a line whole, Return
+        // The researcher's dialog types its two lines one after the other (Return shows a line whole, Return
         // on a whole line goes on) and closes after the second, which completes his tutorial and sends him away; the blueprint's
         // dialog closes on Return, completing its own tutorial.
         [Fact]

@@ -16,7 +16,7 @@ namespace ObmeRix.Tests
             return (DialogSelectSaveSlot)Opened;
         }
 
-        // J17: a card reads the save file at its slot: the first shows the game saved at the stage's start, a slot
+        // A card reads the save file at its slot: the first shows the game saved at the stage's start, a slot
         // with no file shows its empty text.
         [Fact]
         public void CardsShowTheSaveAtTheirSlotOrTheEmptyText()
@@ -35,7 +35,7 @@ namespace ObmeRix.Tests
             Assert.False(cards[2].LevelText.ActiveSelf);
         }
 
-        // J17: Jump bound to B in Settings > Controls shows the B key's glyph, with no error.
+        // Jump bound to B in Settings > Controls shows the B key's glyph, with no error.
         [Fact]
         public void JumpBoundToBShowsTheBGlyph()
         {
@@ -55,7 +55,7 @@ namespace ObmeRix.Tests
             Assert.Equal("B", dialog.InputControl.KeybindsItems[0].InputIcon.Image.sprite.name);
         }
 
-        // J17: once a slot is picked, "Loading" shows until the title changes to GameMain.
+        // Once a slot is picked, "Loading" shows until the title changes to GameMain.
         [Fact]
         public void LoadingShowsWhileTheTitleChangesToGameMain()
         {

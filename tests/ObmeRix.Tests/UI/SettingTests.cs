@@ -21,7 +21,7 @@ namespace ObmeRix.Tests
             return (DialogSetting)Opened;
         }
 
-        // J9 J11: the Settings panel toggles an option and Reset restores it; Escape goes back to the menu, then closes
+        // The Settings panel toggles an option and Reset restores it; Escape goes back to the menu, then closes
         // the dialog, and the title takes the keys again.
         [Fact]
         public void SettingsPanelTogglesAnOptionAndResetsIt()
@@ -60,7 +60,7 @@ namespace ObmeRix.Tests
             Assert.Equal(0, title.ToggleGroup.SelectedIndex);
         }
 
-        // J12 J45: Return on a command row waits for a key; the next key pressed becomes the command's binding, and the
+        // Return on a command row waits for a key; the next key pressed becomes the command's binding, and the
         // row's key glyph follows.
         [Fact]
         public void ControlsPanelRebindsACommandToTheNextKey()
@@ -80,7 +80,7 @@ namespace ObmeRix.Tests
             Assert.Equal("K", glyph.Image.sprite.name);
         }
 
-        // J13: Return on Full Screen switches it; the resolution rows set the screen size.
+        // Return on Full Screen switches it; the resolution rows set the screen size.
         [Fact]
         public void DisplayPanelSwitchesFullScreenAndPicksAResolution()
         {
@@ -96,7 +96,7 @@ namespace ObmeRix.Tests
             Assert.Equal(1600, Screen.width);
         }
 
-        // J14: the Language panel starts on the current language; picking another one re-applies the texts' fonts.
+        // The Language panel starts on the current language; picking another one re-applies the texts' fonts.
         [Fact]
         public void LanguagePanelChangesTheLanguageAndTheTextsFollow()
         {

@@ -11,7 +11,7 @@ namespace ObmeRix.Tests
             get { return GameApp.data.currency.Get(CurrencyNames.Cube); }
         }
 
-        // J6 J21 J40: beside the trading machine the interaction prompt shows; E opens its trade dialog, which locks the
+        // Beside the trading machine the interaction prompt shows; E opens its trade dialog, which locks the
         // player and follows the machine; Down/Up move the focus, Return trades the focused row; Escape closes it.
         [Fact]
         public void TradingMachineOpensTheTradeDialogThatTradesTheFocusedRow()

@@ -6,7 +6,7 @@ namespace ObmeRix.Tests
 {
     public class TalkTests : UITest
     {
-        // J43: an NPC not met yet (Django, once his affinity is bought) shows an exclamation mark; the talk key opens the
+        // An NPC not met yet (Django, once his affinity is bought) shows an exclamation mark; the talk key opens the
         // talk box, which types the NPC's line under his portrait; the key shows the whole line at once, then closes the
         // box, and the mark goes. (The tutorial and the input lock: World/NPCTests.)
         [Fact]

@@ -15,7 +15,7 @@ namespace ObmeRix.Tests
             return Object.FindObjectOfType<HUDTitleScene>().ToggleGroup;
         }
 
-        // J1: the splash fades the two logos in and out, one after the other, then loads the title.
+        // The splash fades the two logos in and out, one after the other, then loads the title.
         [Fact]
         public void SplashShowsTheLogosThenTheTitle()
         {
@@ -34,7 +34,7 @@ namespace ObmeRix.Tests
             Assert.Equal("Title", SceneManager.GetActiveScene().name);
         }
 
-        // J2: the cursor moves round the menu (Up from Play wraps to Quit); Quit ends the game. (Language: Sys/SettingsTests.)
+        // The cursor moves round the menu (Up from Play wraps to Quit); Quit ends the game. (Language: Sys/SettingsTests.)
         [Fact]
         public void TitleMenuMovesAndQuits()
         {
@@ -55,7 +55,7 @@ namespace ObmeRix.Tests
             Assert.True(EngineLoop.QuitRequested);
         }
 
-        // J3: Play opens the save slots; Right and Return pick the second, which blinks; the dialog closes after 2 s
+        // Play opens the save slots; Right and Return pick the second, which blinks; the dialog closes after 2 s
         // and the title loads GameMain, where the first stage starts.
         [Fact]
         public void PlayPicksASaveSlotAndStartsTheGame()

@@ -8,7 +8,7 @@ namespace ObmeRix.Tests
 {
     public class UncleMaxCookingTests : UITest
     {
-        // J23: Uncle Max's dialog offers four tiers of cooking (the first costs 10 gems, each next one 10 more); a tier
+        // Uncle Max's dialog offers four tiers of cooking (the first costs 10 gems, each next one 10 more); a tier
         // above his affinity is refused, one within it is paid in gems and adds its buffs, and he is sold out until the
         // next stage, whose player gets the bought buffs again.
         [Fact]
@@ -39,7 +39,7 @@ namespace ObmeRix.Tests
             Assert.False(GameApp.data.cooking.IsSoldOut);
         }
 
-        // Issue 27: every dish lists the buffs it gives (no None); the ★★ dish bought puts its two buffs on the player,
+        // Every dish lists the buffs it gives (no None); the ★★ dish bought puts its two buffs on the player,
         // each raising its stat.
         [Fact]
         public void ABoughtDishPutsTheBuffsItListsOnThePlayer()
@@ -67,7 +67,7 @@ namespace ObmeRix.Tests
             }
         }
 
-        // Issue 23: the dialog's first view shows its own first dish, the one that a move away and back shows again
+        // The dialog's first view shows its own first dish, the one that a move away and back shows again
         // (not a dish of the details' editor set-up), and no string of it is missing.
         [Fact]
         public void TheFirstViewShowsTheDialogsOwnDish()

@@ -14,7 +14,7 @@ namespace ObmeRix.Tests
             GameApp.data.weapon.SetWeaponExceptChangeScene(WeaponNames.Chainsaw);
         }
 
-        // J18 (in a stage): Hank offers three enhances of the held weapon, the owned one first, and keeps the offer for
+        // In a stage: Hank offers three enhances of the held weapon, the owned one first, and keeps the offer for
         // the stage; Return on a card pays its next level's price in coins and adds that level: the card's level icon and
         // price move on, the wallet shows the rest; a level the coins can't pay is refused (the price turns red).
         [Fact]
@@ -77,7 +77,7 @@ namespace ObmeRix.Tests
             Assert.Null(Opened);
         }
 
-        // J18 (armory): before the first run's enhance, Hank's dialog offers the held weapon's enhances with one card
+        // Armory: before the first run's enhance, Hank's dialog offers the held weapon's enhances with one card
         // unlocked per affinity level (a locked one names the level it needs and refuses); the unlocked card is paid at
         // Hank's price and its first level added, then the dialog closes and Hank offers no more.
         [Fact]

@@ -6,7 +6,7 @@ namespace ObmeRix.Tests
 {
     public class WeaponPassiveTests : UITest
     {
-        // J19: the armory locker of the weapon in hand opens the weapon passive dialog, which equips the selected
+        // The armory locker of the weapon in hand opens the weapon passive dialog, which equips the selected
         // passive on open; Down and Return equip another; Right then Return buys its next level for coins (the card shows
         // it); a level past the passive's last, or one the coins can't pay, is refused. Escape closes it and frees the player.
         [Fact]

@@ -11,7 +11,7 @@ namespace ObmeRix.Tests
     // jobs-world §4: the camera (XCameraManager, XMainCamera on the ProCamera2D stand-in).
     public class CameraTests : WorldTest
     {
-        // J43, J44: the stage sets the camera's size and smoothness from its asset, and the camera follows the player
+        // The stage sets the camera's size and smoothness from its asset, and the camera follows the player
         // (the stage asks for it) wherever he goes.
         [Fact]
         public void StageCameraFollowsThePlayer()
@@ -28,7 +28,7 @@ namespace ObmeRix.Tests
             Assert.Equal(Player.position.x, camera.position.x, 1);
         }
 
-        // J46: a custom boundaries trigger entered (as a battle sets it) keeps the camera inside, whatever it follows;
+        // A custom boundaries trigger entered (as a battle sets it) keeps the camera inside, whatever it follows;
         // the reward zoom trigger zooms the camera in and ResetZoom gives the trigger its first settings back.
         [Fact]
         public void CameraTriggersBoundAndZoomTheCamera()
@@ -48,7 +48,7 @@ namespace ObmeRix.Tests
             Assert.Equal(1.5f, camera.CameraTriggerZoom.TargetZoom);
         }
 
-        // J45: a shake moves the camera off the point it follows for the preset's time, then it comes back; with the
+        // A shake moves the camera off the point it follows for the preset's time, then it comes back; with the
         // camera shake option off nothing moves.
         [Fact]
         public void ShakeMovesTheCameraOnlyWithTheOptionOn()
@@ -71,7 +71,7 @@ namespace ObmeRix.Tests
             Assert.True(Vector3.Distance(rest, camera.position) < 0.01f);
         }
 
-        // J43: a cinematic (here a stage's CinematicController) hides the HUD, draws the letterbox in after its delay
+        // A cinematic (here a stage's CinematicController) hides the HUD, draws the letterbox in after its delay
         // and out at its end, then shows the HUD again.
         [Fact]
         public void CinematicDrawsTheLetterboxAndHidesTheHUD()

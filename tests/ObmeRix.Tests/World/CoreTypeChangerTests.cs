@@ -6,7 +6,7 @@ namespace ObmeRix.Tests
 {
     public class CoreTypeChangerTests : UITest
     {
-        // J8: a player with two uses of RefreshCoreType rerolls the showcase's core type with the talk key: each use
+        // A player with two uses of RefreshCoreType rerolls the showcase's core type with the talk key: each use
         // gives another type (kept in GamePrefs with the uses left) and recolours the light and the core's animator; with none left the key
         // does nothing, and operating the showcase offers cores of the last type.
         [Fact]
@@ -37,7 +37,7 @@ namespace ObmeRix.Tests
             GamePrefs.RemoveIngameData();
         }
 
-        // Issue 22: the CoreTypeChanger and LegendaryGuardian traits (bought, in the preset) give their RefreshCoreType and
+        // The CoreTypeChanger and LegendaryGuardian traits (bought, in the preset) give their RefreshCoreType and
         // RefreshCoreList uses: at the battle's core showcase the talk key rerolls the core type once, and the core dialog
         // it opens offers the reroll of its cards (R) once.
         [Fact]

@@ -9,7 +9,7 @@ namespace ObmeRix.Tests
     // jobs-world §3 (hub, armory and story NPCs) and jobs-combat1 §L (NPCs and map objects).
     public class NPCTests : WorldTest
     {
-        // J42: the talk key opens the NPC's talk box (its tutorial line while the tutorial is not done) and holds the
+        // The talk key opens the NPC's talk box (its tutorial line while the tutorial is not done) and holds the
         // player; the confirm key closes it, which completes the NPC's tutorial (saved, TUTORIAL_COMPLETED) and, after the camera's closing cinematic, frees him.
         [Fact]
         public void TalkingToAnNPCCompletesItsTutorial()
@@ -33,7 +33,7 @@ namespace ObmeRix.Tests
             Assert.False(GameOption.IsLockCharacterInput);
         }
 
-        // J31: once met, Angela heals a hurt player (more with affinity) and can heal again a second later; a player at
+        // Once met, Angela heals a hurt player (more with affinity) and can heal again a second later; a player at
         // full health gets her completed talk instead.
         [Fact]
         public void AngelaHealsAHurtPlayer()
@@ -78,7 +78,7 @@ namespace ObmeRix.Tests
             Assert.True(GamePrefs.GetBool("Haley_Drones_Purchased"));
             Assert.True(haley.DefaultDroneRenderer.ActiveSelf);
         }
-        // J38: the armory locker of a weapon the player lacks is locked: it is bought at its price (owned, unlocked,
+        // The armory locker of a weapon the player lacks is locked: it is bought at its price (owned, unlocked,
         // offered for equipping); one short of coins is refused. A locker of another character is not there.
         [Fact]
         public void ArmoryLockerSellsItsWeapon()
@@ -104,7 +104,7 @@ namespace ObmeRix.Tests
             Assert.False(Object.FindObjectOfType<StageSystem>().transform.Find("ArmoryLocker").gameObject.activeSelf);
         }
 
-        // Issue 36: the Armory's locker of an owned weapon equips it, and the Armory's spawner puts the player back as the
+        // The Armory's locker of an owned weapon equips it, and the Armory's spawner puts the player back as the
         // character holding it (the Equip clip) where he stood, before any stage change.
         [Fact]
         public void ArmoryLockerEquipsItsWeaponOnThePlayer()
@@ -132,7 +132,7 @@ namespace ObmeRix.Tests
             Assert.Equal(WeaponNames.Gun, GameApp.data.weapon.CurrentWeaponName);
             Assert.False(Player.buffSystem.ContainsKey(BuffNames.MainWeaponDeprivation));
         }
-        // J41: back from the cleared mid-boss stage, Armstrong in the aircraft holds the teleporter until he is heard;
+        // Back from the cleared mid-boss stage, Armstrong in the aircraft holds the teleporter until he is heard;
         // closing his talk completes its story tutorial and unlocks the teleporter.
         [Fact]
         public void ArmstrongInTheAircraftHoldsTheTeleporterUntilHeard()

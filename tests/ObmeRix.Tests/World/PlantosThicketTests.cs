@@ -6,7 +6,7 @@ using Xunit;
 
 namespace ObmeRix.Tests
 {
-    // J36: Plantos's thicket in the boss stage, beside the player.
+    // Plantos's thicket in the boss stage, beside the player.
     public class PlantosThicketTests : WorldTest
     {
         PlantosThicket EnterBossStageWithThicket()
@@ -19,7 +19,7 @@ namespace ObmeRix.Tests
             return thicket.GetComponent<PlantosThicket>();
         }
 
-        // Issue 21: the thicket standing in Ratmotan's arena: the player walks to it and operates it (E); its flowers
+        // The thicket standing in Ratmotan's arena: the player walks to it and operates it (E); its flowers
         // shoot at him, a flower's projectile flies and hurts him.
         [Fact]
         public void ArenaThicketFlowersShootThePlayer()

@@ -9,7 +9,7 @@ using Object = UnityEngine.Object;
 
 namespace ObmeRix.Tests
 {
-    // Issue 16: the route a new game takes through the stage data (Tutorial_Prison to the hub HankRoom, the bar, the
+    // The route a new game takes through the stage data (Tutorial_Prison to the hub HankRoom, the bar, the
     // armory, chapter 1 to its boss, the aircraft, the final boss and the ending's credits), the NPCs and map objects
     // standing in its stages, and the final death that sends the player back where the run's removal names.
     public class RouteTests : WorldTest
@@ -90,7 +90,7 @@ namespace ObmeRix.Tests
             Assert.Equal(StageNames.Stage_04_FinalBoss, Object.FindObjectOfType<StageSystem>().StageName);
         }
 
-        // Issue 23: the final boss's battle starts as the player comes; once his attacks have brought the boss down, the
+        // The final boss's battle starts as the player comes; once his attacks have brought the boss down, the
         // game is cleared: the run's data is removed (its gems, its time), the clear time is kept and the next assault
         // level opens; the credits of Ending roll and the game goes on to the hub.
         [Fact]

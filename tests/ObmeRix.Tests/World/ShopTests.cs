@@ -11,7 +11,7 @@ namespace ObmeRix.Tests
     // jobs-world §2: shops, trades and pick-ups.
     public class ShopTests : WorldTest
     {
-        // J19: the vending machine shows a gear picked by its gacha when the player spawns; each buy pays and adds
+        // The vending machine shows a gear picked by its gacha when the player spawns; each buy pays and adds
         // or upgrades that gear, until its max level locks the machine; a player short of gems is refused.
         [Fact]
         public void VendingMachineSellsItsGearUntilMaxLevel()
@@ -37,7 +37,7 @@ namespace ObmeRix.Tests
             Interact();
             Assert.Equal(70, Gems);
         }
-        // J20: the gacha puts a multishop gear box in the section when the stage starts (its pick kept in GamePrefs);
+        // The gacha puts a multishop gear box in the section when the stage starts (its pick kept in GamePrefs);
         // the paid box shows three gears of one grade; taking one adds it, retires the others and uses the gacha up.
         [Fact]
         public void MultishopGearBoxSellsOneOfThreeGears()
@@ -60,7 +60,7 @@ namespace ObmeRix.Tests
             Assert.False(GamePrefs.HasKey("MapObjectGacha"));
         }
 
-        // J21: with the RefreshGearList stat the opened box's list can be drawn again (talk key) that many times.
+        // With the RefreshGearList stat the opened box's list can be drawn again (talk key) that many times.
         [Fact]
         public void GearListChangerRedrawsTheListAsOftenAsTheStatAllows()
         {
@@ -84,7 +84,7 @@ namespace ObmeRix.Tests
             Assert.False(box.TrySecondaryOperate(Player));
             Assert.Equal(0, GameApp.data.gear.Count);
         }
-        // J22: once Django is met, his jazz-bar shop shows the gears drawn for the run (kept in the save), one open slot
+        // Once Django is met, his jazz-bar shop shows the gears drawn for the run (kept in the save), one open slot
         // per affinity point; a gear bought there is paid and added; a slot past the affinity stays locked.
         [Fact]
         public void DjangoSellsAsManyGearsAsHisAffinity()
@@ -109,7 +109,7 @@ namespace ObmeRix.Tests
             Assert.Equal(1, GameApp.data.gear.Count);
             Assert.Equal(15, Coins);
         }
-        // J23: Django outside (the NPC the stage's outside-NPC manager keeps for the run) trades one owned gear of his
+        // Django outside (the NPC the stage's outside-NPC manager keeps for the run) trades one owned gear of his
         // grade, never the one he gives, for his gear, at his price; without another gear of that grade he refuses.
         [Fact]
         public void DjangoOutsideTradesAGearOfHisGradeForHisGear()
@@ -136,7 +136,7 @@ namespace ObmeRix.Tests
             Assert.False(GameApp.data.gear.ContainsKey(input));
             Assert.Equal(2, GameApp.data.gear.Find(output).Level);
         }
-        // J24: Leda outside swaps a level of one owned core of her input type for a core of her output type of the same
+        // Leda outside swaps a level of one owned core of her input type for a core of her output type of the same
         // grade, paid once. The owned core has no attack method: a weapon core she may give would replace a weapon core.
         [Fact]
         public void LedaOutsideSwapsACoreOfHerInputTypeForOneOfHerOutputType()
@@ -154,7 +154,7 @@ namespace ObmeRix.Tests
             XCore frozen = Assert.Single(GameApp.data.core.FindCoresByType(CoreTypes.Frozen));
             Assert.Equal((int)GradeNames.Rare, frozen.Grade);
         }
-        // J25: Jack outside, met, raises the run's minimum risk (and the risk with it) by his deal's levels; with the
+        // Jack outside, met, raises the run's minimum risk (and the risk with it) by his deal's levels; with the
         // minimum risk at its max the outside-NPC manager does not bring him.
         [Fact]
         public void JackOutsideRaisesTheMinimumRisk()
@@ -172,7 +172,7 @@ namespace ObmeRix.Tests
             Enter("Prefabs/NPC/NPCOutsideManager");
             Assert.Null(Object.FindObjectOfType<JackOutside>());
         }
-        // J30: a health pack heals a hurt player 60-120 points and (here always) raises the risk; at full health it
+        // A health pack heals a hurt player 60-120 points and (here always) raises the risk; at full health it
         // is refused and stays.
         [Fact]
         public void HealthPackHealsAHurtPlayerAtARisk()
@@ -188,7 +188,7 @@ namespace ObmeRix.Tests
             Assert.True(pack.IsOperated);
         }
 
-        // J33: a priced item box is paid, and at its opening clip's event drops its data's reward (a health food),
+        // A priced item box is paid, and at its opening clip's event drops its data's reward (a health food),
         // which flies to the hurt player and heals him.
         [Fact]
         public void ItemBoxDropsItsRewardForItsPrice()
@@ -202,7 +202,7 @@ namespace ObmeRix.Tests
             Step(120);
             Assert.Equal(30, Player.MyVital.CurrentHealth);
         }
-        // J35: calling from the phone booth (interaction) brings Honk's limousine, unlocked when its arrival clip
+        // Calling from the phone booth (interaction) brings Honk's limousine, unlocked when its arrival clip
         // ends, which takes the player to Honk's car stage (the manhole, its second operation: RouteTests).
         [Fact]
         public void PhoneBoothCallsTheLimousine()
@@ -218,7 +218,7 @@ namespace ObmeRix.Tests
             Interact();
             Assert.Equal(StageNames.HonkCar, GameApp.data.stage.CurrentStageName);
         }
-        // J29: Uncle Max's delivery shows the dish it picked (by the chapter's tier, kept in GamePrefs) when the player
+        // Uncle Max's delivery shows the dish it picked (by the chapter's tier, kept in GamePrefs) when the player
         // comes; eating it heals (the Cooking_Heal buff), keeps the dish's buffs for the run, may raise the risk
         // (here always) and forgets the dish.
         [Fact]
@@ -238,7 +238,7 @@ namespace ObmeRix.Tests
             Assert.Equal(1, GameApp.data.stage.RiskLevel);
             Assert.False(GamePrefs.HasKey("DeliveryCookingTier"));
         }
-        // J37: a moving platform goes back and forth between its waypoints and carries the player standing on it.
+        // A moving platform goes back and forth between its waypoints and carries the player standing on it.
         [Fact]
         public void MovingPlatformCarriesThePlayer()
         {

@@ -5,7 +5,7 @@ namespace ObmeRix.Tests
 {
     public class ShrineTests : WorldTest
     {
-        // J34: a Whiplanter placed in the stage carries a healing shrine that starts when the player spawns: each
+        // A Whiplanter placed in the stage carries a healing shrine that starts when the player spawns: each
         // second it heals the monsters in its range by 5, not itself nor one that left its range; when its owner dies
         // the healing stops.
         [Fact]

@@ -12,7 +12,7 @@ namespace ObmeRix.Tests
     // monsters, the last kill ends the battle and the stage, the reward is taken and the exit moves to the next stage.
     public class StageFlowTests : WorldTest
     {
-        // J1, J3-J5, J9, J10, I1, §6: the whole battle stage Stage_01_01, then GameMain reloads with Stage_01_02.
+        // The whole battle stage Stage_01_01, then GameMain reloads with Stage_01_02.
         [Fact]
         public void BattleStageRunsFromThePortToTheNextStage()
         {
@@ -52,7 +52,7 @@ namespace ObmeRix.Tests
             Assert.Equal(new[] { GlobalEventType.BATTLE_ENDED, GlobalEventType.STAGE_ENDED }, events.Skip(3));
             Assert.True(GameApp.data.progress.IsBattleEnd);
             Assert.True(GameApp.data.stage.CheckClearedStage(StageNames.Stage_01_01));
-            // J14: the HUD's stage timer adds the stage's time to the run's.
+            // The HUD's stage timer adds the stage's time to the run's.
             Assert.True(GameApp.data.statistics.GetGameElaspedTime() > 2f);
             Assert.True(port.IsOperated);
             StageTeleport teleport = port.GetComponentInChildren<StageTeleport>();
@@ -72,7 +72,7 @@ namespace ObmeRix.Tests
             Step(30);
             Assert.Equal(GlobalEventType.TREASUREBOX_OPERATED, events.Last());
             Assert.True(GameApp.data.progress.IsGetReward);
-            // J16: the reward opens the locked door by itself; its collider goes at the end of the opening clip.
+            // The reward opens the locked door by itself; its collider goes at the end of the opening clip.
             Assert.True(exitDoor.IsOperated);
             Assert.True(exitDoor.GetComponent<BoxCollider2D>().enabled);
             Step(60);
@@ -95,7 +95,7 @@ namespace ObmeRix.Tests
             Assert.False(GameApp.port.IsOperated);
         }
 
-        // J2, J3, J4, I2: Stage_01_02's hall holds pre-battle monsters; walking in spawns them and shuts the hall,
+        // Stage_01_02's hall holds pre-battle monsters; walking in spawns them and shuts the hall,
         // the locked port refuses to start the battle until they are dead, then the hall opens and the port unlocks.
         [Fact]
         public void PreBattleMonstersHoldThePortUntilKilled()
@@ -134,7 +134,7 @@ namespace ObmeRix.Tests
             Assert.Equal(new[] { GlobalEventType.STAGE_PORT_OPERATE, GlobalEventType.BATTLE_STARTED }, events);
         }
 
-        // §6, J11, I4: a stage restarted after its battle (the save says the battle is over) comes back with the port
+        // A stage restarted after its battle (the save says the battle is over) comes back with the port
         // spent, the pre-battle cleared and the reward waiting; the reward unlocks the stage doors, each showing a reward
         // candidate; a door reserves its candidate and leads to a door stage, whose showcase offers the reserved core.
         [Fact]
@@ -182,7 +182,7 @@ namespace ObmeRix.Tests
             Assert.Equal(candidates[1], Object.FindObjectOfType<CoreShowcase>().CoreType);
         }
 
-        // J12, §6: a new game's first stage; its elevator, at the end of its operate clip, takes the player to the next one.
+        // A new game's first stage; its elevator, at the end of its operate clip, takes the player to the next one.
         [Fact]
         public void PrisonElevatorTakesTheNewGameToTheNextStage()
         {
@@ -204,7 +204,7 @@ namespace ObmeRix.Tests
             Assert.Equal(StageNames.Tutorial_PrisonWeapon, Object.FindObjectOfType<StageSystem>().StageName);
         }
 
-        // L4: the prison's weapon locker hands its weapon over (owned, equipped, the main-weapon deprivation lifted) once.
+        // The prison's weapon locker hands its weapon over (owned, equipped, the main-weapon deprivation lifted) once.
         [Fact]
         public void WeaponLockerHandsOverItsWeapon()
         {
@@ -223,7 +223,7 @@ namespace ObmeRix.Tests
             Assert.False(locker.TryOperate(Player));
         }
 
-        // J7: the core taken at the showcase (its dialog decided) is the stage's reward: the teleporter and the locked door open.
+        // The core taken at the showcase (its dialog decided) is the stage's reward: the teleporter and the locked door open.
         [Fact]
         public void CoreTakenAtTheShowcaseOpensTheWayOut()
         {
@@ -247,7 +247,7 @@ namespace ObmeRix.Tests
             Assert.False(GameApp.port.GetComponentInChildren<StageTeleport>().IsLocked);
         }
 
-        // J6, I3, J7: the boss stage starts its battle with the stage (the boss room's cinematic); the boss's death ends
+        // The boss stage starts its battle with the stage (the boss room's cinematic); the boss's death ends
         // the battle and the stage once; a showcase of each core type follows, and the one taken closes the others and
         // unlocks the teleporter.
         [Fact]
@@ -285,7 +285,7 @@ namespace ObmeRix.Tests
             Assert.False(GameApp.port.GetComponentInChildren<StageTeleport>().IsLocked);
         }
 
-        // §6: the developer's previous-stage command goes back to the stage the current one names as its previous;
+        // The developer's previous-stage command goes back to the stage the current one names as its previous;
         // going to the title leaves GameMain for the Title scene with the stage move's input lock cleared.
         [Fact]
         public void PrevStageAndTitleCommandsLoadTheirScenes()
@@ -305,7 +305,7 @@ namespace ObmeRix.Tests
             Assert.False(GameOption.IsLockCharacterInput);
         }
 
-        // J17: the player breaks the crate: it drops its gem, tells the passives, and stays broken when the stage restarts.
+        // The player breaks the crate: it drops its gem, tells the passives, and stays broken when the stage restarts.
         [Fact]
         public void CrateBreaksOnceAndStaysBroken()
         {
@@ -326,7 +326,7 @@ namespace ObmeRix.Tests
             Assert.Single(broken);
         }
 
-        // J15: once the stage has started, a character leaving its bounds dies.
+        // Once the stage has started, a character leaving its bounds dies.
         [Fact]
         public void LeavingTheStageBoundsKills()
         {
@@ -338,7 +338,7 @@ namespace ObmeRix.Tests
             Assert.True(Player.IsDied);
         }
 
-        // Issue 27: walls hold the player on the stage's ground at both ends: in Stage_01_02 from the entrance's west end
+        // Walls hold the player on the stage's ground at both ends: in Stage_01_02 from the entrance's west end
         // to past Randolph's gears, in Stage_01_Boss out to the risk gear box's west gear, which he takes there once the
         // box is open.
         [Fact]
@@ -361,7 +361,7 @@ namespace ObmeRix.Tests
             Assert.Single(GameApp.data.gear.Values);
         }
 
-        // Issue 26: a room behind Stage_01_02's doors won and its core taken, its teleporter leads to MeetingPlace (the
+        // A room behind Stage_01_02's doors won and its core taken, its teleporter leads to MeetingPlace (the
         // run's gem shops), whose elevator goes on to the stage the run was going to, Stage_01_Boss.
         [Fact]
         public void ARoomsTeleporterLeadsToMeetingPlaceWhoseElevatorGoesOnToTheBoss()

@@ -13,7 +13,7 @@ namespace ObmeRix.Tests
     // jobs-world §5: tutorials, missions, achievements, utilities.
     public class TutorialTests : WorldTest
     {
-        // J47, J48: a stage's tutorial sequence not done yet prepares its guide (the dash manual over its point); the
+        // A stage's tutorial sequence not done yet prepares its guide (the dash manual over its point); the
         // stage's controller completing it (as a battle sequence does) saves it, pays its reward and ends the guide;
         // in the next scene the done tutorial shows nothing.
         [Fact]
@@ -34,7 +34,7 @@ namespace ObmeRix.Tests
             Enter("Prefabs/Tutorials/ShowManualDash");
             Assert.Null(Object.FindObjectOfType<UITutorialManual>());
         }
-        // J48: a sign's sensor shows its manual while the player stands by it; the down jump's shows the jump key under
+        // A sign's sensor shows its manual while the player stands by it; the down jump's shows the jump key under
         // the down arrow. Walking away takes it down.
         [Fact]
         public void ManualSignShowsTheDownJumpKeysWhileThePlayerIsNear()
@@ -50,7 +50,7 @@ namespace ObmeRix.Tests
             Step(200);
             Assert.Null(Object.FindObjectOfType<UITutorialManual>());
         }
-        // J49: a stage's achievement controller unlocks its achievement on Steam (the stand-in keeps it in the save
+        // A stage's achievement controller unlocks its achievement on Steam (the stand-in keeps it in the save
         // folder's steam_achievements.txt) and can lock it again; the game's own rule unlocks "all gears" once every
         // gear has been owned.
         [Fact]
@@ -73,7 +73,7 @@ namespace ObmeRix.Tests
             }
             Assert.Equal(new[] { "GETALLGEARS_ALL_GEARS" }, File.ReadAllLines(steamFile));
         }
-        // J50-J53: the stage's helpers: currencies zeroed and stage rewards cleared at start, a global event sent after
+        // The stage's helpers: currencies zeroed and stage rewards cleared at start, a global event sent after
         // its delay; an event sequence called by index has its mission sender report success, which the mission's
         // receiver turns into its callback (here: the player's input held).
         [Fact]
