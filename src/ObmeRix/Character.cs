@@ -334,6 +334,7 @@ namespace ObmeRix
                 ammoSystem.ClearUCAmmo();
             }
 
+            CharacterManager.Instance.Remove(this);
             UnregisterVitalEventListener();
 
             ResourcesManager.Despawn(gameObject, Time.deltaTime);

@@ -28,10 +28,10 @@ namespace ObmeRix
         /// <summary>
         /// 히트마크(Hitmark) = 무기(Weapon) + 공격모드(AttackMethods) + 공격단계(Order) + 일련번호(Index)
         /// </summary>
-        public static int GetHitmarkTID(int weaponTID, AttackMethods attackMethod, int attackOrder, int index)
+        public static long GetHitmarkTID(int weaponTID, AttackMethods attackMethod, int attackOrder, int index)
         {
             int attackMethodInt = attackMethod.ToInt();
-            return weaponTID * 100000 + attackMethodInt * 1000 + attackOrder * 100 + index;
+            return weaponTID * 100000L + attackMethodInt * 1000 + attackOrder * 100 + index;
         }
 
     }

@@ -255,7 +255,7 @@ namespace ObmeRix {
                         } else if (changedAttack.CharacterAttack == CharacterAttackTypes.DashAttack) {
                             ChangeAttack(changedAttack.CharacterAttack, weaponData.DashAttack);
                         }
-                        ChangeCoreAttack(changedAttack.CharacterAttack, changedAttack.ChangedHitmarks);
+                        ChangeCoreAttack(changedAttack.CharacterAttack, new HitmarkNames[0]);
                     }
                 }
             }

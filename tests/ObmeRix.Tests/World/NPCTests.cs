@@ -113,6 +113,7 @@ namespace ObmeRix.Tests
             EnterStage(StageNames.Armory);
             Assert.Equal("Kill_Blade(Clone)", Player.name);
             MovePlayerTo(Object.FindObjectOfType<ArmoryLocker>());
+            int characterCount = CharacterManager.Instance.CharacterCount;
             Interact();
             Step(5);
             Assert.Equal(WeaponNames.Gun, GameApp.data.weapon.CurrentWeaponName);
@@ -120,6 +121,8 @@ namespace ObmeRix.Tests
             Assert.True(IsPlaying(Player, "Equip"));
             Assert.Equal(4f, Player.position.x, 1);
             Assert.Single(Object.FindObjectsOfType<PlayerCharacter>());
+            // The old body leaves the character manager with its despawn.
+            Assert.Equal(characterCount, CharacterManager.Instance.CharacterCount);
         }
 
         // combat1 L4: the weapon locker gives its weapon and equips it at once, lifting the main-weapon deprivation.

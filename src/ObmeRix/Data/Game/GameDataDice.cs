@@ -49,7 +49,7 @@ namespace ObmeRix.Data.Game
             if (Dices.Count > 0)
             {
                 XDice lastDice = Dices[Dices.Count - 1];
-                GlobalEvent<XDice>.Send(GlobalEventType.PLAYER_DICE_ADDED, lastDice);
+                GlobalEvent<XDice>.Send(GlobalEventType.PLAYER_DICE_REMOVED, lastDice);
 
                 Dices.RemoveAt(Dices.Count - 1);
             }

@@ -128,7 +128,7 @@ namespace ObmeRix.Data.Game
             if (ContainsKey(droneTID))
             {
                 Current = droneTID;
-                GlobalEvent<int>.Send(GlobalEventType.PLAYER_CHARACTER_DRONE_SELECTED, droneTID);
+                GlobalEvent<int>.Send(GlobalEventType.PLAYER_CHARACTER_DRONE_WEAPON_SELECTED, droneTID);
             }
         }
 
@@ -141,7 +141,7 @@ namespace ObmeRix.Data.Game
                 if (Current == droneTID)
                 {
                     Current = 0;
-                    GlobalEvent<int>.Send(GlobalEventType.PLAYER_CHARACTER_DRONE_DESELECTED, droneTID);
+                    GlobalEvent<int>.Send(GlobalEventType.PLAYER_CHARACTER_DRONE_WEAPON_DESELECTED, droneTID);
                 }
             }
         }
